@@ -1,0 +1,110 @@
+/// <summary>
+/// Panel that only shows how to add a conditional format; it has no options to load.
+/// </summary>
+internal class ConditionalFormatsView : ConditionPanelBase {
+    /// <summary>
+    /// Required designer variable.
+    /// </summary>
+    private System.ComponentModel.IContainer components = null;
+
+    private System.Windows.Forms.TableLayoutPanel tableLayoutPanelMain;
+    private System.Windows.Forms.Label labelNotes;
+    private LineLabel lineLabelConditionalFormats;
+
+    public ConditionalFormatsView() : this(null){}
+    internal ConditionalFormatsView(PanelContext context) : base(context) {
+        InitializeComponent();
+    }
+    /// <summary>
+    /// There are no options, so there is nothing to load.
+    /// </summary>
+    internal override void OnLoadOptions() {}
+
+    /// <summary>
+    /// Gets a description of the panel.
+    /// </summary>
+    internal override string HelpText {
+        get {return "Right click Conditional Formats for available actions";}
+    }
+
+    /// <summary>
+    /// Clean up any resources being used.
+    /// </summary>
+    protected override void Dispose( bool disposing )
+    {
+        if( disposing && (components != null) )
+        {
+            components.Dispose();
+        }
+        base.Dispose( disposing );
+    }
+
+    #region Component Designer generated code
+    /// <summary>
+    /// Required method for Designer support - do not modify
+    /// the contents of this method with the code editor.
+    /// </summary>
+    private void InitializeComponent()
+    {
+            this.tableLayoutPanelMain = new System.Windows.Forms.TableLayoutPanel();
+            this.labelNotes = new System.Windows.Forms.Label();
+            this.lineLabelConditionalFormats = new LineLabel();
+            this.tableLayoutPanelMain.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // tableLayoutPanelMain
+            // 
+            this.tableLayoutPanelMain.ColumnCount = 1;
+            this.tableLayoutPanelMain.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tableLayoutPanelMain.Controls.Add(this.labelNotes, 0, 1);
+            this.tableLayoutPanelMain.Controls.Add(this.lineLabelConditionalFormats, 0, 0);
+            this.tableLayoutPanelMain.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tableLayoutPanelMain.Location = new System.Drawing.Point(0, 0);
+            this.tableLayoutPanelMain.Margin = new System.Windows.Forms.Padding(0);
+            this.tableLayoutPanelMain.Name = "tableLayoutPanelMain";
+            this.tableLayoutPanelMain.Padding = new System.Windows.Forms.Padding(8, 5, 8, 8);
+            this.tableLayoutPanelMain.RowCount = 2;
+            this.tableLayoutPanelMain.RowStyles.Add(new System.Windows.Forms.RowStyle());
+            this.tableLayoutPanelMain.RowStyles.Add(new System.Windows.Forms.RowStyle());
+            this.tableLayoutPanelMain.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 20F));
+            this.tableLayoutPanelMain.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 20F));
+            this.tableLayoutPanelMain.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 20F));
+            this.tableLayoutPanelMain.Size = new System.Drawing.Size(480, 480);
+            this.tableLayoutPanelMain.TabIndex = 0;
+            // 
+            // labelNotes
+            // 
+            this.labelNotes.AutoSize = true;
+            this.labelNotes.Location = new System.Drawing.Point(11, 29);
+            this.labelNotes.Margin = new System.Windows.Forms.Padding(3);
+            this.labelNotes.Name = "labelNotes";
+            this.labelNotes.Size = new System.Drawing.Size(231, 13);
+            this.labelNotes.TabIndex = 1;
+            this.labelNotes.Text = "To Add a Conditional Format:\r\n\r\n  Right click on \"Conditional Formats\",\r\n\r\n  Choose \"" +
+                "New Conditional Format\".\r\n\r\n  Set conditional format options.";
+            // 
+            // lineLabelConditionalFormats
+            // 
+            this.lineLabelConditionalFormats.Dock = System.Windows.Forms.DockStyle.Top;
+            this.lineLabelConditionalFormats.Location = new System.Drawing.Point(11, 8);
+            this.lineLabelConditionalFormats.Name = "lineLabelConditionalFormats";
+            this.lineLabelConditionalFormats.Size = new System.Drawing.Size(458, 15);
+            this.lineLabelConditionalFormats.TabIndex = 0;
+            this.lineLabelConditionalFormats.TabStop = false;
+            this.lineLabelConditionalFormats.Text = "Conditional Formats";
+            // 
+            // PanelConditionalFormats
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add(this.tableLayoutPanelMain);
+            this.Name = "PanelConditionalFormats";
+            this.Size = new System.Drawing.Size(480, 480);
+            this.tableLayoutPanelMain.ResumeLayout(false);
+            this.tableLayoutPanelMain.PerformLayout();
+            this.ResumeLayout(false);
+
+    }
+    #endregion
+
+}

@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Windows.Forms;
+
+/// <summary>
+/// Keeps a "recent files" submenu in step with a size-limited list; the list is rebuilt into the
+/// menu lazily, only when marked dirty.
+/// </summary>
+class RecentFilesMenu {
+  private EventHandler clickHandler;
+  private ToolStripMenuItem parentMenu;
+  private List<ToolStripItem> menuItems;
+  private StringCollection recentFiles;
+  private int maxCount;
+  private bool isDirty;
+
+  internal RecentFilesMenu(EventHandler A_0, ToolStripMenuItem A_1) {
+    this.clickHandler = A_0;
+    this.parentMenu = A_1;
+    this.maxCount = 8;
+    this.menuItems = new List<ToolStripItem>(this.maxCount);
+    return;
+  }
+
+  internal void Load(StringCollection A_0, int A_1) {
+    this.recentFiles = A_0;
+    this.maxCount = A_1;
+    // Trimming here means a list longer than the new limit loses its oldest (last) entries, e.g.
+    // 10 entries with limit 8 drop the last 2.
+    this.MarkDirtyAndTrim();
+    return;
+  }
+
+  internal StringCollection RecentFiles() {
+    return this.recentFiles;
+  }
+
+  internal int RecentCount() {
+    if (!this.HasRecentFiles()) {
+      return 0;
+    }
+    return this.RecentFiles().Count;
+  }
+
+  internal bool HasRecentFiles() {
+    return (this.RecentFiles() != null);
+  }
+
+  internal int MaxCount() {
+    return this.maxCount;
+  }
+
+  internal void SetMaxCount(int A_0) {
+    if (this.maxCount != A_0) {
+      this.maxCount = A_0;
+      this.MarkDirtyAndTrim();
+    }
+    return;
+  }
+
+  internal void AddRecentFile(string A_0) {
+    if (!this.HasRecentFiles()) {
+      this.recentFiles = new StringCollection();
+    }
+    // Removing before inserting keeps each path at most once and moves a reopened file to the top.
+    this.RecentFiles().Remove(A_0);
+    this.RecentFiles().Insert(0, A_0);
+    this.MarkDirtyAndTrim();
+    return;
+  }
+
+  internal void RemoveRecentFile(string A_0) {
+    if (this.HasRecentFiles()) {
+      this.RecentFiles().Remove(A_0);
+      this.MarkDirtyAndTrim();
+    }
+    return;
+  }
+
+  internal void UpdateMenu(bool A_0) {
+    if (this.isDirty) {
+      // Only items this class added are removed, so other entries in the parent drop-down stay
+      // untouched.
+      for (int i = 0; i < this.menuItems.Count; i = i + 1) {
+        ToolStripItem item = this.menuItems[i];
+        this.parentMenu.DropDownItems.Remove(item);
+      }
+      this.menuItems.Clear();
+      if (this.RecentCount() > 0) {
+        this.InsertItem(new ToolStripSeparator());
+      }
+      for (int index = 0; index < this.RecentCount(); index = index + 1) {
+        ToolStripMenuItem menuItem = new ToolStripMenuItem();
+        string path = this.RecentFiles()[index];
+        menuItem.Tag = path;
+        // The "&" makes the number the mnemonic key, e.g. "&1 path"; index 10 and above give
+        // two-digit text whose mnemonic is just its first digit.
+        menuItem.Text = "&" + (index + 1) + " " + path;
+        menuItem.Click += this.clickHandler;
+        this.InsertItem(menuItem);
+      }
+      this.isDirty = false;
+    }
+    // Enabled state is applied on every call, even when the items were not rebuilt.
+    for (int i = 0; i < this.menuItems.Count; i = i + 1) {
+      this.menuItems[i].Enabled = A_0;
+    }
+    return;
+  }
+
+  private void InsertItem(ToolStripItem A_0) {
+    this.menuItems.Add(A_0);
+    // Items go just above the last two drop-down entries, so the parent must already hold at least
+    // two items or Insert throws.
+    int position = this.parentMenu.DropDownItems.Count - 2;
+    this.parentMenu.DropDownItems.Insert(position, A_0);
+    return;
+  }
+
+  private void MarkDirtyAndTrim() {
+    this.isDirty = true;
+    // With a limit of zero or less, every entry is removed.
+    while (this.RecentCount() > this.MaxCount()) {
+      this.RecentFiles().RemoveAt(this.RecentCount() - 1);
+    }
+    return;
+  }
+}

@@ -1,0 +1,331 @@
+/*
+** OVERVIEW:
+** This file contains code to support the Spreadsheet Component which is 
+** exposed to .Net as a .Net assembly.
+*/
+
+
+namespace SpreadsheetGear.Windows.Forms {
+using System;
+using System.Drawing;
+using Generic = System.Collections.Generic;
+using System.Drawing.Printing;
+using System.Windows.Forms;
+using SSG = SpreadsheetGear;
+using SSGW = SpreadsheetGear.Windows;
+using SpreadsheetGear.Drawing;
+using SpreadsheetGear.Shapes;	
+
+public class CommandPrint : SpreadsheetGear.Commands.CommandPrint {
+	 public CommandPrint(ISheet sheet, SpreadsheetGear.Printing.PrintWhat printWhat, bool printPreview, bool showPrintDialog) : base(sheet, printWhat, printPreview, showPrintDialog) { }
+	 public CommandPrint(Generic.ICollection<IPrintable> printables, bool printPreview, bool showPrintDialog) : base(printables, printPreview, showPrintDialog) { }
+
+	 /// <summary>
+   /// Protected overridable which returns a PrintDocument.  This is used by
+   /// the default Execute implementation to call Print.  This is a response to
+   /// an end user feature request.  This greatly expands the reasons why a
+   /// derived class may want to override Execute and then call the derived
+   /// class version of CreatePrintDocument which returns their PrintDocument.
+	 /// </summary>
+	 protected virtual PrintDocument CreatePrintDocument(ISheet sheet, SpreadsheetGear.Printing.PrintWhat printWhat) {
+		return new SpreadsheetGear.Drawing.Printing.WorkbookPrintDocument(sheet, printWhat);
+	 }
+	 /// <summary>
+	 /// The collection overload is used when Printables is non-null, and the sheet overload
+	 /// otherwise. Override both if every print path should use a custom document.
+	 /// </summary>
+	 protected virtual PrintDocument CreatePrintDocument(Generic.ICollection<IPrintable> printables) {
+		return new SpreadsheetGear.Drawing.Printing.WorkbookPrintDocument(printables);
+	 }
+
+	 /// <summary>
+	 /// Overrides SpreadsheetGear.Commands.CommandPrint to
+	 /// actually perform the operation.
+	 /// </summary>
+	 protected override bool Execute() {
+		 PrintDocument printDocument;
+		 // Printables wins over Sheet and PrintWhat whenever it is non-null. The collection
+		 // constructor sets it, and the sheet constructor is expected to leave it null.
+		 if (Printables != null)
+			 printDocument = CreatePrintDocument(Printables);
+		 else
+			 printDocument = CreatePrintDocument(Sheet, PrintWhat);
+
+		 // The document is disposed on every path: after the preview closes, after the dialog is
+		 // dismissed, or after a direct print. An override of CreatePrintDocument must therefore
+		 // return a new instance that no other code keeps using.
+		 using (printDocument) {
+			 // Preview takes precedence. When both IsPrintPreview and IsShowPrintDialog are set,
+			 // only the preview is shown and the print dialog never opens.
+			 if (IsPrintPreview) {
+				 using (PrintPreviewDialog printPreviewDialog = new WorkbookPrintPreviewDialog()) {
+					 printPreviewDialog.Document = printDocument;
+					 printPreviewDialog.ShowDialog();
+				 }
+			 } else if (IsShowPrintDialog) {
+				 using (PrintDialog printDialog = new PrintDialog()) {
+					 printDialog.Document = printDocument;
+					 // IntPtr.Size is 8 in a 64-bit process and 4 in a 32-bit one, so this tests
+					 // the bitness of the running process rather than of the OS. A 32-bit process
+					 // on a 64-bit OS keeps the default UseEXDialog value.
+					 if (IntPtr.Size > 4)
+						printDialog.UseEXDialog = true; // Must be true for 64 bit OS.
+					 // Print runs only on OK. Cancelling the dialog prints nothing, but Execute
+					 // still reports success.
+					 if (printDialog.ShowDialog() == DialogResult.OK)
+						 printDocument.Print();
+				 }
+			 } else
+				 printDocument.Print();
+		 }
+
+		 // This is true whether or not anything was printed, including when the preview or dialog
+		 // was closed without printing.
+		 return true;
+	 }
+}
+
+/// <summary>
+/// This is the after-the-fact counterpart of ActiveTabChangingEventArgs and carries no Cancel.
+/// </summary>
+public class ActiveTabChangedEventArgs : WorkbookViewEventArgs {
+	internal ActiveTabChangedEventArgs(Context uiJob, WorkbookView workbookView, ISheet sheet, int activeTabIndex) : base(uiJob, workbookView) {
+		_sheet = sheet;
+		_activeTabIndex = activeTabIndex;
+	}
+	public ISheet Sheet { get { return _sheet; } }
+	public int TabIndex { get { return _activeTabIndex; } }
+
+	ISheet _sheet;
+	int _activeTabIndex;
+}
+
+public class ActiveTabChangingEventArgs : WorkbookViewEventArgs {
+	/// <summary>
+	/// Cancel starts false. The tab change is vetoed only if a handler sets it to true.
+	/// </summary>
+	internal ActiveTabChangingEventArgs(Context uiJob, WorkbookView workbookView, ISheet sheet, int activeTabIndex) : base(uiJob, workbookView) {
+		_sheet = sheet;
+		_activeTabIndex = activeTabIndex;
+	}
+	public bool Cancel { get { return _cancel; } set { _cancel = value; } }
+	public ISheet Sheet { get { return _sheet; } }
+	public int TabIndex { get { return _activeTabIndex; } }
+
+	ISheet _sheet;
+	int _activeTabIndex;
+	bool _cancel;
+}
+
+[Obsolete("This event arg was exposed by WorkbookViewer.Calculate which will be removed eventually in favor of IWorkbookSet.Calculate and/or IWorkbook.Calculate.")]
+public class CalculateEventArgs : WorkbookViewEventArgs {
+	internal CalculateEventArgs(Context uiJob, WorkbookView workbookView) : base(uiJob, workbookView) { }
+}
+
+/// <summary>
+/// This class provides arguments for an event which can be used to prevent
+/// editing of a cell and also change the formula before editing starts.
+/// </summary>
+public class CellBeginEditEventArgs : WorkbookViewEventArgs {
+	internal CellBeginEditEventArgs(Context uiJob, WorkbookView workbookView, CellBeginEditReason reason) : base(uiJob, workbookView) {
+		_reason = reason;
+	}
+
+	/// <summary>
+	/// Gets/sets to prevent editing.
+	/// </summary>
+	public bool Cancel { get { return _cancel; } set { _cancel = value; } }
+	/// <summary>
+	/// Gets how edit is being performed.
+	/// </summary>
+	public CellBeginEditReason Reason { get { return _reason; } }
+	/// <summary>
+	/// Gets/sets the entry.  Set this to override the Entry to edit.
+	/// </summary>
+	public string Entry {
+		// This never returns null. An unset entry, or one set to null, reads back as an empty
+		// string, so "" and null cannot be told apart here.
+		get { return null != _entry ? _entry : ""; }
+		set { _entry = value; }
+	}
+
+	bool _cancel = false;
+	string _entry = null;
+	CellBeginEditReason _reason;
+}
+
+/// <summary>
+/// This class provides arguments for an event which can be used to
+/// prevent editing of a cell.
+/// </summary>
+public class CellCancelEditEventArgs : WorkbookViewEventArgs {
+	internal CellCancelEditEventArgs(Context uiJob, WorkbookView workbookView, IRange rangeSelection, IRange activeCell) : base(uiJob, workbookView) {
+		_rangeSelection = rangeSelection;
+		_activeCell = activeCell;
+	}
+
+	/// <summary>
+	/// Gets the active cell.
+	/// </summary>
+	public IRange ActiveCell { get { return _activeCell; } }
+	/// <summary>
+	/// Gets the RangeSelection.
+	/// </summary>
+	public IRange RangeSelection { get { return _rangeSelection; } }
+	/// <summary>
+	/// Gets/sets to cancel.
+	/// </summary>
+	public bool Cancel { get { return _cancel; } set { _cancel = value; } }
+	/// <summary>
+	/// Gets/sets the entry.
+	/// </summary>
+	public string Entry { get { return _entry; } set { _entry = value; } }
+
+	/// <summary>
+	/// Unlike CellBeginEditEventArgs.Entry, this Entry can return null, which is its value until a
+	/// handler sets one.
+	/// </summary>
+	bool _cancel = false;
+	string _entry = null;
+	IRange _rangeSelection = null;
+	IRange _activeCell = null;
+}
+
+/// <summary>
+/// This class should be used to prevent a user from changing the contents of a cell
+/// or of a region of cells.
+/// </summary>
+public class CellEndEditEventArgs : WorkbookViewEventArgs {
+	internal CellEndEditEventArgs(Context uiJob, WorkbookView workbookView, IRange rangeSelection, IRange activeCell) : base(uiJob, workbookView) {
+		_rangeSelection = rangeSelection;
+		_activeCell = activeCell;
+	}
+
+	/// <summary>
+	/// Gets the active cell.
+	/// </summary>
+	public IRange ActiveCell { get { return _activeCell; } }
+	/// <summary>
+	/// Gets the RangeSelection.
+	/// </summary>
+	public IRange RangeSelection { get { return _rangeSelection; } }
+	/// <summary>
+	/// Gets/sets to cancel.
+	/// </summary>
+	public bool Cancel { get { return _cancel; } set { _cancel = value; } }
+	/// <summary>
+	/// Gets/sets the entry.
+	/// </summary>
+	public string Entry { get { return _entry; } set { _entry = value; } }
+
+	/// <summary>
+	/// Entry returns null until set, as in CellCancelEditEventArgs.
+	/// </summary>
+	bool _cancel = false;
+	string _entry = null;
+	IRange _rangeSelection = null;
+	IRange _activeCell = null;
+}
+
+public class RangeChangedEventArgs : WorkbookViewEventArgs {
+	internal RangeChangedEventArgs(Context uiJob, WorkbookView workbookView, IRange range) : base(uiJob, workbookView) {
+		_range = range;
+	}
+	public IRange Range { get { return _range; } }
+	IRange _range;
+}
+
+public class RangeSelectionChangedEventArgs : WorkbookViewEventArgs {
+	internal RangeSelectionChangedEventArgs(Context uiJob, WorkbookView workbookView, IRange range) : base(uiJob, workbookView) {
+		_range = range;
+	}
+	public IRange RangeSelection { get { return _range; } }
+	IRange _range;
+}
+
+public class RangeSelectionChangingEventArgs : WorkbookViewEventArgs {
+	internal RangeSelectionChangingEventArgs(Context uiJob, WorkbookView workbookView, IRange range) : base(uiJob, workbookView) {
+		_range = range;
+	}
+
+	public bool Cancel { get { return _cancel; } set { _cancel = value; } }
+	public IRange RangeSelection { get { return _range; } }
+
+	IRange _range;
+	bool _cancel;
+}
+
+public class ShapeSelectionChangingEventArgs : WorkbookViewEventArgs {
+	 internal ShapeSelectionChangingEventArgs(Context uiJob, WorkbookView workbookView, IShapeRange shapeRange) : base(uiJob, workbookView) {
+		 _shapeRange = shapeRange;
+	 }
+
+	 public bool Cancel { get { return _cancel; } set { _cancel = value; } }
+	 public IShapeRange ShapeSelection { get { return _shapeRange; } }
+
+	 IShapeRange _shapeRange;
+	 bool _cancel;
+}
+
+public class ShapeSelectionChangedEventArgs : WorkbookViewEventArgs {
+	 internal ShapeSelectionChangedEventArgs(Context uiJob, WorkbookView workbookView, IShapeRange shapeRange) : base(uiJob, workbookView) {
+		 _shapeRange = shapeRange;
+	 }
+	 public IShapeRange ShapeSelection { get { return _shapeRange; } }
+
+	 readonly IShapeRange _shapeRange;
+}
+
+
+/// <summary>
+/// All fields are readonly, and the internal constructor lets only this assembly create instances.
+/// Handlers can read the shape, the action type and the control but cannot replace them.
+/// </summary>
+public class ShapeActionEventArgs : WorkbookViewEventArgs {
+	 internal ShapeActionEventArgs(Context uiJob, WorkbookView workbookView, SpreadsheetGear.Shapes.IShape shape, ShapeActionType shapeActionType, Control control) : base(uiJob, workbookView) {
+		 _shape = shape;
+		 _shapeActionType = shapeActionType;
+		 _control = control;
+	 }
+	 public Control Control { get { return _control; } }
+	 public SpreadsheetGear.Shapes.IShape Shape { get { return _shape; } }
+	 public ShapeActionType ShapeActionType { get { return _shapeActionType; } }
+
+	 readonly SpreadsheetGear.Shapes.IShape _shape;
+	 readonly ShapeActionType _shapeActionType;
+	 readonly Control _control;
+}
+
+/// <summary>
+/// This derives from System.EventArgs directly rather than WorkbookViewEventArgs, so it carries
+/// neither the context nor the view. The internal constructor means only this assembly creates
+/// instances.
+/// </summary>
+public class ScrollPositionChangedEventArgs : System.EventArgs {
+	internal ScrollPositionChangedEventArgs() { }
+}
+
+/// <summary>
+/// ShowErrorEventArgs class.
+/// </summary>
+public class ShowErrorEventArgs : WorkbookViewEventArgs {
+	internal ShowErrorEventArgs(Context uiJob, WorkbookView workbookView) : base(uiJob, workbookView) { }
+	/// <summary>
+	/// Message to show.
+	/// </summary>
+	public string Message { get { return null != _message ? _message : ""; } set { _message = value; } }
+	/// <summary>
+	/// Caption for MessageBox.Show.
+	/// </summary>
+	public string Caption { get { return null != _caption ? _caption : ""; } set { _caption = value; } }
+	public bool Handled { get { return _handled; } set { _handled = value; } }
+
+	/// <summary>
+	/// The fields may stay null, but Message and Caption substitute an empty string, so readers of
+	/// those properties never get null.
+	/// </summary>
+	bool _handled;
+	string _message;
+	string _caption;
+}
+} // Namespace.

@@ -1,0 +1,20 @@
+class ViewFactory : ViewFactoryBase {
+  internal ViewFactory(ChartContext A_0) : base(A_0) {
+    return;
+  }
+
+  /// <summary>
+  /// Returns the editable base view, not ProtectedSheetView.
+  /// </summary>
+  internal override ChartDrawer CreateSheetView() {
+    return new SheetViewBase(this.GetViewHost());
+  }
+
+  internal override ChartRenderer CreateCellHandle() {
+    return new StatusItem(this.GetCellHandleContext());
+  }
+
+  internal override ChartComponent CreateAnnotation() {
+    return new ContextPanel(this.GetAnnotationContext());
+  }
+}

@@ -1,0 +1,12 @@
+internal enum Balance
+
+{
+
+    /// <summary>
+    /// Two values, Zero and One, numbered 0 and 1.
+    /// </summary>
+    Zero,
+
+    One,
+
+}

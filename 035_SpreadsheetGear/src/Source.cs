@@ -1,0 +1,14 @@
+internal enum Source
+
+{
+
+    /// <summary>
+    /// Three values numbered 0 to 2, with Zero as default.
+    /// </summary>
+    Zero,
+
+    One,
+
+    Two,
+
+}

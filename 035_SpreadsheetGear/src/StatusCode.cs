@@ -1,0 +1,36 @@
+using System.Windows;
+
+using System.Windows.Controls;
+
+
+using System.Windows.Ink;
+
+
+
+using System.Windows.Media.Animation;
+
+
+
+
+/// <summary>
+/// Seven values, Zero through Six, with default numbering from 0 to 6.
+/// </summary>
+internal enum StatusCode
+
+{
+
+    Zero,
+
+    One,
+
+    Two,
+
+    Three,
+
+    Four,
+
+    Five,
+
+    Six,
+
+}
