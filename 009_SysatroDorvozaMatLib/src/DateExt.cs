@@ -5,7 +5,7 @@ namespace Sysatro.Dorvoza.MatLib
     public static class DateExt
     {
         public const double DAYS_IN_YEAR = 365.0;
-        public enum EDateDiffUnit { Hours, Days, Weeks, Months, Years };
+        public enum EDateDiffUnit { Hours, Days, Weeks, Months, Years, Day = Days, Month = Months, Year = Years };
         /// <summary>
         /// A default (zero) DateTime stands for "now", so omitting both arguments gives zero. The
         /// result is signed: negative when d2 is before d1.

@@ -45,7 +45,7 @@ namespace Sysatro.Dorvoza.FileLib
         /// <returns>
         /// Returns the data read; NULL if an error occurs
         /// </returns>
-        public static string ReadFile(string file)
+        public static string ReadFile(this string file)
         {
             // The message is discarded, so a caller of this overload sees only the null return.
             string junk;
@@ -64,7 +64,7 @@ namespace Sysatro.Dorvoza.FileLib
         /// <returns>
         /// Returns the data read; NULL if an error occurs (see error for exception message)
         /// </returns>
-        public static string ReadFile(string file, out string error)
+        public static string ReadFile(this string file, out string error)
         {
             StreamReader sr = null;
             try
@@ -102,7 +102,7 @@ namespace Sysatro.Dorvoza.FileLib
         /// <returns>
         /// Returns true if the write is successful; otherwise false
         /// </returns>
-        public static bool WriteFile(string file, string data)
+        public static bool WriteFile(this string file, string data)
         {
             // The message is discarded; only the false return reports a failure.
             string junk;
@@ -124,7 +124,7 @@ namespace Sysatro.Dorvoza.FileLib
         /// <returns>
         /// Returns true if the write is successful; otherwise false
         /// </returns>
-        public static bool WriteFile(string file, string data, out string error)
+        public static bool WriteFile(this string file, string data, out string error)
         {
             StreamWriter sw = null;
             try
