@@ -112,4 +112,24 @@ namespace Excel
             set;
         }
     }
+
+    /// <summary>
+    /// The workbook that Workbooks.Open returns; its members are those of _Workbook.
+    /// </summary>
+    [Guid("000208DA-0000-0000-C000-000000000046"), 
+     TypeIdentifier,
+     ComImport]
+    public interface Workbook : _Workbook
+    {
+    }
+
+    /// <summary>
+    /// The application object created from Excel's CLSID; its members are those of _Application.
+    /// </summary>
+    [Guid("000208D5-0000-0000-C000-000000000046"), 
+     TypeIdentifier,
+     ComImport]
+    public interface Application : _Application
+    {
+    }
 }

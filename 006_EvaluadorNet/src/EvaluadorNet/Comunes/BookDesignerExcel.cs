@@ -48,7 +48,11 @@ namespace EvaluadorNet.Comunes {
                     // the previous settings.
                     XmlSerializationService.Serialize(pathParams, reg);
                     
-                    Type type = Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"));
+                    // Under Mono, creating a COM object by CLSID aborts the process, so the office
+                    // stand-in (stubs/Office) is created there instead.
+                    Type type = Type.GetType("Mono.Runtime") != null
+                        ? Type.GetType("Office.ExcelApplication, Office", true)
+                        : Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"));
                     xapp = (Excel.Application)Activator.CreateInstance(type);
                     xapp.Caption = string.Format("Diseñador de OPUS ({0})", ++index);
                     // DoEvents keeps this form responsive while Excel starts.
@@ -74,7 +78,8 @@ namespace EvaluadorNet.Comunes {
                 catch (Exception ex) {
                     MessageBox.Show(@"Ocurrio el siguiente error al mostrar el diseñador : " + ex.ToString(), @"Error en OPUS", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 } finally {
-                    if (xapp != null)
+                    // The stand-in is no COM object, and releasing it would throw.
+                    if (xapp != null && Marshal.IsComObject(xapp))
                         Marshal.ReleaseComObject(xapp);
                     // Runs on every path out of the try block, so the add-in is left turned off.
                     ActivaAddInDesigner(false);
