@@ -26,6 +26,12 @@ namespace SpreadsheetGear
 
     public interface IRange : System.Collections.IEnumerable, IPrintable
     {
+        IRange this[string address] { get; }
+
+        IRange this[int row, int column] { get; }
+
+        IRange this[int row1, int column1, int row2, int column2] { get; }
+
         bool AddIndent { get; set; }
 
         bool AddIndentDefined { get; }
@@ -377,6 +383,8 @@ namespace SpreadsheetGear
 
     public interface ISheets : IEnumerable
     {
+        ISheet this[int index] { get; }
+
         IWorkbookSet WorkbookSet { get; }
 
         int Count { get; }
@@ -849,6 +857,10 @@ namespace SpreadsheetGear
 
     public interface IWorksheets : IEnumerable
     {
+        IWorksheet this[int index] { get; }
+
+        IWorksheet this[string name] { get; }
+
         int Count { get; }
 
         IWorkbookSet WorkbookSet { get; }

@@ -30,8 +30,6 @@ internal enum ExportFormat
 	Json = 6
 }
 
-internal delegate void DataEventHandler(object sender, DataEventArgs e);
-
 internal delegate void SimpleEventHandler(object sender, EventArgs e);
 
 internal delegate void CancelEventHandler(object sender, System.ComponentModel.CancelEventArgs e);
@@ -173,11 +171,6 @@ internal enum FontStyles
 	AllStyles = 15
 }
 
-internal interface ISheetResolver
-{
-	CellValue2 Resolve();
-}
-
 internal enum RecordType
 {
 	Empty = 0,
@@ -304,47 +297,6 @@ internal enum TriState
 	False = 0,
 	True = 1,
 	Indeterminate = 2
-}
-
-internal interface IChartHost
-{
-	SpreadsheetGear.Charts.IChart Chart { get; }
-	ChartModel.ChartAreaRef ChartArea { get; }
-}
-
-internal interface IGrid
-{
-	int Count { get; }
-	bool IsReadOnly { get; }
-	bool IsVisible { get; }
-	CellRange GetCell(int row, int column);
-	/// <summary>
-	/// count is taken together with the start row and column, so the cells being checked run from
-	/// (row, column).
-	/// </summary>
-	bool ContainsValue(SheetRange range, int row, int column, int count);
-	/// <summary>
-	/// rows and columns set the grid's dimensions. The size must be set before GetCell is called
-	/// for coordinates outside the current bounds.
-	/// </summary>
-	void SetSize(int rows, int columns);
-	void Fill(Cell cell, FillOptions options, int row, int column);
-	void Draw(Graphics2 graphics);
-	/// <summary>
-	/// position is passed by ref so the caller gets back where rendering stopped. The int return
-	/// value goes with it for the caller to act on.
-	/// </summary>
-	int Render(Graphics2 graphics, Value2[] values, int start, int count, ref int position, int row, int column);
-}
-
-internal interface IGridWithSelection : IGrid
-{
-	int Rows { get; }
-	int Columns { get; }
-	int Depth { get; }
-	CellRange Selection();
-	bool Includes(SheetRange range);
-	void Apply(Cell cell, FillOptions options);
 }
 
 [Flags]
@@ -909,6 +861,7 @@ namespace SpreadsheetGear
 	/// </summary>
 	public interface IAreas : System.Collections.IEnumerable
 	{
+		IRange this[int index] { get; }
 		int Count { get; }
 		IWorkbookSet WorkbookSet { get; }
 	}

@@ -1,8 +1,5 @@
 namespace SpreadsheetGear
 {
-    using System.Windows;
-    using System.Windows.Controls;
-
     /// <summary>
     /// Holds sentinel color index values; the private constructor keeps the class from being
     /// instantiated.
