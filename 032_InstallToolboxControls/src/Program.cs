@@ -41,6 +41,18 @@ namespace InstallToolboxControls
             IOleMessageFilter newFilter,
             out IOleMessageFilter oldFilter);
 
+        static bool HasCom => Environment.OSVersion.Platform == PlatformID.Win32NT;
+
+        /// <summary>
+        /// Visual Studio through COM where there is COM; elsewhere the stand-in of stubs/VisualStudio.
+        /// </summary>
+        static DTE CreateDte(string progId)
+        {
+            if (HasCom)
+                return (DTE)Activator.CreateInstance(Type.GetTypeFromProgID(progId), true);
+            return VisualStudioStandIn.StandInDte.Create(progId);
+        }
+
         internal void RegisterControl()
         {
             for (int i = 0; i < vsTypes.Length; i++)
@@ -50,7 +62,7 @@ namespace InstallToolboxControls
                     // If the ProgID is not registered, GetTypeFromProgID returns null and
                     // CreateInstance throws. The catch below then reports that environment and the
                     // loop moves on to the next one.
-                    DTE dte = (DTE)Activator.CreateInstance(Type.GetTypeFromProgID(vsTypes[i]), true);
+                    DTE dte = CreateDte(vsTypes[i]);
                     try
                     {
                         // GetTempFileName creates an empty file, and only its name is reused to
@@ -110,7 +122,7 @@ namespace InstallToolboxControls
             {
                 try
                 {
-                    DTE dte = (DTE)Activator.CreateInstance(Type.GetTypeFromProgID(vsTypes[i]), true);
+                    DTE dte = CreateDte(vsTypes[i]);
                     ToolBox tbx = (ToolBox)dte.Windows.Item(EnvDTE.Constants.vsWindowKindToolbox).Object;
                     try
                     {
@@ -133,6 +145,7 @@ namespace InstallToolboxControls
 
         internal void Register()
         {
+            if (!HasCom) return;
             IOleMessageFilter OldMF;
             // The previous filter is not kept; Revoke installs null rather than restoring it.
             CoRegisterMessageFilter(this, out OldMF);
@@ -140,6 +153,7 @@ namespace InstallToolboxControls
 
         internal void Revoke()
         {
+            if (!HasCom) return;
             IOleMessageFilter OldMF;
             CoRegisterMessageFilter(null, out OldMF);
         }
