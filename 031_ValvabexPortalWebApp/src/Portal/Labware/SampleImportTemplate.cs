@@ -1,0 +1,32 @@
+using Valvabex.Portal.Template;
+
+namespace Valvabex.Portal.Labware
+{
+    /// <summary>
+    /// Names the sheet column of each field of a sample placed on labware; a field whose column
+    /// is not named stays empty.
+    /// </summary>
+    public class SampleImportTemplate : ITemplate
+    {
+        public string Name { get; set; }
+        public string LabwareBarcodeColumn { get; set; }
+        public string SampleIDColumn { get; set; }
+        public string CatalogNumberColumn { get; set; }
+        public string LotNumberColumn { get; set; }
+        public string ExpirationDateColumn { get; set; }
+        public string PositionColumn { get; set; }
+    }
+
+    /// <summary>
+    /// A sample read from a sheet, with the fields that a new plate takes.
+    /// </summary>
+    public class SampleImportInfo
+    {
+        public string LabwareBarcode { get; set; }
+        public string SampleID { get; set; }
+        public string CatalogNumber { get; set; }
+        public string LotNumber { get; set; }
+        public string ExpirationDate { get; set; }
+        public string Position { get; set; }
+    }
+}
