@@ -48,12 +48,10 @@ namespace EvaluadorNet.Comunes {
                     // the previous settings.
                     XmlSerializationService.Serialize(pathParams, reg);
                     
+                    Type type = Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"));
                     // Under Mono, creating a COM object by CLSID aborts the process, so the office
-                    // stand-in (stubs/Office) is created there instead.
-                    Type type = Type.GetType("Mono.Runtime") != null
-                        ? Type.GetType("Office.ExcelApplication, Office", true)
-                        : Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"));
-                    xapp = (Excel.Application)Activator.CreateInstance(type);
+                    // stand-in (stubs/Office) is started there instead.
+                    xapp = (Excel.Application)(Type.GetType("Mono.Runtime") != null ? Office.ExcelApplication.Start() : Activator.CreateInstance(type));
                     xapp.Caption = string.Format("Diseñador de OPUS ({0})", ++index);
                     // DoEvents keeps this form responsive while Excel starts.
                     Application.DoEvents();
