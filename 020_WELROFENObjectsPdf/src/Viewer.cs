@@ -19,13 +19,10 @@ namespace WELROFEN.Objects.Pdf {
         using DevExpress.XtraEditors.Repository;
         using DevExpress.XtraBars.Helpers;
         using DevExpress.XtraBars.Ribbon.ViewInfo;
-        using DevExpress.XtraBars.Localization;
         using DevExpress.XtraPdfViewer;
         using DevExpress.Skins;
         using DevExpress.LookAndFeel;
         using DevExpress.Utils;
-        using DevExpress.Utils.Menu;
-        using DevExpress.Data.Utils;
         using DevExpress.Pdf;
         using System.Net;
 
