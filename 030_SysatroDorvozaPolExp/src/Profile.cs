@@ -40,6 +40,11 @@ namespace Sysatro.Dorvoza.PolExp
         MIN = 2, // Done to keep Min above target level
         OPTIMAL = 3, // Done to keep curve as much possible between target levels and around the optimal level
         NONE = 10, // No target adjust performed
+        // names the dosing classes use
+        Vmax = MAX, Max = MAX, IDOSE = MAX, StableMax = MAX, LastPeak = MAX,
+        Min = MIN, STORE = MIN,
+        BOTH = OPTIMAL, Ave = OPTIMAL, Fixed = OPTIMAL,
+        DOSE = NONE, Eval = NONE, RateGuided = NONE,
     }
 
     public enum EMTarget
@@ -53,6 +58,10 @@ namespace Sysatro.Dorvoza.PolExp
         MIN_TINT = 6, // Min target in Depot Release
         MAX_TINT = 7, // Max target in Depot Release
         AVE = 5, // Average target
+        NONE = 10, // No target set
+        // names the dosing classes use
+        MinMax = MIN_MAX, Auto = AVE_AUTO, AveMin = AVE_MIN, Ave = AVE_MIN, AveMax = AVE_MAX, Peak = AVE_MAX,
+        AveInt = AVE_TINT, Intermittent = AVE_TINT, MinInt = MIN_TINT, MaxInt = MAX_TINT, Range = AVE,
     }
 
     /// <summary>
@@ -65,5 +74,9 @@ namespace Sysatro.Dorvoza.PolExp
         IF = 2,
         EV = 3,
         IFS = -2,
+        Recorded = 4, // no targets: CalcReg gives the time scale of the recorded input
+        ePOunknown = 0,
+        // names the callers use
+        IV_BOL = IN, ePObolus = IN, IV_INF = IF, ePOrate = IF, MI_BOL = EV, ePOboral = EV, IV_CONT = IFS,
     }
 }
