@@ -6,8 +6,8 @@ using System.Globalization;
 using System.Reflection;
 using System.Xml.Serialization;
 
-using NumLib;
-using MatLib;
+using Sysatro.Dorvoza.NumLib;
+using Sysatro.Dorvoza.MatLib;
 
 namespace Sysatro.Dorvoza.ModLib {
     public delegate void ObjectProcHandler();
@@ -16,11 +16,27 @@ namespace Sysatro.Dorvoza.ModLib {
     public delegate void EventProcHandler(bool pre, TEvent evt);
     public delegate void DebugProcHandler(int index, string msg);
 
-    public enum OutType {Norm, PreOn, PostOn, PreOff, PostOff, Max, Min, Obs, Up, Down};
-    public enum ExtLocation {Source = 0, Target = 1, Any = 2};
-    public enum EvtConstantType {Eval, Tnul, Tdur, Tint, Nevt};
-    public enum EventType {On = 0, Off = 1, RunOn = 2, RunOff = 3};
-    public enum EDirection {None=0, Causal=1, Interactive=2, UniDirectional=3, BiDirectional=4, Source=5};
+    // Second names are those the callers use for the same members: the simulator's outputs, the
+    // sampler's and the dosing searches' cases.
+    public enum OutType {Norm, PreOn, PostOn, PreOff, PostOff, Max, Min, Obs, Up, Down,
+        Normal = Norm, EventOn = PreOn, PostEventOn = PostOn, EventOff = PreOff, PostEventOff = PostOff,
+        MaxDetect = Max, MinDetect = Min, PhaseUp = Up, PhaseDown = Down,
+        Normalize = PreOn, PostEvent = PostOn, CalcNorm = PreOff, CalcDiff = Max, RK1 = Min, PreEvent = Obs};
+    // Source: found in the object linked to this one; Target: found in the object this one links to.
+    public enum ExtLocation {Source = 0, Target = 1, Any = 2,
+        First = Source, Self = Source, Patient = Source, Extern = Source,
+        OutPort = Target, None = Target, Interactant = Target, Forced = Target, Ext = Target, linear = Target};
+    public enum EvtConstantType {Eval, Tnul, Tdur, Tint, Nevt,
+        EvtValue = Eval, Value = Eval, Fixed = Eval, EvtTnul = Tnul, Start = Tnul, Phase = Tnul,
+        EvtTdur = Tdur, Duration = Tdur, EvtTint = Tint, Interval = Tint, EvtNevt = Nevt, Number = Nevt, Event = Nevt};
+    // On/Off: doses given at once (EventOn, EventOff); RunOn/RunOff: doses active over a time
+    // (EventRun each step). The callers' pairs name the two kinds of start, or of end.
+    public enum EventType {On = 0, Off = 1, RunOn = 2, RunOff = 3,
+        BolusEvent = On, InfusionEvent = RunOn, InfusionStopEvent = RunOff,
+        Dosing = On, Truncation = RunOn, PRE_DOS = On, IN_DOS = RunOn, Positive = On, Negative = RunOn,
+        EndDosing = On, BeginBound = RunOn, IV_INJ = On, MI_INJ = RunOn, IV_INJ_RATE = Off, MI_INJ_RATE = RunOff};
+    public enum EDirection {None=0, Causal=1, Interactive=2, UniDirectional=3, BiDirectional=4, Source=5,
+        Reverse = Causal, InOut = Interactive, Output = UniDirectional, Clearance = BiDirectional, In = Source};
 
     public static class TimeUtils {
         /// <summary>

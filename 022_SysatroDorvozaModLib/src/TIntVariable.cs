@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sysatro.Dorvoza.MatLib;
+using Line = Sysatro.Dorvoza.MatLib.LinearEquation;
 
 namespace Sysatro.Dorvoza.ModLib
 {

@@ -285,6 +285,24 @@ namespace Sysatro.Dorvoza.ModLib
         /// </summary>
         public virtual void Connect() { }
 
+        /// <summary>
+        /// Copy of the model. This base copy is shallow (objects and symbols are shared); a
+        /// TWorkModel builds an independent copy from its XML.
+        /// </summary>
+        public virtual TModel Clone()
+        {
+            return (TModel)MemberwiseClone();
+        }
+
+        /// <summary>
+        /// Suggested end time of a simulation: here the system end time; a TWorkModel derives it
+        /// from its events, observations and kinetics.
+        /// </summary>
+        public virtual double SmartXend()
+        {
+            return this.Sys.Tend.Value;
+        }
+
         ///<summary>
         /// Build the model. For Dorvoza this happens when the Equations are parsed. For dynamic classes this has to be called explicitly.
         ///</summary>

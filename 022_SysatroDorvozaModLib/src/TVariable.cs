@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using Sysatro.Dorvoza.MatLib;
+using Sysatro.Dorvoza.NumLib.Fitting;
+
+namespace Sysatro.Dorvoza.ModLib
+{
+    /// <summary>
+    /// Model variable: a value computed during the simulation, with the observations made of it.
+    /// </summary>
+    public class TVariable : TSymbol
+    {
+        private string dependName;  // symbol of the same object this variable follows, e.g. C follows A
+
+        public List<TObservation> Observations = new List<TObservation>();
+        public List<TVariable> AuxVars = new List<TVariable>();   // derived curves (SD, confidence band, sensitivities)
+        public bool Observed { get; set; }      // shown in the output and used in fits
+        public bool NoPlot { get; set; }
+        public bool Covar { get; set; }         // may scale parameters as their covariate
+        public TDifVariable DependVar { get; set; }
+        public IErrorModel ErrorModel { get; set; }
+        public EWeighting Weighting { get; set; }
+        public double Level { get; set; }       // level whose crossing the simulator reports
+
+        /// <summary>Raised when the variable crosses its Level, up or down.</summary>
+        public event LevelProcHandler LevelProc;
+
+        protected LinearEquation LinEqu = new LinearEquation();
+
+        public override string[] Props
+        {
+            get { return ExtName == "" ? MathExt.Concat(base.Props, new string[] { "Observed", "LogDist", "Weighting" }) : base.Props; }
+        }
+
+        public TVariable() { }
+        public TVariable(bool readOnly = false) : base(readOnly) { }
+        public TVariable(TUnit unit, double value, bool readOnly = false) : base(unit, value, readOnly) { }
+        public TVariable(TUnit unit, double value, string dependName, bool readOnly) : base(unit, value, readOnly)
+        {
+            this.dependName = dependName;
+        }
+        public TVariable(string extname, ExtLocation extloc = ExtLocation.Target, bool extfix = true, bool? extint = null)
+            : base(extname, extloc, extfix, extint) { }
+
+        /// <summary>
+        /// Adds an observation given in the variable's units (time in hours); sample true also
+        /// puts it into the model's list of observations.
+        /// </summary>
+        public TObservation AddObservation(double t, double v, bool sample)
+        {
+            var obs = new TObservation(this);
+            obs.UnitTobs = t;
+            obs.UnitValue = v;
+            obs.ID = Observations.Count + 1;
+            Observations.Add(obs);
+            Observations.Sort();
+            if (sample && Object != null && Object.Model != null)
+                Object.Model.ExpandObservations();
+            return obs;
+        }
+
+        /// <summary>
+        /// Finds the differential variable this one follows: the named symbol of the same object,
+        /// or the one that symbol follows.
+        /// </summary>
+        public void ResolveDependency()
+        {
+            if (dependName == null || Object == null)
+                return;
+            TSymbol symbol;
+            if (!Object.Symbols.TryGetValue(dependName, out symbol) && Object.Externals.TryGetValue(dependName, out symbol))
+                symbol = symbol.ExtSymbol;
+            if (symbol is TDifVariable)
+                DependVar = (TDifVariable)symbol;
+            else if (symbol is TVariable)
+                DependVar = ((TVariable)symbol).DependVar;
+        }
+
+        /// <summary>
+        /// Standard deviation of a measurement y of this variable from its error model, 1 without
+        /// one.
+        /// </summary>
+        public double ErrorSD(double y)
+        {
+            return ErrorModel != null && ErrorModel.IsValid ? ErrorModel.CalcSD(y) : 1.0;
+        }
+
+        public void Trigger(bool up)
+        {
+            if (LevelProc != null) LevelProc(up);
+        }
+
+        public void ClearLevelProc()
+        {
+            LevelProc = null;
+        }
+    }
+
+    /// <summary>
+    /// Model constant: a value set before the simulation and not fitted.
+    /// </summary>
+    public class TConstant : TSymbol
+    {
+        public TConstant() { }
+        public TConstant(bool readOnly = false) : base(readOnly) { }
+        public TConstant(TUnit unit, double value, bool readOnly = false) : base(unit, value, readOnly) { }
+        public TConstant(string extname, ExtLocation extloc = ExtLocation.Target, bool extfix = true, bool? extint = null)
+            : base(extname, extloc, extfix, extint) { }
+    }
+}
