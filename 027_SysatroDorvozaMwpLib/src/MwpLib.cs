@@ -228,7 +228,7 @@ namespace Sysatro.Dorvoza.MwpLib {
           "Demo Body", "Demo Ecu", "Demo Effect", "Demo Formulations", "Demo Indications", "Demo Metabolite",
           "Demo Peripheral", "Demo Populations", "Demo Unbound",
           "102", "1234", "31", "51", "65", "8", "88"}.Contains( Num ) )
-          tz = TimeZoneInfo.FindSystemTimeZoneById( "W. Europe Standard Time" );
+          tz = TimeZoneInfo.FindSystemTimeZoneById( Environment.OSVersion.Platform == PlatformID.Win32NT ? "W. Europe Standard Time" : "Europe/Berlin" );
         else
           tz = TimeZoneInfo.Local;
       }
