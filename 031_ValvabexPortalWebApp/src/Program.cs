@@ -1,13 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Authentication.Negotiate;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
+using Newtonsoft.Json.Serialization;
 using Valvabex.Portal.WebApp.Authentication;
 using Valvabex.Portal.WebApp.Repositories;
 
@@ -19,10 +22,14 @@ namespace Valvabex.Portal.WebApp
         {
             var builder = WebApplication.CreateBuilder(args);
 
-            builder.Logging.AddFile(Path.Combine(Path.GetFullPath(builder.Configuration["LogFolder"]), "ValvabexPortal-{Date}.log"));
+            // The file log keeps the levels of the Logging:LogLevel settings.
+            builder.Logging.AddFile(Path.Combine(Path.GetFullPath(builder.Configuration["LogFolder"]), "ValvabexPortal-{Date}.log"),
+                levelOverrides: builder.Configuration.GetSection("Logging:LogLevel").Get<Dictionary<string, LogLevel>>());
 
-            // Newtonsoft.Json writes the DataTables of the DTOs as arrays of row objects.
-            builder.Services.AddControllers().AddNewtonsoftJson();
+            // Newtonsoft.Json writes the DataTables of the DTOs as arrays of row objects, keyed by
+            // the column names as the DTOs list them.
+            builder.Services.AddControllers().AddNewtonsoftJson(options =>
+                options.SerializerSettings.ContractResolver = new DefaultContractResolver());
             builder.Services.AddSingleton<PortalSettingsRepository>();
             builder.Services.AddSingleton(typeof(TemplateRepository<>));
 

@@ -87,7 +87,8 @@ namespace Valvabex.Portal.Repository
             }
             var table = m_context.Query($"""
                 SELECT sc.SampleConcentrationID AS "SampleConcentrationID", sc.SampleID AS "SampleID",
-                       sc.IsDeactivated AS "IsDeactivated", ds.ImportDate AS "ImportDate"{targetColumns}
+                       sc.IsDeactivated AS "IsDeactivated", ds.ConcentrationDataSetID AS "DataSetID",
+                       ds.ImportDate AS "ImportDate"{targetColumns}
                 FROM SampleConcentrations sc
                 JOIN ConcentrationDataSets ds ON ds.ConcentrationDataSetID = sc.ConcentrationDataSetID
                 {where} ORDER BY sc.SampleID, ds.ImportDate {(limit > 0 ? "LIMIT @limit" : "")}
