@@ -17,11 +17,17 @@ namespace Sysatro.Dorvoza.ModLib {
     public delegate void DebugProcHandler(int index, string msg);
 
     // Second names are those the callers use for the same members: the simulator's outputs, the
-    // sampler's and the dosing searches' cases.
+    // sampler's and the dosing searches' cases (the value before a dose, after it, at the end of
+    // an infusion, at a maximum or minimum, at a level crossing).
     public enum OutType {Norm, PreOn, PostOn, PreOff, PostOff, Max, Min, Obs, Up, Down,
         Normal = Norm, EventOn = PreOn, PostEventOn = PostOn, EventOff = PreOff, PostEventOff = PostOff,
         MaxDetect = Max, MinDetect = Min, PhaseUp = Up, PhaseDown = Down,
-        Normalize = PreOn, PostEvent = PostOn, CalcNorm = PreOff, CalcDiff = Max, RK1 = Min, PreEvent = Obs};
+        Normalize = PreOn, MinimumOrMaximum = PreOn, Step = PreOn, Average = PreOn, DATA = PreOn,
+        PostEvent = PostOn, Dose = PostOn, Event = PostOn, INTV_STOP = PostOn,
+        CalcNorm = PreOff, Updating = PreOff, Flat = PreOff, Tmax = PreOff, FINISH = PreOff,
+        CalcDiff = Max, MaximumLevel = Max, Peak = Max, SS = Max,
+        RK1 = Min, Trough = Min, Finish = Min, Average2 = Min, TVAR_MIN = Min,
+        PreEvent = Obs, LevelMax = Up, Notify = Down, Level = Down};
     // Source: found in the object linked to this one; Target: found in the object this one links to.
     public enum ExtLocation {Source = 0, Target = 1, Any = 2,
         First = Source, Self = Source, Patient = Source, Extern = Source,

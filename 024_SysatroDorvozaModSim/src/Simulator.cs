@@ -11,10 +11,14 @@ namespace Sysatro.Dorvoza.ModSim {
     public delegate void Monitor(double Tsim, ref bool abort);
     public delegate void Stepper(double X);
 
-    public enum SimMode {Standard, Deviation, Derivative, Confidence}
-    public enum IntMethod {NONInt, RK4Fixed, RK4Adaptive}
-    public enum PeakDetect {None, Approx, Exact }
-    public enum LevelDetect {None, Down, Up, Both}
+    // Second names are those callers use: a plain simulation, the fixed-step method, detection
+    // off, and the crossings the dosing searches wait for.
+    public enum SimMode {Standard, Deviation, Derivative, Confidence,
+        Default = Standard, Normal = Standard, Synchronous = Standard, Simulate = Standard}
+    public enum IntMethod {NONInt, RK4Fixed, RK4Adaptive, M4 = RK4Fixed}
+    public enum PeakDetect {None, Approx, Exact, Off = None, Update = Exact }
+    public enum LevelDetect {None, Down, Up, Both,
+        Off = None, Active = Down, After = Down, Normal = Down, First = Up, MinAndMax = Both}
     public enum SimStop {Not, Obs, Pro, On, Off, Abort}
 
     public class Simulator {
@@ -450,8 +454,8 @@ namespace Sysatro.Dorvoza.ModSim {
                         OutType peaktype = OutType.Normal;
                         // Only a strict sign change between the previous and current increment
                         // counts; a zero on either side does not.
-                        if (State.dY1[i] > 0 && State.dY0[i] < 0) peaktype = OutType.MinDetect;
-                        if (State.dY1[i] < 0 && State.dY0[i] > 0) peaktype = OutType.MaxDetect;
+                        if (State.dY1[i] > 0 && State.dY0[i] < 0) peaktype = OutType.MaxDetect;
+                        if (State.dY1[i] < 0 && State.dY0[i] > 0) peaktype = OutType.MinDetect;
                         if (peaktype == OutType.MaxDetect || peaktype == OutType.MinDetect) {
                             // Output is reported at the start of the step. The end point is saved
                             // and put back afterwards, so integration continues from it.
@@ -468,8 +472,8 @@ namespace Sysatro.Dorvoza.ModSim {
                 for (int i = 0; i < State.Nvar; i++) {
                     if (State.Yvar[i].DetectPeak && Math.Sign(State.dY1[i]) * Math.Sign(State.dY0[i]) < 0) {
                         OutType peaktype = OutType.Normal;
-                        if (State.dY1[i] > 0 && State.dY0[i] < 0) peaktype = OutType.MinDetect;
-                        if (State.dY1[i] < 0 && State.dY0[i] > 0) peaktype = OutType.MaxDetect;
+                        if (State.dY1[i] > 0 && State.dY0[i] < 0) peaktype = OutType.MaxDetect;
+                        if (State.dY1[i] < 0 && State.dY0[i] > 0) peaktype = OutType.MinDetect;
                         State.CopyD(ref State.X2, ref State.Y2, ref State.dY2);
                         double dXOl;
                         dXOl = State.dX;
