@@ -68,7 +68,7 @@ namespace Sysatro.Dorvoza.NumLib.Fitting
         while (lambda < 1e12)
         {
           var m = a.Clone();
-          for (int i = 0; i < q.Length; i++) m[i, i] += lambda * Math.Max(a[i, i], 1e-12);
+          for (int i = 0; i < q.Length; i++) m[i, i] += lambda * Math.Max(Math.Abs(a[i, i]), 1e-12);
           var d = m.Solve(-Vector<double>.Build.DenseOfArray(g));
           qnew = q.Select((v, i) => v + d[i]).ToArray();
           fnew = Fmod.Objective(qnew);
