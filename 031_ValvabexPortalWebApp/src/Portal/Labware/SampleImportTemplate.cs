@@ -1,4 +1,5 @@
 using Valvabex.Portal.Template;
+using Valvabex.Portal.WebApp.Models;
 
 namespace Valvabex.Portal.Labware
 {
@@ -18,15 +19,9 @@ namespace Valvabex.Portal.Labware
     }
 
     /// <summary>
-    /// A sample read from a sheet, with the fields that a new plate takes.
+    /// A sample read from a sheet: the fields that a new plate takes.
     /// </summary>
-    public class SampleImportInfo
+    public class SampleImportInfo : LabwareSampleDto
     {
-        public string LabwareBarcode { get; set; }
-        public string SampleID { get; set; }
-        public string CatalogNumber { get; set; }
-        public string LotNumber { get; set; }
-        public string ExpirationDate { get; set; }
-        public string Position { get; set; }
     }
 }
