@@ -183,42 +183,55 @@ namespace Sysatro.Dorvoza.ModLib
         #region Symbols
 
         /// <summary>
-        /// Collects the symbol fields: named after their field, owned by this object and listed
-        /// with the model. A symbol with an external name goes to Externals; an external keeps its
-        /// entry when its field already points at the symbol it was resolved to.
+        /// Collects the symbol fields: named after their field (elements of an array field after
+        /// the field and their 1-based index, as "ST_1"), owned by this object and listed with the
+        /// model. A symbol with an external name goes to Externals; an external keeps its entry
+        /// when its field already points at the symbol it was resolved to.
         /// </summary>
         public void Reflect()
         {
             Symbols.Clear();
             foreach (FieldInfo field in ReflectionHelper.GetNonHiddenFields(GetType(), null).Values)
             {
-                if (!typeof(TSymbol).IsAssignableFrom(field.FieldType))
-                    continue;
-                TSymbol symbol = (TSymbol)field.GetValue(this);
-                TSymbol external;
-                if (Externals.TryGetValue(field.Name, out external))
-                    symbol = external;
-                if (symbol == null || (symbol.Object != null && symbol.Object != this))
-                    continue;
-                symbol.Name = field.Name;
-                symbol.Object = this;
-                symbol.Sys = Sys;
-                symbol.Field = field;
-                if (string.IsNullOrEmpty(symbol.Description))
+                if (typeof(TSymbol).IsAssignableFrom(field.FieldType))
                 {
-                    var description = (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
-                    if (description != null) symbol.Description = description.Description;
+                    TSymbol external;
+                    if (Externals.TryGetValue(field.Name, out external))
+                        Register(field.Name, external, field);
+                    else
+                        Register(field.Name, (TSymbol)field.GetValue(this), field);
                 }
-                if (symbol.ExtName != "")
+                else if (field.FieldType.IsArray && typeof(TSymbol).IsAssignableFrom(field.FieldType.GetElementType()))
                 {
-                    Externals[field.Name] = symbol;
-                    if (Model != null) Model.Externals[symbol.FullName] = symbol;
+                    var symbols = (TSymbol[])field.GetValue(this);
+                    for (int i = 0; symbols != null && i < symbols.Length; i++)
+                        Register(field.Name + "_" + (i + 1), symbols[i], field);
                 }
-                else
-                {
-                    Symbols[field.Name] = symbol;
-                    if (Model != null) Model.Symbols[symbol.FullName] = symbol;
-                }
+            }
+        }
+
+        private void Register(string name, TSymbol symbol, FieldInfo field)
+        {
+            if (symbol == null || (symbol.Object != null && symbol.Object != this))
+                return;
+            symbol.Name = name;
+            symbol.Object = this;
+            symbol.Sys = Sys;
+            symbol.Field = field;
+            if (string.IsNullOrEmpty(symbol.Description))
+            {
+                var description = (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
+                if (description != null) symbol.Description = description.Description;
+            }
+            if (symbol.ExtName != "")
+            {
+                Externals[name] = symbol;
+                if (Model != null) Model.Externals[symbol.FullName] = symbol;
+            }
+            else
+            {
+                Symbols[name] = symbol;
+                if (Model != null) Model.Symbols[symbol.FullName] = symbol;
             }
         }
 

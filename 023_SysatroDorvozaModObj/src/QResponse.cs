@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Sysatro.Dorvoza;
 using Sysatro.Dorvoza.ModLib;
-using Sysatro.Dorvoza.ModCmp;
 
 namespace Sysatro.Dorvoza.ModObj
 {
@@ -76,8 +75,8 @@ namespace Sysatro.Dorvoza.ModObj
     /// </summary>
     public override void Connect()
     {
-      E.Quantity = TQuantity.Quantities[(int)Quantity.Option];
-      E0.Quantity = TQuantity.Quantities[(int)Quantity.Option];
+      E.Quantity = TQuantity.Quantities[Quantity.Option];
+      E0.Quantity = TQuantity.Quantities[Quantity.Option];
 
       if (E.Quantity.Name != E.Unit.Quantity.Name)
         E.Unit = new TUnit(E.Quantity.DefUnit);

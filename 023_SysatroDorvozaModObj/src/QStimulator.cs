@@ -1,6 +1,5 @@
 using Sysatro.Dorvoza;
 using Sysatro.Dorvoza.ModLib;
-using Sysatro.Dorvoza.ModCmp;
 
 namespace Sysatro.Dorvoza.ModObj
 {

@@ -1,7 +1,6 @@
 using System;
 using Sysatro.Dorvoza;
 using Sysatro.Dorvoza.ModLib;
-using Sysatro.Dorvoza.ModCmp;
 
 namespace Sysatro.Dorvoza.ModObj
 {

@@ -1,7 +1,6 @@
 namespace Sysatro.Dorvoza.ModObj
 {
 	using Sysatro.Dorvoza.ModLib;
-	using static Symbol;
 	/// <summary>
 	/// Dialysis elimination output base class. You cannot create TDialysis objects.
 	/// </summary>

@@ -1,10 +1,7 @@
 using System;
 using Sysatro.Dorvoza;
 using Sysatro.Dorvoza.ModLib;
-using Sysatro.Dorvoza.ModCmp;
-using Sysatro.Dorvoza.PopExp;
 using Sysatro.Dorvoza.NumLib;
-using Sysatro.Dorvoza.OS;
 using System.CodeDom;
 
 namespace Sysatro.Dorvoza.ModObj

@@ -2,7 +2,6 @@ using System;
 namespace Sysatro.Dorvoza.ModObj
 {
 	using Sysatro.Dorvoza.ModLib;
-	using static Symbol;
 	/// <summary>
 	/// Generic elimination output class (1st-order).
 	/// </summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 namespace Sysatro.Dorvoza.ModObj
 {
 	using Sysatro.Dorvoza.ModLib;
-	using static Symbol;
 	/// <summary>
 	/// Extended elimination output class (1st-order).
 	/// </summary>

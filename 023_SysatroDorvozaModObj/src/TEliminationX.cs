@@ -1,7 +1,6 @@
 namespace Sysatro.Dorvoza.ModObj
 {
 	using Sysatro.Dorvoza.ModLib;
-	using static Symbol;
 	/// <summary>
 	/// Elimination output class with auxilliary compartment (1st-order).
 	/// </summary>

@@ -1,7 +1,6 @@
 namespace Sysatro.Dorvoza.ModObj
 {
 	using Sysatro.Dorvoza.ModLib;
-	using static Symbol;
 	/// <summary>
 	/// Flow controlled dialysis elimination output class using extraction ratio Eec as constant.
 	/// </summary>
