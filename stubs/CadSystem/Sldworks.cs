@@ -17,14 +17,53 @@ namespace SolidWorks.Interop.sldworks
         object Frame();
     }
 
+    /// <summary>An add-in: the application connects it on load and disconnects it on unload.</summary>
+    public interface ISwAddin
+    {
+        bool ConnectToSW(object thisSw, int cookie);
+        bool DisconnectFromSW();
+    }
+
     public class SldWorks : ISldWorks
     {
+        private readonly List<ISwAddin> _addins = new List<ISwAddin>();
+        private readonly List<Tuple<string, object, string>> _commands = new List<Tuple<string, object, string>>();
+
         private readonly Dictionary<string, ModelDoc2> _openDocs = new Dictionary<string, ModelDoc2>(StringComparer.OrdinalIgnoreCase);
         private readonly Frame _frame = new Frame();
 
         public object ActiveDoc { get; set; }
 
         public object Frame() { return _frame; }
+
+        public bool LoadAddIn(ISwAddin addin)
+        {
+            _addins.Add(addin);
+            return addin.ConnectToSW(this, _addins.Count);
+        }
+
+        public bool UnloadAddIn(ISwAddin addin)
+        {
+            _addins.Remove(addin);
+            return addin.DisconnectFromSW();
+        }
+
+        /// <summary>Offers a command; running it calls the named method of callbackObject.</summary>
+        public bool AddCommand(object callbackObject, string title, string callbackMethod)
+        {
+            _commands.Add(Tuple.Create(title, callbackObject, callbackMethod));
+            return true;
+        }
+
+        public void RemoveCommands(object callbackObject) { _commands.RemoveAll(c => c.Item2 == callbackObject); }
+
+        public IList<string> Commands { get { return _commands.Select(c => c.Item1).ToList(); } }
+
+        public void RunCommand(string title)
+        {
+            var command = _commands.First(c => c.Item1 == title);
+            command.Item2.GetType().GetMethod(command.Item3).Invoke(command.Item2, null);
+        }
 
         public PartDoc CreatePart(string path) { return (PartDoc)Register(new PartDoc(this, path)); }
 
@@ -66,6 +105,7 @@ namespace SolidWorks.Interop.sldworks
     {
         new int GetType();
         string GetPathName();
+        object SelectionManager { get; }
     }
 
     public abstract class ModelDoc2 : IModelDoc2

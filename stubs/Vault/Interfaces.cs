@@ -3,6 +3,19 @@ using System.Runtime.InteropServices;
 
 namespace EPDM.Interop.epdm
 {
+    /// <summary>
+    /// The part's declarations carry [TypeIdentifier], which marks embedded interop types that
+    /// compilers hide from other assemblies. Here it binds to this plain attribute instead (names
+    /// of the enclosing namespace come before imported ones), so they build as ordinary public
+    /// interfaces that the add-in can use.
+    /// </summary>
+    [System.AttributeUsage(System.AttributeTargets.All)]
+    internal sealed class TypeIdentifierAttribute : System.Attribute
+    {
+        public TypeIdentifierAttribute() { }
+        public TypeIdentifierAttribute(string scope, string identifier) { }
+    }
+
     public interface IEdmObject5
     {
         int ID { get; }

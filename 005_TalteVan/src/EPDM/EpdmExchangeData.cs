@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SOLROTIA.FrameWork.SolidWorks.Enums;
 
 namespace TalteVan.EPDM
 {
@@ -114,11 +115,11 @@ namespace TalteVan.EPDM
             SelectionString = "";
             Id = "";
             Parent = "";
-            ActionPossible = ExchangeAction.NoChanges;
+            ActionPossible = ActionPossible.AllActions;
         }
 
-        private ExchangeAction _ActionPossible;
-        public ExchangeAction ActionPossible
+        private ActionPossible _ActionPossible;
+        public ActionPossible ActionPossible
         {
             get { return _ActionPossible; }
             set { _ActionPossible = value; }

@@ -170,12 +170,12 @@ namespace TalteVan.MacroSheet
         }
 
         /// <summary>
-        /// Runs only in Demo license mode. It stores a serial number that registration returned if
+        /// Runs only in Unregistered license mode. It stores a serial number that registration returned if
         /// it differs from the saved key.
         /// </summary>
         private void ShowAnnoyingRegisterScreen()
         {
-            if (Settings.LocalSettings.LicenseMode == LicenseModes.Demo)
+            if (Settings.LocalSettings.LicenseMode == LocalSettings.LicenseModeEnum.Unregistered)
             {
                 // Make sure that in all settings forms the selected language will be used
                 Thread.CurrentThread.CurrentUICulture = new CultureInfo(Settings.LocalSettings.Language);
@@ -185,7 +185,7 @@ namespace TalteVan.MacroSheet
                     Language.MenuHint,
                     My.MyProject.Application.Info.Version.ToString(),
                     My.MyProject.Application.Info.Copyright,
-                    _license, Thread.CurrentThread.CurrentUICulture, this);
+                    License, Thread.CurrentThread.CurrentUICulture, this);
 
                 // The non-short-circuit & still evaluates both sides.
                 if (License.Sn.Length > 0 & !Settings.LocalSettings.LicenseKey.Equals(License.Sn))

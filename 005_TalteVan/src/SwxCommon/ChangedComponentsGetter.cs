@@ -58,7 +58,7 @@ namespace TalteVan.SwxCommon
       object objectValue = RuntimeHelpers.GetObjectValue(((AssemblyDoc) model).GetComponents(false));
       if (objectValue == null)
         return ChangedNamesDictionary;
-      SwDMClassFactory swDmClassFactory = (SwDMClassFactory) Interaction.CreateObject("SwDocumentMgr.SwDMClassFactory", "");
+      SwDMClassFactory swDmClassFactory = new SwDMClassFactory();
       SwDMApplication swDmApplication = swDmClassFactory.GetApplication("YOUR_DOCUMENT_MANAGER_LICENSE_KEY");
       int upperBound = Information.UBound((Array) objectValue, 1);
       for (int index = 0; index <= upperBound; index++)

@@ -30,16 +30,16 @@ public sealed class SwxObjectDataSetterHelper
 
             // convert data.ObjectValue due to data.ObjectValueType...
             string tmpValueType = data.ObjectValueType.ToUpper();
-            if (tmpValueType == TalteVan.My.Resources.Languages.Language.ObjectValueTypeDegree)
+            if (tmpValueType == TalteVan.My.Resources.Languages.Language.ObjectValueTypeDegree.ToUpper())
             {
                 // if degree: convert degree to radiant
                 tmpValue = Conversions.ToString(Conversions.ToDouble(data.ObjectValue) * (4 * Math.Atan(1d) / 180d));
             }
-            else if (tmpValueType == TalteVan.My.Resources.Languages.Language.ObjectValueTypeQuantity)
+            else if (tmpValueType == TalteVan.My.Resources.Languages.Language.ObjectValueTypeQuantity.ToUpper())
             {
                 tmpValue = data.ObjectValue;
             }
-            else if (tmpValueType == TalteVan.My.Resources.Languages.Language.ObjectValueTypeMillimeter)
+            else if (tmpValueType == TalteVan.My.Resources.Languages.Language.ObjectValueTypeMillimeter.ToUpper())
             {
                 // if Millimeter: solidworks commences with SI-Metric-Unit in 10^3, so divide by a factor of 1000!
                 tmpValue = Conversions.ToString(Conversions.ToDouble(data.ObjectValue) / 1000);
@@ -77,16 +77,16 @@ public sealed class SwxObjectDataSetterHelper
             // Check for Unit of Measures and convert them to [deg] or [mm] or [-]
             double tmpResult = 0;
             string tmpValueType = data.ObjectValueType.ToUpper();
-            if (tmpValueType == TalteVan.My.Resources.Languages.Language.ObjectValueTypeDegree)
+            if (tmpValueType == TalteVan.My.Resources.Languages.Language.ObjectValueTypeDegree.ToUpper())
             {
                 // if degree: convert radiant to degree
                 tmpResult = (tmpData * 180d / Math.PI);
             }
-            else if (tmpValueType == TalteVan.My.Resources.Languages.Language.ObjectValueTypeQuantity)
+            else if (tmpValueType == TalteVan.My.Resources.Languages.Language.ObjectValueTypeQuantity.ToUpper())
             {
                 tmpResult = tmpData;
             }
-            else if (tmpValueType == TalteVan.My.Resources.Languages.Language.ObjectValueTypeMillimeter)
+            else if (tmpValueType == TalteVan.My.Resources.Languages.Language.ObjectValueTypeMillimeter.ToUpper())
             {
                 // if Millimeter: solidworks commences with SI-Metric-Unit in 10^3, so multiply by a factor of 1000!
                 tmpResult = (tmpData * 1000);

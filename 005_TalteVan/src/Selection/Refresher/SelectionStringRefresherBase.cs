@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SpreadsheetGear;
-using TalteVan.Excel;
 using TalteVan.MacroSheet.IO.Reader;
 using TalteVan.SwxCommon;
 using System.Windows.Forms;
@@ -45,7 +44,7 @@ namespace TalteVan.Selection.Refresher
     {
      // Column A of the row the reader reported receives the refreshed string, even when it is
      // unchanged.
-     Range cell = excelWorkbook.Worksheets[(int)MacroSheetTables.Variables].Range["A" + dataRow.RowNumber];
+     IRange cell = excelWorkbook.Worksheets[(int)MacroSheetTables.Variables].Range["A" + dataRow.RowNumber];
      cell.Value = RefreshSelectionString(dataRow, changedNamesDictionary);
 
     }

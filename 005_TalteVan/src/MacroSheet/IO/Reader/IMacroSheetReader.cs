@@ -9,6 +9,6 @@ namespace TalteVan.MacroSheet.IO.Reader
         /// rowNumber is a ushort, so rows above 65535 cannot be addressed.
         /// </summary>
         MacroSheetDataRow ReadExcelDataRow(ushort rowNumber);
-        IList<MacroSheetDataRow> ReadExcelDataRows();
+        List<MacroSheetDataRow> ReadExcelDataRows();
     }
 }

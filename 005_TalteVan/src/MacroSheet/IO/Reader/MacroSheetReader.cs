@@ -85,7 +85,7 @@ namespace TalteVan.MacroSheet.IO.Reader
             return data;
         }
 
-        public System.Collections.Generic.IList<MacroSheetDataRow> ReadExcelDataRows()
+        public System.Collections.Generic.List<MacroSheetDataRow> ReadExcelDataRows()
         {
             var dataRows = new System.Collections.Generic.List<MacroSheetDataRow>();
 
