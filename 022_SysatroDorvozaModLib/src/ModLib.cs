@@ -136,7 +136,7 @@ namespace Sysatro.Dorvoza.ModLib {
             // unit should be registered in quantity dict or not
 
             string QTStr = "TQuantity." + this.Quantity.Name;
-            string UTStr = ", \"" + this.Name + "\", " + this.Factor.ToString() + ", " + this.IsMolar.ToString() + "\"";
+            string UTStr = ", \"" + this.Name + "\", " + this.Factor.ToString("R", CultureInfo.InvariantCulture) + ", " + (this.IsMolar ? "true" : "false");
 
             // A known quantity whose registry also holds this unit is emitted as a lookup into
             // Units. Otherwise the literal name, factor and molar flag are used.
@@ -148,9 +148,9 @@ namespace Sysatro.Dorvoza.ModLib {
                 // A custom quantity is emitted with a constructor call. The description is passed
                 // only when it differs from the name.
                 if(this.Quantity.Description == this.Quantity.Name) { // no custom desc
-                    QTStr = "new TQuantity(" + this.Quantity.Name + ")";
+                    QTStr = "new TQuantity(\"" + this.Quantity.Name + "\")";
                 } else {
-                    QTStr = "new TQuantity(" + this.Quantity.Name + "," + this.Quantity.Description + ")";
+                    QTStr = "new TQuantity(\"" + this.Quantity.Name + "\", \"" + this.Quantity.Description + "\")";
                 }
             }
             return "new TUnit(" + QTStr + UTStr + ")";

@@ -63,7 +63,7 @@ namespace Sysatro.Dorvoza.ModLib
         /// <summary>
         /// Executes an expanded event: the object takes over its values, listeners hear of it
         /// before and after, a dose given at once is applied and a dose over time starts or stops
-        /// contributing at each step.
+        /// contributing at each step; the model's normal variables are then brought up to date.
         /// </summary>
         public void Execute()
         {
@@ -84,6 +84,7 @@ namespace Sysatro.Dorvoza.ModLib
                     model.ActiveEvents.Remove(OnEvent);
                     break;
             }
+            model.CalcNorm();
             Raise(model, false);
         }
 

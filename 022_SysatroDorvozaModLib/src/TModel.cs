@@ -671,7 +671,7 @@ namespace Sysatro.Dorvoza.ModLib
         /// <param name="parm1">The name (case independent) of the first parameter</param>
         /// <param name="parm2">The name (case independent) of the second parameter</param>
         /// <param name="corr">A value between -1 and 1 representing the correlation</param>
-        public void SetCorrelation(string parm1, string parm2, double corr, bool pop = false, bool fitted = false)
+        public void SetCorrelation(string parm1, string parm2, double corr, bool porrel = false, bool fitted = false)
         {
             // The two names are ordered so that (a,b) and (b,a) map to the same key. The
             // comparison is culture-sensitive and case-sensitive, while the symbol lookups below
@@ -697,7 +697,7 @@ namespace Sysatro.Dorvoza.ModLib
             // Symbols that are not parameters become null in the correlation.
             var tCorr = new TCorrelation(this.Symbols[parm1] as TParameter, this.Symbols[parm2] as TParameter, corr, fitted);
 
-            if (pop)
+            if (porrel)
             {
                 if (!this.Porr.ContainsKey(key))
                 {
