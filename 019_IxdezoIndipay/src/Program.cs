@@ -33,17 +33,27 @@ namespace Ixdezo.Indipay
             // The PDF is looked up next to the running executable, not the working directory, so a
             // shortcut with another start folder still finds it.
             var fileName = Path.Combine(Path.GetDirectoryName(exe), "INDIPAY_FDRF.pdf");
-            // UseShellExecute must be true so the PDF opens in the program associated with .pdf;
-            // on .NET 8 it defaults to false, which would try to run the PDF as an executable and
-            // fail.
-            Process.Start(new ProcessStartInfo(fileName) { UseShellExecute = true });
+            OpenDocument(fileName);
         }
 
         public static void PrintDataRequestForm2(Form owner)
         {
             var exe = Application.ExecutablePath;
             var fileName = Path.Combine(Path.GetDirectoryName(exe), "INDIPAY_FDRF_Spanish.pdf");
-            Process.Start(new ProcessStartInfo(fileName) { UseShellExecute = true });
+            OpenDocument(fileName);
+        }
+
+        static void OpenDocument(string fileName)
+        {
+            // Mono's shell execute on Linux fails for a document, so there the file goes to the
+            // desktop's opener, xdg-open.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                Process.Start(new ProcessStartInfo("xdg-open", "\"" + fileName + "\"") { UseShellExecute = false });
+            else
+                // UseShellExecute must be true so the PDF opens in the program associated with
+                // .pdf; on .NET 8 it defaults to false, which would try to run the PDF as an
+                // executable and fail.
+                Process.Start(new ProcessStartInfo(fileName) { UseShellExecute = true });
         }
 
     }

@@ -57,8 +57,8 @@ public class BaseInputForm : BaseForm
         _windowInfo.FreezePanes = true;
         _worksheet.ProtectContents = true;
         _worksheet.Select();
-        _view.ActiveWorkbook = workbook;
         _view.DisplayReference = Spreadsheet.Instance["Read", _rangeCell];
+        _view.ActiveWorkbook = workbook;
         GetDefaultsCustom();
     }
 

@@ -27,7 +27,7 @@ public static class Util
 
     /// <summary>
     /// Registers the program's LoadSS and GetFooter and returns the path of its model workbook: the
-    /// .xlsx (or .xls) file named like the program, beside it. With openCaseArgument, a first
+    /// .xlsx (or .xls) file named like the program, in its folder. With openCaseArgument, a first
     /// argument names a case file to open at start.
     /// </summary>
     public static string Init(string[] args, Action<IniTree, string, bool> loadSS, Func<IniTree, string, string> getFooter, bool openCaseArgument)
@@ -37,7 +37,7 @@ public static class Util
         Spreadsheet.GetFooterHandler = getFooter;
         AppAssembly = loadSS.Method.DeclaringType.Assembly;
         StartupCase = openCaseArgument && args != null && args.Length > 0 ? Path.GetFullPath(args[0]) : null;
-        string model = Path.Combine(Path.GetDirectoryName(AppAssembly.Location), AppAssembly.GetName().Name);
+        string model = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AppAssembly.GetName().Name);
         return File.Exists(model + ".xls") && !File.Exists(model + ".xlsx") ? model + ".xls" : model + ".xlsx";
     }
 

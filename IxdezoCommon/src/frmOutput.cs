@@ -34,6 +34,7 @@ public class frmOutput : Form
         Font = new Font("Segoe UI", 9.75F);
         ClientSize = new Size(640, 480);
         StartPosition = FormStartPosition.CenterParent;
+        grdOutput.Name = "grdOutput";
         grdOutput.Dock = DockStyle.Fill;
         grdOutput.ReadOnly = true;
         grdOutput.AllowUserToAddRows = false;
@@ -42,8 +43,10 @@ public class frmOutput : Form
         grdOutput.BackgroundColor = System.Drawing.Color.White;
         grdOutput.CellBorderStyle = _spec.HideGridLines ? DataGridViewCellBorderStyle.None : DataGridViewCellBorderStyle.Single;
         var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
+        cmdClose.Name = "cmdClose";
         cmdClose.Text = "CLOSE";
         cmdClose.DialogResult = DialogResult.Cancel;
+        cmdPrint.Name = "cmdPrint";
         cmdPrint.Text = "PRINT";
         cmdPrint.Click += cmdPrint_Click;
         buttons.Controls.AddRange(new Control[] { cmdClose, cmdPrint });
