@@ -68,11 +68,10 @@ namespace TalteVanExample
             Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "SOLROTIA Software", "MacroSheet", "MacroSheets"));
             var sw = CreateCad(workspace);
             var asm = (AssemblyDoc)sw.ActiveDoc;
-            var addin = new TalteVan.TalteVanAddin();
-            sw.LoadAddIn(addin);
-
             var window = new Form { Text = "CAD (stand-in) - " + Path.GetFileName(asm.GetPathName()), Width = 900, Height = 500 };
             ((Frame)sw.Frame()).Handle = window.Handle;
+            var addin = new TalteVan.TalteVanAddin();
+            sw.LoadAddIn(addin);
             var model = new TextBox { Multiline = true, ReadOnly = true, Dock = DockStyle.Fill, ScrollBars = ScrollBars.Both };
             var dimensions = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
             var commands = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 36 };
