@@ -83,23 +83,33 @@ namespace SpreadsheetGear
         }
     }
 
-    /// <summary>The font of a range's cells.</summary>
+    /// <summary>The font of a range's cells, or of a named style.</summary>
     internal sealed partial class RangeFont : IFont
     {
-        private readonly Range _range;
+        private readonly Workbook _book;
         private readonly NPOI.SS.UserModel.IFont _font;
+        private readonly Action<string, Action<NPOI.SS.UserModel.IFont>> _change;
 
         internal RangeFont(Range range, ICellStyle style)
         {
-            _range = range;
-            _font = range.Sheet.Book.Book.GetFontAt(style.FontIndex);
+            _book = range.Sheet.Book;
+            _font = _book.Book.GetFontAt(style.FontIndex);
+            _change = (change, apply) => range.ChangeStyle("font." + change, s => s.SetFont(_book.DerivedFont(_book.Book.GetFontAt(s.FontIndex), change, apply)));
         }
 
-        private Workbook Book { get { return _range.Sheet.Book; } }
+        /// <summary>A font that is changed where it stands, as a named style's font is.</summary>
+        internal RangeFont(Workbook book, NPOI.SS.UserModel.IFont font)
+        {
+            _book = book;
+            _font = font;
+            _change = (change, apply) => { apply(font); book.Changed(); };
+        }
+
+        private Workbook Book { get { return _book; } }
 
         private void Change(string change, Action<NPOI.SS.UserModel.IFont> apply)
         {
-            _range.ChangeStyle("font." + change, s => s.SetFont(Book.DerivedFont(Book.Book.GetFontAt(s.FontIndex), change, apply)));
+            _change(change, apply);
         }
 
         public bool Bold

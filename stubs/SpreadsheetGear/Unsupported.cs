@@ -61,6 +61,23 @@ namespace SpreadsheetGear
         double IInterior.TintAndShade { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
     }
 
+    internal partial class NamedStyle
+    {
+        bool IInterior.ColorDefined { get { throw new NotSupportedException(); } }
+        int IInterior.ColorIndex { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        IGradient IInterior.Gradient { get { throw new NotSupportedException(); } }
+        bool IInterior.GradientDefined { get { throw new NotSupportedException(); } }
+        Pattern IInterior.Pattern { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        Color IInterior.PatternColor { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        bool IInterior.PatternColorDefined { get { throw new NotSupportedException(); } }
+        int IInterior.PatternColorIndex { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        bool IInterior.PatternDefined { get { throw new NotSupportedException(); } }
+        SpreadsheetGear.Themes.ColorSchemeIndex IInterior.PatternThemeColor { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        double IInterior.PatternTintAndShade { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        SpreadsheetGear.Themes.ColorSchemeIndex IInterior.ThemeColor { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        double IInterior.TintAndShade { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+    }
+
     internal partial class Name
     {
         int IName.Index { get { throw new NotSupportedException(); } }
@@ -133,7 +150,6 @@ namespace SpreadsheetGear
         bool IRange.HasArray { get { throw new NotSupportedException(); } }
         bool IRange.HasArrayDefined { get { throw new NotSupportedException(); } }
         bool IRange.HasFormulaDefined { get { throw new NotSupportedException(); } }
-        bool IRange.HasValidation { get { throw new NotSupportedException(); } }
         double IRange.Height { get { throw new NotSupportedException(); } }
         bool IRange.HorizontalAlignmentDefined { get { throw new NotSupportedException(); } }
         IHyperlinks IRange.Hyperlinks { get { throw new NotSupportedException(); } }
@@ -161,12 +177,10 @@ namespace SpreadsheetGear
         bool IRange.ShrinkToFit { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
         bool IRange.ShrinkToFitDefined { get { throw new NotSupportedException(); } }
         void IRange.Sort(SortOrientation orientation, bool caseSensitive, params SortKey[] keys) { throw new NotSupportedException(); }
-        IStyle IRange.Style { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
         bool IRange.StyleDefined { get { throw new NotSupportedException(); } }
         IRange IRange.Subtract(IRange range2) { throw new NotSupportedException(); }
         void IRange.Table(IRange rowInput, IRange columnInput) { throw new NotSupportedException(); }
         void IRange.Ungroup() { throw new NotSupportedException(); }
-        IValidation IRange.Validation { get { throw new NotSupportedException(); } }
         bool IRange.ValidationDefined { get { throw new NotSupportedException(); } }
         bool IRange.VerticalAlignmentDefined { get { throw new NotSupportedException(); } }
         double IRange.Width { get { throw new NotSupportedException(); } }
@@ -177,6 +191,20 @@ namespace SpreadsheetGear
     {
         IWorksheet IWorksheets.AddAfter(ISheet sheet) { throw new NotSupportedException(); }
         IWorksheet IWorksheets.AddBefore(ISheet sheet) { throw new NotSupportedException(); }
+    }
+
+    internal partial class Styles
+    {
+        IStyle IStyles.Add(string name) { throw new NotSupportedException(); }
+    }
+
+    internal partial class Validation
+    {
+        string IValidation.ErrorMessage { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        string IValidation.ErrorTitle { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        bool IValidation.InCellDropdown { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        string IValidation.InputTitle { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
+        void IValidation.Modify(ValidationType type, ValidationAlertStyle alertStyle, ValidationOperator validationOperator, string formula1, string formula2) { throw new NotSupportedException(); }
     }
 
     internal partial class WorkbookSet
@@ -235,7 +263,6 @@ namespace SpreadsheetGear
         byte[] IWorkbook.SaveToMemory(FileFormat fileFormat, string password) { throw new NotSupportedException(); }
         Stream IWorkbook.SaveToStream(FileFormat fileFormat) { throw new NotSupportedException(); }
         void IWorkbook.SaveToStream(Stream stream, FileFormat fileFormat, string password) { throw new NotSupportedException(); }
-        IStyles IWorkbook.Styles { get { throw new NotSupportedException(); } }
         SpreadsheetGear.Themes.ITheme IWorkbook.Theme { get { throw new NotSupportedException(); } }
         void IWorkbook.Unprotect(string password) { throw new NotSupportedException(); }
         UpdateLinks IWorkbook.UpdateLinks { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }

@@ -37,7 +37,15 @@ namespace SpreadsheetGear
         {
             Book = book;
             Evaluator = book.GetCreationHelper().CreateFormulaEvaluator();
-            SheetList.Clear();
+            _derivedStyles.Clear();
+            _derivedFonts.Clear();
+            if (SheetList.Count == book.NumberOfSheets)
+            {
+                // The same workbook in another format: the sheet objects stay, over the new sheets.
+                for (int i = 0; i < book.NumberOfSheets; i++)
+                    SheetList[i].Sheet = book.GetSheetAt(i);
+                return;
+            }
             for (int i = 0; i < book.NumberOfSheets; i++)
                 SheetList.Add(new Worksheet(this, book.GetSheetAt(i)));
         }
@@ -149,6 +157,8 @@ namespace SpreadsheetGear
                 throw new NotSupportedException("Saving as " + fileFormat + " is not supported.");
             if (wantBinary != (Book is HSSFWorkbook))
                 Attach(FormatConverter.Convert(Book, wantBinary));
+            foreach (Worksheet sheet in SheetList)
+                sheet.WriteRules();
             if (Set.Calculation != Calculation.Manual)
                 Calculate();
             var memory = new MemoryStream();
@@ -358,9 +368,9 @@ namespace SpreadsheetGear
             if (n == null)
             {
                 n = _workbook.Book.CreateName();
-                n.NameName = name;
                 if (_scope != null)
                     n.SheetIndex = _workbook.SheetList.IndexOf(_scope);
+                n.NameName = name;
             }
             var result = new Name(_workbook, n);
             result.SetRefersTo(formula, referenceStyle);

@@ -8,7 +8,7 @@ namespace SpreadsheetGear
     internal sealed partial class Worksheet : IWorksheet
     {
         internal readonly Workbook Book;
-        internal readonly NPOI.SS.UserModel.ISheet Sheet;
+        internal NPOI.SS.UserModel.ISheet Sheet;
         private readonly WorksheetWindowInfo _windowInfo;
         private Shapes.ShapeCollection _shapes;
 
