@@ -6,3 +6,4 @@ using System.Reflection;
 [assembly: AssemblyCopyright("Copyright © SOLROTIA Software GmbH")]
 [assembly: AssemblyTrademark("")]
 [assembly: AssemblyVersion("2.0.0.0")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("TalteVan.Tests")]
