@@ -38,9 +38,16 @@ namespace Sysatro.Dorvoza.ModLib
             Texe = tnul;
         }
 
+        /// <summary>Copy of an event.</summary>
+        public TEvent(TEvent evt) : this(evt.Object, evt.Eval, evt.Tnul, evt.Tdur, evt.Tint, evt.Nevt, evt.Udat)
+        {
+            Texe = evt.Texe; Type = evt.Type; Proc = evt.Proc; DelaySymbol = evt.DelaySymbol;
+            OnEvent = evt.OnEvent; Exclude = evt.Exclude; ID = evt.ID;
+        }
+
         public TEvent Clone()
         {
-            return (TEvent)MemberwiseClone();
+            return new TEvent(this);
         }
 
         /// <summary>
@@ -158,6 +165,11 @@ namespace Sysatro.Dorvoza.ModLib
         {
             get { return TSymbol.UsrUnitValue(Variable, Sdev); }
             set { Sdev = TSymbol.StdUnitValue(Variable, value); }
+        }
+
+        public double UnitSfit
+        {
+            get { return TSymbol.UsrUnitValue(Variable, Sfit); }
         }
 
         public double UnitVpred

@@ -21,6 +21,11 @@ namespace Sysatro.Dorvoza.ModLib
         public IErrorModel ErrorModel { get; set; }
         public EWeighting Weighting { get; set; }
         public double Level { get; set; }       // level whose crossing the simulator reports
+        // Assay error polynomial: SD = Sd0 + Sd1·y + Sd2·y² + Sd3·y³ (standard units).
+        public double Sd0 { get; set; }
+        public double Sd1 { get; set; }
+        public double Sd2 { get; set; }
+        public double Sd3 { get; set; }
 
         /// <summary>Raised when the variable crosses its Level, up or down.</summary>
         public event LevelProcHandler LevelProc;
@@ -29,7 +34,7 @@ namespace Sysatro.Dorvoza.ModLib
 
         public override string[] Props
         {
-            get { return ExtName == "" ? MathExt.Concat(base.Props, new string[] { "Observed", "LogDist", "Weighting" }) : base.Props; }
+            get { return ExtName == "" ? MathExt.Concat(base.Props, new string[] { "Observed", "LogDist", "Weighting", "Sd0", "Sd1", "Sd2", "Sd3" }) : base.Props; }
         }
 
         public TVariable() { }
@@ -77,12 +82,16 @@ namespace Sysatro.Dorvoza.ModLib
         }
 
         /// <summary>
-        /// Standard deviation of a measurement y of this variable from its error model, 1 without
-        /// one.
+        /// Standard deviation of a measurement y of this variable: from its error model, else
+        /// from the assay error polynomial, 1 when neither is given.
         /// </summary>
         public double ErrorSD(double y)
         {
-            return ErrorModel != null && ErrorModel.IsValid ? ErrorModel.CalcSD(y) : 1.0;
+            if (ErrorModel != null && ErrorModel.IsValid)
+                return ErrorModel.CalcSD(y);
+            if (Sd0 == 0 && Sd1 == 0 && Sd2 == 0 && Sd3 == 0)
+                return 1.0;
+            return Sd0 + y * (Sd1 + y * (Sd2 + y * Sd3));
         }
 
         public void Trigger(bool up)
