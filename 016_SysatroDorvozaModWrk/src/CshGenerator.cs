@@ -99,7 +99,7 @@ namespace Sysatro.Dorvoza.ModWrk
          foreach (XElement evt in doc.Root.Element("Events").Elements())
          {
             Line(2, "e = Objects[" + Str(evt.Attribute("object").Value) + "].AddUnitEvent(" + string.Join(", ",
-               new[] { "eval", "tnul", "tdur", "tint", "nevt", "udat" }.Select(a => Num(evt.Attribute(a).Value))) + ");");
+               new[] { "eval", "tnul", "tdur", "tint", "nevt", "udat" }.Select(a => a == "nevt" ? evt.Attribute(a).Value : Num(evt.Attribute(a).Value))) + ");");
             Optional(evt, "e");
          }
 
