@@ -3,7 +3,6 @@ using System.Collections.Generic;
 ///<summary>
 ///Maps values of two types onto each other in both directions.
 ///</summary>
-[System.Reflection.DefaultMember("Item")]
 internal class BiMap<TFirst, TSecond> {
 
     #region Instance Fields

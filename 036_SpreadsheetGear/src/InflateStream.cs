@@ -1,7 +1,7 @@
 using System;
 
 // Read-only stream that inflates deflate compressed data
-internal class InflateStream : StreamBase
+internal class InflateStream : System.IO.Stream
 {
     // Bytes and streams
     private System.IO.Stream compressedStream;

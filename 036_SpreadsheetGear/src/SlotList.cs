@@ -3,7 +3,6 @@ using System;
 ///<summary>
 ///Stores items in numbered slots and reuses the slots of released items.
 ///</summary>
-[System.Reflection.DefaultMember("Item")]
 internal class SlotList<T> {
 
     #region Instance Fields
