@@ -337,7 +337,7 @@ namespace SpreadsheetGear.Charts
 
         public string Name { get; set; }
 
-        /// <summary>An IRange is kept as its external reference, so it reads back as "Sheet!$A$1:$A$9".</summary>
+        /// <summary>An IRange is kept as its external reference, so it reads back as "=Sheet!$A$1:$A$9".</summary>
         public object Values
         {
             get { return _values; }
@@ -354,7 +354,7 @@ namespace SpreadsheetGear.Charts
         {
             var range = value as IRange;
             if (range != null)
-                return range.GetAddress(true, true, ReferenceStyle.A1, true, null);
+                return "=" + range.GetAddress(true, true, ReferenceStyle.A1, true, null);
             var numbers = value as double[];
             if (numbers != null)
                 return "={" + string.Join(",", numbers.Select(n => n.ToString("R", CultureInfo.InvariantCulture))) + "}";

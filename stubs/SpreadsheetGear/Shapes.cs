@@ -21,7 +21,9 @@ namespace SpreadsheetGear.Shapes
             var xssf = sheet.Sheet.DrawingPatriarch as XSSFDrawing;
             if (xssf != null)
             {
+                // A chart belongs to the graphic frame of its name, or else to the frame in the same place in drawing order.
                 List<XSSFChart> charts = xssf.GetCharts();
+                int frame = 0;
                 foreach (XSSFShape shape in xssf.GetShapes())
                 {
                     var anchor = shape.GetAnchor() as XSSFClientAnchor;
@@ -29,7 +31,9 @@ namespace SpreadsheetGear.Shapes
                     Charts.Chart chart = null;
                     if (shape is XSSFGraphicFrame)
                     {
-                        XSSFChart found = charts.FirstOrDefault(c => c.GetGraphicFrame() != null && c.GetGraphicFrame().Name == shape.Name);
+                        XSSFChart found = charts.FirstOrDefault(c => c.GetGraphicFrame() != null && c.GetGraphicFrame().Name == shape.Name)
+                            ?? (frame < charts.Count ? charts[frame] : null);
+                        frame++;
                         if (found != null)
                             chart = new Charts.Chart(sheet, found);
                     }

@@ -122,7 +122,7 @@ namespace SpreadsheetGear.Charts
     {
         string Name { get; set; }
 
-        /// <summary>An IRange, a reference string or an array; reads back as "Sheet!$A$1:$A$9" or "={1,2,3}".</summary>
+        /// <summary>An IRange, a reference string or an array; reads back as "=Sheet!$A$1:$A$9" or "={1,2,3}".</summary>
         object Values { get; set; }
 
         object XValues { get; set; }
