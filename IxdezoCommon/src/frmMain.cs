@@ -36,7 +36,9 @@ public class frmMain : Form
         _model = model;
         Spreadsheet.Instance = new Spreadsheet(ssFilename);
         Type[] appTypes = Util.AppAssembly?.GetTypes() ?? new Type[0];
-        _runForm = appTypes.FirstOrDefault(type => type.Name == "frmRun");
+        // A program without a run form (Munipay) edits a run through its options form.
+        _runForm = appTypes.FirstOrDefault(type => type.Name == "frmRun")
+            ?? appTypes.FirstOrDefault(type => type.Name == "frmOptions");
 
         Font = new Font("Segoe UI", 9.75F);
         ClientSize = new Size(520, 360);

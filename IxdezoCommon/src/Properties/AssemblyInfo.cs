@@ -1,3 +1,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Ixdezo.Tests")]
+[assembly: InternalsVisibleTo("IxdezoApps.Tests")]
