@@ -22,7 +22,7 @@ namespace Sysatro.Dorvoza
 
         public readonly TabControl Tabs = new TabControl { Dock = DockStyle.Fill };
         public readonly WorkbookView View = new WorkbookView { Dock = DockStyle.Fill };
-        public readonly ToolStripStatusLabel StatusText = new ToolStripStatusLabel { Spring = true, TextAlign = ContentAlignment.MiddleLeft };
+        public readonly ToolStripStatusLabel StatusText = new ToolStripStatusLabel { TextAlign = ContentAlignment.MiddleLeft };
         public readonly ToolStripProgressBar ProgressBar = new ToolStripProgressBar();
         public readonly PlugMan PlugMan;
         public TWorkModel Model;
@@ -50,6 +50,12 @@ namespace Sysatro.Dorvoza
             PlugMan.Status += OnStatus;
             PlugMan.Progress += OnProgress;
             PlugMan.LoadPlugIns();
+            Shown += (sender, e) => Open(modelFile);
+        }
+
+        /// <summary>Loads the model file and simulates it.</summary>
+        public void Open(string modelFile)
+        {
             try
             {
                 PlugMan.DoLoad(File.ReadAllText(modelFile), ref Model);
@@ -66,6 +72,8 @@ namespace Sysatro.Dorvoza
         string OnLoad(string xml, ref TWorkModel model)
         {
             model = TWorkModel.CreateFromXMLString(xml);
+            model.Build();
+            model.Simulator.SmartXend();
             Adopt(model);
             return model.Name;
         }
