@@ -57,6 +57,7 @@ public class BaseInputForm : BaseForm
         _windowInfo.FreezePanes = true;
         _worksheet.ProtectContents = true;
         _worksheet.Select();
+        workbook.WindowInfo.DisplayWorkbookTabs = false;
         _view.DisplayReference = Spreadsheet.Instance["Read", _rangeCell];
         _view.ActiveWorkbook = workbook;
         GetDefaultsCustom();

@@ -101,6 +101,8 @@ public class frmMain : Form
     {
         mnuDataRequest1.Visible = PrintDataRequestFormHandler1 != null;
         mnuDataRequest2.Visible = PrintDataRequestFormHandler2 != null;
+        foreach (ToolStripMenuItem menu in mnuMain.Items)
+            menu.Visible = menu.DropDownItems.Cast<ToolStripItem>().Any(item => item.Available);
         if (Util.StartupCase != null)
             OpenCase(Util.StartupCase);
         base.OnLoad(e);

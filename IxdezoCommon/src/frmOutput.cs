@@ -33,25 +33,26 @@ public class frmOutput : Form
         Text = _spec.Title;
         Font = new Font("Segoe UI", 9.75F);
         ClientSize = new Size(640, 480);
-        StartPosition = FormStartPosition.CenterParent;
+        StartPosition = FormStartPosition.CenterScreen;
         grdOutput.Name = "grdOutput";
-        grdOutput.Dock = DockStyle.Fill;
+        grdOutput.Bounds = new Rectangle(0, 0, 640, 440);
+        grdOutput.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
         grdOutput.ReadOnly = true;
         grdOutput.AllowUserToAddRows = false;
         grdOutput.RowHeadersVisible = false;
         grdOutput.ColumnHeadersVisible = false;
         grdOutput.BackgroundColor = System.Drawing.Color.White;
         grdOutput.CellBorderStyle = _spec.HideGridLines ? DataGridViewCellBorderStyle.None : DataGridViewCellBorderStyle.Single;
-        var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
-        cmdClose.Name = "cmdClose";
-        cmdClose.Text = "CLOSE";
-        cmdClose.DialogResult = DialogResult.Cancel;
         cmdPrint.Name = "cmdPrint";
         cmdPrint.Text = "PRINT";
+        cmdPrint.Bounds = new Rectangle(472, 448, 76, 25);
         cmdPrint.Click += cmdPrint_Click;
-        buttons.Controls.AddRange(new Control[] { cmdClose, cmdPrint });
-        Controls.Add(grdOutput);
-        Controls.Add(buttons);
+        cmdClose.Name = "cmdClose";
+        cmdClose.Text = "CLOSE";
+        cmdClose.Bounds = new Rectangle(556, 448, 76, 25);
+        cmdClose.DialogResult = DialogResult.Cancel;
+        cmdPrint.Anchor = cmdClose.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+        Controls.AddRange(new Control[] { grdOutput, cmdPrint, cmdClose });
         CancelButton = cmdClose;
     }
 
