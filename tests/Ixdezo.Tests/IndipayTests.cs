@@ -72,9 +72,14 @@ public class IndipayTests
             var view = Ui.Find<WorkbookView>(form, "ssInput");
             IWorksheet sheet = view.ActiveWorksheet;
             locked = new[] { "B3", "C3", "D3", "G3", "H3" }.Select(cell => sheet.Cells[cell].Locked).ToArray();
-            // The user selects applicant year 1, line 1 (cell B3) and types a value.
+            view.ShowError += (sender, e) =>
+            {
+                e.Handled = true;
+                throw new InvalidOperationException(e.Message);
+            };
+            // The user selects applicant year 2, line 1 (cell C3) and types a value.
             var grid = view.Controls.OfType<DataGridView>().Single();
-            grid.CurrentCell = grid[1, 2];
+            grid.CurrentCell = grid[2, 2];
             lineReference = Ui.Find<TextBox>(form, "txtLineRef").Text;
             grid.BeginEdit(true);
             grid.EditingControl.Text = "41000";
@@ -86,8 +91,8 @@ public class IndipayTests
         Ui.Check();
 
         Assert.Equal(new[] { false, false, true, false, true }, locked);
-        Assert.Equal("Year 1, Form 1040: Line 1z", lineReference);
-        Assert.Equal("41000", main.Case[Globals.PHASE2_SEC][Globals.PHASE2_TAX_SEC]["Applicant_1_Y1"]);
+        Assert.Equal("Year 2, Form 1040-SR: Line 1z", lineReference);
+        Assert.Equal("41000", main.Case[Globals.PHASE2_SEC][Globals.PHASE2_TAX_SEC]["Applicant_1_Y2"]);
     }
 
     [Fact]
