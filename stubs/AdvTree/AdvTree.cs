@@ -71,7 +71,7 @@ namespace DevComponents.AdvTree
             {
                 var node = new Node { DataKey = item };
                 foreach (var column in Columns)
-                    node.Cells.Add(new Cell(node, column.ColumnName) { Text = field(item, column.DataFieldName) ?? "" });
+                    node.Cells.Add(new Cell(node, column.Name) { Text = field(item, column.DataFieldName) ?? "" });
                 var key = fields.Length > 1 ? field(item, fields[0]) : null;
                 if (!string.IsNullOrEmpty(key)) byKey[key] = node;
                 nodes.Add(node);
@@ -110,7 +110,7 @@ namespace DevComponents.AdvTree
             }
         }
 
-        /// <summary>Shows the visible columns' cells; a cell without text shows its image's key.</summary>
+        /// <summary>Cells are found by their column's Name. Shows the visible columns' cells; a cell without text shows its image's key.</summary>
         internal void RefreshText()
         {
             var tree = TreeControl;
@@ -118,7 +118,7 @@ namespace DevComponents.AdvTree
             var texts = new List<string>();
             foreach (var column in tree.Columns.Where(c => c.Visible))
             {
-                var cell = Cells.GetByColumnName(column.ColumnName);
+                var cell = Cells.GetByColumnName(column.Name);
                 if (cell == null) continue;
                 var text = cell.Text;
                 if (string.IsNullOrEmpty(text) && cell.Images.ImageIndex >= 0 && tree.ImageList != null && cell.Images.ImageIndex < tree.ImageList.Images.Count)

@@ -28,6 +28,7 @@ namespace TalteVan.Tests
         private readonly Form _cadWindow = new Form();
         private readonly Timer _timer = new Timer { Interval = 50 };
         private readonly HashSet<Form> _handled = new HashSet<Form>();
+        private readonly HashSet<Form> _seen = new HashSet<Form>();
 
         internal Host()
         {
@@ -41,6 +42,7 @@ namespace TalteVan.Tests
             global.EpdmSerialGenerator = "PartNo";
             Directory.CreateDirectory(global.SolrotiaMsWorkPath);
             _timer.Tick += (s, e) => Respond();
+            Application.ThreadException += (s, e) => System.Console.Error.WriteLine("WINFORMS EXCEPTION " + e.Exception);
             _timer.Start();
         }
 
@@ -48,8 +50,10 @@ namespace TalteVan.Tests
 
         private void Respond()
         {
+            // A form is answered on the tick after it shows, once its modal loop runs.
             foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !_handled.Contains(f)).ToList())
             {
+                if (_seen.Add(form)) continue;
                 _handled.Add(form);
                 var type = form.GetType().Name;
                 Shown.Add(type + ": " + form.Text);
