@@ -58,7 +58,8 @@ namespace TalteVan.Tests
                 var type = form.GetType().Name;
                 Shown.Add(type + ": " + form.Text);
                 Action<Form> respond;
-                if (Responders.TryGetValue(type, out respond)) respond(form);
+                // Answered outside the timer's tick, so windows the answer opens get answered too.
+                if (Responders.TryGetValue(type, out respond)) form.BeginInvoke(respond, form);
                 else if (type == "MessageBoxForm") form.DialogResult = DialogResult.Yes;
                 else if (type == "LicenseForm") form.DialogResult = DialogResult.OK;
             }
