@@ -18,7 +18,7 @@ public class frmModel : Form
         _run = run;
         Text = "Model: " + run;
         ClientSize = new Size(800, 600);
-        StartPosition = FormStartPosition.CenterParent;
+        StartPosition = FormStartPosition.CenterScreen;
         ssModel.Dock = DockStyle.Fill;
         Controls.Add(ssModel);
     }
