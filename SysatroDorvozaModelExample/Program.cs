@@ -26,6 +26,8 @@ namespace Sysatro.Dorvoza.ModelExample
                     Print(Simulate(Load(args[1])));
                 else if (args.Length == 2 && args[0] == "roundtrip")
                     RoundTrip(args[1]);
+                else if (args.Length >= 1 && args.Length <= 2 && FitDosingJobs.Run(args))
+                    return 0;
                 else if (args.Length == 0)
                 {
                     OneCompartment(Path.Combine(models, "OneCompIV.xml"));

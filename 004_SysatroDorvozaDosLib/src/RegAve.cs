@@ -12,7 +12,7 @@ namespace Sysatro.Dorvoza.DosLib
     /// </summary>
     public class RegAve : Regimen
     {
-        private double level, peak, auc, tlast, vlast;
+        private double vend, peak, auc, tlast, vlast;
 
         public RegAve(Regimen reg) : base(reg)
         {
@@ -44,14 +44,14 @@ namespace Sysatro.Dorvoza.DosLib
         {
             Run(Load, Dose, Tdur);
             ProfileN.Vmax = peak;
-            ProfileN.Vmin = level;
+            ProfileN.Vmin = vend;
             ProfileN.Vave = auc / Tdur;
-            ProfileN.Vdal = level;
+            ProfileN.Vdal = vend;
 
             double css = SteadyLevel(Dose / Tdur);
             ProfileS.Vmax = ProfileS.Vmin = ProfileS.Vave = ProfileS.Vdal = css;
             ProfileS.pSS = 100.0;
-            ProfileN.pSS = css > 0 ? level / css * 100.0 : 0.0;
+            ProfileN.pSS = css > 0 ? vend / css * 100.0 : 0.0;
             return true;
         }
 
@@ -62,11 +62,11 @@ namespace Sysatro.Dorvoza.DosLib
             for (double tend = Tdur; tend <= TintMax * Nmax; tend *= 2)
             {
                 Run(0.0, rate * tend, tend);
-                if (prev > 0 && Math.Abs(level - prev) / level < Eps)
+                if (prev > 0 && Math.Abs(vend - prev) / vend < Eps)
                     break;
-                prev = level;
+                prev = vend;
             }
-            return level;
+            return vend;
         }
 
         /// <summary>Bolus load at 0 and an infusion of dose over tdur; leaves the end level, peak and AUC.</summary>
@@ -91,8 +91,8 @@ namespace Sysatro.Dorvoza.DosLib
             double t = Model.Sys.Tsim.Value;
             auc += (t - tlast) * (MyVar.Value + vlast) / 2;
             tlast = t;
-            vlast = level = MyVar.Value;
-            peak = Math.Max(peak, level);
+            vlast = vend = MyVar.Value;
+            peak = Math.Max(peak, vend);
         }
     }
 

@@ -12,8 +12,9 @@ namespace Sysatro.Dorvoza.NumLib.Fitting
   public enum EGradient { Symb, Hess }
 
   /// <summary>
-  /// Weighting of an observed variable: None takes the SD from Calc_SD at the prediction; Classical
-  /// weights by 1/y and Proportional by 1/y² of the observation, so a zero observation can't be used.
+  /// Weighting of an observed variable: None takes the SD from Calc_SD at the observed value;
+  /// Classical weights by 1/y and Proportional by 1/y² of the observation, so a zero observation
+  /// can't be used. The SD of a log-distributed observation is taken relative to its value.
   /// </summary>
   public enum EWeighting { None, Classical, Proportional }
 
@@ -99,14 +100,14 @@ namespace Sysatro.Dorvoza.NumLib.Fitting
       Simulations++;
       for (int i = 0; i < Nobs; i++)
       {
-        double y = Yobs[i], yhat = Yest[i], at = Ywme[i] == EWeighting.None ? yhat : y;
+        double y = Yobs[i], yhat = Yest[i];
         double s = Ywme[i] == EWeighting.Classical ? Math.Sqrt(Math.Abs(y))
-                 : Ywme[i] == EWeighting.Proportional ? Math.Abs(y) : Calc_SD(i, yhat);
+                 : Ywme[i] == EWeighting.Proportional ? Math.Abs(y) : Calc_SD(i, y);
         if (!(s > 0)) s = 1; // an observation without an SD gets unit weight
         Ystd[i] = s;
         yt[i] = Ylog[i] ? Math.Log(y) : y;
         mu[i] = Ylog[i] ? Math.Log(yhat) : yhat;
-        sd[i] = Ylog[i] ? s / Math.Abs(at) : s;
+        sd[i] = Ylog[i] ? s / Math.Abs(y) : s;
       }
     }
 
@@ -242,7 +243,8 @@ namespace Sysatro.Dorvoza.NumLib.Fitting
 
     /// <summary>
     /// Leaves the model at q and computes Yest, the statistics, the covariance of the estimates (from
-    /// the Mods derivatives; scaled by RMS² when neither priors nor shrinkage fix the error level),
+    /// the Mods derivatives; scaled by RMS² where relative weights leave the error level to the
+    /// residuals, unless priors or shrinkage fix it),
     /// their SDs and correlations, then writes them back through Update_Model.
     /// </summary>
     public void Finish(double[] q, bool parallel = false)
@@ -254,7 +256,7 @@ namespace Sysatro.Dorvoza.NumLib.Fitting
       for (int i = 0; i < Npar; i++) Pest[i] = Parm(q, i);
       var cq = (a / 2).PseudoInverse();
       bool priors = Bayes && Enumerable.Range(0, Npar).Any(i => Pbay[i] && Spop[i] > 0);
-      if (!priors && !Shrink && Df > 0) cq *= RMS * RMS;
+      if (!priors && !Shrink && Df > 0 && Ywme.Any(w => w != EWeighting.None)) cq *= RMS * RMS;
       for (int i = 0; i < Npar; i++)
         for (int j = 0; j < Npar; j++)
           Covr[i, j] = cq[i, j] * (qlog[i] ? Pest[i] : 1) * (qlog[j] ? Pest[j] : 1);
