@@ -1269,6 +1269,7 @@ namespace Sysatro.Dorvoza.DosLib
 				// clear all events og previous object
 				foreach (var obj in mod.Objects.Values)
 					obj.Events.Clear();
+				mod.ExpandEvents();
 
 				// test amount
 				comp.A.UnitValue = 100.0;
