@@ -212,7 +212,7 @@ namespace Sysatro.Dorvoza.NumLib.Fitting
       };
       if (parallel)
       {
-        if (clones == null) clones = Enumerable.Range(0, n).Select(j => Clone()).ToArray();
+        if (clones == null) clones = Enumerable.Range(0, n).Select(j => { var c = Clone(); c.qlog = qlog; return c; }).ToArray();
         Parallel.For(0, n, j => column(j, clones[j]));
         Simulations += 2 * n;
       }
