@@ -22,6 +22,14 @@ namespace SpreadsheetGear
             {
                 style = Book.CreateCellStyle();
                 style.CloneStyleFrom(from);
+                // A copy within one .xlsx workbook shares the original's protection record: give it its own.
+                var xf = style is XSSFCellStyle ? ((XSSFCellStyle)style).GetCoreXf() : null;
+                if (xf != null && xf.protection != null)
+                {
+                    xf.protection = null;
+                    style.IsLocked = from.IsLocked;
+                    style.IsHidden = from.IsHidden;
+                }
                 apply(style);
                 _derivedStyles[key] = style;
             }

@@ -152,6 +152,7 @@ namespace SpreadsheetGear
         private Range _activeCell;
         private int _zoom = 100;
         private int _splitRows, _splitColumns;
+        private int _scrollRow, _scrollColumn;
         private bool _freeze;
         private readonly Pane _pane;
 
@@ -159,6 +160,8 @@ namespace SpreadsheetGear
         {
             _sheet = sheet;
             _pane = new Pane(this);
+            _scrollRow = sheet.Sheet.TopRow;
+            _scrollColumn = sheet.Sheet.LeftCol;
             var pane = sheet.Sheet.PaneInformation;
             if (pane != null)
             {
@@ -199,16 +202,17 @@ namespace SpreadsheetGear
 
         public IPane ActivePane { get { return _pane; } }
 
+        // The scroll position is kept here: NPOI does not set the left column of an .xlsx sheet.
         public int ScrollRow
         {
-            get { return _sheet.Sheet.TopRow; }
-            set { _sheet.Sheet.TopRow = (short)value; OnChanged(); }
+            get { return _scrollRow; }
+            set { _scrollRow = value; OnChanged(); }
         }
 
         public int ScrollColumn
         {
-            get { return _sheet.Sheet.LeftCol; }
-            set { _sheet.Sheet.LeftCol = (short)value; OnChanged(); }
+            get { return _scrollColumn; }
+            set { _scrollColumn = value; OnChanged(); }
         }
 
         public bool DisplayGridlines

@@ -109,8 +109,10 @@ namespace SpreadsheetGear.Tests
             IWorkbook book = TwoSheets();
             IWorksheet sheet = book.Worksheets[0];
             sheet.Cells["A1"].Value = 1.0;
-            sheet.Cells["B1"].Locked = false;
+            sheet.Cells["B1:B2"].Locked = false;
+            sheet.Cells["B2"].Locked = true;
             Assert.True(sheet.Cells["A1"].Locked);
+            Assert.False(sheet.Cells["B1"].Locked);
             sheet.Protect("");
             var commands = new CommandManager(book.WorkbookSet);
 

@@ -36,5 +36,26 @@ namespace SpreadsheetGear.Tests
                 Assert.Equal("$B$3", view.ActiveCell.Address);
             }
         }
+
+        [Fact]
+        public void SelectingACellOutOfSight_ScrollsAnXlsxSheetAndKeepsTheScrollPosition()
+        {
+            using (var form = new Form { ClientSize = new System.Drawing.Size(200, 120) })
+            {
+                var view = new WorkbookView { Dock = DockStyle.Fill };
+                form.Controls.Add(view);
+                form.Show();
+                Application.DoEvents();
+
+                DataGridView grid = Grid(view);
+                grid.CurrentCell = grid[3, 2];
+                grid.CurrentCell = grid[10, 2];
+                Application.DoEvents();
+                view.ActiveWorksheetWindowInfo.ScrollColumn = 4;
+
+                Assert.Equal("$K$3", view.ActiveCell.Address);
+                Assert.Equal(4, view.ActiveWorksheetWindowInfo.ScrollColumn);
+            }
+        }
     }
 }
