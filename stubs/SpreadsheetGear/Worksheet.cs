@@ -245,10 +245,20 @@ namespace SpreadsheetGear
             set { _zoom = value; _sheet.Sheet.SetZoom(value); OnChanged(); }
         }
 
+        /// <summary>Freezing without a split freezes at the active cell: the rows above it and the columns left of it.</summary>
         public bool FreezePanes
         {
             get { return _freeze; }
-            set { _freeze = value; ApplySplit(); }
+            set
+            {
+                if (value && !_freeze && _splitRows == 0 && _splitColumns == 0)
+                {
+                    _splitRows = ActiveCell.Row;
+                    _splitColumns = ActiveCell.Column;
+                }
+                _freeze = value;
+                ApplySplit();
+            }
         }
 
         public int SplitRows

@@ -130,6 +130,21 @@ namespace SpreadsheetGear.Tests
         }
 
         [Fact]
+        public void FreezePanes_FreezesAtTheActiveCell_UnlessSplitAlready()
+        {
+            IWorkbook book = TwoSheets();
+            IWorksheet output = book.Worksheets[0], inputs = book.Worksheets[1];
+            output.Cells["D4"].Select();
+            output.WindowInfo.FreezePanes = true;
+            inputs.Cells["D4"].Select();
+            inputs.WindowInfo.SplitRows = 2;
+            inputs.WindowInfo.FreezePanes = true;
+
+            Assert.Equal(new[] { 3, 3 }, new[] { output.WindowInfo.SplitRows, output.WindowInfo.SplitColumns });
+            Assert.Equal(new[] { 2, 0 }, new[] { inputs.WindowInfo.SplitRows, inputs.WindowInfo.SplitColumns });
+        }
+
+        [Fact]
         public void CopyAndPasteValues_GoThroughTheCommandManager()
         {
             IWorksheet sheet = Factory.GetWorkbook().Worksheets[0];
