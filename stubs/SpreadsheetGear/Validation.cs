@@ -251,7 +251,8 @@ namespace SpreadsheetGear
             }
         }
 
-        private List<string> ListEntries(ValidationRule rule)
+        /// <summary>The items of a list rule: the separated texts of Formula1, or the texts of the cells its formula stands for.</summary>
+        internal List<string> ListEntries(ValidationRule rule)
         {
             if (!rule.Formula1.StartsWith("="))
                 return rule.Formula1.Split(new[] { _range.Sheet.Book.Set.Culture.TextInfo.ListSeparator }, StringSplitOptions.None).ToList();

@@ -1,6 +1,7 @@
 // Stand-in for the spreadsheet library's Windows Forms WorkbookView (absent from the commit): a
 // plain grid of the active worksheet with sheet tabs. The user selects and edits cells; the view
 // raises the events that callers hook. Shapes that carry text show as buttons; charts are not drawn.
+// A cell with list validation offers its items in a drop-down over the cell.
 namespace SpreadsheetGear.Windows.Forms
 {
     using System;
@@ -16,6 +17,8 @@ namespace SpreadsheetGear.Windows.Forms
         private readonly DataGridView _grid = new DataGridView();
         private readonly ToolStrip _tabs = new ToolStrip();
         private readonly List<Control> _shapeControls = new List<Control>();
+        private readonly ComboBox _dropDown = new ComboBox { Name = "ValidationList", DropDownStyle = ComboBoxStyle.DropDownList, Visible = false };
+        private bool _placingDropDown;
         private WorkbookSet _set;
         private Workbook _shownBook;
         private Worksheet _shownSheet;
@@ -57,6 +60,8 @@ namespace SpreadsheetGear.Windows.Forms
             _grid.KeyDown += (s, e) => OnKeyDown(e);
             _grid.KeyUp += (s, e) => OnKeyUp(e);
             _grid.KeyPress += (s, e) => OnKeyPress(e);
+            _dropDown.SelectedIndexChanged += OnDropDownPicked;
+            _grid.Controls.Add(_dropDown);
             _tabs.Dock = DockStyle.Bottom;
             _tabs.GripStyle = ToolStripGripStyle.Hidden;
             Controls.Add(_grid);
@@ -275,6 +280,7 @@ namespace SpreadsheetGear.Windows.Forms
                 SelectInGrid(info.RangeSelection, info.ActiveCell);
                 _grid.Invalidate();
                 PlaceShapes();
+                PlaceDropDown();
                 if (_formulaBar != null)
                     _formulaBar.ShowActiveCell();
             }
@@ -387,6 +393,12 @@ namespace SpreadsheetGear.Windows.Forms
                     return;
                 entry = args.Entry;
             }
+            WriteEntry(cell, entry);
+        }
+
+        /// <summary>Enters a text into a cell as typing does and raises RangeChanged (and Calculate).</summary>
+        private void WriteEntry(Range cell, string entry)
+        {
             try
             {
                 cell.Formula = entry;
@@ -475,6 +487,7 @@ namespace SpreadsheetGear.Windows.Forms
                 _formulaBar.ShowActiveCell();
             using (var changed = new RangeSelectionChangedEventArgs(_uiJob, this, selection))
                 RangeSelectionChanged?.Invoke(this, changed);
+            PlaceDropDown();
         }
 
         private void SelectInGrid(IRange selection, IRange active)
@@ -507,7 +520,49 @@ namespace SpreadsheetGear.Windows.Forms
                 _set.Changed += OnSetChanged;
             }
             PlaceShapes();
+            PlaceDropDown();
             ScrollPositionChanged?.Invoke(this, new ScrollPositionChangedEventArgs());
+        }
+
+        /// <summary>Shows the items of the active cell's list validation in a drop-down over the cell, or hides it.</summary>
+        private void PlaceDropDown()
+        {
+            var cell = _shownSheet == null ? null : (Range)ActiveCell;
+            ValidationRule rule = cell == null ? null : cell.ValidationRule;
+            Area shown = _shownSheet == null ? new Area(0, 0, 0, 0) : Shown;
+            int row = cell == null ? -1 : cell.Row - shown.Row1, col = cell == null ? -1 : cell.Column - shown.Col1;
+            if (rule == null || rule.Type != ValidationType.List || !rule.InCellDropdown || (_shownSheet.ProtectContents && cell.Locked)
+                || row < 0 || col < 0 || row >= _grid.RowCount || col >= _grid.ColumnCount)
+            {
+                _dropDown.Visible = false;
+                return;
+            }
+            _placingDropDown = true;
+            try
+            {
+                string[] items = new Validation(cell).ListEntries(rule).ToArray();
+                if (!items.SequenceEqual(_dropDown.Items.Cast<string>()))
+                {
+                    _dropDown.Items.Clear();
+                    _dropDown.Items.AddRange(items);
+                }
+                _dropDown.SelectedIndex = Array.IndexOf(items, cell.Text);
+                Rectangle bounds = _grid.GetCellDisplayRectangle(col, row, false);
+                _dropDown.Bounds = new Rectangle(bounds.Left, bounds.Top, Math.Max(bounds.Width, 80), bounds.Height);
+                _dropDown.Visible = bounds.Width > 0;
+            }
+            finally
+            {
+                _placingDropDown = false;
+            }
+        }
+
+        /// <summary>A picked item is written into the active cell as if typed, without an edit of the cell.</summary>
+        private void OnDropDownPicked(object sender, EventArgs e)
+        {
+            if (_placingDropDown || _dropDown.SelectedIndex < 0 || _shownSheet == null)
+                return;
+            WriteEntry((Range)ActiveCell, (string)_dropDown.SelectedItem);
         }
 
         // ---- positions ----
