@@ -1,6 +1,6 @@
 // Stand-in for the spreadsheet library's engine (absent from the commit): charts as data. A chart
 // read from a workbook keeps its series (name, X and Y references or literal values), axes, legend
-// and formats; changes are kept in memory. Charts are not drawn.
+// and formats; changes are kept in memory. The WorkbookView draws them plainly (ChartView).
 namespace SpreadsheetGear.Charts
 {
     using System;
@@ -34,7 +34,7 @@ namespace SpreadsheetGear.Charts
                 Read(source.GetCTChart());
         }
 
-        /// <summary>Takes the series of the scatter and line groups of the chart part.</summary>
+        /// <summary>Takes the series of the scatter and line groups of the chart part, and the scales of its value axes.</summary>
         private void Read(CT_Chart chart)
         {
             CT_PlotArea plot = chart.plotArea;
@@ -49,6 +49,26 @@ namespace SpreadsheetGear.Charts
                     series.XValues = Source(ser.xVal == null ? null : ser.xVal.numRef, ser.xVal == null ? null : ser.xVal.numLit);
                     series.Values = Source(ser.yVal == null ? null : ser.yVal.numRef, ser.yVal == null ? null : ser.yVal.numLit);
                 }
+            var seen = new HashSet<AxisType>();
+            foreach (CT_ValAx ax in plot.valAx ?? new List<CT_ValAx>())
+            {
+                AxisType type = ax.axPos != null && (ax.axPos.val == ST_AxPos.b || ax.axPos.val == ST_AxPos.t) ? AxisType.Category : AxisType.Value;
+                if (!seen.Add(type) || ax.scaling == null)
+                    continue;
+                Axis axis = AxisOf(type, AxisGroup.Primary);
+                if (ax.scaling.logBase != null)
+                    axis.ScaleType = ScaleType.Logarithmic;
+                if (ax.scaling.min != null)
+                {
+                    axis.MinimumScale = ax.scaling.min.val;
+                    axis.MinimumScaleIsAuto = false;
+                }
+                if (ax.scaling.max != null)
+                {
+                    axis.MaximumScale = ax.scaling.max.val;
+                    axis.MaximumScaleIsAuto = false;
+                }
+            }
             foreach (CT_LineChart group in plot.lineChart ?? new List<CT_LineChart>())
             {
                 ChartType = ChartType.Line;
@@ -81,6 +101,13 @@ namespace SpreadsheetGear.Charts
         }
 
         internal Worksheet Worksheet { get { return _sheet; } }
+
+        internal List<Series> SeriesList { get { return _series.List; } }
+
+        internal Axis AxisOf(AxisType type, AxisGroup group)
+        {
+            return _axes[new KeyValuePair<AxisType, AxisGroup>(type, group)];
+        }
 
         public IAxes Axes { get { return this; } }
 
@@ -441,6 +468,13 @@ namespace SpreadsheetGear.Charts
         }
 
         public int Count { get { return _series.PointCount; } }
+
+        /// <summary>The point at index when its format was asked for (and so may differ from the series), else null.</summary>
+        internal Point Formatted(int index)
+        {
+            Point point;
+            return _points.TryGetValue(index, out point) ? point : null;
+        }
 
         public IPoint this[int index]
         {

@@ -1,6 +1,6 @@
 // Stand-in for the spreadsheet library's engine (absent from the commit): the shapes of a worksheet
 // (text boxes used as buttons and check boxes, charts, comment boxes), read from the NPOI drawing.
-// Shapes are not drawn; their names, text, anchor cell, size and visibility are kept.
+// Their names, text, anchor cells, size and visibility are kept; the WorkbookView shows them.
 namespace SpreadsheetGear.Shapes
 {
     using System;
@@ -87,6 +87,8 @@ namespace SpreadsheetGear.Shapes
             Name = name;
             Row = row;
             Column = col;
+            RowSpan = Math.Max(1, rows);
+            ColumnSpan = Math.Max(1, cols);
             Width = Math.Max(1, cols) * 48;
             Height = Math.Max(1, rows) * 15;
             Visible = true;
@@ -97,6 +99,11 @@ namespace SpreadsheetGear.Shapes
         internal int Row { get; private set; }
 
         internal int Column { get; private set; }
+
+        /// <summary>The rows and columns the shape's anchor spans.</summary>
+        internal int RowSpan { get; private set; }
+
+        internal int ColumnSpan { get; private set; }
 
         internal Charts.Chart ChartData { get; private set; }
 

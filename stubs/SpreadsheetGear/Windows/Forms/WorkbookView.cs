@@ -1,6 +1,7 @@
 // Stand-in for the spreadsheet library's Windows Forms WorkbookView (absent from the commit): a
 // plain grid of the active worksheet with sheet tabs. The user selects and edits cells; the view
-// raises the events that callers hook. Shapes that carry text show as buttons; charts are not drawn.
+// raises the events that callers hook. Shapes that carry text show as buttons; chart shapes are
+// drawn plainly over their cells (ChartView).
 // A cell with list validation offers its items in a drop-down over the cell.
 namespace SpreadsheetGear.Windows.Forms
 {
@@ -592,7 +593,7 @@ namespace SpreadsheetGear.Windows.Forms
 
         // ---- shapes ----
 
-        /// <summary>Puts a button over the anchor cell of each visible shape that carries text.</summary>
+        /// <summary>Puts a button over the anchor cell of each visible shape that carries text, and a drawing over the cells of each chart.</summary>
         private void PlaceShapes()
         {
             foreach (Control control in _shapeControls)
@@ -605,10 +606,19 @@ namespace SpreadsheetGear.Windows.Forms
                 return;
             foreach (Shapes.Shape shape in ((Shapes.ShapeCollection)_shownSheet.Shapes).All)
             {
-                if (!shape.Visible || shape.HasChart)
+                if (!shape.Visible)
                     continue;
                 double x, y;
                 RangeToLocation(shape.Row, shape.Column, out x, out y);
+                if (shape.HasChart)
+                {
+                    double right, bottom;
+                    RangeToLocation(shape.Row + shape.RowSpan, shape.Column + shape.ColumnSpan, out right, out bottom);
+                    var chart = new ChartView(shape.ChartData) { Location = new Point((int)x, (int)y), Size = new Size((int)(right - x), (int)(bottom - y)) };
+                    _shapeControls.Add(chart);
+                    _grid.Controls.Add(chart);
+                    continue;
+                }
                 var button = new Button { Text = shape.TextFrame.Characters.Text, Tag = shape, Location = new Point((int)x, (int)y), Size = new Size((int)shape.Width, (int)Math.Min(shape.Height, 40)) };
                 button.Font = new System.Drawing.Font(shape.TextFrame.Characters.Font.Name, (float)shape.TextFrame.Characters.Font.Size);
                 button.Click += OnShapeClick;
