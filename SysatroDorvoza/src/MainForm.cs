@@ -20,6 +20,9 @@ namespace Sysatro.Dorvoza
     {
         public const string ChartName = "Sim.Chart";
 
+        /// <summary>The folder of the program, with the output workbook, the default model and PlugIns.</summary>
+        public static readonly string Home = Path.GetDirectoryName(typeof(MainForm).Assembly.Location);
+
         public readonly TabControl Tabs = new TabControl { Dock = DockStyle.Fill };
         public readonly WorkbookView View = new WorkbookView { Dock = DockStyle.Fill };
         public readonly ToolStripStatusLabel StatusText = new ToolStripStatusLabel { TextAlign = ContentAlignment.MiddleLeft };
@@ -41,7 +44,7 @@ namespace Sysatro.Dorvoza
             Controls.Add(status);
 
             View.ActiveWorkbookSet.Workbooks.Close();
-            View.ActiveWorkbookSet.Workbooks.Open(Path.Combine(Application.StartupPath, "Dorvoza++.xlsx"));
+            View.ActiveWorkbookSet.Workbooks.Open(Path.Combine(Home, "Dorvoza++.xlsx"));
 
             PlugMan = new PlugMan(Tabs);
             PlugMan.Load += OnLoad;
@@ -49,7 +52,7 @@ namespace Sysatro.Dorvoza
             PlugMan.Comm += OnComm;
             PlugMan.Status += OnStatus;
             PlugMan.Progress += OnProgress;
-            PlugMan.LoadPlugIns();
+            PlugMan.LoadPlugIns(Path.Combine(Home, "PlugIns"));
             Shown += (sender, e) => Open(modelFile);
         }
 
@@ -144,7 +147,7 @@ namespace Sysatro.Dorvoza
         static void Main(string[] args)
         {
             Application.EnableVisualStyles();
-            Application.Run(new MainForm(args.Length > 0 ? args[0] : Path.Combine(Application.StartupPath, "Dorvoza++.xml")));
+            Application.Run(new MainForm(args.Length > 0 ? args[0] : Path.Combine(Home, "Dorvoza++.xml")));
         }
     }
 }

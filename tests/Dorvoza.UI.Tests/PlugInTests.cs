@@ -1,0 +1,103 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using SpreadsheetGear;
+using SpreadsheetGear.Windows.Forms;
+using Sysatro.Dorvoza;
+using Sysatro.Dorvoza.ModLib;
+using Sysatro.Dorvoza.PluLib;
+using Xunit;
+
+namespace Dorvoza.UI.Tests
+{
+    public class PlugInTests
+    {
+        const string Settings = "<MultiSimData><Symbol>E01.k</Symbol></MultiSimData>";
+
+        [Fact]
+        public void MultiSimStoresOneCurvePerValueInMultiSimEcx()
+        {
+            using (MainForm form = Ui.Start())
+            {
+                form.PlugMan.AppXML["MultiSim"] = Settings;
+                WorkbookView view = Ui.Enter(form, "MultiSim");
+                Ui.Type(view, "C7", "0.1");
+                Ui.Type(view, "C8", "0.2");
+                Ui.Type(view, "C9", "0.4");
+                Ui.Click(view, "butSimulate");
+
+                Assert.Empty(Ui.Errors);
+                Assert.Equal("Ready.", view.ActiveWorksheet.Range["txtStatus"].Text);
+                XElement[] curves = XDocument.Load(Path.Combine(Ui.Bin, "PlugIns", "MultiSim.ecx")).Root.Elements("Curve").ToArray();
+                Assert.Equal(3, curves.Length);
+                double[] k = { 0.1, 0.2, 0.4 };
+                for (int i = 0; i < 3; i++)
+                {
+                    Assert.StartsWith("C01.C (mg/L)_E01.k = " + k[i] + " (", (string)curves[i].Attribute("name"));
+                    XElement at2h = curves[i].Elements("Point").First(p => ((string)p.Attribute("x")).Trim() == "2");
+                    Assert.Equal(10 * Math.Exp(-2 * k[i]), double.Parse(((string)at2h.Attribute("y")).Trim()), 4);
+                }
+                // the value is restored and the three stored curves are shown
+                Assert.Equal(0.2, ((TModel)form.Model).Symbols["E01.k"].UnitValue, 6);
+                Assert.Equal(3, form.View.ActiveWorkbook.Worksheets["Sim"].Shapes["Chart"].Chart.SeriesCollection.Count);
+            }
+        }
+
+        [Fact]
+        public void NonCompAutoPicksTheTerminalPointsAndReportsTheParameters()
+        {
+            using (MainForm form = Ui.Start())
+            {
+                WorkbookView view = Ui.Enter(form, "NonComp");
+                Ui.Click(view, "butAuto");
+
+                Assert.Empty(Ui.Errors);
+                IWorksheet ws = view.ActiveWorkbook.Worksheets["Main"];
+                // by hand (README): the last three points (8, 12, 24 h) give the largest R²;
+                // λ from ln C on t, log trapezoids from 0.5 h on, extrapolated with Clast/λ
+                Assert.Equal(new[] { false, false, false, false, false, true, true, true },
+                    Enumerable.Range(0, 8).Select(i => SpecialCells.GetCheckBox(ws.Range["chkLambda"].Offset(i, 0))));
+                Assert.Equal(0.199876, (double)ws.Range["txtLambda"].Value, 5);
+                Assert.Equal(45.2523, (double)ws.Range["tabAUC"].Offset(8, 0).Value, 3);
+                Assert.Equal(2.20983, (double)ws.Range["txtCL"].Value, 4);
+                Assert.Equal(5.50067, (double)ws.Range["txtMRT"].Value, 4);
+                Assert.Equal(11.1559, (double)ws.Range["txtVd"].Value, 3);
+            }
+        }
+
+        [Fact]
+        public void NonCompSaveExportsTheMainSheet()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "noncomp_export.xlsx");
+            File.Delete(file);
+            using (MainForm form = Ui.Start())
+            {
+                WorkbookView view = Ui.Enter(form, "NonComp");
+                Ui.AnswerFileDialog(file, () => Ui.Click(view, "butSave"));
+
+                Assert.Empty(Ui.Errors);
+                IWorkbook saved = Factory.GetWorkbook(file);
+                IWorksheet main = saved.Worksheets["Main"];
+                Assert.Equal(1, saved.Worksheets.Count);
+                Assert.False(main.ProtectContents);
+                Assert.Equal(0.199876, (double)main.Cells["C6"].Value, 5);
+            }
+        }
+
+        [Fact]
+        public void AnInvalidEntryIsReportedAndKeepsTheTab()
+        {
+            using (MainForm form = Ui.Start())
+            {
+                form.PlugMan.AppXML["MultiSim"] = Settings;
+                WorkbookView view = Ui.Enter(form, "MultiSim");
+                Ui.Type(view, "C7", "abc");
+
+                Assert.Equal("Invalid value in Main!$C$7: abc", form.StatusText.Text);
+                form.Tabs.SelectedIndex = 0;
+                Assert.Equal("tabMultiSim", form.Tabs.SelectedTab.Name);
+            }
+        }
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using SpreadsheetGear;
+using SpreadsheetGear.Shapes;
+using SpreadsheetGear.Windows.Forms;
+using Sysatro.Dorvoza;
+
+namespace Dorvoza.UI.Tests
+{
+    /// <summary>Starts the host as its user does and drives its views through their grids and shape buttons.</summary>
+    static class Ui
+    {
+        /// <summary>Exceptions thrown in the program's event handlers, which would otherwise wait in an error window.</summary>
+        public static readonly List<Exception> Errors = new List<Exception>();
+
+        static Ui()
+        {
+            Application.ThreadException += (sender, e) => Errors.Add(e.Exception);
+        }
+
+        public static string Bin { get { return MainForm.Home; } }
+
+        public static MainForm Start()
+        {
+            Errors.Clear();
+            var form = new MainForm(Path.Combine(Bin, "Dorvoza++.xml"));
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        public static WorkbookView Enter(MainForm form, string plugIn)
+        {
+            TabPage page = form.Tabs.TabPages["tab" + plugIn];
+            form.Tabs.SelectedTab = page;
+            Application.DoEvents();
+            return page.Controls.OfType<WorkbookView>().Single();
+        }
+
+        static DataGridView Grid(WorkbookView view)
+        {
+            return view.Controls.OfType<DataGridView>().Single();
+        }
+
+        public static void Type(WorkbookView view, string address, string text)
+        {
+            DataGridView grid = Grid(view);
+            IRange cell = view.ActiveWorksheet.Range[address];
+            grid.CurrentCell = grid[cell.Column, cell.Row];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = text;
+            grid.EndEdit();
+            Application.DoEvents();
+        }
+
+        /// <summary>Runs an action that shows a file dialog and answers the dialog with a file name.</summary>
+        public static void AnswerFileDialog(string file, Action action)
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (sender, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                All(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                All(dialog).OfType<Button>().First(b => new[] { "Save", "OK", "Open" }.Contains(b.Text.Replace("&", ""))).PerformClick();
+            };
+            timer.Start();
+            action();
+            timer.Dispose();
+        }
+
+        static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+
+        public static void Click(WorkbookView view, string shape)
+        {
+            Grid(view).Controls.OfType<Button>().Single(b => ((IShape)b.Tag).Name == shape).PerformClick();
+            Application.DoEvents();
+        }
+    }
+}
