@@ -106,7 +106,7 @@ public class IndipayTests
             tax.SetValue("Spouse_1_Y1", "31000");
             colMain[Constants.RUNS_SEC]["Run 1"][Constants.RUN_SEC].SetValue("Penalty", "25000");
         });
-        string folder = Directory.CreateDirectory(Ui.TempFile("print")).FullName;
+        string folder = Directory.CreateDirectory(Ui.TempFile("print")).FullName, current = Environment.CurrentDirectory;
         string[] rows = null;
         Ui.WhenShown<frmOutput>(output =>
         {
@@ -117,6 +117,7 @@ public class IndipayTests
         });
 
         main.RunModel("Run 1");
+        Environment.CurrentDirectory = current;
         Ui.Check();
 
         // (52,000 - 6,000 + 31,000) / 5 years, 70% for living, for 5 years at 5%.
