@@ -141,6 +141,10 @@ namespace SpreadsheetGear
 
         public string GetAddress(bool rowAbsolute, bool colAbsolute, ReferenceStyle referenceStyle, bool external, IRange relativeTo)
         {
+            // Without a cell to be relative to, an R1C1 address names its rows and columns by number,
+            // so a formula built from it means the same cells wherever it is entered.
+            if (relativeTo == null && referenceStyle == ReferenceStyle.R1C1)
+                rowAbsolute = colAbsolute = true;
             int baseRow = relativeTo == null ? 0 : relativeTo.Row, baseCol = relativeTo == null ? 0 : relativeTo.Column;
             string prefix = external ? Reference.QuoteSheet(Sheet.Name) + "!" : "";
             return string.Join(",", AreaList.Select(a => prefix + Reference.AreaName(a, rowAbsolute, colAbsolute, referenceStyle, baseRow, baseCol, Book.MaxRow, Book.MaxColumn)));

@@ -53,6 +53,10 @@ namespace SpreadsheetGear
         internal static Workbook Read(WorkbookSet set, byte[] data, string fullName)
         {
             NPOI.SS.UserModel.IWorkbook book = WorkbookFactory.Create(new MemoryStream(data));
+            // The set takes the reference style of a workbook saved in R1C1 mode.
+            var xssf = book as XSSFWorkbook;
+            if (xssf != null && xssf.GetCTWorkbook().calcPr != null && xssf.GetCTWorkbook().calcPr.refMode == NPOI.OpenXmlFormats.Spreadsheet.ST_RefMode.R1C1)
+                set.ReferenceStyle = ReferenceStyle.R1C1;
             return new Workbook(set, book, fullName, book is HSSFWorkbook ? FileFormat.Excel8 : FileFormat.OpenXMLWorkbook);
         }
 

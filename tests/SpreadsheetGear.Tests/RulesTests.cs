@@ -36,7 +36,8 @@ namespace SpreadsheetGear.Tests
             Assert.Equal(3, sheet.Cells["A1:A2,C5"].CellCount);
             Assert.Equal(2, sheet.Cells["A1:A2,C5"].AreaCount);
             Assert.Equal("$A:$A", sheet.Cells["A:A"].Address);
-            Assert.Equal("R[2]C2", sheet.Cells["B3"].GetAddress(false, true, ReferenceStyle.R1C1, false, null));
+            Assert.Equal("R3C2", sheet.Cells["B3"].GetAddress(false, true, ReferenceStyle.R1C1, false, null));
+            Assert.Equal("R[2]C2", sheet.Cells["B3"].GetAddress(false, true, ReferenceStyle.R1C1, false, sheet.Cells["A1"]));
 
             sheet.Cells["B4"].FormulaR1C1 = "=R[-1]C*2";
             Assert.Equal("=B3*2", sheet.Cells["B4"].Formula);
