@@ -31,7 +31,7 @@ namespace Sysatro.Dorvoza.ModLib {
     // Source: found in the object linked to this one; Target: found in the object this one links to.
     public enum ExtLocation {Source = 0, Target = 1, Any = 2,
         First = Source, Self = Source, Patient = Source, Extern = Source,
-        OutPort = Target, None = Target, Interactant = Target, Forced = Target, Ext = Target, linear = Target};
+        OutPort = Target, None = Source, Interactant = Target, Forced = Target, Ext = Target, linear = Target};
     public enum EvtConstantType {Eval, Tnul, Tdur, Tint, Nevt,
         EvtValue = Eval, Value = Eval, Fixed = Eval, EvtTnul = Tnul, Start = Tnul, Phase = Tnul,
         EvtTdur = Tdur, Duration = Tdur, EvtTint = Tint, Interval = Tint, EvtNevt = Nevt, Number = Nevt, Event = Nevt};

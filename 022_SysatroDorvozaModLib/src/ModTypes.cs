@@ -205,6 +205,7 @@ namespace Sysatro.Dorvoza.ModLib
     /// <summary>Base of patients: symbols no link resolves are looked up in the first patient.</summary>
     public class BPatient : TObject { }
     /// <summary>Base of tools.</summary>
+    [Source(typeof(IAmount), typeof(IConcentration), typeof(IMonitor), typeof(ICovariate), typeof(IOutput))]
     public class BTool : TObject { }
     /// <summary>Base of outputs (elimination).</summary>
     public class BOutput : TObject { }

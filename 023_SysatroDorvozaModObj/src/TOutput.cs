@@ -122,7 +122,7 @@ namespace Sysatro.Dorvoza.ModObj
   /// compartment.
   /// </summary>
   [Description("Metabolism output class (1st-order)."), Target(typeof(IAmount), typeof(IMonitor))]
-  public class TMetabolism : TOutput {
+  public class TMetabolism : TOutput, IInput {
     [Description("Fractional elimination rate constant.")]
     public TParameter k = new TParameter(TQuantity.FRate.DefUnit, 0.1, false);
 
