@@ -135,7 +135,7 @@ public class IniTree
     {
         var text = new StringBuilder();
         Write(text, null);
-        File.WriteAllText(fileName, text.ToString(), Encoding.UTF8);
+        File.WriteAllText(fileName, text.ToString(), new UTF8Encoding(false));
     }
 
     void Write(StringBuilder text, string path)
