@@ -16,6 +16,7 @@ namespace Dorvoza.UI.Tests
             using (MainForm form = Ui.Start())
             {
                 Assert.Equal(new[] { "MultiSim", "NonComp", "Output" }, form.Tabs.TabPages.Cast<TabPage>().Select(p => p.Text).OrderBy(t => t));
+                Assert.Empty(Ui.Errors);
                 Assert.EndsWith("simulated.", form.StatusText.Text);
 
                 IWorksheet sim = form.View.ActiveWorkbook.Worksheets["Sim"];

@@ -13,15 +13,13 @@ namespace Dorvoza.UI.Tests
 {
     public class PlugInTests
     {
-        const string Settings = "<MultiSimData><Symbol>E01.k</Symbol></MultiSimData>";
-
         [Fact]
         public void MultiSimStoresOneCurvePerValueInMultiSimEcx()
         {
             using (MainForm form = Ui.Start())
             {
-                form.PlugMan.AppXML["MultiSim"] = Settings;
                 WorkbookView view = Ui.Enter(form, "MultiSim");
+                Ui.Pick(view, "C3", "E01.k");
                 Ui.Type(view, "C7", "0.1");
                 Ui.Type(view, "C8", "0.2");
                 Ui.Type(view, "C9", "0.4");
@@ -90,8 +88,8 @@ namespace Dorvoza.UI.Tests
         {
             using (MainForm form = Ui.Start())
             {
-                form.PlugMan.AppXML["MultiSim"] = Settings;
                 WorkbookView view = Ui.Enter(form, "MultiSim");
+                Ui.Pick(view, "C3", "E01.k");
                 Ui.Type(view, "C7", "abc");
 
                 Assert.Equal("Invalid value in Main!$C$7: abc", form.StatusText.Text);

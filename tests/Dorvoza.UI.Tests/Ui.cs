@@ -45,11 +45,24 @@ namespace Dorvoza.UI.Tests
             return view.Controls.OfType<DataGridView>().Single();
         }
 
-        public static void Type(WorkbookView view, string address, string text)
+        static DataGridView Select(WorkbookView view, string address)
         {
             DataGridView grid = Grid(view);
             IRange cell = view.ActiveWorksheet.Range[address];
             grid.CurrentCell = grid[cell.Column, cell.Row];
+            return grid;
+        }
+
+        /// <summary>Picks an item from the drop-down of a cell with a list.</summary>
+        public static void Pick(WorkbookView view, string address, string item)
+        {
+            Select(view, address).Controls.OfType<ComboBox>().Single(c => c.Name == "ValidationList").SelectedItem = item;
+            Application.DoEvents();
+        }
+
+        public static void Type(WorkbookView view, string address, string text)
+        {
+            DataGridView grid = Select(view, address);
             grid.BeginEdit(true);
             grid.EditingControl.Text = text;
             grid.EndEdit();
