@@ -58,9 +58,9 @@ namespace Ixdezo.Abel
             // years from firstYear back through firstYear - nYears + 1, so TaxYear 2022 with
             // TaxYears 3 keeps 2020 to 2022.
             int firstYear = int.Parse(colMain[Constants.CASE_SEC]["TaxYear"]), nYears = int.Parse(colMain[Constants.CASE_SEC]["TaxYears"]);
-            // Keys are split on '_', with the second part as the column number and the third as
-            // the year. A key with fewer than three parts, or non-numeric parts, throws; years
-            // outside the window are skipped.
+            // Keys are split on '_', with the second part as the row on Fin (as frmTaxData saves
+            // it) and the third as the year. A key with fewer than three parts, or non-numeric
+            // parts, throws; years outside the window are skipped.
             foreach (string key in ini.Keys)
             {
                 string value = ini[key];
@@ -68,7 +68,7 @@ namespace Ixdezo.Abel
                 int column = int.Parse(parts[1]);
                 int year = int.Parse(parts[2]);
                 if (year <= firstYear && year >= (firstYear - nYears + 1))
-                    Spreadsheet.Instance["Fin", 3 + column - 2, 2 + firstYear - year - 1] = value;
+                    Spreadsheet.Instance["Fin", column, 2 + firstYear - year - 1] = value;
             }
 
             // With an empty run, only the case and tax data are loaded before calculating.

@@ -72,7 +72,9 @@ namespace Ixdezo.Abel
 			bool flag = true;
 			if (flag)
 			{
-				this.txtTaxYear.ValidateText();
+				// Mono has no ValidateText; the box has no validating type, so it checks nothing more there.
+				if (Type.GetType("Mono.Runtime") == null)
+					this.txtTaxYear.ValidateText();
 				// The year counts as valid only when ValidateText left no error text.
 				flag = (string.IsNullOrEmpty(base.ErrorProvider.GetError(this.txtTaxYear)));
 			}
