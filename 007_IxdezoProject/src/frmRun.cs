@@ -261,6 +261,7 @@ namespace Ixdezo.Project {
 			txtCECost_1.Size = new System.Drawing.Size(89, 25);
 			txtCECost_1.TabIndex = 1;
 			txtCECost_1.Tag = "F=Annual_Cost;";
+			txtCECost_1.Leave += txtCECost_Leave;
 			// 
 			// txtInflation_1
 			//
@@ -346,6 +347,7 @@ namespace Ixdezo.Project {
 			txtCECost_0.Size = new System.Drawing.Size(89, 25);
 			txtCECost_0.TabIndex = 1;
 			txtCECost_0.Tag = "F=CI_Cost;";
+			txtCECost_0.Leave += txtCECost_Leave;
 			// 
 			// txtInflation_0
 			//

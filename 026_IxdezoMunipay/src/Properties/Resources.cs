@@ -1,0 +1,9 @@
+using System.Drawing;
+
+namespace Ixdezo.Munipay.Properties;
+
+/// <summary>The program's resources: its window icon (a blank placeholder).</summary>
+internal static class Resources
+{
+    internal static Icon Icon => new Icon(typeof(Resources).Assembly.GetManifestResourceStream("Ixdezo.Munipay.Icon.ico"));
+}
