@@ -65,7 +65,14 @@ public class BaseForm : Form
             string key = TagPart(control, "F");
             if (_section.HasValue(key))
                 Util.SetBoundValue(control, _section[key]);
-            EventHandler save = (sender, args) => _section.SetValue(key, Util.GetBoundValue(control));
+            // Mono raises TextChanged when an empty box is emptied again: that saves no value, so a
+            // default may still be shown.
+            EventHandler save = (sender, args) =>
+            {
+                string value = Util.GetBoundValue(control);
+                if (value.Length > 0 || _section.HasValue(key))
+                    _section.SetValue(key, value);
+            };
             control.TextChanged += save;
             if (control is CheckBox checkBox)
                 checkBox.CheckedChanged += save;
