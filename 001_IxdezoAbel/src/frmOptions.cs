@@ -151,7 +151,7 @@ namespace Ixdezo.Abel
             Label4.Location = new Point(12, 115);
             Label4.Name = "Label4";
             Label4.TabIndex = 6;
-            Label4.Text = "Cash Flow Smoothing Constant:";
+            Label4.Text = "Smoothing Constant:";
             //
             // txtSmoothingConstant
             //

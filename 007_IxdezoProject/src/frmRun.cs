@@ -29,16 +29,17 @@ namespace Ixdezo.Project {
 
 		protected override void Load_FormCustom() {
 			Text = _colMain[CASE_SEC]["Case_Name"] + ": " + _run;
+			// Applies the zero-cost rule to the loaded values, since Leave fires only after the
+			// user visits a box, and before the defaults, which it would clear. The handler ignores
+			// e, so null is passed.
+			txtCECost_Leave(txtCECost_0, null);
+			txtCECost_Leave(txtCECost_1, null);
 			// Must run before the defaults below, which read cells of this spreadsheet.
 			Spreadsheet.LoadSS(_colMain);
 			Util.SetDefault(txtInflation_0, Spreadsheet.Instance["Input", "B26"]);
 			Util.SetDefault(txtInflation_1, Spreadsheet.Instance["Input", "B35"]);
 			Util.SetDefault(txtCreditedYears, Spreadsheet.Instance["Input", "B36"]);
 			Util.SetDefault(txtDiscountRate, Spreadsheet.Instance["Input", "B22"]);
-			// Applies the zero-cost rule to the loaded values, since Leave fires only after the
-			// user visits a box. The handler ignores e, so null is passed.
-			txtCECost_Leave(txtCECost_0, null);
-			txtCECost_Leave(txtCECost_1, null);
 		}
 
 		void txtCECost_Leave(object sender, EventArgs e) {

@@ -15,30 +15,28 @@ public class ProjectTests
     [Fact]
     public void RunFormTakesItsDefaultsFromTheInputSheetAndDropsTheDatesOfAZeroCost()
     {
-        // The rates are left to the model: the form shows the Input sheet's.
-        using frmMain main = Start("CI_Cost=250000", "Annual_Cost=12000");
+        using frmMain main = Start();
         string[] defaults = null;
         string required = null;
         bool dateEnabled = true;
         Ui.WhenShown<frmRun>(run =>
         {
             defaults = new[] { "txtInflation_0", "txtInflation_1", "txtCreditedYears", "txtDiscountRate" }.Select(name => Ui.Find<Control>(run, name).Text).ToArray();
-            Ui.Type(run, "txtCEDate_0", "01-Jan-2023");
-            Ui.Type(run, "txtCEDate_1", "01-Jan-2023");
-            Ui.Type(run, "txtOperationDate", "01-Jul-2024");
-            Ui.Type(run, "txtCECost_0", "");
-            Ui.Click(run, "cmdOK");
-            required = Ui.Error(run, "txtCECost_0");
+            // The user types each cost and leaves its box: the capital date opens, the annual one closes.
             Ui.Type(run, "txtCECost_0", "250000");
-            // The user types a zero annual cost and leaves the box.
-            Ui.Type(run, "txtCECost_1", "0");
+            Ui.Find<Control>(run, "txtCECost_0").Focus();
             Ui.Find<Control>(run, "txtCECost_1").Focus();
+            Ui.Type(run, "txtCECost_1", "0");
             Ui.Find<Control>(run, "txtCECost_0").Focus();
             dateEnabled = Ui.Find<Control>(run, "txtCEDate_1").Enabled;
+            Ui.Type(run, "txtOperationDate", "01-Jul-2024");
+            Ui.Click(run, "cmdOK");
+            required = Ui.Error(run, "txtCEDate_0");
+            Ui.Type(run, "txtCEDate_0", "01-Jan-2023");
             Ui.Click(run, "cmdOK");
         });
 
-        main.EditRun("Run 1");
+        main.NewRun();
         Ui.Check();
 
         Assert.Equal(new[] { "0.03", "0.03", "10", "0.07" }, defaults);
