@@ -19,19 +19,6 @@ public class AbelTests
 
     static frmMain Start(IniTree colMain) => Cases.Open("abl", Globals.LoadSS, Globals.GetFooter, colMain);
 
-    static string[] Output(frmMain main, string run)
-    {
-        string[] rows = null;
-        Ui.WhenShown<frmOutput>(output =>
-        {
-            rows = Ui.Find<DataGridView>(output, "grdOutput").Rows.Cast<DataGridViewRow>().Select(row => row.Cells[0].Value + "=" + row.Cells[1].Value).ToArray();
-            output.Close();
-        });
-        main.RunModel(run);
-        Ui.Check();
-        return rows;
-    }
-
     [Fact]
     public void CaseAndItsTaxYearsGoIntoTheModel()
     {
@@ -62,7 +49,7 @@ public class AbelTests
         Assert.Equal(new[] { true, true, false }, shown);
         Assert.Equal("C", Spreadsheet.Instance["Case", "B11"]);
 
-        main.OpenCase(Save(Case("VI")));
+        main.OpenCase(Cases.Save(Case("VI"), "abl"));
         Ui.WhenShown<frmTaxStatus>(form =>
         {
             shown = new[] { "frPR", "frVI" }.Select(name => Ui.Find<Control>(form, name).Visible).ToArray();
@@ -74,13 +61,6 @@ public class AbelTests
         Spreadsheet.LoadSS(main.Case);
         Assert.Equal(new[] { false, true }, shown);
         Assert.Equal("Y", Spreadsheet.Instance["Case", "B14"]);
-    }
-
-    static string Save(IniTree colMain)
-    {
-        string file = Ui.TempFile("case.abl");
-        colMain.Save(file);
-        return file;
     }
 
     [Fact]
@@ -162,7 +142,7 @@ public class AbelTests
         main.NewRun();
         Ui.Check();
 
-        string[] rows = Output(main, "Run 1");
+        string[] rows = Cases.Output(main, "Run 1");
 
         Assert.False(nonSuperfundEnabled);
         Assert.Equal(("Deductible", "A value is required"), (treatment, required));
@@ -195,7 +175,7 @@ public class AbelTests
         main.NewRun();
         Ui.Check();
 
-        string[] rows = Output(main, "Run 1");
+        string[] rows = Cases.Output(main, "Run 1");
 
         Assert.Equal(new[] { "0.08", "10", "1" }, defaults);
         // Cash flow of 2022 alone (smoothing 1): taxable income less tax; ten undiscounted years.

@@ -72,7 +72,7 @@ public class MunipayTests
         Assert.Equal("Must be less than or equal to \"Overall Net Debt\"", refused);
         Assert.Equal("1000", main.Case[Globals.FINANCIAL_SEC]["GF_DirectNetDebt"]);
 
-        main.OpenCase(Save(Case("0")));
+        main.OpenCase(Cases.Save(Case("0"), "mun"));
         Ui.WhenShown<frmFinancialData>(form =>
         {
             enabled = new[] { "frGF_0", "frGF_1", "frEF_0", "frEF_1" }.Select(name => Ui.Find<Control>(form, name).Enabled).ToArray();
@@ -81,13 +81,6 @@ public class MunipayTests
         main.ShowCaseForm(colMain => new frmFinancialData(colMain));
         Ui.Check();
         Assert.Equal(new[] { false, false, true, true }, enabled);
-    }
-
-    static string Save(IniTree colMain)
-    {
-        string file = Ui.TempFile("case.mun");
-        colMain.Save(file);
-        return file;
     }
 
     [Fact]
@@ -118,16 +111,8 @@ public class MunipayTests
     {
         using frmMain main = Start(Case("1", "FINANCIAL", "CO_GFUnreservedBalance=4200000", "CO_GFExpenditures=21000000", "CO_MedianHouseholdIncome=67500",
             "GF_AnnualDebtPayments=2100000", "GF_TotalRevenues=23500000", "GF_DirectNetDebt=18000000", "GF_OverallNetDebt=26000000", "GF_StateDebtLimit=1",
-            "GF_AmountStateDebtLimit=60000000", "GF_MarketValueTaxableProperty=1900000000", "GF_MedianHomeValue=231000", @"RUNS\Run 1\RUN"));
-        string[] rows = null;
-        Ui.WhenShown<frmOutput>(output =>
-        {
-            rows = Ui.Find<DataGridView>(output, "grdOutput").Rows.Cast<DataGridViewRow>().Select(row => row.Cells[0].Value + "=" + row.Cells[1].Value).ToArray();
-            output.Close();
-        });
-
-        main.RunModel("Run 1");
-        Ui.Check();
+            "GF_AmountStateDebtLimit=60000000", "GF_MarketValueTaxableProperty=1900000000", "GF_MedianHomeValue=231000"));
+        string[] rows = Cases.Output(main, "Run 1");
 
         // Balance over 10% of expenditures, plus the lesser of 20 years at 5% of 20% of revenues less debt payments
         // and the state limit's room over the direct debt.

@@ -51,15 +51,7 @@ public class ProjectTests
     {
         using frmMain main = Start("CI_Cost=250000", "CI_Date=01-Jan-2023", "CI_Inflation=0.03", "Annual_Cost=12000", "Annual_Date=01-Jan-2023",
             "Annual_Inflation=0.03", "Annual_Credited_Years=10", "Operation_Date=01-Jul-2024", "Discount_Rate=0.07");
-        string[] rows = null;
-        Ui.WhenShown<frmOutput>(output =>
-        {
-            rows = Ui.Find<DataGridView>(output, "grdOutput").Rows.Cast<DataGridViewRow>().Select(row => row.Cells[0].Value + "=" + row.Cells[1].Value).ToArray();
-            output.Close();
-        });
-
-        main.RunModel("Run 1");
-        Ui.Check();
+        string[] rows = Cases.Output(main, "Run 1");
 
         // 547 days of 3% inflation to the operation date; ten credited years at 7%.
         double grown = Math.Pow(1.03, 547 / 365.25);
