@@ -57,5 +57,38 @@ namespace SpreadsheetGear.Tests
                 Assert.Equal(4, view.ActiveWorksheetWindowInfo.ScrollColumn);
             }
         }
+
+        [Fact]
+        public void ARefusedSelectionChange_KeepsEditingTheInvalidEntry()
+        {
+            using (var form = new Form())
+            {
+                var view = new WorkbookView { Dock = DockStyle.Fill };
+                form.Controls.Add(view);
+                IRange cell = view.ActiveWorksheet.Cells["C3"];
+                cell.Validation.Add(ValidationType.Decimal, ValidationAlertStyle.Stop, ValidationOperator.Between, "0", "10");
+                view.RangeSelectionChanging += (s, e) =>
+                {
+                    if (!cell.Validation.Value)
+                    {
+                        view.BeginEdit();
+                        e.Cancel = true;
+                    }
+                };
+                form.Show();
+                Application.DoEvents();
+
+                DataGridView grid = Grid(view);
+                grid.CurrentCell = grid[2, 2];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "abc";
+                grid.EndEdit();
+                grid.CurrentCell = grid[2, 3];
+
+                Assert.Equal("$C$3", view.ActiveCell.Address);
+                Assert.True(grid.IsCurrentCellInEditMode);
+                Assert.Equal(2, grid.CurrentCell.RowIndex);
+            }
+        }
     }
 }

@@ -23,12 +23,12 @@ namespace SpreadsheetGear.Windows.Forms
         }
 
         /// <summary>The bounds of one axis, mapped onto pixels.</summary>
-        private sealed class Scale
+        private sealed class AxisScale
         {
             internal double Min, Max;
             internal bool Log;
 
-            internal Scale(Axis axis, IEnumerable<double> values)
+            internal AxisScale(Axis axis, IEnumerable<double> values)
             {
                 Log = axis.ScaleType == ScaleType.Logarithmic;
                 double[] v = values.Where(x => !double.IsNaN(x) && !double.IsInfinity(x) && (!Log || x > 0)).ToArray();
@@ -91,9 +91,9 @@ namespace SpreadsheetGear.Windows.Forms
                 if (xs[i].Length == 0)
                     xs[i] = Enumerable.Range(1, ys[i].Length).Select(n => (double)n).ToArray();
             bool secondary = series.Any(s => s.AxisGroup == AxisGroup.Secondary);
-            var x = new Scale(_chart.AxisOf(AxisType.Category, AxisGroup.Primary), xs.SelectMany(v => v));
-            var y = new Scale(_chart.AxisOf(AxisType.Value, AxisGroup.Primary), ys.Where((v, i) => series[i].AxisGroup == AxisGroup.Primary).SelectMany(v => v));
-            var y2 = new Scale(_chart.AxisOf(AxisType.Value, AxisGroup.Secondary), ys.Where((v, i) => series[i].AxisGroup == AxisGroup.Secondary).SelectMany(v => v));
+            var x = new AxisScale(_chart.AxisOf(AxisType.Category, AxisGroup.Primary), xs.SelectMany(v => v));
+            var y = new AxisScale(_chart.AxisOf(AxisType.Value, AxisGroup.Primary), ys.Where((v, i) => series[i].AxisGroup == AxisGroup.Primary).SelectMany(v => v));
+            var y2 = new AxisScale(_chart.AxisOf(AxisType.Value, AxisGroup.Secondary), ys.Where((v, i) => series[i].AxisGroup == AxisGroup.Secondary).SelectMany(v => v));
             int legend = _chart.HasLegend && series.Count > 0 ? Math.Min(Width / 3, 10 + (int)series.Max(s => g.MeasureString(s.Name ?? "", Font).Width) + 24) : 0;
             var plot = new Rectangle(55, 10, Math.Max(10, Width - 70 - legend - (secondary ? 45 : 0)), Math.Max(10, Height - 35));
             g.FillRectangle(Brushes.White, plot);
@@ -127,7 +127,7 @@ namespace SpreadsheetGear.Windows.Forms
             for (int i = 0; i < series.Count; i++)
             {
                 Series s = series[i];
-                Scale sy = s.AxisGroup == AxisGroup.Secondary ? y2 : y;
+                AxisScale sy = s.AxisGroup == AxisGroup.Secondary ? y2 : y;
                 var points = new List<KeyValuePair<int, PointF>>();
                 for (int n = 0; n < Math.Min(xs[i].Length, ys[i].Length); n++)
                 {

@@ -25,6 +25,7 @@ namespace SpreadsheetGear.Windows.Forms
         private Worksheet _shownSheet;
         private bool _syncing;
         private bool _editing;
+        private bool _deciding, _editWhenDecided;
         private bool _pushed;
         private string _workbookSetState;
         private FormulaBar _formulaBar;
@@ -425,9 +426,14 @@ namespace SpreadsheetGear.Windows.Forms
             _grid.Invalidate();
         }
 
-        /// <summary>Starts editing the active cell, as if the user pressed F2.</summary>
+        /// <summary>Starts editing the active cell, as if the user pressed F2; asked for while a selection change is decided, once it is.</summary>
         public void BeginEdit()
         {
+            if (_deciding)
+            {
+                _editWhenDecided = true;
+                return;
+            }
             if (_grid.CurrentCell == null)
                 return;
             _beginReason = CellBeginEditReason.API;
@@ -472,12 +478,17 @@ namespace SpreadsheetGear.Windows.Forms
                 return;
             using (var changing = new RangeSelectionChangingEventArgs(_uiJob, this, selection))
             {
-                RangeSelectionChanging?.Invoke(this, changing);
+                _deciding = true;
+                _editWhenDecided = false;
+                try { RangeSelectionChanging?.Invoke(this, changing); }
+                finally { _deciding = false; }
                 if (changing.Cancel)
                 {
                     _syncing = true;
                     try { SelectInGrid(previous, previousActive); }
                     finally { _syncing = false; }
+                    if (_editWhenDecided)
+                        BeginEdit();
                     return;
                 }
             }
@@ -489,6 +500,8 @@ namespace SpreadsheetGear.Windows.Forms
             using (var changed = new RangeSelectionChangedEventArgs(_uiJob, this, selection))
                 RangeSelectionChanged?.Invoke(this, changed);
             PlaceDropDown();
+            if (_editWhenDecided)
+                BeginEdit();
         }
 
         private void SelectInGrid(IRange selection, IRange active)
@@ -497,7 +510,9 @@ namespace SpreadsheetGear.Windows.Forms
             int row = active.Row - shown.Row1, col = active.Column - shown.Col1;
             if (row < 0 || col < 0 || row >= _grid.RowCount || col >= _grid.ColumnCount)
                 return;
-            _grid.CurrentCell = _grid[col, row];
+            // The cell being edited keeps the grid's focus until its entry ends.
+            if (_grid.CurrentCell != _grid[col, row] && !_grid.IsCurrentCellInEditMode)
+                _grid.CurrentCell = _grid[col, row];
             _grid.ClearSelection();
             Area area = ((Range)selection).Area;
             for (int r = Math.Max(area.Row1, shown.Row1); r <= Math.Min(area.Row2, shown.Row2); r++)
