@@ -9,13 +9,6 @@ namespace Dorvoza.UI.Tests
 {
     public class OutputTests
     {
-        static string Temp(string name)
-        {
-            string file = Path.Combine(Path.GetTempPath(), name);
-            File.Delete(file);
-            return file;
-        }
-
         static List<ISeries> Curve(MainForm form)
         {
             ISeriesCollection all = form.View.ActiveWorkbook.Worksheets["Sim"].Shapes["Chart"].Chart.SeriesCollection;
@@ -25,7 +18,7 @@ namespace Dorvoza.UI.Tests
         [Fact]
         public void CurvesAreStoredAndLoadedAsEcx()
         {
-            string file = Temp("dorvoza_curves.ecx");
+            string file = Ui.Temp("dorvoza_curves.ecx");
             using (MainForm form = Ui.Start())
             {
                 string simulated = string.Join(",", ((object[,])form.View.ActiveWorkbook.Worksheets["Sim"].Range["output"].Offset(0, 1).Range[0, 0, 9, 0].Value).Cast<object>());
@@ -42,7 +35,7 @@ namespace Dorvoza.UI.Tests
         [Fact]
         public void CurvesAreExportedAsCsvAndRAndReadFromExp()
         {
-            string csv = Temp("dorvoza_curves.csv"), r = Temp("dorvoza_curves.R"), exp = Temp("dorvoza_curve.exp");
+            string csv = Ui.Temp("dorvoza_curves.csv"), r = Ui.Temp("dorvoza_curves.R"), exp = Ui.Temp("dorvoza_curve.exp");
             File.WriteAllText(exp, "0,1\r\n1,0.5\r\n2,0.25\r\n");
             using (MainForm form = Ui.Start())
             {

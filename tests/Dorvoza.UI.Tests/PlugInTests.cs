@@ -67,8 +67,7 @@ namespace Dorvoza.UI.Tests
         [Fact]
         public void NonCompSaveExportsTheMainSheet()
         {
-            string file = Path.Combine(Path.GetTempPath(), "noncomp_export.xlsx");
-            File.Delete(file);
+            string file = Ui.Temp("noncomp_export.xlsx");
             using (MainForm form = Ui.Start())
             {
                 WorkbookView view = Ui.Enter(form, "NonComp");

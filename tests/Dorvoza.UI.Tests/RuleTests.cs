@@ -39,7 +39,7 @@ namespace Dorvoza.UI.Tests
         [Fact]
         public void PlugInsAreTypesWhoseDirectBaseIsAPlugInClassAndAFailingOneIsReported()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "dorvoza_plugins");
+            string dir = Ui.Temp("plugins");
             Directory.CreateDirectory(Path.Combine(dir, "sub"));
             File.Copy(typeof(RuleTests).Assembly.Location, Path.Combine(dir, "sub", "Probe.dlx"), true);
             var tabs = new TabControl();
@@ -57,8 +57,7 @@ namespace Dorvoza.UI.Tests
         [Fact]
         public void CommCommandsStoreWithTheRestAsLabelLoadWithOrWithoutClearAndRefuseOthers()
         {
-            string file = Path.Combine(Path.GetTempPath(), "dorvoza_comm.ecx");
-            File.Delete(file);
+            string file = Ui.Temp("comm.ecx");
             using (MainForm form = Ui.Start())
             {
                 var chart = form.View.ActiveWorkbook.Worksheets["Sim"].Shapes["Chart"].Chart;

@@ -23,6 +23,15 @@ namespace Dorvoza.UI.Tests
 
         public static string Bin { get { return MainForm.Home; } }
 
+        /// <summary>A file name in a folder of this test run only.</summary>
+        public static string Temp(string name)
+        {
+            Directory.CreateDirectory(TempDir);
+            return Path.Combine(TempDir, name);
+        }
+
+        static readonly string TempDir = Path.Combine(Path.GetTempPath(), "dorvoza_ui_" + Guid.NewGuid().ToString("N"));
+
         public static MainForm Start()
         {
             Errors.Clear();
