@@ -29,7 +29,7 @@ namespace SpreadsheetGear.Charts
             HasLegend = true;
             foreach (AxisGroup group in new[] { AxisGroup.Primary, AxisGroup.Secondary })
                 foreach (AxisType type in new[] { AxisType.Category, AxisType.Value })
-                    _axes[new KeyValuePair<AxisType, AxisGroup>(type, group)] = new Axis(sheet.Book.Set) { Exists = group == AxisGroup.Primary };
+                    _axes[new KeyValuePair<AxisType, AxisGroup>(type, group)] = new Axis(sheet.Book.Set, this, type, group) { Exists = group == AxisGroup.Primary };
             if (source != null)
                 Read(source.GetCTChart());
         }
@@ -59,15 +59,9 @@ namespace SpreadsheetGear.Charts
                 if (ax.scaling.logBase != null)
                     axis.ScaleType = ScaleType.Logarithmic;
                 if (ax.scaling.min != null)
-                {
                     axis.MinimumScale = ax.scaling.min.val;
-                    axis.MinimumScaleIsAuto = false;
-                }
                 if (ax.scaling.max != null)
-                {
                     axis.MaximumScale = ax.scaling.max.val;
-                    axis.MaximumScaleIsAuto = false;
-                }
             }
             foreach (CT_LineChart group in plot.lineChart ?? new List<CT_LineChart>())
             {
@@ -107,6 +101,25 @@ namespace SpreadsheetGear.Charts
         internal Axis AxisOf(AxisType type, AxisGroup group)
         {
             return _axes[new KeyValuePair<AxisType, AxisGroup>(type, group)];
+        }
+
+        /// <summary>The values an axis shows: every series' X values (1..n without them), or the Y values of the series on a value axis's group.</summary>
+        internal IEnumerable<double> AxisValues(AxisType type, AxisGroup group)
+        {
+            foreach (Series s in _series.List)
+            {
+                double[] y = Numbers(s.Values);
+                if (type == AxisType.Value)
+                {
+                    if (s.AxisGroup == group)
+                        foreach (double v in y)
+                            yield return v;
+                    continue;
+                }
+                double[] x = Numbers(s.XValues);
+                foreach (double v in x.Length == 0 ? Enumerable.Range(1, y.Length).Select(n => (double)n) : x)
+                    yield return v;
+            }
         }
 
         public IAxes Axes { get { return this; } }
@@ -242,16 +255,56 @@ namespace SpreadsheetGear.Charts
         private readonly Element _majorGridlines = new Element();
         private readonly TextFont _titleFont;
         private readonly TextFont _tickFont;
+        private readonly Chart _chart;
+        private readonly AxisType _type;
+        private readonly AxisGroup _group;
         private string _title = "";
+        private double _min, _max, _majorUnit;
+        private bool _majorUnitSet;
 
-        internal Axis(IWorkbookSet set)
+        internal Axis(IWorkbookSet set, Chart chart, AxisType type, AxisGroup group)
         {
             _titleFont = new TextFont(set);
             _tickFont = new TextFont(set);
+            _chart = chart;
+            _type = type;
+            _group = group;
             MinimumScaleIsAuto = MaximumScaleIsAuto = true;
-            MaximumScale = 1;
-            MajorUnit = 0.2;
             NumberFormat = "General";
+        }
+
+        /// <summary>
+        /// The scale the axis is drawn with: the bounds and unit set on it, the rest worked out from the
+        /// chart's values (a linear axis from 0 for values that are not negative, in round steps; a log
+        /// axis in whole powers of ten).
+        /// </summary>
+        internal void Bounds(out double min, out double max, out double step)
+        {
+            bool log = ScaleType == ScaleType.Logarithmic;
+            double[] v = _chart.AxisValues(_type, _group).Where(x => !double.IsNaN(x) && !double.IsInfinity(x) && (!log || x > 0)).ToArray();
+            double low = v.Length == 0 ? (log ? 1 : 0) : v.Min(), high = v.Length == 0 ? (log ? 10 : 1) : v.Max();
+            bool autoMin = MinimumScaleIsAuto || (log && _min <= 0), autoMax = MaximumScaleIsAuto || (log && _max <= 0);
+            if (!autoMin)
+                low = _min;
+            if (!autoMax)
+                high = _max;
+            if (log)
+            {
+                min = autoMin ? Math.Pow(10, Math.Floor(Math.Log10(low))) : low;
+                max = autoMax ? Math.Pow(10, Math.Ceiling(Math.Log10(high))) : high;
+                step = _majorUnitSet && _majorUnit > 1 ? _majorUnit : 10;
+            }
+            else
+            {
+                if (autoMin && low >= 0)
+                    low = 0;
+                double span = high > low ? high - low : Math.Max(Math.Abs(high), 1), unit = Math.Pow(10, Math.Floor(Math.Log10(span / 5)));
+                step = _majorUnitSet && _majorUnit > 0 ? _majorUnit : span / unit > 25 ? unit * 5 : span / unit > 10 ? unit * 2 : unit;
+                min = autoMin ? Math.Floor(low / step) * step : low;
+                max = autoMax ? Math.Ceiling(high / step) * step : high;
+            }
+            if (max <= min)
+                max = log ? min * 10 : min + step;
         }
 
         internal bool Exists { get; set; }
@@ -284,13 +337,54 @@ namespace SpreadsheetGear.Charts
 
         public IChartFormatHolder MajorGridlines { get { return _majorGridlines; } }
 
-        public double MajorUnit { get; set; }
+        /// <summary>The unit set, or while none is set the one the axis is drawn with.</summary>
+        public double MajorUnit
+        {
+            get
+            {
+                double min, max, step;
+                Bounds(out min, out max, out step);
+                return step;
+            }
+            set
+            {
+                _majorUnit = value;
+                _majorUnitSet = true;
+            }
+        }
 
-        public double MaximumScale { get; set; }
+        /// <summary>The bound set (which ends the automatic scale), or while automatic the one the axis is drawn with.</summary>
+        public double MaximumScale
+        {
+            get
+            {
+                double min, max, step;
+                Bounds(out min, out max, out step);
+                return max;
+            }
+            set
+            {
+                _max = value;
+                MaximumScaleIsAuto = false;
+            }
+        }
 
         public bool MaximumScaleIsAuto { get; set; }
 
-        public double MinimumScale { get; set; }
+        public double MinimumScale
+        {
+            get
+            {
+                double min, max, step;
+                Bounds(out min, out max, out step);
+                return min;
+            }
+            set
+            {
+                _min = value;
+                MinimumScaleIsAuto = false;
+            }
+        }
 
         public bool MinimumScaleIsAuto { get; set; }
 

@@ -60,6 +60,10 @@ namespace SpreadsheetGear.Tests
                 series.Values = sheet.Cells["B1:B3"];
                 Assert.Equal("=Main!$B$1:$B$3", series.Values.ToString());
                 Assert.Equal(3, series.Points.Count);
+                IAxis x = chart.Axes[AxisType.Category];
+                Assert.Equal(new[] { 0.0, 4.0 }, new[] { x.MinimumScale, x.MaximumScale });
+                x.MaximumScale = 10;
+                Assert.Equal(new[] { 0.0, 10.0 }, new[] { x.MinimumScale, x.MaximumScale });
                 Assert.False(chart.HasAxis[AxisType.Value, AxisGroup.Secondary]);
                 series.AxisGroup = AxisGroup.Secondary;
                 Assert.True(chart.HasAxis[AxisType.Value, AxisGroup.Secondary]);

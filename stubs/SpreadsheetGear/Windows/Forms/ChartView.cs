@@ -25,38 +25,13 @@ namespace SpreadsheetGear.Windows.Forms
         /// <summary>The bounds of one axis, mapped onto pixels.</summary>
         private sealed class AxisScale
         {
-            internal double Min, Max;
+            internal double Min, Max, Step;
             internal bool Log;
 
-            internal AxisScale(Axis axis, IEnumerable<double> values)
+            internal AxisScale(Axis axis)
             {
                 Log = axis.ScaleType == ScaleType.Logarithmic;
-                double[] v = values.Where(x => !double.IsNaN(x) && !double.IsInfinity(x) && (!Log || x > 0)).ToArray();
-                double low = v.Length == 0 ? (Log ? 1 : 0) : v.Min(), high = v.Length == 0 ? (Log ? 10 : 1) : v.Max();
-                if (Log)
-                {
-                    low = Math.Pow(10, Math.Floor(Math.Log10(low)));
-                    high = Math.Pow(10, Math.Ceiling(Math.Log10(high)));
-                }
-                else
-                {
-                    if (low >= 0)
-                        low = 0;
-                    double step = Step(low, high);
-                    low = Math.Floor(low / step) * step;
-                    high = Math.Ceiling(high / step) * step;
-                }
-                Min = axis.MinimumScaleIsAuto || (Log && axis.MinimumScale <= 0) ? low : axis.MinimumScale;
-                Max = axis.MaximumScaleIsAuto || (Log && axis.MaximumScale <= 0) ? high : axis.MaximumScale;
-                if (Max <= Min)
-                    Max = Log ? Min * 10 : Min + 1;
-            }
-
-            private static double Step(double low, double high)
-            {
-                double span = high > low ? high - low : Math.Max(Math.Abs(high), 1);
-                double step = Math.Pow(10, Math.Floor(Math.Log10(span / 5)));
-                return span / step > 25 ? step * 5 : span / step > 10 ? step * 2 : step;
+                axis.Bounds(out Min, out Max, out Step);
             }
 
             /// <summary>Where a value lies between Min (0) and Max (1).</summary>
@@ -67,15 +42,14 @@ namespace SpreadsheetGear.Windows.Forms
 
             internal IEnumerable<double> Ticks()
             {
-                if (Log)
+                double first = Log ? Math.Pow(10, Math.Ceiling(Math.Log10(Min) - 1e-9)) : Math.Ceiling(Min / Step - 1e-9) * Step;
+                for (int n = 0; n <= 100; n++)
                 {
-                    for (double t = Math.Pow(10, Math.Ceiling(Math.Log10(Min) - 1e-9)); t <= Max * (1 + 1e-9); t *= 10)
-                        yield return t;
-                    yield break;
+                    double t = Log ? first * Math.Pow(Step, n) : first + n * Step;
+                    if (t > Max * (1 + 1e-9) + (Log ? 0 : Step * 1e-9))
+                        yield break;
+                    yield return Math.Abs(t) < Step * 1e-9 ? 0 : t;
                 }
-                double step = Step(Min, Max);
-                for (double t = Math.Ceiling(Min / step - 1e-9) * step; t <= Max + step * 1e-9; t += step)
-                    yield return Math.Abs(t) < step * 1e-9 ? 0 : t;
             }
         }
 
@@ -91,9 +65,9 @@ namespace SpreadsheetGear.Windows.Forms
                 if (xs[i].Length == 0)
                     xs[i] = Enumerable.Range(1, ys[i].Length).Select(n => (double)n).ToArray();
             bool secondary = series.Any(s => s.AxisGroup == AxisGroup.Secondary);
-            var x = new AxisScale(_chart.AxisOf(AxisType.Category, AxisGroup.Primary), xs.SelectMany(v => v));
-            var y = new AxisScale(_chart.AxisOf(AxisType.Value, AxisGroup.Primary), ys.Where((v, i) => series[i].AxisGroup == AxisGroup.Primary).SelectMany(v => v));
-            var y2 = new AxisScale(_chart.AxisOf(AxisType.Value, AxisGroup.Secondary), ys.Where((v, i) => series[i].AxisGroup == AxisGroup.Secondary).SelectMany(v => v));
+            var x = new AxisScale(_chart.AxisOf(AxisType.Category, AxisGroup.Primary));
+            var y = new AxisScale(_chart.AxisOf(AxisType.Value, AxisGroup.Primary));
+            var y2 = new AxisScale(_chart.AxisOf(AxisType.Value, AxisGroup.Secondary));
             int legend = _chart.HasLegend && series.Count > 0 ? Math.Min(Width / 3, 10 + (int)series.Max(s => g.MeasureString(s.Name ?? "", Font).Width) + 24) : 0;
             var plot = new Rectangle(55, 10, Math.Max(10, Width - 70 - legend - (secondary ? 45 : 0)), Math.Max(10, Height - 35));
             g.FillRectangle(Brushes.White, plot);
