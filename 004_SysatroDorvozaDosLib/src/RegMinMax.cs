@@ -33,7 +33,8 @@ namespace Sysatro.Dorvoza.DosLib
 
             Model.Simulator.Settings.Preset.DetectLevel = LevelDetect.Active;
             Model.Sys.LevelVariable = MyVar;
-            // Level detection is armed at VTmin so that crossing it produces output.
+            // The level is set at VTmin so that crossing it produces output while CalcTint has
+            // level detection on.
             MyVar.Level = VTmin; // Flags output
         }
         public

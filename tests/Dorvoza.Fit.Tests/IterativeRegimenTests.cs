@@ -47,5 +47,15 @@ namespace Dorvoza.Fit.Tests
             Assert.InRange(p.average, 3.96, 4.04);
             Assert.True(p.peak < 8);
         }
+
+        // MaxInt: every 12 h, the dose brings the peak to 8; before, the run stopped where the
+        // level fell below the trough target, so the doses came too early for a 12 h interval.
+        [Fact]
+        public void ThePeakRegimenAtAFixedIntervalReachesThePeak()
+        {
+            var p = Simulated("OneCompIV.xml", EMTarget.MaxInt, out Regimen reg);
+            Assert.Equal(12, reg.Tint);
+            Assert.InRange(p.peak, 7.96, 8.04);
+        }
     }
 }
