@@ -27,7 +27,7 @@ namespace Sysatro.Dorvoza.ModLib {
         CalcNorm = PreOff, Updating = PreOff, Flat = PreOff, Tmax = PreOff, FINISH = PreOff,
         CalcDiff = Max, MaximumLevel = Max, Peak = Max, SS = Max,
         RK1 = Min, Trough = Min, Finish = Min, Average2 = Min, TVAR_MIN = Min,
-        PreEvent = Obs, LevelMax = Up, Notify = Down, Level = Down};
+        PreEvent = Obs, LevelMax = Down, Notify = Down, Level = Down};
     // Source: found in the object linked to this one; Target: found in the object this one links to.
     public enum ExtLocation {Source = 0, Target = 1, Any = 2,
         First = Source, Self = Source, Patient = Source, Extern = Source,

@@ -18,7 +18,7 @@ namespace Sysatro.Dorvoza.ModSim {
     public enum IntMethod {NONInt, RK4Fixed, RK4Adaptive, M4 = RK4Fixed}
     public enum PeakDetect {None, Approx, Exact, Off = None, Update = Exact }
     public enum LevelDetect {None, Down, Up, Both,
-        Off = None, Active = None, After = None, Normal = Down, First = Up, MinAndMax = Both}
+        Off = None, Active = None, After = None, Normal = Down, First = Down, MinAndMax = Both}
     public enum SimStop {Not, Obs, Pro, On, Off, Abort}
 
     public class Simulator {

@@ -57,5 +57,15 @@ namespace Dorvoza.Fit.Tests
             Assert.Equal(12, reg.Tint);
             Assert.InRange(p.peak, 7.96, 8.04);
         }
+
+        // AveMax with 1 h infusions: the interval ends where the interval's average falls to 4;
+        // before, the rise of the average during the first infusion was taken as that point.
+        [Fact]
+        public void TheAverageBelowThePeakRegimenKeepsBothWithInfusions()
+        {
+            var p = Simulated("TwoCompInf.xml", EMTarget.AveMax, out Regimen reg);
+            Assert.InRange(p.peak, 7.84, 8.04);
+            Assert.InRange(p.average, 3.92, 4.08);
+        }
     }
 }
