@@ -521,8 +521,10 @@ namespace Sysatro.Dorvoza.DosLib
                     // stops here.
                     if (Idos > 1 && Tlag == 0 && Math.Abs(Vmin - VTmin) / VTmin < (100 - pSS) / 100)     // pSS have to be non zero
                         abort = true;
-                    // Vmax is reset every step so that it reflects only the current step.
-                    Vmax = 0;
+                    // Vmax is reset every step so that it reflects only the current step; the
+                    // step that ends the run keeps its peak for ProfileN.Vmax.
+                    if (!abort)
+                        Vmax = 0;
                     break;
                 case OutType.Event:
                     Idos++;

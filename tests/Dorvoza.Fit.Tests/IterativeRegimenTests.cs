@@ -67,5 +67,15 @@ namespace Dorvoza.Fit.Tests
             Assert.InRange(p.peak, 7.84, 8.04);
             Assert.InRange(p.average, 3.92, 4.08);
         }
+
+        // Auto: with 1 h infusions the AveMin regimen peaks at 11.5, above 8, so the AveMax one
+        // is taken; before, AveMin's peak was read after it had been cleared, as 0.
+        [Fact]
+        public void TheAutomaticAverageRegimenStaysBelowThePeak()
+        {
+            var p = Simulated("TwoCompInf.xml", EMTarget.Auto, out Regimen reg);
+            Assert.InRange(p.peak, 7.84, 8.04);
+            Assert.InRange(p.average, 3.92, 4.08);
+        }
     }
 }
