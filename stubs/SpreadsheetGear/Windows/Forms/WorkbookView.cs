@@ -242,7 +242,8 @@ namespace SpreadsheetGear.Windows.Forms
             {
                 var book = (Workbook)ActiveWorkbook;
                 var sheet = ActiveSheet as Worksheet;
-                if (book != _shownBook || sheet != _shownSheet || _tabs.Items.Count != (book == null ? 0 : book.SheetList.Count))
+                if (book != _shownBook || sheet != _shownSheet || _tabs.Items.Count != (book == null ? 0 : book.SheetList.Count)
+                    || (book != null && book.SheetList.Where((s, i) => _tabs.Items[i].Text != s.Name).Any()))
                     RebuildTabs(book, sheet);
                 _shownBook = book;
                 _shownSheet = sheet;
