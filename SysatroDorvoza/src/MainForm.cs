@@ -114,6 +114,8 @@ namespace Sysatro.Dorvoza
                     Output = new SsgOutput(Model, View, ChartName);
                     break;
                 case "Simulate":
+                    // the single events are made again from the objects' events, which a plug-in may have changed
+                    Model.ExpandEvents();
                     Output.Run(SimMode.Simulate);
                     break;
                 case "Store":

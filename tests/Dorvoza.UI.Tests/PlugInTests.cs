@@ -43,6 +43,33 @@ namespace Dorvoza.UI.Tests
         }
 
         [Fact]
+        public void MultiSimOverADoseSimulatesEachDoseAndPutsTheModelsDoseBack()
+        {
+            using (MainForm form = Ui.Start())
+            {
+                WorkbookView view = Ui.Enter(form, "MultiSim");
+                Ui.Pick(view, "C3", "Inj.Dose");
+                Ui.Type(view, "C7", "50");
+                Ui.Type(view, "C8", "300");
+                Ui.Click(view, "butSimulate");
+
+                Assert.Equal("Ready.", view.ActiveWorksheet.Range["txtStatus"].Text);
+                XElement[] curves = XDocument.Load(Path.Combine(Ui.Bin, "PlugIns", "MultiSim.ecx")).Root.Elements("Curve").ToArray();
+                double[] dose = { 50, 300 };
+                for (int i = 0; i < 2; i++)
+                {
+                    XElement at2h = curves[i].Elements("Point").First(p => ((string)p.Attribute("x")).Trim() == "2");
+                    Assert.Equal(dose[i] / 10 * Math.Exp(-0.4), double.Parse(((string)at2h.Attribute("y")).Trim()), 4);
+                }
+                // the model's 100 mg dose is back: the host's next run gives its curve again
+                form.PlugMan.DoComm("Simulate");
+                IRange output = form.View.ActiveWorkbook.Worksheets["Sim"].Range["output"];
+                int row = Enumerable.Range(0, 200).First(r => Equals(output.Offset(r, 0).Value, 2.0));
+                Assert.Equal(10 * Math.Exp(-0.4), (double)output.Offset(row, 1).Value, 4);
+            }
+        }
+
+        [Fact]
         public void NonCompAutoPicksTheTerminalPointsAndReportsTheParameters()
         {
             using (MainForm form = Ui.Start())
