@@ -33,7 +33,13 @@ namespace Sysatro.Dorvoza.ModelExample
             string file = args.Length > 1 ? args[1] : null;
             switch (args[0])
             {
-                case "fit": Fit(file ?? Model("OneCompFit.xml"), 10, 0.2); return true;
+                case "fit":
+                    // the true values are known for the shipped data only
+                    if (file == null || Path.GetFullPath(file) == Path.GetFullPath(Model("OneCompFit.xml")))
+                        Fit(Model("OneCompFit.xml"), 10, 0.2);
+                    else
+                        Fit(file);
+                    return true;
                 case "nofit": FitWithoutObservations(file ?? Model("OneCompIV.xml")); return true;
                 case "dose": Dose(file ?? Model("OneCompIV.xml"), 2, 8, out double tr, out double pk); return true;
                 case "upgrade": Upgrade(file ?? Model("Legacy.xml")); return true;
@@ -42,13 +48,15 @@ namespace Sysatro.Dorvoza.ModelExample
         }
 
         /// <summary>
-        /// Fits V and k with each algorithm and tells, in standard errors, how far the estimates
-        /// are from the values the observations were made from. Returns the largest such distance.
+        /// Fits V and k with each algorithm and, where the values the observations were made from
+        /// are given, tells in standard errors how far the estimates are from them. Returns the
+        /// largest such distance, NaN without those values.
         /// </summary>
-        public static double Fit(string file, double vtrue, double ktrue)
+        public static double Fit(string file, double vtrue = double.NaN, double ktrue = double.NaN)
         {
-            Console.WriteLine(Path.GetFileName(file) + ": fit of C01.V and E01.k; the data come from V = " + vtrue + " L, k = " + ktrue + " /h");
-            Console.WriteLine("method      V [L]             k [1/h]              WSS     AIC     iter  sim   |dV|/SE |dk|/SE");
+            bool known = !double.IsNaN(vtrue);
+            Console.WriteLine(Path.GetFileName(file) + ": fit of C01.V and E01.k" + (known ? "; the data come from V = " + vtrue + " L, k = " + ktrue + " /h" : ""));
+            Console.WriteLine("method      V [L]             k [1/h]              WSS     AIC     iter  sim" + (known ? "   |dV|/SE |dk|/SE" : ""));
             double worst = 0;
             foreach (FitMethod method in Enum.GetValues(typeof(FitMethod)))
             {
@@ -59,10 +67,12 @@ namespace Sysatro.Dorvoza.ModelExample
                 var fmod = model.Fitter.Algo.Fmod;
                 double dv = Math.Abs(V.UnitValue - vtrue) / V.UnitSdev, dk = Math.Abs(k.UnitValue - ktrue) / k.UnitSdev;
                 worst = Math.Max(worst, Math.Max(dv, dk));
-                Console.WriteLine(string.Format("{0,-11} {1,7:0.000} ± {2,-7:0.000} {3,8:0.00000} ± {4,-8:0.00000} {5,7:0.00} {6,7:0.00} {7,4} {8,5} {9,7:0.00} {10,7:0.00}",
-                    method, V.UnitValue, V.UnitSdev, k.UnitValue, k.UnitSdev, fmod.WSS, fmod.AIC, model.Fitter.Algo.Iterations, model.Fitter.Algo.Simulations, dv, dk));
+                Console.WriteLine(string.Format("{0,-11} {1,7:0.000} ± {2,-7:0.000} {3,8:0.00000} ± {4,-8:0.00000} {5,7:0.00} {6,7:0.00} {7,4} {8,5}",
+                    method, V.UnitValue, V.UnitSdev, k.UnitValue, k.UnitSdev, fmod.WSS, fmod.AIC, model.Fitter.Algo.Iterations, model.Fitter.Algo.Simulations)
+                    + (known ? string.Format(" {0,7:0.00} {1,7:0.00}", dv, dk) : ""));
             }
-            Console.WriteLine(worst <= 1 ? "all estimates within one standard error of the true values" : string.Format("an estimate is {0:0.00} standard errors off", worst));
+            if (known)
+                Console.WriteLine(worst <= 1 ? "all estimates within one standard error of the true values" : string.Format("an estimate is {0:0.00} standard errors off", worst));
             return worst;
         }
 
