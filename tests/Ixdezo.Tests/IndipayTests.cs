@@ -120,10 +120,10 @@ public class IndipayTests
         Environment.CurrentDirectory = current;
         Ui.Check();
 
-        // (52,000 - 6,000 + 31,000) / 5 years, 70% for living, for 5 years at 5%.
-        Assert.Contains("Average annual income after tax=$15,400", rows);
-        Assert.Contains("Ability to pay (present value)=$20,002", rows);
-        Assert.Contains("Can pay the sought penalty=No", rows);
+        // 52,000 - 6,000 + 31,000 in the one year holding data, 70% for living, for 5 years at 5%.
+        Assert.Contains("Average annual income after tax=$77,000", rows);
+        Assert.Contains("Ability to pay (present value)=$100,011", rows);
+        Assert.Contains("Can pay the sought penalty=Yes", rows);
         Assert.True(new FileInfo(Path.Combine(folder, "Output.png")).Length > 0);
     }
 

@@ -1,0 +1,50 @@
+using System.Linq;
+using System.Windows.Forms;
+using Ixdezo.Common;
+using Xunit;
+
+namespace Ixdezo.Tests;
+
+/// <summary>Runs of the Ben and Indipay model workbooks with the options their formulas used to leave out or fail on.</summary>
+public class ModelTests
+{
+    /// <summary>Runs the model for Run 1 and gives the output's rows as "label=value".</summary>
+    static string[] Output(frmMain main)
+    {
+        string[] rows = null;
+        Ui.WhenShown<frmOutput>(output =>
+        {
+            rows = Ui.Find<DataGridView>(output, "grdOutput").Rows.Cast<DataGridViewRow>().Select(row => row.Cells[0].Value + "=" + row.Cells[1].Value).ToArray();
+            output.Close();
+        });
+        main.RunModel("Run 1");
+        Ui.Check();
+        return rows;
+    }
+
+    [Fact]
+    public void IndipayAtZeroInterestCanPayTheAmountAvailableTimesTheYearsWithData()
+    {
+        var colMain = new IniTree();
+        colMain[Constants.CASE_SEC].SetValue("Name", "Household");
+        colMain[Indipay.Globals.TAX_FORM_SEC].SetValue("ApplicantForm_Y1", "1040");
+        IniTree tax = colMain[Indipay.Globals.PHASE2_SEC][Indipay.Globals.PHASE2_TAX_SEC];
+        tax.SetValue("Applicant_1_Y1", "52000");
+        tax.SetValue("Applicant_5_Y1", "6000");
+        IniTree run = colMain[Constants.RUNS_SEC]["Run 1"];
+        run[Constants.RUN_SEC].SetValue("Penalty", "25000");
+        run[Indipay.Globals.OPTIONS_SEC].SetValue("Interest_Rate", "0");
+        run[Indipay.Globals.OPTIONS_SEC].SetValue("Payment_Years", "4");
+        run[Indipay.Globals.OPTIONS_SEC].SetValue("Living_Expense_Share", "0.5");
+        string file = Ui.TempFile("case.ind");
+        colMain.Save(file);
+        using frmMain main = Ui.Start("ind", Indipay.Globals.LoadSS, Indipay.Globals.GetFooter);
+        main.OpenCase(file);
+
+        string[] rows = Output(main);
+
+        // One year holds data: 46,000 after tax, half of it available in each of 4 years.
+        Assert.Contains("Average annual income after tax=$46,000", rows);
+        Assert.Contains("Ability to pay (present value)=$92,000", rows);
+    }
+}
