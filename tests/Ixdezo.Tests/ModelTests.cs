@@ -23,6 +23,39 @@ public class ModelTests
     }
 
     [Fact]
+    public void BenReplacesTheCapitalInvestmentEachUsefulLifeAndInflatesTheAnnualCostByItsIndex()
+    {
+        using frmMain main = Ui.Start("ben", Ben.Globals.LoadSS, Ben.Globals.GetFooter);
+        Ui.WhenShown<Ben.frmRun>(run =>
+        {
+            string[] costs = { "100000", "20000", "5000" }, dates = { "01-Jan-2019", "01-Jan-2019", "01-Jan-2018" };
+            for (int i = 0; i < 3; i++)
+            {
+                Ui.Type(run, "txtCECost_" + i, costs[i]);
+                Ui.Type(run, "txtCEDate_" + i, dates[i]);
+            }
+            Ui.Type(run, "txtNonCompDate", "01-Jan-2019");
+            Ui.Type(run, "txtCompDate", "01-Jan-2023");
+            Ui.WhenShown<Ben.frmOptions>(options =>
+            {
+                Ui.Type(options, "txtUsefulLife", "3");
+                Ui.Find<ComboBox>(options, "cboCostIndex_2").SelectedItem = "PPI";
+                Ui.Click(options, "cmdOK");
+            });
+            Ui.Click(run, "cmdOptions");
+        });
+        main.NewRun();
+        Ui.Check();
+
+        string[] rows = Output(main);
+
+        // Four years (1,461 days) of delay: the annual cost of 2018 a year (365 days) of PPI (3.5%)
+        // on, 5,000 * 1.035^(365/365.25) * 4 = 20,699.5; one replacement after three years.
+        Assert.Contains("Avoided annually recurring costs=$20,700", rows);
+        Assert.Contains("Avoided capital replacements=$100,000", rows);
+    }
+
+    [Fact]
     public void IndipayAtZeroInterestCanPayTheAmountAvailableTimesTheYearsWithData()
     {
         var colMain = new IniTree();
