@@ -505,10 +505,12 @@ namespace SolidWorks.Interop.sldworks
             return _rootDoc != null ? "" : Name2 + "@" + _parent.Title;
         }
 
+        /// <summary>Points the component at path; under a new name it takes that name's next instance number.</summary>
         internal void Replace(string path)
         {
+            var title = Path.GetFileNameWithoutExtension(path);
+            if (!title.Equals(Title, StringComparison.OrdinalIgnoreCase)) Instance = _parent.NextInstance(title);
             _path = path;
-            Instance = _parent.NextInstance(Title);
         }
     }
 

@@ -120,8 +120,9 @@ namespace TalteVan.Tests
                     ((PartExchangeDialog)f).cmdExecute.PerformClick();
                 };
                 host.Sw.RunCommand("Part Exchange");
-                var files = ((object[])host.Asm.GetComponents(true)).Cast<Component2>().Select(c => Path.GetFileName(c.GetPathName()));
-                Assert.Equal(new[] { "000001.sldprt", "Bolt10.sldprt" }, files);
+                var components = ((object[])host.Asm.GetComponents(true)).Cast<Component2>().ToList();
+                Assert.Equal(new[] { "000001.sldprt", "Bolt10.sldprt" }, components.Select(c => Path.GetFileName(c.GetPathName())));
+                Assert.Equal(new[] { "000001-1", "Bolt10-1" }, components.Select(c => c.Name2));
                 Assert.True(File.Exists(Path.Combine(host.Workspace, "Vaults", "Demo", "000001.sldprt")));
             }
         }
