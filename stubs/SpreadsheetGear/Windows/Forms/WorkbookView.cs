@@ -27,6 +27,7 @@ namespace SpreadsheetGear.Windows.Forms
         private bool _editing;
         private bool _deciding, _editWhenDecided;
         private bool _pushed;
+        private bool _refusalReported;
         private string _workbookSetState;
         private FormulaBar _formulaBar;
 
@@ -52,7 +53,13 @@ namespace SpreadsheetGear.Windows.Forms
             _grid.SelectionChanged += OnGridSelectionChanged;
             _grid.Scroll += OnGridScroll;
             _grid.RowPostPaint += OnGridRowPostPaint;
-            _grid.MouseDown += (s, e) => OnMouseDown(e);
+            _grid.MouseDown += (s, e) =>
+            {
+                // A press is a new edit; the second press of a double click asks the grid again for the same one.
+                if (e.Clicks == 1)
+                    _refusalReported = false;
+                OnMouseDown(e);
+            };
             _grid.MouseUp += (s, e) => OnMouseUp(e);
             _grid.MouseMove += (s, e) => OnMouseMove(e);
             _grid.MouseClick += (s, e) => OnMouseClick(e);
@@ -361,7 +368,11 @@ namespace SpreadsheetGear.Windows.Forms
             if (_shownSheet.ProtectContents && cell.Locked)
             {
                 e.Cancel = true;
-                ReportError("The cell or chart you are trying to change is protected and therefore read-only.");
+                if (!_refusalReported)
+                {
+                    _refusalReported = true;
+                    ReportError("The cell or chart you are trying to change is protected and therefore read-only.");
+                }
                 return;
             }
             using (var args = new CellBeginEditEventArgs(_uiJob, this, _beginReason))
@@ -379,6 +390,15 @@ namespace SpreadsheetGear.Windows.Forms
         }
 
         private CellBeginEditReason _beginReason = CellBeginEditReason.KeyEvent;
+
+        /// <summary>A key press is a new edit. The grid asks to edit on each message of a keystroke, its release too, so an edit refused on the press is not reported again.</summary>
+        protected override bool ProcessKeyPreview(ref Message m)
+        {
+            const int WM_KEYDOWN = 0x100;
+            if (m.Msg == WM_KEYDOWN)
+                _refusalReported = false;
+            return base.ProcessKeyPreview(ref m);
+        }
 
         private void OnGridValuePushed(object sender, DataGridViewCellValueEventArgs e)
         {
@@ -438,6 +458,7 @@ namespace SpreadsheetGear.Windows.Forms
             if (_grid.CurrentCell == null)
                 return;
             _beginReason = CellBeginEditReason.API;
+            _refusalReported = false;
             try
             {
                 _grid.BeginEdit(false);
