@@ -10,9 +10,10 @@ namespace Ixdezo.Common;
 
 /// <summary>
 /// The main window of a program: new, open and save a case file (extension: the program's short
-/// name), the program's data forms (each form with a constructor taking only the case), its runs
-/// (the program's frmRun), running the model for a run and showing its output, the model view and
-/// the data request forms the program hands in.
+/// name; a new case takes its information in the program's frmCase), the program's data forms (each
+/// other form with a constructor taking only the case), its runs (the program's frmRun), running the
+/// model for a run and showing its output, the model view and the data request forms the program
+/// hands in.
 /// </summary>
 public class frmMain : Form
 {
@@ -22,7 +23,7 @@ public class frmMain : Form
 
     readonly string _app;
     readonly Type _model;
-    readonly Type _runForm;
+    readonly Type _runForm, _caseForm;
     readonly MenuStrip mnuMain = new MenuStrip();
     readonly ToolStripMenuItem mnuDataRequest1 = new ToolStripMenuItem("Print Data Request Form 1"),
         mnuDataRequest2 = new ToolStripMenuItem("Print Data Request Form 2");
@@ -39,17 +40,18 @@ public class frmMain : Form
         // A program without a run form (Munipay) edits a run through its options form.
         _runForm = appTypes.FirstOrDefault(type => type.Name == "frmRun")
             ?? appTypes.FirstOrDefault(type => type.Name == "frmOptions");
+        _caseForm = appTypes.FirstOrDefault(type => type.Name == "frmCase");
 
         Font = new Font("Segoe UI", 9.75F);
         ClientSize = new Size(520, 360);
         var mnuFile = new ToolStripMenuItem("&File");
-        mnuFile.DropDownItems.Add("&New Case", null, (s, e) => NewCase());
+        mnuFile.DropDownItems.Add("&New Case", null, (s, e) => NewCase(true));
         mnuFile.DropDownItems.Add("&Open Case...", null, (s, e) => OpenCase());
         mnuFile.DropDownItems.Add("&Save Case", null, (s, e) => SaveCase(_fileName));
         mnuFile.DropDownItems.Add("Save Case &As...", null, (s, e) => SaveCase(null));
         mnuFile.DropDownItems.Add("E&xit", null, (s, e) => Close());
         var mnuData = new ToolStripMenuItem("&Data");
-        foreach (Type form in appTypes.Where(IsDataForm).OrderBy(type => type.Name))
+        foreach (Type form in appTypes.Where(type => IsDataForm(type) && type != _caseForm).OrderBy(type => type.Name))
             mnuData.DropDownItems.Add(FormTitle(form), null, (s, e) => ShowCaseForm(work => (Form)Activator.CreateInstance(form, AnyConstructor, null, new object[] { work }, null)));
         var mnuRun = new ToolStripMenuItem("&Run");
         mnuRun.DropDownItems.Add("&New Run...", null, (s, e) => NewRun());
@@ -117,9 +119,22 @@ public class frmMain : Form
             lstRuns.SelectedIndex = lstRuns.Items.Count - 1;
     }
 
-    internal void NewCase()
+    /// <summary>
+    /// Starts an untitled case. With askInformation (File > New Case) the program's case form asks
+    /// for the case's information first; Cancel there keeps the open case.
+    /// </summary>
+    internal void NewCase(bool askInformation = false)
     {
-        _colMain = new IniTree();
+        var work = new IniTree();
+        if (askInformation && _caseForm != null)
+        {
+            using (var form = (Form)Activator.CreateInstance(_caseForm, AnyConstructor, null, new object[] { work }, null))
+            {
+                if (form.ShowDialog(this) != DialogResult.OK)
+                    return;
+            }
+        }
+        _colMain = work;
         _fileName = null;
         ShowCaption();
     }

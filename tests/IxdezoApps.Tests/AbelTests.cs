@@ -33,6 +33,49 @@ public class AbelTests
     }
 
     [Fact]
+    public void ANewCaseAsksForItsInformationThenRunsTheModel()
+    {
+        using frmMain main = Start(Case());
+        IniTree open = main.Case;
+        Ui.WhenShown<frmCase>(form => Ui.Click(form, "cmdCancel"));
+        main.NewCase(true);
+        Ui.Check();
+        Assert.Same(open, main.Case);
+        string required = null;
+        Ui.WhenShown<frmCase>(form =>
+        {
+            foreach (var (name, text) in new[] { ("txtFirmName", "Harbor Co"), ("txtAddress", "12 Dock St"), ("txtCity", "Ponce"), ("txtZipCode", "00716"), ("txtRegion", "Region 2"), ("txtAnalyst", "Bo") })
+                Ui.Type(form, name, text);
+            foreach (var (name, item) in new[] { ("cboState", "PR"), ("cboForm", "1120"), ("cboTaxYears", "3"), ("cboScale", "Dollars") })
+                Ui.Find<ComboBox>(form, name).SelectedItem = item;
+            Ui.Click(form, "cmdOK");
+            required = Ui.Error(form, "txtTaxYear");
+            Ui.Type(form, "txtTaxYear", "2022");
+            Ui.Click(form, "cmdOK");
+        });
+        main.NewCase(true);
+        Ui.Check();
+        Ui.WhenShown<frmRun>(run =>
+        {
+            Ui.Type(run, "txtPenaltyYear", "2022");
+            Ui.Type(run, "txtPenaltyPayment", "150000");
+            foreach (int i in new[] { 0, 1, 2, 3 })
+                Ui.Type(run, "txtCostEstimate_" + i, "0");
+            Ui.Click(run, "cmdOK");
+        });
+        main.NewRun();
+        Ui.Check();
+
+        string[] rows = Cases.Output(main, "Run 1");
+
+        Assert.Equal("Most Recent Tax Year is required", required);
+        Assert.Equal(("Harbor Co", "2022"), (main.Case[Constants.CASE_SEC]["Firm_Name"], main.Case[Constants.CASE_SEC]["TaxYear"]));
+        // No tax data yet: nothing to pay the penalty from.
+        Assert.Contains("Penalty payment=150,000", rows);
+        Assert.Contains("Can pay the penalty=No", rows);
+    }
+
+    [Fact]
     public void TaxStatusOffersFirmTypesInPuertoRicoAndTheIncentiveElsewhere()
     {
         using frmMain main = Start(Case());
