@@ -51,6 +51,22 @@ public class BenTests
     }
 
     [Fact]
+    public void ANewCasesNameGoesIntoTheFooter()
+    {
+        using frmMain main = Start();
+        Ui.WhenShown<frmCase>(form =>
+        {
+            Ui.Type(form, "txtCaseName", "Smelter");
+            Ui.Click(form, "cmdOK");
+        });
+
+        main.NewCase(true);
+        Ui.Check();
+
+        Assert.StartsWith("Case = Smelter; Run = Run 1;", Globals.GetFooter(main.Case, "Run 1"));
+    }
+
+    [Fact]
     public void RunFormRefusesAnEmptyRequiredFieldAndASpanOver18Years()
     {
         var colMain = new IniTree();

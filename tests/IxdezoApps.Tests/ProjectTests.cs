@@ -47,6 +47,22 @@ public class ProjectTests
     }
 
     [Fact]
+    public void ANewCasesNameGoesIntoTheFooter()
+    {
+        using frmMain main = Start();
+        Ui.WhenShown<frmCase>(form =>
+        {
+            Ui.Type(form, "txtCaseName", "Marsh");
+            Ui.Click(form, "cmdOK");
+        });
+
+        main.NewCase(true);
+        Ui.Check();
+
+        Assert.StartsWith("Case = Marsh; Run = Run 1;", Globals.GetFooter(main.Case, "Run 1"));
+    }
+
+    [Fact]
     public void RunningTheModelGivesThePresentValueOfTheProject()
     {
         using frmMain main = Start("CI_Cost=250000", "CI_Date=01-Jan-2023", "CI_Inflation=0.03", "Annual_Cost=12000", "Annual_Date=01-Jan-2023",
