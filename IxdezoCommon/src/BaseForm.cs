@@ -7,8 +7,9 @@ namespace Ixdezo.Common;
 
 /// <summary>
 /// Base of the data, run and option forms. Each control whose Tag reads "F=key;A=display name;" is
-/// bound to key of the form's section: it shows the saved value when the form loads and writes
-/// every change back. The button named cmdOK checks the required fields and closes the form with OK.
+/// bound to key of the form's section (with "S=name;" in front, of the case's section name): it
+/// shows the saved value when the form loads and writes every change back. The button named cmdOK
+/// checks the required fields and closes the form with OK.
 /// </summary>
 public class BaseForm : Form
 {
@@ -44,8 +45,10 @@ public class BaseForm : Form
     internal bool HasSavedValue(Control control)
     {
         string key = TagPart(control, "F");
-        return key != null && _section.HasValue(key);
+        return key != null && SectionOf(control).HasValue(key);
     }
+
+    IniTree SectionOf(Control control) => TagPart(control, "S") is string section ? _colMain[(Section)section] : _section;
 
     static IEnumerable<Control> BoundControls(Control parent)
     {
@@ -63,15 +66,16 @@ public class BaseForm : Form
         foreach (Control control in BoundControls(this))
         {
             string key = TagPart(control, "F");
-            if (_section.HasValue(key))
-                Util.SetBoundValue(control, _section[key]);
+            IniTree section = SectionOf(control);
+            if (section.HasValue(key))
+                Util.SetBoundValue(control, section[key]);
             // Mono raises TextChanged when an empty box is emptied again: that saves no value, so a
             // default may still be shown.
             EventHandler save = (sender, args) =>
             {
                 string value = Util.GetBoundValue(control);
-                if (value.Length > 0 || _section.HasValue(key))
-                    _section.SetValue(key, value);
+                if (value.Length > 0 || section.HasValue(key))
+                    section.SetValue(key, value);
             };
             control.TextChanged += save;
             if (control is CheckBox checkBox)
@@ -97,8 +101,8 @@ public class BaseForm : Form
     }
 
     /// <summary>
-    /// Every enabled bound text box or list must hold a value, and every typed input must be valid;
-    /// then the form's own checks run. The first fault is marked and refused.
+    /// Every enabled bound text box or list must hold a value unless it may stay empty, and every typed
+    /// input must be valid; then the form's own checks run. The first fault is marked and refused.
     /// </summary>
     public bool AreRequiredFieldsFilled()
     {
@@ -136,7 +140,7 @@ public class BaseForm : Form
             return;
         }
         foreach (Control control in BoundControls(this))
-            _section.SetValue(TagPart(control, "F"), Util.GetBoundValue(control));
+            SectionOf(control).SetValue(TagPart(control, "F"), Util.GetBoundValue(control));
         DialogResult = DialogResult.OK;
     }
 

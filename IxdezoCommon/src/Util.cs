@@ -60,7 +60,9 @@ public static class Util
         spec.BlankAllowed = blankAllowed;
     }
 
-    internal static bool IsBlankAllowed(Control control) => _inputSpecs.TryGetValue(control, out var spec) && spec.BlankAllowed;
+    /// <summary>A box may stay empty when its input type allows a blank; a list, when it offers an empty item.</summary>
+    internal static bool IsBlankAllowed(Control control) =>
+        (_inputSpecs.TryGetValue(control, out var spec) && spec.BlankAllowed) || (control is ComboBox list && list.Items.Contains(""));
 
     /// <summary>The error in control's typed input, or null when it is empty, untyped or valid.</summary>
     internal static string CheckInput(Control control)

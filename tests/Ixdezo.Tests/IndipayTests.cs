@@ -96,6 +96,36 @@ public class IndipayTests
     }
 
     [Fact]
+    public void ANewCasesTaxFormsOpenThePhase2TaxColumnsOfTheirYears()
+    {
+        using frmMain main = Start();
+        Ui.WhenShown<frmCase>(form =>
+        {
+            Ui.Type(form, "txtName", "Household");
+            Ui.Find<ComboBox>(form, "cboApplicantForm_Y1").SelectedItem = "1040";
+            Ui.Find<ComboBox>(form, "cboSpouseForm_Y2").SelectedItem = "1040-SR";
+            // The other years had no return: their forms stay empty, and the form closes.
+            Ui.Click(form, "cmdOK");
+            Assert.Equal(DialogResult.OK, form.DialogResult);
+        });
+        main.NewCase(true);
+        Ui.Check();
+        bool[] locked = null;
+        Ui.WhenShown<frmPhase2Tax>(form =>
+        {
+            IWorksheet sheet = Ui.Find<WorkbookView>(form, "ssInput").ActiveWorksheet;
+            locked = new[] { "B3", "C3", "G3", "H3" }.Select(cell => sheet.Cells[cell].Locked).ToArray();
+            form.Close();
+        });
+
+        main.ShowCaseForm(colMain => new frmPhase2Tax(colMain));
+        Ui.Check();
+
+        Assert.Equal(new[] { false, true, true, false }, locked);
+        Assert.Equal("1040-SR", main.Case[Globals.TAX_FORM_SEC]["SpouseForm_Y2"]);
+    }
+
+    [Fact]
     public void RunningTheModelShowsTheAbilityToPayAndPrintsTheSheetToAFile()
     {
         using frmMain main = StartWithCase(colMain =>
