@@ -84,6 +84,31 @@ public class MunipayTests
     }
 
     [Fact]
+    public void ANewCasesFundChoiceEnablesItsFinancialInputs()
+    {
+        using frmMain main = Start(Case("0"));
+        Ui.WhenShown<frmCase>(form =>
+        {
+            Ui.Type(form, "txtCaseName", "Township");
+            Ui.Find<RadioButton>(form, "optGeneralFund").Checked = true;
+            Ui.Click(form, "cmdOK");
+        });
+        main.NewCase(true);
+        Ui.Check();
+        bool[] enabled = null;
+        Ui.WhenShown<frmFinancialData>(form =>
+        {
+            enabled = new[] { "frGF_0", "frGF_1", "frEF_0", "frEF_1" }.Select(name => Ui.Find<Control>(form, name).Enabled).ToArray();
+            form.Close();
+        });
+
+        main.ShowCaseForm(colMain => new frmFinancialData(colMain));
+        Ui.Check();
+
+        Assert.Equal(new[] { true, true, false, false }, enabled);
+    }
+
+    [Fact]
     public void ANewRunIsItsOptionsWithTheModelsDefaults()
     {
         using frmMain main = Start(Case("0"));
