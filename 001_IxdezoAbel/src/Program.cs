@@ -24,6 +24,8 @@ namespace Ixdezo.Abel
 
         public static void PrintDataRequestForm(Form owner)
         {
+            // The form prints the open case's firm, with its footer: the case goes into the model first.
+            Spreadsheet.LoadSS(((frmMain)owner).Case);
             using (frmDataForm frm = new frmDataForm())
             {
                 frm.ShowDialog(owner);

@@ -89,7 +89,8 @@ public class frmMain : Form
 
     public Action<Form> PrintDataRequestFormHandler2 { get; set; }
 
-    internal IniTree Case => _colMain;
+    /// <summary>The open case.</summary>
+    public IniTree Case => _colMain;
 
     internal string SelectedRun => lstRuns.SelectedItem as string;
 

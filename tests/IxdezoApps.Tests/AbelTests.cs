@@ -157,6 +157,8 @@ public class AbelTests
         Ui.Check();
 
         Assert.StartsWith("Enter a value from 1999 to ", tooEarly);
+        // The open case's firm, though no other job has loaded it into the model.
+        Assert.Equal("Firm: Plating Co", Spreadsheet.Instance["Form", "A11"]);
         Assert.Equal("A1:E11", Spreadsheet.Instance["Read", "B13"]);
         Assert.Equal("Financial Data Request: Form 1065", Spreadsheet.Instance["Form", "A1"]);
         Assert.Equal("2018", Spreadsheet.Instance["Form", "E4"]);
