@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Windows.Forms;
 using Ixdezo.Common;
 using Xunit;
@@ -8,20 +7,6 @@ namespace Ixdezo.Tests;
 /// <summary>Runs of the Ben and Indipay model workbooks with the options their formulas used to leave out or fail on.</summary>
 public class ModelTests
 {
-    /// <summary>Runs the model for Run 1 and gives the output's rows as "label=value".</summary>
-    static string[] Output(frmMain main)
-    {
-        string[] rows = null;
-        Ui.WhenShown<frmOutput>(output =>
-        {
-            rows = Ui.Find<DataGridView>(output, "grdOutput").Rows.Cast<DataGridViewRow>().Select(row => row.Cells[0].Value + "=" + row.Cells[1].Value).ToArray();
-            output.Close();
-        });
-        main.RunModel("Run 1");
-        Ui.Check();
-        return rows;
-    }
-
     [Fact]
     public void BenReplacesTheCapitalInvestmentEachUsefulLifeAndInflatesTheAnnualCostByItsIndex()
     {
@@ -47,7 +32,7 @@ public class ModelTests
         main.NewRun();
         Ui.Check();
 
-        string[] rows = Output(main);
+        string[] rows = Cases.Output(main, "Run 1");
 
         // Four years (1,461 days) of delay: the annual cost of 2018 a year (365 days) of PPI (3.5%)
         // on, 5,000 * 1.035^(365/365.25) * 4 = 20,699.5; one replacement after three years.
@@ -69,12 +54,9 @@ public class ModelTests
         run[Indipay.Globals.OPTIONS_SEC].SetValue("Interest_Rate", "0");
         run[Indipay.Globals.OPTIONS_SEC].SetValue("Payment_Years", "4");
         run[Indipay.Globals.OPTIONS_SEC].SetValue("Living_Expense_Share", "0.5");
-        string file = Ui.TempFile("case.ind");
-        colMain.Save(file);
-        using frmMain main = Ui.Start("ind", Indipay.Globals.LoadSS, Indipay.Globals.GetFooter);
-        main.OpenCase(file);
+        using frmMain main = Cases.Open("ind", Indipay.Globals.LoadSS, Indipay.Globals.GetFooter, colMain);
 
-        string[] rows = Output(main);
+        string[] rows = Cases.Output(main, "Run 1");
 
         // One year holds data: 46,000 after tax, half of it available in each of 4 years.
         Assert.Contains("Average annual income after tax=$46,000", rows);
