@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using DevComponents.AdvTree;
 using SolidWorks.Interop.sldworks;
@@ -128,25 +129,33 @@ namespace TalteVan.Tests
         }
 
         [Fact]
-        public void OptionsEditor_SavesChangedSetting()
+        public void OptionsEditor_SavesChangedSetting_AndKeepsTheFileItDidNotChange()
         {
             using (var host = new Host())
             {
-                var path = host.Main.Settings.LocalSettings.GlobalSettingsPath;
-                var before = File.Exists(path) ? File.ReadAllBytes(path) : null;
+                var settings = host.Main.Settings;
+                var paths = new[] { settings.LocalSettings.GlobalSettingsPath, Path.Combine(AppConfig.ProgramDataPath, "TalteVan.local.config") };
+                var before = paths.Select(p => File.Exists(p) ? File.ReadAllBytes(p) : null).ToArray();
+                var culture = Thread.CurrentThread.CurrentUICulture;
                 try
                 {
-                    host.Responders["SettingsEditor"] = f =>
-                    {
-                        host.Main.Settings.GlobalSettings.IgnoreDirectorys = "Library";
-                        ((SettingsEditor)f).btnSaveSettings.PerformClick();
-                    };
+                    Action change = () => settings.LocalSettings.Language = "en";
+                    host.Responders["SettingsEditor"] = f => { change(); ((SettingsEditor)f).btnSaveSettings.PerformClick(); };
                     host.Sw.RunCommand("Options");
-                    Assert.Equal("Library", new GlobalSettings(path).IgnoreDirectorys);
+                    // Each save below changes one file only; both are read back afresh, as after a restart.
+                    change = () => settings.GlobalSettings.IgnoreDirectorys = "Library";
+                    host.Sw.RunCommand("Options");
+                    Assert.Equal("Library", new GlobalSettings(paths[0]).IgnoreDirectorys);
+                    Assert.Equal("en", new LocalSettings(paths[1]).Language);
+                    change = () => settings.LocalSettings.Language = "pl";
+                    host.Sw.RunCommand("Options");
+                    Assert.Equal("pl", new LocalSettings(paths[1]).Language);
+                    Assert.Equal("Library", new GlobalSettings(paths[0]).IgnoreDirectorys);
                 }
                 finally
                 {
-                    if (before == null) File.Delete(path); else File.WriteAllBytes(path, before);
+                    Thread.CurrentThread.CurrentUICulture = culture;
+                    for (var i = 0; i < paths.Length; i++) if (before[i] == null) File.Delete(paths[i]); else File.WriteAllBytes(paths[i], before[i]);
                 }
             }
         }

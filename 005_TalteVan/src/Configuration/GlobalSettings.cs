@@ -161,7 +161,7 @@ namespace TalteVan.Configuration
 		{
 			if (_config != null)
 			{
-				_config.Save();
+				_config.Save(ConfigurationSaveMode.Full);
 			}
 		}
 	}

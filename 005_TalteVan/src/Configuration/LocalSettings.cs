@@ -251,7 +251,7 @@ namespace TalteVan.Configuration
         {
             if (_config != null)
             {
-                _config.Save();
+                _config.Save(ConfigurationSaveMode.Full);
             }
         }
 
