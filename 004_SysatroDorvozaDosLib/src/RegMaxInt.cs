@@ -96,8 +96,8 @@ namespace Sysatro.Dorvoza.DosLib
                 cevt.Eval = Dose;
                 RunSim(Tnul + 2 * Tint, true);
 
-                // VarOpt starts at 0, so the first try always becomes the best so far.
-                if (Math.Abs(VTmax - Vmax) / VTmax < Math.Abs(VTmax - VarOpt) / VTmax)
+                // The first try always becomes the best so far.
+                if (Itry == 0 || Math.Abs(VTmax - Vmax) / VTmax < Math.Abs(VTmax - VarOpt) / VTmax)
                 {
                     DosOpt = Dose;
                     VarOpt = Vmax;
