@@ -89,8 +89,8 @@ namespace Sysatro.Dorvoza.DosLib
                 cevt.Eval = Dose;
                 RunSim(Tnul + 2 * Tint, true);
 
-                // VarOpt starts at 0, so the first try is always kept as the best.
-                if (Math.Abs(VTmin - Vmin) / VTmin < Math.Abs(VTmin - VarOpt) / VTmin)
+                // The first try is always kept as the best.
+                if (Itry == 0 || Math.Abs(VTmin - Vmin) / VTmin < Math.Abs(VTmin - VarOpt) / VTmin)
                 {
                     DosOpt = Dose;
                     VarOpt = Vmin;
