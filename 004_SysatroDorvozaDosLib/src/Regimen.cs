@@ -241,6 +241,8 @@ namespace Sysatro.Dorvoza.DosLib
 			Eps        = reg.Eps;
 			ForceDifferential = reg.ForceDifferential;
 			ProfErr    = reg.ProfErr;
+			ProfDoseUnit = reg.ProfDoseUnit;
+			sw         = reg.sw;
 
 			SModel     = reg.SModel;
 			SInput     = reg.SInput;
@@ -374,8 +376,7 @@ namespace Sysatro.Dorvoza.DosLib
 				{
 					Algo = "EXP";
 
-					sw = new Stopwatch();
-					sw.Start();
+					sw.Restart();
 					
 					Poly.CalcReg(idx, free);
 					Load = Poly.LDose;
@@ -406,7 +407,11 @@ namespace Sysatro.Dorvoza.DosLib
 					Algo = "DIF";
 
 					// use iterative method
-					reg.CalcReg();
+					if (!reg.CalcReg())
+					{
+						Status = reg.Status;
+						return false;
+					}
                 
 					// copy values
 					Load    = reg.Load; 
@@ -476,6 +481,8 @@ namespace Sysatro.Dorvoza.DosLib
 				}
 				else // try iterative profiles
 				{
+					sw.Restart();
+
 					// not supported for TRange target
 					if (MTarget != EMTarget.Range) 
 					{
@@ -791,8 +798,8 @@ namespace Sysatro.Dorvoza.DosLib
 				sens.Parameters[sk].UnitValue = (1.0 + fp) * p0;
 
 				PrepareModel(ProfSimOutput);
-				Input.AddEvent(false, Load, 0.0, Tdur, Tint, 1);
-				Input.AddEvent(false, Dose, Tint, Tdur, Tint, Nmax - 1);
+				Input.AddEvent(false, Denorm(Load), 0.0, Tdur, Tint, 1);
+				Input.AddEvent(false, Denorm(Dose), Tint, Tdur, Tint, Nmax - 1);
 				RunSim(Nmax * Tint);
 				
 				// take a dose into account if there is no secondary peak...
@@ -1423,8 +1430,7 @@ namespace Sysatro.Dorvoza.DosLib
 
 		protected void InitRegimen(bool isRate = false)
 		{
-			sw = new Stopwatch();
-			sw.Start();
+			sw.Restart();
 
 			Model.Reset(); // work with initial values -
 
@@ -1782,7 +1788,7 @@ namespace Sysatro.Dorvoza.DosLib
 		protected TEvent cevt, pevt;
 
 		// timeout
-		private Stopwatch sw;
+		private Stopwatch sw = new Stopwatch();
 		private const double fp = 0.0001; // relative parameter step for sensitivities
 
 		// profile construction ---------------

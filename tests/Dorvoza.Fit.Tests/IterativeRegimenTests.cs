@@ -68,6 +68,18 @@ namespace Dorvoza.Fit.Tests
             Assert.InRange(p.average, 3.92, 4.08);
         }
 
+        // AveMin with 1 h infusions peaks above 8, so no regimen is given; before, the failure was
+        // dropped and the regimen reported as found.
+        [Fact]
+        public void TheAverageAboveTheTroughRegimenIsRefusedWhenItsPeakPassesTheMaximum()
+        {
+            TWorkModel model = Program.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "TwoCompInf.xml"));
+            var input = (TInput)model.Objects.Values.First(o => o is TInput);
+            var reg = new Regimen(model, input, model.Variables["C01.C"])
+                { VTmin = 2, VTmax = 8, VTave = 4, Tdur = 1, MTarget = EMTarget.AveMin, ForceDifferential = true };
+            Assert.False(reg.CalcReg());
+        }
+
         // Auto: with 1 h infusions the AveMin regimen peaks at 11.5, above 8, so the AveMax one
         // is taken; before, AveMin's peak was read after it had been cleared, as 0.
         [Fact]
