@@ -92,11 +92,11 @@ namespace TalteVan.Configuration.PropertyGridTypeEditors
 				{
 					try
 					{
-						return _enumType.GetField(Enum.GetName(_enumType, 0));
+						return _enumType.GetField(Enum.GetName(_enumType, 0)).GetValue(null);
 					}
 					catch
 					{
-						return _enumType.GetFields().ElementAt(1);
+						return _enumType.GetFields().ElementAt(1).GetValue(null);
 					}
 				}
 				else
