@@ -72,6 +72,8 @@ namespace TalteVan.Tests
                 Assert.Equal("Plate (1).sldprt", names.GetNewFileInstanceName(dir, "Plate.sldprt"));
                 File.WriteAllText(Path.Combine(dir, "A (3).sldprt"), "");
                 Assert.Equal("A (4).sldprt", names.GetNewFileInstanceName(dir, "A (3).sldprt"));
+                File.WriteAllText(Path.Combine(dir, "B (left).sldprt"), "");
+                Assert.Equal("B (left) (0).sldprt", names.GetNewFileInstanceName(dir, "B (left).sldprt"));
 
                 var data = new EpdmExchangeData();
                 names.SetNewNameByPriority(data, new FileInfo(Path.Combine(dir, "Plate.sldprt")), "", "Parts");
@@ -79,6 +81,8 @@ namespace TalteVan.Tests
                 host.Main.Settings.GlobalSettings.EpdmSerialGenerator = "";
                 names.SetNewNameByPriority(data, new FileInfo(Path.Combine(dir, "Plate.sldprt")), "Base", "");
                 Assert.Equal(new[] { "Base.sldprt", dir }, new[] { data.ExchangeComponentName, data.ExchangeComponentDirectory });
+                names.SetNewNameByPriority(data, new FileInfo(Path.Combine(dir, "Plate.sldprt")), "", "Parts");
+                Assert.Equal("Plate.sldprt", data.ExchangeComponentName);
             }
         }
 

@@ -119,18 +119,13 @@ namespace TalteVan.EPDM
                 if (saveNameProperty.Length > 0)
                 {
                     exchangeData.ExchangeComponentName = saveNameProperty + childInfo.Extension;
-                    if (File.Exists(Path.Combine(exchangeData.ExchangeComponentDirectory,
-                        exchangeData.ExchangeComponentName)))
-                    {
-                        exchangeData.ExchangeComponentName = GetNewFileInstanceName(
-                            exchangeData.ExchangeComponentDirectory, exchangeData.ExchangeComponentName);
-                    }
+                    exchangeData.ExchangeComponentName = GetNewFileInstanceName(
+                        exchangeData.ExchangeComponentDirectory, exchangeData.ExchangeComponentName);
                 }
                 else
                 {
-                    // FileInfo.Name already includes the extension, so it appears twice here, e.g.
-                    // A.sldprt.sldprt.
-                    exchangeData.ExchangeComponentName = childInfo.Name + childInfo.Extension;
+                    // FileInfo.Name already includes the extension, e.g. A.sldprt.
+                    exchangeData.ExchangeComponentName = childInfo.Name;
                 }
             }
             
@@ -182,15 +177,23 @@ namespace TalteVan.EPDM
             {
 
                 // This tests the original filename rather than newName. Text between the
-                // parentheses that is not a number makes Convert.ToUInt16 throw.
+                // parentheses that is not a number falls back to the numbered variants.
                 if (filename.Contains("(") & filename.Contains(")"))
                 {
                     ushort lchar = (ushort)(newName.IndexOf("(", StringComparison.InvariantCulture) + 1);
                     ushort rchar = (ushort)(newName.IndexOf(")", StringComparison.InvariantCulture));
-                    ushort number = Convert.ToUInt16(newName.Substring(lchar, (ushort)(rchar - lchar)));
-
-                    // Replace changes every matching "(n)" in the name, not only the first one.
-                    newName = newName.Replace("(" + number.ToString() + ")", "(" + (number + 1) + ")");
+                    ushort number;
+                    if (UInt16.TryParse(newName.Substring(lchar, (ushort)(rchar - lchar)), out number))
+                    {
+                        // Replace changes every matching "(n)" in the name, not only the first one.
+                        newName = newName.Replace("(" + number.ToString() + ")", "(" + (number + 1) + ")");
+                    }
+                    else
+                    {
+                        newName = Path.GetFileNameWithoutExtension(filename) + " (" + iterator + ")" +
+                                  Path.GetExtension(filename);
+                        iterator = (ushort)(iterator + 1);
+                    }
                 }
                 else
                 {
