@@ -139,7 +139,8 @@ namespace TalteVan.EPDM
 
                 // The search can match loosely, so the exact value is checked again on the version
                 // that was found.
-                if (CheckFileVariable(edmFile5, searchReturn.FolderId, searchReturn.Version, searchVariable, searchItem))
+                if (CheckFileVariable(edmFile5, searchReturn.FolderId, searchReturn.Version, searchVariable, searchItem) ||
+                    (!onlyInLastVersion && FindVersion(edmFile5, searchVariable, searchItem) > -1))
                 {
                     try
                     {
