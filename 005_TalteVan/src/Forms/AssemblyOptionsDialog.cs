@@ -291,6 +291,7 @@ namespace TalteVan.Forms
             {
                 MessageBox.Show(Language.Info_WritePropertyName, Language.Info_WritePropertyName_Header,
                     MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                this._selectedOption = AssemblyOptionsEnum.None;
                 return;
             }
             this.Close();
