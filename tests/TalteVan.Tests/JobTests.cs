@@ -55,6 +55,20 @@ namespace TalteVan.Tests
             }
         }
 
+        [Fact]
+        public void AdminSheetDesigner_MissingSheet_SelectAndTestDoNothing()
+        {
+            using (var host = new Host())
+            {
+                host.Asm.Extension.CustomPropertyManager[""].Add2("DPSMS_TYPE", 30, "Missing");
+                host.Sw.RunCommand("MacroSheet Admin");
+                host.Pump();
+                host.Main.AdminUi.tsbSelect.PerformClick();
+                host.Main.AdminUi.tsbTest.PerformClick();
+                Assert.Equal(0.1, host.Dim("Plate-1", "D1@Sketch1").SystemValue, 6);
+            }
+        }
+
         /// <summary>Opens the user sheet, presses refresh and returns its log.</summary>
         private static string RefreshUserSheet(Host host)
         {

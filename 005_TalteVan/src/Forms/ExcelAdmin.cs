@@ -265,7 +265,10 @@ namespace TalteVan.Forms
 
 	private void tsbSelect_Click(object sender, EventArgs e)
 	{
-		this._selectionHandler.GetSelectedObject();
+		if (this._selectionHandler != null)
+		{
+			this._selectionHandler.GetSelectedObject();
+		}
 	}
 
 	private void tsbInputCells_Click(object sender, EventArgs e)
@@ -282,7 +285,7 @@ namespace TalteVan.Forms
 		this.scExcelAndLogAndToolstrip.Panel2Collapsed = true;
 
 		MacroSheetLog.WriteLogMessage("tsbTest_Click: selectionStringRefresher.Refresh", NLog.LogLevel.Debug);
-		if (this._selectionStringRefresher.Refresh(this.adminWorkbook.ActiveWorkbook))
+		if (this._selectionStringRefresher != null && this._selectionStringRefresher.Refresh(this.adminWorkbook.ActiveWorkbook))
 		{
 			MacroSheetLog.WriteLogMessage("tsbTest_Click: updated", NLog.LogLevel.Debug);
 			this.tspbProgress.Visible = true;
