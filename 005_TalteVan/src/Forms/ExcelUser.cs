@@ -50,7 +50,7 @@ namespace TalteVan.Forms
 
             // Model objects and custom properties are written only when the refresher reports
             // success for the active workbook.
-            if (_selectionStringRefresher.Refresh(userWorkbook.ActiveWorkbook))
+            if (_selectionStringRefresher != null && _selectionStringRefresher.Refresh(userWorkbook.ActiveWorkbook))
             {
                 var handler = new SwxSelectionHandler(userWorkbook.ActiveWorkbook);
                 handler.SetValuesOfSelectedSwxObjects();
