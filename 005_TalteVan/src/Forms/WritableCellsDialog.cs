@@ -65,8 +65,10 @@ namespace TalteVan.Forms
                 }
                 else
                 {
-                    lbxCells.Items.Remove(lbxCells.SelectedItem);
-                    _aWorkbookView.ActiveWorkbook.Worksheets[0].Cells[userActiveCellAddress].Interior.Color = Colors.Transparent;
+                    var selectedCell = lbxCells.SelectedItem;
+                    lbxCells.Items.Remove(selectedCell);
+                    if (selectedCell != null)
+                        _aWorkbookView.ActiveWorkbook.Worksheets[0].Cells[selectedCell.ToString()].Interior.Color = Colors.Transparent;
                 }
             }
             else
