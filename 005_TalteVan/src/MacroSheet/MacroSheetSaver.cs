@@ -105,9 +105,14 @@ namespace TalteVan.MacroSheet
             // Save runs under the workbook set lock; component names are written to the model
             // properties only after the lock is released.
             adminWorkbook.ActiveWorkbook.WorkbookSet.GetLock();
-
-            adminWorkbook.ActiveWorkbook.Save();
-            adminWorkbook.ActiveWorkbook.WorkbookSet.ReleaseLock();
+            try
+            {
+                adminWorkbook.ActiveWorkbook.Save();
+            }
+            finally
+            {
+                adminWorkbook.ActiveWorkbook.WorkbookSet.ReleaseLock();
+            }
             SwxCommon.SwxCustomProperties.WriteComponentNamesInSwxProperties();
         }
     }
