@@ -32,10 +32,11 @@ namespace TalteVan.MacroSheet
         {
             // The call to GetActiveModelDoc also refreshes ActiveDocumentType, which is checked on
             // the next line.
-            var startNode = CreateTreeNodeForComponent(MacroSheetMain.GetInstance().GetActiveModelDoc().ConfigurationManager.ActiveConfiguration.GetRootComponent3(false));
+            var activeDoc = MacroSheetMain.GetInstance().GetActiveModelDoc();
 
             if (MacroSheetMain.GetInstance().ActiveDocumentType == SolidWorks.Interop.swconst.swDocumentTypes_e.swDocASSEMBLY)
             {
+                var startNode = CreateTreeNodeForComponent(activeDoc.ConfigurationManager.ActiveConfiguration.GetRootComponent3(false));
                 // Nodes are appended without clearing first, so calling this again adds a second
                 // tree.
                 _tv.Nodes.Add(startNode);
@@ -66,10 +67,11 @@ namespace TalteVan.MacroSheet
 
         private static TreeNode CreateTreeNodeForComponent(SolidWorks.Interop.sldworks.Component2 comp)
         {
-            var txt = Path.GetFileNameWithoutExtension(((SolidWorks.Interop.sldworks.ModelDoc2) (comp.GetModelDoc2())).GetPathName());
+            var compModel = (SolidWorks.Interop.sldworks.ModelDoc2)(comp.GetModelDoc2());
+            var txt = Path.GetFileNameWithoutExtension(comp.GetPathName());
             var name = comp.Name2;
-            var macroSheetType = SwxCustomProperties.GetPropertyValueFromModel(
-                (SolidWorks.Interop.sldworks.ModelDoc2)(comp.GetModelDoc2()),
+            var macroSheetType = compModel == null ? null : SwxCustomProperties.GetPropertyValueFromModel(
+                compModel,
                 MacroSheetConstants.PropertySolrotiaMsType);
             // Tag holds the component and its macro sheet type, in that order; PopulateTreeView
             // reads index 0.
