@@ -30,6 +30,8 @@ namespace TalteVan.Tests
                 var admin = host.Main.AdminUi;
                 var book = admin.AdminWb.ActiveWorkbook;
                 Assert.True(File.Exists(Path.Combine(host.Main.Settings.GlobalSettings.SolrotiaMsWorkPath, "Demo.msf")));
+                // The new sheet has no rows yet, so a test run changes nothing.
+                admin.tsbTest.PerformClick();
 
                 host.Asm.Extension.SelectByID2("D1@Sketch1@Plate-1@Demo", "DIMENSION", 0, 0, 0, false, 0, null, 0);
                 admin.tsbSelect.PerformClick();

@@ -408,7 +408,9 @@ namespace TalteVan.Selection
             }
 
             // Example: with rows numbered 3, 4, 5, 13 and endIndex 2, the result is 13. With
-            // endIndex 3, the result is 13 + 1 = 14.
+            // endIndex 3, the result is 13 + 1 = 14. A sheet without rows gives 0.
+            if (dataRows.Count == 0)
+                return 0;
             if (endIndex == dataRows.Count -1)
                 // letzter durchlauf
                 return dataRows[endIndex].RowNumber +1;
