@@ -110,7 +110,7 @@ namespace TalteVan.SwxCommon
 			bool result = false;
 			var macroSheetComponentName = GetMacroSheetProperty("DPSMS_COMPNAME");
 			ModelDoc2 doc = MacroSheetMain.GetInstance().GetActiveModelDoc();
-			Component2 rootComponent = doc.ConfigurationManager.ActiveConfiguration.GetRootComponent3(true);
+			Component2 rootComponent = doc == null ? null : doc.ConfigurationManager.ActiveConfiguration.GetRootComponent3(true);
 			// Name comparison here is case-insensitive, unlike the rename detection.
 			if (doc != null && string.Compare(macroSheetComponentName, rootComponent.Name2, true) == 0)
         result = true;
@@ -180,6 +180,8 @@ namespace TalteVan.SwxCommon
 			object oTypes = null;
 			object oValues = null;
 			customPropMan.GetAll(ref oNames, ref oTypes, ref oValues);
+			if (oNames == null)
+				return;
 			IEnumerator enumerator = default(IEnumerator);
 			try
 			{
