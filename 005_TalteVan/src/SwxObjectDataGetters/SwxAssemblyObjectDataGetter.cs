@@ -27,11 +27,11 @@ namespace TalteVan.SwxObjectDataGetters
             double newValue = default;
             // Only the first value from GetDimension2 is used; the case chosen sets both the
             // numeric conversion and the unit label.
-            switch ((swDimensionParamType_e)stronglyTypedDimension.GetDimension2(1).GetType())
+            switch ((swDimensionParamType_e)stronglyTypedDimension.GetDimension2(0).GetType())
             {
                 case swDimensionParamType_e.swDimensionParamTypeInteger:
                     {
-                        newValue = stronglyTypedDimension.GetDimension2(1).GetSystemValue2("");
+                        newValue = stronglyTypedDimension.GetDimension2(0).GetSystemValue2("");
                         dataRow.ObjectValueType = Language.ObjectValueTypeQuantity;
                         break;
                     }
@@ -40,7 +40,7 @@ namespace TalteVan.SwxObjectDataGetters
                     {
                         // The system value is in radians; for example 1.5707963 becomes 90
                         // degrees.
-                        newValue = stronglyTypedDimension.GetDimension2(1).GetSystemValue2("") * 180 / Math.PI;
+                        newValue = stronglyTypedDimension.GetDimension2(0).GetSystemValue2("") * 180 / Math.PI;
                         dataRow.ObjectValueType = Language.ObjectValueTypeDegree;
                         break;
                     }
@@ -48,7 +48,7 @@ namespace TalteVan.SwxObjectDataGetters
                 case swDimensionParamType_e.swDimensionParamTypeDoubleLinear:
                     {
                         // The system value is in meters; for example 0.025 becomes 25 millimeters.
-                        newValue = stronglyTypedDimension.GetDimension2(1).GetSystemValue2("") * 1000;
+                        newValue = stronglyTypedDimension.GetDimension2(0).GetSystemValue2("") * 1000;
                         dataRow.ObjectValueType = Language.ObjectValueTypeMillimeter;
                         break;
                     }
@@ -92,7 +92,7 @@ namespace TalteVan.SwxObjectDataGetters
             else
             {
                 ret.ObjectType = typeOfSelection;
-                ret.ObjectName = stronglyTypedDimension.GetDimension2(1).FullName;
+                ret.ObjectName = stronglyTypedDimension.GetDimension2(0).FullName;
                 if (ret.ObjectName.EndsWith(".Assembly"))
                     {
                         string newObjectName = ret.ObjectName.Substring(
