@@ -75,7 +75,7 @@ internal sealed class SwxLibraryFeature
 
                         // Feature types other than reference planes and sketches are skipped and
                         // take no mark.
-                        switch (((Feature)tmpFeatureForCast).GetTypeName2().ToUpper())
+                        switch (tmpFeatures[i].GetTypeName2().ToUpper())
                         {
                             case "REFPLANE":
                                 iMarker += 1;
