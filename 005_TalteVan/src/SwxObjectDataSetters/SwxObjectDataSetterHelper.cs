@@ -45,7 +45,7 @@ public sealed class SwxObjectDataSetterHelper
                 tmpValue = Conversions.ToString(Conversions.ToDouble(data.ObjectValue) / 1000);
             }
 
-            if (swDimension == null)
+            if (swDimension == null || tmpValue.Length == 0)
             {
                 MacroSheetLog.WriteLogMessage(TalteVan.My.Resources.Languages.Language.Error_DrivenDimensionCouldNotBeWritten,
                                               LogLevel.Error, data.RowNumber);
