@@ -493,6 +493,8 @@ public class Patient
         Bh = Math.Max(Math.Min(Bh, MaxValues.Bh), MinValues.Bh);
         Bw = Math.Max(Math.Min(Bw, MaxValues.Bw), MinValues.Bw);
         CLcr = Math.Max(Math.Min(CLcr, MaxValues.CLcr), MinValues.CLcr);
+        if (Ccr1 < 0.0) Ccr1 = Math.Abs(Ccr1) * CREAT_COR;
+        if (Ccr0 < 0.0) Ccr0 = Math.Abs(Ccr0) * CREAT_COR;
         Ccr1 = Math.Max(Math.Min(Ccr1, MaxValues.Ccr1), MinValues.Ccr1);
         Ccr0 = Math.Max(Math.Min(Ccr0, MaxValues.Ccr0), MinValues.Ccr0);
         Ccy = Math.Max(Math.Min(Ccy, MaxValues.Ccy), MinValues.Ccy);
@@ -729,7 +731,7 @@ public class Patient
                 break;
             case ERFunc.CKD_EPI_CR_CYS:
                 //CKD-EPI kombiniert=ALTBULLKUT
-                KCreatinin = Sex == ESex.FEMALE ? 135 : 130;
+                KCreatinin = Sex == ESex.FEMALE ? 130 : 135;
                 double KAlter = Math.Pow(0.995, Age);
                 double KFarbe = Race == ERace.NEGROID ? 1.08 : 1.0;
                 CysInk = Ccy <= 0.8 ? Math.Pow(Ccy / 0.8, -0.375) : Math.Pow(Ccy / 0.8, -0.711);

@@ -25,6 +25,23 @@ namespace Foundation.Tests
         }
 
         [Fact]
+        public void Patient_clearance_takes_a_negative_creatinine_in_the_other_unit_and_the_combined_ckd_epi_constant_by_sex()
+        {
+            var p = new Patient { Ccr1 = -70.0, Ccr0 = -70.0 };
+            p.Calculate();
+            Assert.Equal(70.0 * Patient.CREAT_COR, p.Ccr1, 10);
+            Assert.Equal(new Patient().CLcr, p.CLcr, 10);
+
+            // creatinine at the sex's knot and cystatin C 0.8 leave only the constant and the age term
+            foreach (var (sex, ccr, k) in new[] { (Patient.ESex.FEMALE, 7.0, 130.0), (Patient.ESex.MALE, 9.0, 135.0) })
+            {
+                var q = new Patient { Age = 50.0, Sex = sex, Ccr1 = ccr, Ccr0 = ccr, Ccy = 0.8, RFunc = Patient.ERFunc.CKD_EPI_CR_CYS };
+                q.Calculate();
+                Assert.Equal(k * Math.Pow(0.995, 50.0) * 60 / 1000.0 / 1.73, q.CLcr, 10);
+            }
+        }
+
+        [Fact]
         public void Patient_age_is_counted_and_formatted_in_days_months_or_years()
         {
             var birth = new DateTime(2000, 1, 1);
