@@ -133,6 +133,7 @@ namespace Sysatro.Dorvoza.FileLib
                 // appending.
                 sw = new StreamWriter(file);
                 sw.Write(data);
+                sw.Flush();
                 error = "";
                 return true;
             }
@@ -143,8 +144,8 @@ namespace Sysatro.Dorvoza.FileLib
             }
             finally
             {
-                // Data is flushed only by Close here, so an error at that point is thrown to the
-                // caller even though true was already chosen as the result.
+                // Data is already flushed in the try block, so a write error there is reported
+                // through error; Close here releases the file.
                 if (sw != null)
                 {
                     sw.Close();
