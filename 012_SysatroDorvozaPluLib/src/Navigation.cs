@@ -112,6 +112,7 @@ namespace Sysatro.Dorvoza.PluLib
             {
                 // blank cell, find closest cell in list
                 pos = FindNextCell(cells, active, delta);            
+                pos = pos == -1 ? (delta > 0 ? cells.Count - 1 : 0) : pos - delta;
             }
 
             // Clamped to the list ends, so moving past the last or first entry cell stays on it
