@@ -58,7 +58,7 @@ namespace Sysatro.Dorvoza.PluLib {
                 foreach (Type ty in Assembly.LoadFrom(f).GetExportedTypes()) {
                     // Only types whose direct base is PlugInGear or PlugInUser are created; a type
                     // deriving from either through another class is skipped.
-                    if (ty.BaseType.Name == "PlugInGear" || ty.BaseType.Name == "PlugInUser") {
+                    if (ty.BaseType != null && (ty.BaseType.Name == "PlugInGear" || ty.BaseType.Name == "PlugInUser")) {
                         // A failing constructor or Init is reported through DoStatus and the
                         // remaining types still load; a file that cannot be loaded as an assembly
                         // is not caught here.

@@ -23,6 +23,9 @@ namespace Dorvoza.UI.Tests
     /// <summary>Derives from a plug-in through another class, so the manager skips it.</summary>
     public class IndirectUser : DirectUser { }
 
+    /// <summary>An exported interface has no base type; the manager passes over it too.</summary>
+    public interface IProbe { }
+
     public class FailingUser : PlugInUser
     {
         public FailingUser() { throw new InvalidOperationException("refused"); }
