@@ -205,9 +205,9 @@ namespace Sysatro.Dorvoza.PluLib {
             var addr = cell.Validation.Formula1;
             if (addr.Contains("=OFFSET")) {
                 int n = 0;
-                // The OFFSET formula is split on commas, so part 0 is the start cell and part 3
+                // The OFFSET formula is split on the list separator, so part 0 is the start cell and part 3
                 // the row count.
-                var par = addr.Split('(')[1].Split(',');
+                var par = addr.Split('(')[1].Split(cell.WorkbookSet.Culture.TextInfo.ListSeparator.ToCharArray());
                 var tmp = cell.Worksheet.EvaluateRange(par[0]);
                 if (int.TryParse(par[3], out n)) {
                     var row = tmp.Range[0, 0, n , 0].Find(cell.Text, null, FindLookIn.Values, LookAt.Part, SearchOrder.ByRows, SearchDirection.Next, false);
