@@ -67,12 +67,13 @@ internal class EmbeddedResources
   {
     name = EmbeddedResources.NamespacePrefix(assembly, name);
     // The stream is disposed on return, but BitmapImage's default cache option may decode lazily;
-    // the image data must already be read by EndInit for this to work.
+    // OnLoad makes EndInit read the image data while the stream is still open.
     using (Stream manifestResourceStream = assembly.GetManifestResourceStream(name))
     {
       Image image = new Image();
       BitmapImage bitmapImage = new BitmapImage();
       bitmapImage.BeginInit();
+      bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
       bitmapImage.StreamSource = manifestResourceStream;
       bitmapImage.EndInit();
       image.Source = (ImageSource) bitmapImage;
