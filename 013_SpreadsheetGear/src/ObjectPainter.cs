@@ -71,9 +71,9 @@ internal class ObjectPainter
 			this.GetRenderer().AttachElement((IRenderItem)item);
 			SheetTab tab = ((IRenderItem)item).GetElement() as SheetTab;
 			TextBlock textBlock = tab.TextBlockContent;
-			// Unlimited width and zero height let the tab measure to its natural width. The
+			// Unlimited width and height let the tab measure to its natural size. The
 			// measured size then becomes the cell size.
-			Size available = new Size(double.PositiveInfinity, 0d);
+			Size available = new Size(double.PositiveInfinity, double.PositiveInfinity);
 			CellStyle.TabStyle style = this.GetRenderContext().GetStyle(tab);
 			WpfConvert.ResetSize((FrameworkElement)tab);
 			this.ApplyHeaderText(cell, style, tab, textBlock);
