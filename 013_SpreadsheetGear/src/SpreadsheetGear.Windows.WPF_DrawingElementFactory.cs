@@ -709,8 +709,8 @@ internal class DrawingElementFactory : DrawingElementFactoryBase
         _currentCanvas.Close();
       }
       _currentCanvas = _currentElement as DrawingCanvas;
-      // The restored canvas is reopened, so later drawing goes into it again.
-      _drawingContext = _currentCanvas != null ? _currentCanvas.Open() : null;
+      // The restored canvas is reopened for appending, so later drawing goes into it again.
+      _drawingContext = _currentCanvas != null ? _currentCanvas.Append() : null;
     }
   }
 
