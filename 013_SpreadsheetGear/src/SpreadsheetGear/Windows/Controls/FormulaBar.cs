@@ -431,7 +431,7 @@ namespace SpreadsheetGear.Windows.Controls
 						ValidationResult validation = await UIManager.GetValidationManager().GetActiveValidatorAsync(uiJob);
 						// A name is tried before an address, so text that is a named range goes to
 						// that range rather than being parsed as a reference.
-						if (UIManager.GetNamedRangeManager().StringIsNamedRange(validation))
+						if (UIManager.GetNamedRangeManager().StringIsNamedRange(Address))
 						{
 							await AsyncExtensions.Wrap(UIManager.GetNamedRangeManager().GotoAndSetNamedRangeAsync(uiJob, Address));
 							await AsyncExtensions.Wrap(FinishAsync(uiJob));
