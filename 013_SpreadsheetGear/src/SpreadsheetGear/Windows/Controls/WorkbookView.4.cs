@@ -204,8 +204,8 @@ namespace SpreadsheetGear.Windows.Controls
 			this.InvalidateUpdateFlags(UpdateFlags.TabsLayout);
 
 			// The layout must be active before the tabs and the sheet painter are marked dirty;
-			// continuations after this point may run off the UI thread.
-			await this.CheckLayoutActiveAsync(uiJob).ConfigureAwait(false);
+			// the continuation resumes on the captured UI context.
+			await this.CheckLayoutActiveAsync(uiJob).ConfigureAwait(true);
 			this.TabsInternal.AllDirty();
 
 			await this.ActiveSheetPainterVerified.AllDirty(uiJob).ConfigureAwait(false);
