@@ -65,7 +65,7 @@ internal abstract class ChartControlBinding : ChartControlBase
 				// When the command is refused, the category and gallery go back to the current
 				// chart type so the display does not show a choice that was never applied.
 				if (!base.Execute(command))
-					ShowCategory(SelectedCategory, this.currentItem.GetChartType());
+					ShowChartType(this.currentItem.GetChartType());
 			}
 		}
 
