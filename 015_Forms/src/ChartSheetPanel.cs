@@ -44,7 +44,7 @@ internal class ChartSheetPanel : PanelBase
         this.checkBoxHidden.Checked = _sheet.Visible == SheetVisibility.Hidden;
         // The picker is re-initialised against this sheet's workbook on every refresh before its
         // colour is set.
-        colorPickerDropDownTabs.Init((ColorValue)this.Workbook, false);
+        colorPickerDropDownTabs.Init(this.Workbook, false);
         colorPickerDropDownTabs.Default = false;
         colorPickerDropDownTabs.Color = ((SheetTabInfo)_sheet.Tab).GetColor();
     }
