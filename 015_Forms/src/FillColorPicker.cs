@@ -63,6 +63,8 @@ internal class FillColorPicker : IItemSource<PickerButton>
         {
             int i = this.ItemCount;
             int cols = this.ColumnCount;
+            if (cols == 0)
+                return 0;
             // Rounds up so a partly filled last row still counts. For example, 10 swatches in 4
             // columns gives 2 full rows plus 1.
             int rows = i / cols;
