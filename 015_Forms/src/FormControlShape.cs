@@ -808,7 +808,10 @@ internal abstract class FormControlShape : ShapeHostBase
 				if (listBoxMode)
 					TaskHelper.Wait (AssignMarkedValue (target, index));
 				if (this.selectedIndex != index)
+				{
 					this.selectedIndex = index;
+					FireAction (ShapeActionType.SelectedIndexChanged);
+				}
 			});
 		}
 
