@@ -64,7 +64,9 @@ internal class IconPicker : IItemSource<IconItem>
       int totalItems = this.ItemCount;
       int columns = this.Columns;
       // Ceiling division: 7 items in 6 columns gives 1 plus a partial row, so 2 rows. An empty
-      // list makes Columns zero and this divides by zero.
+      // list makes Columns zero and has no rows.
+      if (columns == 0)
+        return 0;
       int result = totalItems / columns;
       if (totalItems % columns > 0)
         ++result;
