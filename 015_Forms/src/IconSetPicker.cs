@@ -121,30 +121,30 @@ internal class IconSetGallery : IItemSource<IconSetItem>
       switch (i)
       {
         // 3 icons
-        default: iconSet = IconSet.IconSet3Arrows; break;
-        case 1: iconSet = IconSet.IconSet3ArrowsGray; break;
-        case 2: iconSet = IconSet.IconSet3TrafficLights1; break;
-        case 3: iconSet = IconSet.IconSet3TrafficLights2; break;
-        case 4: iconSet = IconSet.IconSet3Signs; break;
-        case 5: iconSet = IconSet.IconSet3Triangles; break;
-        case 6: iconSet = IconSet.IconSet3Symbols; break;
-        case 7: iconSet = IconSet.IconSet3Symbols2; break;
-        case 8: iconSet = IconSet.IconSet3Flags; break;
-        case 9: iconSet = IconSet.IconSet3Stars; break;
+        default: iconSet = IconSet.ThreeArrows; break;
+        case 1: iconSet = IconSet.ThreeArrowsGray; break;
+        case 2: iconSet = IconSet.ThreeTrafficLights1; break;
+        case 3: iconSet = IconSet.ThreeTrafficLights2; break;
+        case 4: iconSet = IconSet.ThreeSigns; break;
+        case 5: iconSet = IconSet.ThreeTriangles; break;
+        case 6: iconSet = IconSet.ThreeSymbols; break;
+        case 7: iconSet = IconSet.ThreeSymbols2; break;
+        case 8: iconSet = IconSet.ThreeFlags; break;
+        case 9: iconSet = IconSet.ThreeStars; break;
 
         // 4 icons
-        case 10: iconSet = IconSet.IconSet4Arrows; break;
-        case 11: iconSet = IconSet.IconSet4ArrowsGray; break;
-        case 12: iconSet = IconSet.IconSet4TrafficLights; break;
-        case 13: iconSet = IconSet.IconSet4RedToBlack; break;
-        case 14: iconSet = IconSet.IconSet4Rating; break;
+        case 10: iconSet = IconSet.FourArrows; break;
+        case 11: iconSet = IconSet.FourArrowsGray; break;
+        case 12: iconSet = IconSet.FourTrafficLights; break;
+        case 13: iconSet = IconSet.FourRedToBlack; break;
+        case 14: iconSet = IconSet.FourCRV; break;
 
         // 5 icons
-        case 15: iconSet = IconSet.IconSet5Rating; break;
-        case 16: iconSet = IconSet.IconSet5Arrows; break;
-        case 17: iconSet = IconSet.IconSet5ArrowsGray; break;
-        case 18: iconSet = IconSet.IconSet5Quarters; break;
-        case 19: iconSet = IconSet.IconSet5Boxes; break;
+        case 15: iconSet = IconSet.FiveCRV; break;
+        case 16: iconSet = IconSet.FiveArrows; break;
+        case 17: iconSet = IconSet.FiveArrowsGray; break;
+        case 18: iconSet = IconSet.FiveQuarters; break;
+        case 19: iconSet = IconSet.FiveBoxes; break;
       }
 
       IconSetItem item = new IconSetItem(this, i, iconSet);
