@@ -64,9 +64,9 @@ internal partial class PanelChartData : PanelBase
             // edits are committed first and the command uses the current range text.
             if (sender != this.textBoxFormula)
                 this._textBoxController.CommitModifications();
-            // Nothing is sent unless the text box holds a committed modification, so toggling rows
-            // or columns alone does not rebuild the data.
-            if (this._textBoxController.HasCommittedModifications())
+            // A text box change is sent only when it holds a committed modification; a plot-by
+            // change is always sent so the orientation takes effect.
+            if (sender != this.textBoxFormula || this._textBoxController.HasCommittedModifications())
             {
                 string formula = this.textBoxFormula.Text;
                 SG.IRange sourceData = this.EvaluateRange(formula);
