@@ -143,6 +143,21 @@ internal class PanelChartSeriesData : PanelBase
         get { return (SeriesItem)this.Series; }
     }
 
+    private bool _IsScatterSeries()
+    {
+        switch (this.Series.ChartType)
+        {
+            case SpreadsheetGear.Charts.ChartType.XYScatter:
+            case SpreadsheetGear.Charts.ChartType.XYScatterLines:
+            case SpreadsheetGear.Charts.ChartType.XYScatterLinesNoMarkers:
+            case SpreadsheetGear.Charts.ChartType.XYScatterSmooth:
+            case SpreadsheetGear.Charts.ChartType.XYScatterSmoothNoMarkers:
+                return true;
+            default:
+                return false;
+        }
+    }
+
     private void _UpdateEditSheet()
     {
         ChartGroupWrapper editSheet = this.SeriesEditSheet;
@@ -151,8 +166,10 @@ internal class PanelChartSeriesData : PanelBase
         {
             if (editSheet.IsBubbleChart)
                 newState = SeriesDataMode.BubbleChart;
-            else
+            else if (_IsScatterSeries())
                 newState = SeriesDataMode.XValues;
+            else
+                newState = SeriesDataMode.YValuesOnly;
         }
         else
         {
