@@ -757,7 +757,7 @@ namespace RENNOTIA.Windows.Forms
 		{
 			internal Task Run( UIJob uiJob )
 			{
-				// Exceptions from ValidateStateChange or InitEx are swallowed here; the finally
+				// Exceptions from ValidateStateChange or InitEx are reported here; the finally
 				// block still clears the initializing flag so the dialog does not stay locked
 				// against SubmitEntry.
 				try
@@ -766,8 +766,9 @@ namespace RENNOTIA.Windows.Forms
 						this.Owner.ValidateStateChange();
 					this.Owner.InitEx();
 				}
-				catch ( Exception )
+				catch ( Exception e )
 				{
+					this.Owner.UIManager.ProcessException( e );
 				}
 				finally
 				{
