@@ -24,9 +24,9 @@ internal class ValueTextBox : ValueTextBoxBase
             // or producing a beep.
             e.Handled = true;
             e.SuppressKeyPress = true;
-            // Enter applies only in Enter-only mode; the text is refreshed either way so invalid
+            // Enter applies the value in both modes; the text is refreshed either way so invalid
             // input is reverted.
-            if (IsEnterOnly() && TryReadValue())
+            if (TryReadValue())
             {
                 this.ValueApplied(sender, EventArgs.Empty);
             }
@@ -35,7 +35,7 @@ internal class ValueTextBox : ValueTextBoxBase
     }
 
     /// <summary>
-    /// Leaving applies the value in both modes, unlike Enter.
+    /// Leaving applies the value in both modes, like Enter.
     /// </summary>
     internal override void OnLeave(object sender, EventArgs e)
     {
