@@ -992,6 +992,7 @@ namespace WELROFEN.Objects.Pdf {
                     sp.Direction = PdfTextSearchDirection.Forward;
 
                     PdfTextSearchResults searchResults = pdfViewer.FindText(text, sp);
+                    if (searchResults.Status != PdfTextSearchStatus.Found) break;
 
                     // word(s)
                     var words = new List<string>();
@@ -1091,9 +1092,9 @@ namespace WELROFEN.Objects.Pdf {
         /// <param name="path">a full path, a relative path, a file name or an URL ending with .pdf</param>
         public void LoadDocument(string path) {
 
-            path = path.ToLower();
+            string lowerPath = path.ToLower();
 
-            if ((path.Contains("http:") || path.Contains("https:")) || path.Contains("/")) {  // load from the web
+            if ((lowerPath.Contains("http:") || lowerPath.Contains("https:")) || lowerPath.Contains("://")) {  // load from the web
                 string url = path;
                 MemoryStream stream;
                 WebClient client = new WebClient();
@@ -1134,6 +1135,7 @@ namespace WELROFEN.Objects.Pdf {
         /// <param name="pageGroupName">the name of the pagegroup containing the button to show</param>
         /// <param name="buttonName">the name of the button to show</param>
         public void ShowButton(string pageName, string pageGroupName, string buttonName) {
+            if (pageName == "") pageName = ribbonControl.Pages[0].Text;
             BarButtonItemLink item = GetItemLink(pageName, pageGroupName, buttonName);
             if (item != null) item.Visible = true;
         }
@@ -1145,6 +1147,7 @@ namespace WELROFEN.Objects.Pdf {
         /// <param name="pageName">currently always ''</param>
         /// <param name="pageGroupName">the name of the pagegroup to show</param>
         public void ShowPageGroup(string pageName, string pageGroupName) {
+            if (pageName == "") pageName = ribbonControl.Pages[0].Text;
             RibbonPageGroup rpg = GetGroup(pageName, pageGroupName);
             if (rpg != null) rpg.Visible = true;
         }
@@ -1464,7 +1467,7 @@ namespace WELROFEN.Objects.Pdf {
                 if (page.Text == pageName) {
                     foreach (RibbonPageGroup grp in page.Groups) {
                         if (grp.Text == groupName) {
-                            foreach (BarButtonItemLink lnk in grp.ItemLinks) {
+                            foreach (BarButtonItemLink lnk in grp.ItemLinks.OfType<BarButtonItemLink>()) {
                                 if (lnk.Caption == buttonName) {
                                     return lnk;
                                 }
