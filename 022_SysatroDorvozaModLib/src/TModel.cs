@@ -718,9 +718,9 @@ namespace Sysatro.Dorvoza.ModLib
                 else
                 {
                     this.Corr[key].Value = corr;
-                    // Updating an existing individual correlation always resets Fitted to false,
-                    // unlike the population branch, which stores the given flag.
-                    this.Corr[key].Fitted = false;
+                    // Updating an existing individual correlation stores the given Fitted flag,
+                    // like the population branch.
+                    this.Corr[key].Fitted = fitted;
                 }
             }
         }
@@ -1594,9 +1594,11 @@ namespace Sysatro.Dorvoza.ModLib
         /// </summary>
         private void HotwireFixedProcs()
         {
-            // ConnectProc and PreSimProc are not cleared here, so repeated builds can add their
+            // All fixed handlers are cleared here, so repeated builds do not add their
             // handlers again.
             this.InitProc = null;
+            this.ConnectProc = null;
+            this.PreSimProc = null;
             this.FinalProc = null;
             this.ResetProc = null;
             this.PreStepProc = null;
