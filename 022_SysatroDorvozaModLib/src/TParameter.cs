@@ -391,7 +391,7 @@ namespace Sysatro.Dorvoza.ModLib
 
         /// <summary>
         /// True if obj is obj0 or reaches it through covariate links; objects are compared by name.
-        /// Only the first parameter with a covariate in each object is followed.
+        /// Every parameter with a covariate in each object is followed.
         /// </summary>
         public static bool CircularReference(TObject obj0, TObject obj)
         {
@@ -410,7 +410,7 @@ namespace Sysatro.Dorvoza.ModLib
                     }
                     else
                     {
-                        return CircularReference(obj0, p.CovarSymbol.Object);
+                        if (CircularReference(obj0, p.CovarSymbol.Object)) return true;
                     }
                 }
             }

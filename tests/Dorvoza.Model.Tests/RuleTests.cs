@@ -119,6 +119,17 @@ namespace Dorvoza.Model.Tests
             weighted.AddObject("W1", new TExtWeighting());
             weighted.AddObject("W2", new TExtWeighting());
             Assert.Throws<OneInstanceAllowedException>(() => weighted.Build());
+
+            // A covariate is refused when its object leads back through any of its parameters'
+            // covariates, not only the first.
+            var chain = new TModel();
+            var c1 = (TCompartment)chain.AddObject("C01", new TCompartment());
+            var c2 = (TCompartment)chain.AddObject("C02", new TCompartment());
+            var c3 = (TCompartment)chain.AddObject("C03", new TCompartment());
+            c2.V.CovarSymbol = c3.C;
+            c2.fu.CovarSymbol = c1.C;
+            c1.V.CovarSymbol = c2.C;
+            Assert.Null(c1.V.CovarSymbol);
         }
 
         [Fact]
