@@ -276,7 +276,7 @@ namespace Sysatro.Dorvoza.ModLib
         {
             if (symbol.ExtSymbol != null) symbol = symbol.ExtSymbol;
             // check if symbol specifies molar unit AND if substance is defined
-            if (symbol.Unit.IsMolar && symbol.Object.Substance != null)
+            if (symbol.Unit.IsMolar && symbol.Object != null && symbol.Object.Substance != null)
                 return value * symbol.Object.Substance.MolWeight * symbol.Unit.Factor;
             else
                 return value * symbol.Unit.Factor;
