@@ -163,13 +163,14 @@ namespace Sysatro.Dorvoza.ModObj
         }
         else if (Mode.Value == 2)
         {
-          // With no QInput linked, qin is null and this line throws.
-          qin.Kin.Value = E0.Value * rme;
+          // With no QInput linked, qin is null and there is no Kin to set.
+          if (qin != null)
+            qin.Kin.Value = E0.Value * rme;
         }
         else if (Mode.Value == 3)
         {
           // A zero E0 would divide by zero, so Kout is then left unchanged.
-          if (E0.Value > 0)
+          if (E0.Value > 0 && qout != null)
             qout.Kout.Value = tme / E0.Value;
         }
         
