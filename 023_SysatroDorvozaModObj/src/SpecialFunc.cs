@@ -16,7 +16,7 @@ namespace Sysatro.Dorvoza.ModObj
             {
                 n1 = d * k * Math.Pow(k * t, n);
                 n2 = Math.Exp(-k * t);
-                n3 = Math.Sqrt(2 * Math.PI) * Math.Pow(n, n + 0.5) * Math.Exp(-n) * (1+ 1/(12*n));
+                n3 = n == 0 ? 1 : Math.Sqrt(2 * Math.PI) * Math.Pow(n, n + 0.5) * Math.Exp(-n) * (1+ 1/(12*n));
             }
             else
             {

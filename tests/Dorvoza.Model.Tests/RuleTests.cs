@@ -178,6 +178,17 @@ namespace Dorvoza.Model.Tests
             Tuple<OutType, double> peak = outputs.Single(o => o.Item1 == OutType.MaxDetect);
             Assert.Equal(Math.Log(1.0 / 0.2) / (1.0 - 0.2), peak.Item2, 3);
             Assert.DoesNotContain(outputs, o => o.Item1 == OutType.MinDetect);
+
+            // A gamma input without transit compartments is first-order absorption: same peak.
+            var gamma = new TGamma();
+            TWorkModel transit = Model(gamma);
+            gamma.N.Value = 0;
+            gamma.AddEvent(100, 0, 0, 24, 1, 0);
+            transit.Build();
+            transit.Simulator.Settings.Preset.DetectPeak = PeakDetect.Exact;
+            outputs.Clear();
+            Run(transit, 12, outputs);
+            Assert.Equal(Math.Log(1.0 / 0.2) / (1.0 - 0.2), outputs.Single(o => o.Item1 == OutType.MaxDetect).Item2, 2);
         }
 
         public class Settings : IDeserializedCallback
