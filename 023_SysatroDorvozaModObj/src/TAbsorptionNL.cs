@@ -112,9 +112,9 @@ namespace Sysatro.Dorvoza.ModObj {
       Fcov.Object = Kcov.Object = new TObject();
       F.CovarSymbol = Fcov;
       k.CovarSymbol = Kcov;
-      // Only the sigmoidal and power modes use Expo and Esig, so the other modes hide them.
-      Expo.ReadOnly = Expo.Hidden = Dmod.Value == 0 || Dmod.Value == 3 || Dmod.Value == 4;
-      Esig.ReadOnly = Esig.Hidden = Dmod.Value == 0 || Dmod.Value == 3 || Dmod.Value == 4;
+      // Only the sigmoidal and power modes and the delay mode use Expo and Esig, so they are hidden otherwise.
+      Expo.ReadOnly = Expo.Hidden = (Dmod.Value == 0 || Dmod.Value == 3 || Dmod.Value == 4) && Tmod.Value != 1;
+      Esig.ReadOnly = Esig.Hidden = (Dmod.Value == 0 || Dmod.Value == 3 || Dmod.Value == 4) && Tmod.Value != 1;
       D50.ReadOnly = D50.Hidden = Dmod.Value != 1;
       Dref.ReadOnly = Dref.Hidden = Dmod.Value != 2 && Dmod.Value != 3;
       Tref.ReadOnly = Tref.Hidden = Dmod.Value != 4;
