@@ -34,8 +34,8 @@ namespace Sysatro.Dorvoza.ModObj
                 Obs.ForEach(obs => { obs.Sdev = RSD.ValueEx(obs.Tobs) * obs.Value; });
             else Obs.ForEach(obs => { obs.Sdev = 0; });
 
-            // if nothing to do, return
-            if ((GammaSD.Value == 1) && (WeightTH.Value == 0)) return;
+            // if no scaling is needed, reset SD factors and return
+            if ((GammaSD.Value == 1) && (WeightTH.Value == 0)) { Obs.ForEach(obs => { obs.FactorSD = 1; }); return; }
 
             k = t = 0;
             foreach (TObservation obs in Obs) t = Math.Max(t, obs.Tobs);     // Get maximal observation time
