@@ -151,6 +151,7 @@ namespace Sysatro.Dorvoza.ModObj
 
     public override void Final()
     {
+      base.Final();
       // Fmod is forced to zero and hidden because bioavailability here comes from the Fcov
       // covariate on F.
       Fmod.Value = 0; Fmod.ReadOnly = Fmod.Hidden = true;
