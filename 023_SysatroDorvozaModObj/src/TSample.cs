@@ -47,6 +47,7 @@ namespace Sysatro.Dorvoza.ModObj
             // Flags record whether Min or Max was set by an event step, so normal steps do not
             // overwrite them within the same step.
             min = max = false;
+            iobs = 1;
 
             // harvest observations from model events
 
@@ -97,14 +98,14 @@ namespace Sysatro.Dorvoza.ModObj
                     if (!min)
                         GetMin(false);
                     nobs = Model.Observations.Where(xobs => xobs.ID == iobs && xobs.Variable == Vobs).FirstOrDefault();
-                    // nobs is assumed non-null here; once every observation with this Vobs has
-                    // been consumed, the lookup yields null.
-                    if (nobs.Time == Sys.Time)
+                    // Once every observation with this Vobs has been consumed, the lookup yields
+                    // null and no further sample is taken.
+                    if (nobs != null && nobs.Time == Sys.Time)
                         GetObs();
                     Vevt.Value = M.Value;
                     break;
                 case OutType.PreEvent:
-                    if (Model.Observations[Model.ObservationIndex].Time == nobs.Time)
+                    if (nobs != null && Model.Observations[Model.ObservationIndex].Time == nobs.Time)
                         GetObs();
                     break;
             }

@@ -191,6 +191,26 @@ namespace Dorvoza.Model.Tests
             Assert.Equal(Math.Log(1.0 / 0.2) / (1.0 - 0.2), outputs.Single(o => o.Item1 == OutType.MaxDetect).Item2, 2);
         }
 
+        [Fact]
+        public void SampleTakesTheValueAtItsDelayAfterEachDoseInEveryRun()
+        {
+            var inj = new TInjection();
+            TWorkModel model = Model(inj);
+            var sample = (TSample)model.AddObject("S", new TSample());
+            model.Link("C01", "S");
+            sample.Tobs.Value = 2;
+            inj.AddEvent(100, 0, 0, 12, 2, 0);
+            model.Build();
+
+            // the last sample, 2 h after the second dose, is kept to the end of the run
+            foreach (double k in new[] { 0.2, 0.1 })
+            {
+                ((TElimination)model.Objects["E01"]).k.Value = k;
+                Run(model, 24);
+                Assert.Equal(10 * Math.Exp(-k * 14) + 10 * Math.Exp(-k * 2), sample.Vobs.Value, 4);
+            }
+        }
+
         public class Settings : IDeserializedCallback
         {
             public double Value;
