@@ -33,9 +33,9 @@ namespace Sysatro.Dorvoza.ModObj
 
             if (M != null && PV != null && M.Unit != null && PV.Unit != null)
             {
-                // Example: a unit mg with Bw in kg gives mg/kg, with the factors multiplied.
+                // Example: a unit mg with Bw in kg gives mg/kg, with the factors divided.
                 string name = M.Unit.Name + "/" + PV.Unit.Name;
-                double factor = M.Unit.Factor * PV.Unit.Factor;
+                double factor = M.Unit.Factor / PV.Unit.Factor;
                 bool isMolar = M.Unit.IsMolar;
                 A.Unit = new TUnit(name, factor, isMolar);
                 // Fixed so the derived unit is not replaced by a user choice.
