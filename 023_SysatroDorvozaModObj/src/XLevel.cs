@@ -77,6 +77,7 @@ namespace Sysatro.Dorvoza.ModObj
 
         public override void Final()
         {
+            base.Final();
             foreach (TParameter f in F)
             {
                 // Direct factors cannot be negative; in exponential mode F is a log factor, so any
