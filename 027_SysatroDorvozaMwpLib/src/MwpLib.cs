@@ -306,7 +306,7 @@ namespace Sysatro.Dorvoza.MwpLib {
     public DateTime Hmd {
       get {
         // This works on local times without zone conversion, unlike DifHours.
-        double dthours = MatLib.DateExt.DateDiff( Hed, Hsd, MatLib.DateExt.EDateDiffUnit.Hours );
+        double dthours = MatLib.DateExt.DateDiff( Hsd, Hed, MatLib.DateExt.EDateDiffUnit.Hours );
         return Hsd.AddHours( dthours / 2 );
       }
     }
