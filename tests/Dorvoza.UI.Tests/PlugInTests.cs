@@ -87,7 +87,23 @@ namespace Dorvoza.UI.Tests
                 Assert.Equal(45.2523, (double)ws.Range["tabAUC"].Offset(8, 0).Value, 3);
                 Assert.Equal(2.20983, (double)ws.Range["txtCL"].Value, 4);
                 Assert.Equal(5.50067, (double)ws.Range["txtMRT"].Value, 4);
-                Assert.Equal(11.1559, (double)ws.Range["txtVd"].Value, 3);
+                Assert.Equal(11.0560, (double)ws.Range["txtVd"].Value, 3);
+
+                // a last concentration of zero is left out of λ, and its area is a linear trapezoid
+                string file = Ui.Temp("noncomp_zero.xml");
+                XDocument model = XDocument.Load(Path.Combine(Ui.Bin, "Dorvoza++.xml"));
+                model.Root.Element("Observations").Add(new XElement("Observation", new XAttribute("variable", "C01.C"),
+                    new XAttribute("time", "36"), new XAttribute("value", "0")));
+                model.Save(file);
+                form.Tabs.SelectedIndex = 0;
+                form.Open(file);
+                view = Ui.Enter(form, "NonComp");
+                Ui.Click(view, "butAuto");
+
+                Assert.Empty(Ui.Errors);
+                ws = view.ActiveWorkbook.Worksheets["Main"];
+                Assert.Equal(0.199876, (double)ws.Range["txtLambda"].Value, 5);
+                Assert.Equal(45.2523 - 0.081 / 0.199876 + 0.081 / 2 * 12, (double)ws.Range["tabAUC"].Offset(9, 0).Value, 3);
             }
         }
 

@@ -166,7 +166,7 @@ namespace Sysatro.Dorvoza.PlugIns
             switch (e.Shape.Name)
             {
                 case "butSave": SaveWorkbook(); break;
-                case "butAuto": AutoSelect(); AnalyzeData(); break;
+                case "butAuto": if (plasma != null) { AutoSelect(); AnalyzeData(); } break;
             }
         }
 
@@ -415,14 +415,14 @@ namespace Sysatro.Dorvoza.PlugIns
 
                     // ln(c1/c2)
                     string LNRatio = "LN(" + c1 + "/" + c2 + ")";
-                    string test = c2 + ">=" + c1;
+                    string test = "OR(" + c2 + ">=" + c1 + "," + c2 + "<=0)";
                     string d = "(" + t2 + "-" + t1 + ")";
 
                     // linear trapezoid for rising, logarithmic trapezoid for falling concentrations
                     string f_AUClin = AUC1 + "+(" + c1 + "+" + c2 + ")/2*" + d;
                     // Log trapezoid for a falling segment: (c1-c2)/ln(c1/c2)*dt. Chosen only when
-                    // c2 < c1, so the logarithm is positive. If c2 is zero, LN fails in the cell
-                    // and the error carries into every AUC row below it.
+                    // 0 < c2 < c1, so the logarithm is positive and finite. A drop to zero uses
+                    // the linear trapezoid instead.
                     string f_AUClog = AUC1 + "+(" + c1 + "-" + c2 + ")/" + LNRatio + "*" + d;
                     string f_AUMClin = AUMC1 + "+(" + C1 + "+" + C2 + ")/2*" + d;
                     // Log-trapezoid AUMC: (C1-C2)/ln(c1/c2)*dt minus (c2-c1)/ln²*dt². C1 and C2
@@ -464,9 +464,9 @@ namespace Sysatro.Dorvoza.PlugIns
             txtCL.Formula = "=" + AA(txtDose) + "/" + AR(tabAUC.Offset(n, 0));
             // MRT is AUMC∞/AUC∞. Both are in row n, the "∞" row.
             txtMRT.Formula = "=" + AR(tabAUMC.Offset(n, 0)) + "/" + AR(tabAUC.Offset(n, 0));
-            // Vd uses AUC up to the last observation (row n-1), not the extrapolated total,
+            // Vd uses the extrapolated total AUC (row n, the "∞" row),
             // together with the dose and txtKel.
-            txtVd.Formula = "=" + AA(txtDose) + "/(" + AR(tabAUC.Offset(n - 1, 0)) + "*" + AA(txtKel) + ")";
+            txtVd.Formula = "=" + AA(txtDose) + "/(" + AR(tabAUC.Offset(n, 0)) + "*" + AA(txtKel) + ")";
 
             // chart
             BuildChart(line);
@@ -608,10 +608,12 @@ namespace Sysatro.Dorvoza.PlugIns
             // iterate through corresponding X and Y, the first two items are always checked
             for (int i = 0; i < n; i++)
             {
+                // Like FitSelected, non-positive concentrations are skipped, since their
+                // logarithm is not finite.
+                if (obss[i].UnitValue <= 0) continue;
+
                 // add X and Y
                 X.Add(obss[i].UnitTobs);
-                // A zero concentration gives -Infinity here and spoils the regression. Unlike
-                // FitSelected, this loop does not filter c > 0.
                 Y.Add(Math.Log(obss[i].UnitValue));
 
                 // calculate when three items in arrays
