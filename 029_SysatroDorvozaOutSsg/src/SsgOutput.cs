@@ -112,7 +112,9 @@ namespace Sysatro.Dorvoza.OutSsg
     {
       // The handlers are attached before PreSim and the run, so every output point reaches the
       // sheet as it is produced.
+      simulator.OutputEvent -= Output;
       simulator.OutputEvent += Output;
+      model.DebugProc -= Debug;
       model.DebugProc += Debug;
 
       // When beginUpdate is false, the caller is expected to hold BeginUpdate itself. Refresh
@@ -133,7 +135,9 @@ namespace Sysatro.Dorvoza.OutSsg
 
     public void Fit( bool beginUpdate = true )
     {
+      simulator.OutputEvent -= Output;
       simulator.OutputEvent += Output;
+      fitter.OutputEvent -= FitOutput;
       fitter.OutputEvent += FitOutput;
 
       if ( beginUpdate ) { view.BeginUpdate(); }
