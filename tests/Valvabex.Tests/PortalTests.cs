@@ -213,6 +213,10 @@ namespace Valvabex.Tests
             var id = await NewAssay(client, name);
             var again = await client.PostAsync("/api/Assays", Body(new { Name = name, Targets = new[] { "DNA" } }));
             Assert.Equal(HttpStatusCode.BadRequest, again.StatusCode);
+            var other = await NewAssay(client, name + " v2");
+            var renamed = await client.PutAsync($"/api/Assays/{other}", Body(new { Name = name, Analyte = "DNA", Units = "ng/mL" }));
+            Assert.Equal(HttpStatusCode.BadRequest, renamed.StatusCode);
+            Assert.Equal(HttpStatusCode.NoContent, (await client.DeleteAsync($"/api/Assays/{other}")).StatusCode);
 
             await ImportConcentrations(Client(), id, new object[] { "S-1", 1.5, 2.5 });
             var refused = await client.DeleteAsync($"/api/Assays/{id}");

@@ -126,6 +126,10 @@ namespace Valvabex.Portal.WebApp.Controllers
             // A missing ID returns null here and the next line throws; Targets is not changed by
             // an edit.
             var assay = assayRepo.GetAssayByID(assayGuid);
+            if ( assay.Name != dto.Name && assayRepo.GetAssayByName(dto.Name) != null )
+            {
+                return BadRequest("Assay names must be unique");
+            }
             assay.Units = dto.Units;
             assay.Name = dto.Name;
             assay.Analyte = dto.Analyte;
