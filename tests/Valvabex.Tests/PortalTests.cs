@@ -171,6 +171,9 @@ namespace Valvabex.Tests
             var client = Client();
             var settings = await Json(await client.GetAsync("/api/Portal/connectionsettings"));
             Assert.Equal("127.0.0.1", (string)settings["ServerName"]);
+            var shown = await Json(await Client("ValvabexUsers").GetAsync("/api/Portal/connectionsettings"));
+            Assert.Null((string)shown["Login"]);
+            Assert.Null((string)shown["Password"]);
             Assert.Equal(HttpStatusCode.OK, (await client.PostAsync("/api/Portal/connectiontester", Body(settings))).StatusCode);
 
             settings["DatabaseName"] = "postgres";

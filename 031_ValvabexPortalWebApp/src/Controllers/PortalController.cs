@@ -24,6 +24,7 @@ namespace Valvabex.Portal.WebApp.Controllers {
 
         
         [HttpPost("connectiontester")]
+        [Authorize(Roles = "ValvabexAdministrators")]
         public void TestConnection([FromBody] PortalConnectionSettingsDto settingsDto)
         {
             var builder = new SqlConnectionStringBuilder
@@ -43,7 +44,13 @@ namespace Valvabex.Portal.WebApp.Controllers {
         [HttpGet("connectionsettings")]
         public PortalConnectionSettingsDto Load()
         {
-            return Repository.Load();
+            var settings = Repository.Load();
+            if (settings != null && !User.IsInRole("ValvabexAdministrators"))
+            {
+                settings.Login = null;
+                settings.Password = null;
+            }
+            return settings;
         }
 
         [HttpPut("connectionsettings")]
