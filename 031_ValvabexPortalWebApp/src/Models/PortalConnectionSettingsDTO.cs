@@ -22,8 +22,8 @@ namespace Valvabex.Portal.WebApp.Models
             {
                 DataSource = ServerName,
                 InitialCatalog = DatabaseName,
-                Password = Password,
-                UserID = Login,
+                Password = Password ?? string.Empty,
+                UserID = Login ?? string.Empty,
                 IntegratedSecurity = UseWindowsAuth
             };
             return csBuilder.ConnectionString;
