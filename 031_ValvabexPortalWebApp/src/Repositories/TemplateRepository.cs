@@ -46,7 +46,7 @@ namespace Valvabex.Portal.WebApp.Repositories
         public FileStream CreateFileStream(string filename)
         {
             var fullpath = GetFullPath(filename);
-            var fileStream = new FileStream(fullpath, FileMode.Open);
+            var fileStream = new FileStream(fullpath, FileMode.Open, FileAccess.Read, FileShare.Read);
             return fileStream;
         }
 
