@@ -50,7 +50,7 @@ internal class AboveAveragePanel : ConditionPanelBase
 	/// <summary>
 	/// Initializes a new instance of the AboveAveragePanel class.
 	/// </summary>
-	internal AboveAveragePanel( ConditionHost host ) : base( host.GetEditorContext() )
+	internal AboveAveragePanel( ConditionHost host ) : base( host != null ? host.GetEditorContext() : null )
 	{
 		//
 		// Required for Windows Form Designer support
