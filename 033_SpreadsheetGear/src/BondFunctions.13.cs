@@ -22,7 +22,7 @@ internal partial class BondFunctions
 		{
 			Argument left = this.LeftOperand.CloneWith(record);
 			Argument right = this.RightOperand.CloneWith(record);
-			Argument third = this.ThirdOperand.CloneWith(record);
+			Argument third = (this.ThirdOperand != null) ? this.ThirdOperand.CloneWith(record) : null;
 			if (left == this.LeftOperand && right == this.RightOperand && third == this.ThirdOperand)
 			{
 				return this;
@@ -65,7 +65,8 @@ internal partial class BondFunctions
 		internal override void CollectDependencies(ref FormulaCompiler.CalcContext context)
 		{
 			context.ᜀ(this);
-			this.ThirdOperand.fyx(ref context);
+			if (this.ThirdOperand != null)
+				this.ThirdOperand.fyx(ref context);
 			this.RightOperand.fyx(ref context);
 			this.LeftOperand.fyx(ref context);
 		}
@@ -74,7 +75,8 @@ internal partial class BondFunctions
 		{
 			this.LeftOperand.fyz();
 			this.RightOperand.fyz();
-			this.ThirdOperand.fyz();
+			if (this.ThirdOperand != null)
+				this.ThirdOperand.fyz();
 		}
 	}
 
