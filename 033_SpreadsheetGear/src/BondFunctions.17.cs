@@ -217,12 +217,8 @@ internal partial class BondFunctions
         }
         internal override void PushNumber(ref global::FormulaCompiler.CalcContext context)
         {
-            // Only a true comparison pushes a value, which is 1. A false one leaves the stack
-            // unchanged.
-            if (this.Holds(ref context))
-            {
-                context.Numbers.Push(1d);
-            }
+            // A true comparison pushes 1 and a false one pushes 0.
+            context.Numbers.Push(this.Holds(ref context) ? 1d : 0d);
         }
         internal override BondFunctions.Argument CloneWith(BondFunctions.RecordContext record)
         {
