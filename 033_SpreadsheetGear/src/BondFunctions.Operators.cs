@@ -1078,6 +1078,7 @@ internal partial class BondFunctions
 				else if (this.IsCacheValid(stamp))
 				{
 					cached.FormatInto(ref context, ref text);
+					return;
 				}
 			}
 			base.EvaluateCachedInto(ref context, ref text);
