@@ -396,13 +396,14 @@ internal class CellPainter2 : Rendering.ElementBase
                 double end = (double)barWidth * this.style.MaxRatio;
                 bool showAxis = this.style.ShowAxis;
                 bool rightToLeft = this.style.IsRightToLeft;
-                // In right-to-left mode, the MaxRatio position becomes the left edge and the
-                // MinRatio position becomes the right edge.
+                // In right-to-left mode the positions are mirrored across the bar area, so the
+                // mirrored MaxRatio position becomes the left edge and the mirrored MinRatio
+                // position becomes the right edge.
                 if (rightToLeft)
                 {
                     double swap = start;
-                    start = end;
-                    end = swap;
+                    start = (double)barWidth - end;
+                    end = (double)barWidth - swap;
                 }
                 int left = (int)((double)padding + start);
                 int top = padding;
