@@ -70,7 +70,7 @@ internal class CellValuePanel : ConditionPanelBase
 	/// <summary>
 	/// Initializes a new instance of the CellValuePanel class.
 	/// </summary>
-	internal CellValuePanel( ConditionHost host ) : base( host.GetEditorContext() )
+	internal CellValuePanel( ConditionHost host ) : base( host == null ? null : host.GetEditorContext() )
 	{
 		//
 		// Required for Windows Form Designer support
