@@ -97,11 +97,12 @@ internal sealed partial class CharacterRuns : ICharacters {
                 // comparisons here and in Compact rely on.
                 this.Pending = this.Context.Source.GetWorkbook().GetFormatCache().Intern(this.Pending);
                 if (this.Index2 < this.SpanCount) {
-                    // Start falls inside a run, so it is split. If the next run already has the
-                    // pending format, its start is simply moved back. Otherwise, with 0A,10B and
-                    // an edit from 3 to 5, the result is 0A,3P,5A,10B.
+                    // Start falls inside a run, so it is split. If the edit reaches the next run and
+                    // that run already has the pending format, its start is simply moved back.
+                    // Otherwise, with 0A,10B and an edit from 3 to 5, the result is 0A,3P,5A,10B.
                     if (this.Spans[this.Index2].Id() < this.Start) {
                         if (++this.Index2 < this.SpanCount &&
+                            this.End >= this.Spans[this.Index2].Id() &&
                             this.Spans[this.Index2].Target() == this.Pending) {
                             this.Spans[this.Index2].Id(this.Start);
                         } else {
