@@ -108,7 +108,7 @@ class ClipboardFormats
   {
     if (clipboardRange != null)
     {
-      if (A_0.IsPrintable())
+      if (A_0.IsPrintable)
       {
         string x = A_0.ᜁ (ClipboardIdentifierName) as string;
 
@@ -374,7 +374,7 @@ class ClipboardFormats
     IPrintCommands cmbd = A_0.CommandManagerDelegate;
     MemoryStream memStrm = null;
     string biff8 = null;
-    bool saveAsBiff = cmbd.IsPrintable();
+    bool saveAsBiff = cmbd.IsPrintable;
     if (saveAsBiff)
     {
       memStrm = new MemoryStream();
