@@ -61,7 +61,7 @@ internal class ColorItem2
 		return pattern == other.pattern
 			&& foreground.ToArgb() == other.foreground.ToArgb()
 			&& background.ToArgb() == other.background.ToArgb()
-			&& (gradient == null || gradient.IsSameAs(other.gradient));
+			&& (gradient == null ? other.gradient == null : gradient.IsSameAs(other.gradient));
 	}
 
 	private void Init(Pattern pattern, Color foreground, Color background, Fills.GradientData gradient)
