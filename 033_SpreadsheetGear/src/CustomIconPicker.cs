@@ -157,7 +157,7 @@ internal class CustomIconItem : BorderElement, CellPainter2.ICellLayout
                     int width = rect.Width;
                     int height = rect.Height;
 
-                    int imageSize = (int)(height * 75d / 100d) + cache.Font.GetHeight(24);
+                    int imageSize = (int)(height * 75d / 100d) + (int)cache.Font.GetHeight(24);
 
                     this.DrawingBounds = new CellRange(left, top, width, height);
                     context.BeginCell();
