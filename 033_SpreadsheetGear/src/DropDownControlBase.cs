@@ -176,7 +176,7 @@ internal abstract class DropDownControlBase : Control
 	/// </summary>
 	protected virtual bool TryClose()
 	{
-		if (!Worksheet.IsDisposed && Presenter.ᜀ(Worksheet))
+		if (Worksheet != null && !Worksheet.IsDisposed && Presenter.ᜀ(Worksheet))
 		{
 			Cache.lru();
 			return true;
@@ -747,10 +747,11 @@ internal abstract class DropDownControlBase : Control
 			ribbonLoading = true;
 			SuspendLayout();
 
-			bool ribbonStatus = TryCloseOwner();
+			bool ribbonStatus = false;
 
 			try
 			{
+				ribbonStatus = TryCloseOwner();
 				if (ribbonStatus)
 					ApplyLayout();
 			}
