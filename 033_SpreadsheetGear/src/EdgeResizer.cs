@@ -427,8 +427,8 @@ internal class EdgeResizer
                         // Handles are squares of side twice halfSize around their point. Example:
                         // if ᜊ(210) gives 20, a handle at (100, 50) spans 90..110 by 40..60.
                         int halfSize = transform.ᜊ(210) / 2;
-                        // Both guides start from Geometry here and keep those values unless the
-                        // header checks below replace them.
+                        // Both guides start from Geometry here; the header checks below replace
+                        // them or clear them.
                         this.ColumnGuide = this.Geometry.ᜂ(this.ActiveHandle);
                         this.RowGuide = this.Geometry.ᜁ(this.ActiveHandle);
                         int centerX = this.Mapper.ᜄ(state.ᝄ() + state.ᝆ() / 2);
@@ -467,6 +467,14 @@ internal class EdgeResizer
                         // limit.
                         bool showColumnGuide = this.ResizingTop && header.HasHeight && !(boundsRight > layout.ᜉ());
                         bool showRowGuide = this.ResizingLeft && header.HasWidth && !(boundsBottom > layout.ᜈ());
+                        if (!showColumnGuide)
+                        {
+                            this.ColumnGuide = CellRange.nse;
+                        }
+                        if (!showRowGuide)
+                        {
+                            this.RowGuide = CellRange.nse;
+                        }
                         if (showColumnGuide || showRowGuide)
                         {
                             int thickness = transform.ᜉ(45);
