@@ -313,6 +313,7 @@ internal abstract class EditorHostBase : EditorHost
 						int width = right - left;
 						int height = bottom - top;
 						this.Value.Clear();
+						this.Value.SetPane(selection.PaneIndex);
 						((TextStyle)this.Value).SetWrapWidth((float)width);
 						layout.Apply(this.Value);
 						// The visible rectangle is bounds intersected with clip, e.g. left 40 and
