@@ -620,7 +620,7 @@ internal abstract class ExplorerNode2 : ExplorerNode
 
 		/// <summary>
 		/// Brings the child count into line with the range's conditions, then rebinds every child
-		/// by position; with no active cell editing the condition list is treated as empty and all
+		/// by position; with no active range the condition list is treated as empty and all
 		/// children are removed.
 		/// </summary>
 		internal void RefreshFormats()
@@ -677,11 +677,11 @@ internal abstract class ExplorerNode2 : ExplorerNode
 		}
 
 		/// <summary>
-		/// Returns null when no cell editing is active; callers treat null as zero conditions.
+		/// Returns null when there is no active range; callers treat null as zero conditions.
 		/// </summary>
 		private IFormatConditions GetFormatConditions()
 		{
-			if (!IsCellEditing())
+			if (!HasActiveRange())
 			{
 				return null;
 			}
