@@ -151,9 +151,10 @@ internal sealed partial class FormulaCompiler : FormulaNodeBase {
 						length = 13;
 						break;
 					default:
-						// An unknown extended subtype cannot be sized, so the rest of the token
-						// stream is skipped.
-						top = -1;
+						// An unknown extended subtype cannot be sized, so the formula is rejected
+						// as malformed.
+						top--;
+						reader.ThrowMalformed();
 						length = cursor.Remaining();
 						break;
 					}
