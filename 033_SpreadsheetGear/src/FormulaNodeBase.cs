@@ -343,6 +343,7 @@ internal class FormulaNodeBase : IFormulaNode
 				channels[j].FlushPending();
 			}
 		}
+		this.Primary.Refresh(false);
 		this.Secondary.Refresh(false);
 		this.Tertiary.Refresh(false);
 		this.hasPendingUpdate = false;
