@@ -144,7 +144,7 @@ internal class IconPickerItem : BorderElement, CellPainter2.ICellLayout
 
                     // The icon size is 75% of the cell height plus a font-based term; for example
                     // a height of 20 gives 15 before the font part is added.
-                    int imageSize = (int)(height * 75d / 100d) + cache.Font.GetHeight(24);
+                    int imageSize = (int)(height * 75d / 100d) + (int)cache.Font.GetHeight(24);
 
                     // DrawingBounds must be set before BeginCell because CellPainter2 reads it
                     // back through ICellLayout.
