@@ -195,7 +195,7 @@ internal class IconSetItem : BorderElement, CellPainter2.ICellLayout
                     // Assumes every entry of the set is an IconSetIcon; any other type makes the
                     // cast return null and the Icon read throw.
                     SpreadsheetGear.Icon icon = (iconSet[i] as IconSetIcon).Icon;
-                    int imageSize = (int)(height * 75d / 100d) + cache.Font.GetHeight(24);
+                    int imageSize = (int)(height * 75d / 100d) + (int)cache.Font.GetHeight(24);
                     // Bounds are moved for each icon before BeginCell, because CellPainter2 reads
                     // them back through ICellLayout.
                     this.DrawingBounds = new CellRange(left, top, width, height);
