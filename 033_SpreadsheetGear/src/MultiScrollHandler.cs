@@ -345,7 +345,7 @@ internal abstract class MultiScrollHandler : ChartDrawer
 		stateMachine.owner = this;
 		stateMachine.request = request;
 		stateMachine.targetSet = targetSet;
-		stateMachine.targets = targets;
+		stateMachine.targets = new List<SelectionContext>(targets);
 		stateMachine.vertical = vertical;
 		stateMachine.kind = kind;
 		stateMachine.fromStart = fromStart;
