@@ -520,7 +520,8 @@ namespace RENNOTIA.Windows.Forms
 			// to carry that state to InitialActivate.
 			if (x_treeViewState != null && ActivateInfo == null)
 				ActivateInfo = ActivationInfo.Create(null, null, false, false, false, false);
-			ActivateInfo.TreeViewState = x_treeViewState;
+			if (ActivateInfo != null)
+				ActivateInfo.TreeViewState = x_treeViewState;
 		}
 
 		void IDialog.ActivateAndFocusNow()
