@@ -31,9 +31,9 @@ internal abstract class RowResizeBase : RowResizeContext
         }
         else
         {
-            // The size change is read back from newColumnWidth, which UpdateBoundaries fills from
-            // the same clamped value as newRowHeight.
-            int currentAxisSize = newColumnWidth.Value - CommandSize;
+            // The size change is read back from newRowHeight, which UpdateBoundaries fills from
+            // the clamped value with the row-height minimum.
+            int currentAxisSize = newRowHeight.Value - CommandSize;
             // A zero delta means the drag ended where it started, so no command is issued and the
             // result is false.
             if (currentAxisSize != 0)
@@ -122,7 +122,7 @@ internal abstract class RowResizeBase : RowResizeContext
             switch (request.Kind)
             {
                 case Context.OperationKind.Base2:
-                case Context.OperationKind.SheetTabReadOnly:
+                case Context.OperationKind.RowReadOnly:
                     return base.ValidateRowActionStrict(context, request);
                 default:
                     return ChartComponent.Disabled;
