@@ -253,7 +253,7 @@ internal abstract partial class SeriesRenderer
 					columnShape.ᜀ(left, top, width, height, i);
 					if (hasLeaderLines)
 					{
-						AddLeaderLinePoint(context, i, (categoryStart + categoryEnd) / 2, valuePixel);
+						AddLeaderLinePoint(context, i, isVertical ? valuePixel : (categoryStart + categoryEnd) / 2, isVertical ? (categoryStart + categoryEnd) / 2 : valuePixel);
 					}
 					DataLabel label = labels.CreateLabel(context, point);
 					if (label == null)
