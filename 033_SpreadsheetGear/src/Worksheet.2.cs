@@ -660,7 +660,7 @@ internal partial class Worksheet : BaseSheet, SpreadsheetGear.IWorksheet, Spread
 						newXf = null;
 					}
 				}
-				ᜀ(firstRow, column, lastRow, newXf);
+				ᜀ(firstRow, column, spanEnd, newXf);
 			}
 			firstRow = spanEnd + 1;
 		}
