@@ -743,6 +743,7 @@ internal partial class Worksheet : BaseSheet, SpreadsheetGear.IWorksheet, Spread
 						int lastColumn = reader.ReadUInt16At(2);
 						int width = reader.ReadUInt16At(4);
 						reader.Seek(6);
+						var columnXf = reader.ReadXf();
 						int options = reader.ReadUInt16At(8);
 						// Columns skipped between ColInfo records get the default format again.
 						// nextColumn tracks where the last record ended.
@@ -754,7 +755,7 @@ internal partial class Worksheet : BaseSheet, SpreadsheetGear.IWorksheet, Spread
 						// then runs to column 16383.
 						if (lastColumn == 256)
 						{
-							columnXfs.SetDefault(reader.ReadXf());
+							columnXfs.SetDefault(columnXf);
 							lastColumn = 16383;
 						}
 						if (!ArgumentValidator.IsValidColumnSpan(firstColumn, lastColumn))
@@ -792,7 +793,7 @@ internal partial class Worksheet : BaseSheet, SpreadsheetGear.IWorksheet, Spread
 						{
 							lastColumn = 16383;
 						}
-						columnXfs.SetRange(firstColumn, lastColumn, reader.ReadXf());
+						columnXfs.SetRange(firstColumn, lastColumn, columnXf);
 						// A width of 0 keeps the existing widths and hides the columns instead.
 						if (width != 0)
 						{
