@@ -52,8 +52,11 @@ internal class ZipWriter : ZipArchiveBase {
     private void WriteEndOfCentralDirectory(long start, long end) {
         // The ZIP64 record goes before the classic end record, so the classic record stays last in
         // the stream, where readers look for it.
-        if (((start >= 4294967295) 
-                    || ZipArchiveBase.ZipEntry.ForceZip64)) {
+        bool zip64 = ((start >= 4294967295) 
+                    || ((end - start) >= 4294967295) 
+                    || (entries.Count >= 65535) 
+                    || ZipArchiveBase.ZipEntry.ForceZip64);
+        if (zip64) {
             this.WriteZip64EndOfCentralDirectory(start, end);
         }
         byte[] buffer = new byte[22];
@@ -66,25 +69,25 @@ internal class ZipWriter : ZipArchiveBase {
         buffer[index++] = 0;
         buffer[index++] = 0;
         buffer[index++] = 0;
-        // Only the low 16 bits of the count fit here; 70000 entries are stored as 4464.
-        buffer[index++] = ((byte)((entries.Count & 255)));
-        buffer[index++] = ((byte)(((entries.Count 
+        // Only 16 bits of the count fit here; a count that does not fit is stored as 0xFFFF.
+        int count = ((entries.Count >= 65535) ? 65535 : entries.Count);
+        buffer[index++] = ((byte)((count & 255)));
+        buffer[index++] = ((byte)(((count 
                         & 65280) 
                         >> 8)));
-        buffer[index++] = ((byte)((entries.Count & 255)));
-        buffer[index++] = ((byte)(((entries.Count 
+        buffer[index++] = ((byte)((count & 255)));
+        buffer[index++] = ((byte)(((count 
                         & 65280) 
                         >> 8)));
-        // Truncated to 32 bits; a larger directory keeps only its low bits here.
-        uint size = ((uint)((end - start)));
+        // A directory size that does not fit in 32 bits is stored as 0xFFFFFFFF.
+        uint size = (((end - start) >= 4294967295) ? 4294967295 : ((uint)((end - start))));
         buffer[index++] = ((byte)((size & 255)));
         buffer[index++] = ((byte)(((size & 65280) >> 8)));
         buffer[index++] = ((byte)(((size & 16711680) >> 16)));
         buffer[index++] = ((byte)(((size & 4278190080) >> 24)));
         // When ZIP64 is used, the 32-bit offset becomes 0xFFFFFFFF (from -1), which points readers
         // to the ZIP64 record; e.g. start 5,000,000,000 gives 0xFFFFFFFF.
-        uint offset = ((uint)(((start < 4294967295) 
-                        && (ZipArchiveBase.ZipEntry.ForceZip64 == false) 
+        uint offset = ((uint)(((zip64 == false) 
                             ? ((int)(((uint)(start)))) 
                             : -1)));
         buffer[index++] = ((byte)((offset & 255)));
