@@ -674,7 +674,11 @@ internal partial class Worksheet2
 				private double MinValue;
 				private double MaxValue;
 
-				internal DynamicFilter(Filter parent) : base(parent) { }
+				internal DynamicFilter(Filter parent) : base(parent)
+				{
+					MinValue = double.NaN;
+					MaxValue = double.NaN;
+				}
 
 				internal DynamicFilter(Filter parent, DynamicFilterCriteria criteria) : base(parent)
 				{
