@@ -526,7 +526,7 @@ internal partial class Calc
 				}
 				for (int i = 0; i < ArgumentCount(); i++)
 				{
-					A_0.Operands()[A_0.StackTop() + i].WriteTo(ref A_0);
+					A_0.Operands()[A_0.StackTop() - ArgumentCount() + 1 + i].WriteTo(ref A_0);
 				}
 				num = A_0.Accumulator.dataKind + 1;
 				A_0.Accumulator.dataKind = num;
@@ -686,10 +686,12 @@ internal partial class Calc
 			case Calc.MatchKind.AreaReference3D:
 				A_0.SetError(SpreadsheetGear.ValueError.Ref);
 				A_1.SetErrorValue(A_0.LastError());
+				A_0.PopFrame();
 				return;
 			default:
 				A_0.SetError(SpreadsheetGear.ValueError.Value);
 				A_1.SetErrorValue(A_0.LastError());
+				A_0.PopFrame();
 				return;
 			}
 			if (isScalar)
