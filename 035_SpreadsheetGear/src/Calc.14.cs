@@ -104,7 +104,7 @@ internal partial class Calc
                                                                 else if (this.matchMode == 190)
                                                                 {
                                                                         int last;
-                                                                        for (last = mid; last < count - 1 && values[last + 1] == values[mid]; ++last)
+                                                                        for (last = mid; last < start + count - 1 && values[last + 1] == values[mid]; ++last)
                                                                                 ;
                                                                         // With matchMode 190, the mean position of the run
                                                                         // of equal values is returned: for [1, 2, 2, 2, 5],
@@ -618,7 +618,7 @@ internal partial class Calc
                                                 {
                                                         // A workday that is the next earlier holiday uses up
                                                         // that holiday instead of a remaining workday.
-                                                        if (holidayIndex >= 0 && (int)args.gtn.ValueBuffer()[holidayIndex] >= day)
+                                                        if (holidayIndex >= firstValue && (int)args.gtn.ValueBuffer()[holidayIndex] >= day)
                                                                 --holidayIndex;
                                                         else if (--remaining <= 0)
                                                                 break;
