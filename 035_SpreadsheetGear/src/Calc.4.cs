@@ -551,7 +551,7 @@ internal partial class Calc
       // divisor function seeds 0.0 instead, and 0 there means no positive value yet.
       args.gtn.runningValue = 1.0;
       args.gtn.count = 0;
-      args.gtn.state = Accumulator.EvaluationMode.Idle;
+      args.gtn.state = Accumulator.EvaluationMode.Accumulating;
       args.gtn.currentOwner = this;
       this.EvaluateArguments(ref args, true);
       double result = args.gtn.runningValue;
@@ -769,8 +769,11 @@ internal partial class Calc
         for (int index1 = 0; index1 < rows && !args.gve(); ++index1) {
           for (int index2 = 0; index2 < columns; ++index2) {
             coefficients.VisitCell(ref args, index1, index2, (IResultSink) cell);
-            if (x < 0.0 && Math.IEEERemainder(exponent, 1.0) != 0.0)
+            if (x < 0.0 && Math.IEEERemainder(exponent, 1.0) != 0.0) {
               num = 0.0;
+              args.ᜀ(ValueError.Num);
+              break;
+            }
             else if (cell.ftn() == MatchKind.ᜁ) {
               num += cell.ᜐ(ref args) * Statistics.ᜁ(x, exponent);
               exponent += step;
