@@ -293,6 +293,11 @@ internal partial class Calc
 			if (!DateSpan.ᜁ((double)result, flagged))
 			{
 				args.ᜀ(SpreadsheetGear.ValueError.Num);
+				args.gtn.count = savedStart;
+				args.gtn.scanIndex = savedEnd;
+				args.gtn.ValueCount(savedCount);
+				args.gtn.state = savedState;
+				args.gtn.currentOwner = savedOwner;
 				return 0d;
 			}
 			span.ᜃ((double)result, flagged);
