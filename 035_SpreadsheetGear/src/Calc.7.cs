@@ -156,7 +156,7 @@ internal partial class Calc {
 					upper = upperSlot.GetNumberValue(ref args);
 				}
 				((Calc.IResultSink)target).WriteNumber(this.ComputeDistribution(ref args, lower, upper));
-				args.SetStackPosition(args.StackPosition() - position);
+				args.SetStackPosition(position);
 				args.RestoreErrorState(errorState);
 			} else {
 				this.WriteResult(ref args, target);
