@@ -4,7 +4,7 @@ internal partial class Calc
     {
         internal override void EvaluateForward(ref EvalContext.EvalArgs args, ReadOptions target)
         {
-            ProcessPass(ref args, target, true);
+            ProcessPass(ref args, target, false);
         }
         internal override void EvaluateRange(ref EvalContext.EvalArgs args)
         {
