@@ -934,7 +934,7 @@ internal partial class Calc
 			// No overlapping pair at all gives #NULL!.
 			if (count == 1)
 			{
-				this.ᜀ(Sheet, ref single);
+				this.ᜀ(first.Sheet, ref single);
 				return;
 			}
 			if (count != 0)
