@@ -798,6 +798,10 @@ internal partial class CellBlock : ColumnBase
 			int length = last - first + 1;
 			if (length > 0)
 			{
+				if (row < Start)
+				{
+					Start = row;
+				}
 				switch (Kind)
 				{
 				case CellKind.Number2:
