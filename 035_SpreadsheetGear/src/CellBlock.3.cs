@@ -38,12 +38,12 @@ internal partial class CellBlock : ColumnBase
 
       switch (Kind)
       {
-        // Every cell in a number block matches Number, so the requested from row is reported
-        // without scanning, even if it lay before the block.
+        // Every cell in a number block matches Number, so the first row of the clamped range is
+        // reported without scanning.
         case CellKind.Numbers:
           if (kind == Calc.MatchKind.Number)
           {
-            found = from;
+            found = Start + first;
             return true;
           }
           return false;
@@ -70,7 +70,7 @@ internal partial class CellBlock : ColumnBase
         case CellKind.Strings:
           if (kind == Calc.MatchKind.Text)
           {
-            found = from;
+            found = Start + first;
             return true;
           }
           break;
