@@ -829,15 +829,15 @@ internal partial class Worksheet2
 		{
 			List<AreaRef> areas = new List<AreaRef>();
 			// Row runs are collected from the last row of the range backwards, so the list runs
-			// bottom-up. Each entry spans every column, 0 through 16383.
+			// bottom-up. Each entry spans the range's own columns.
 			for (int runStart = 0, runEnd = area.LastRow(); worksheet.FindPreviousRowRun(ref table, runEnd, area.FirstRow(), ref runStart, ref runEnd, false); runEnd = runStart - 1)
 			{
-				areas.Add(new AreaRef(runStart, 0, runEnd, 16383));
+				areas.Add(new AreaRef(runStart, area.FirstColumn(), runEnd, area.LastColumn()));
 			}
 			// When no run is found, the range's own rows form the single area.
 			if (areas.Count == 0)
 			{
-				areas.Add(new AreaRef(area.FirstRow(), 0, area.LastRow(), 16383));
+				areas.Add(new AreaRef(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn()));
 			}
 			return areas;
 		}
@@ -851,11 +851,11 @@ internal partial class Worksheet2
 			bool filterAffected = worksheet.changeTracker != null && worksheet.changeTracker.Intersects(this);
 			if (IsEntireSpan())
 			{
+				DeleteCellBlock(firstRow, firstColumn, lastRow, lastColumn, direction);
 				if (filterAffected)
 				{
 					worksheet.RemoveAutoFilter(true);
 				}
-				DeleteCellBlock(firstRow, firstColumn, lastRow, lastColumn, direction);
 				worksheet.DeleteRange(firstRow, firstColumn, lastRow, lastColumn, direction);
 				return;
 			}
