@@ -446,7 +446,7 @@ internal partial class Calc
 			// reference.
 			if (workbook != null && workbook.dzw != this.ᝬ())
 			{
-				name = workbook.Name;
+				name = workbook.FullName;
 				workbook = null;
 			}
 			if (workbook != null)
