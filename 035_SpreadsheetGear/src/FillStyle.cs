@@ -69,7 +69,7 @@ internal class FillStyle
     /// </summary>
     internal bool IsSameAs(FillStyle other)
     {
-        return pattern == other.pattern && foreColor.ToArgb() == other.foreColor.ToArgb() && backColor.ToArgb() == other.backColor.ToArgb() && (effect == null || effect.IsSameAs(other.effect));
+        return pattern == other.pattern && foreColor.ToArgb() == other.foreColor.ToArgb() && backColor.ToArgb() == other.backColor.ToArgb() && (effect == null ? other.effect == null : effect.IsSameAs(other.effect));
     }
 
     private void Initialize(Pattern pattern, Color foreColor, Color backColor, FillEffect effect)
