@@ -30,7 +30,8 @@ internal static class PresetGradients {
         kx.ll[] result = new kx.ll[total];
         kx.ll previous = null;
         int count = 0;
-        foreach (kx.ll stop in stops) {
+        for (int k = 0; k < stops.Length; k++) {
+            kx.ll stop = stops[reverse ? stops.Length - 1 - k : k];
             // Only the first stop of a run of equal positions is copied; stops with equal
             // positions that are not adjacent still count as distinct.
             if (previous == null || stop.ᜁ() != previous.ᜁ()) {
@@ -46,7 +47,7 @@ internal static class PresetGradients {
         // Reflects the first distinct minus one entries about 1; the last copied entry sits at the
         // middle and is left unreflected.
         for (int i = distinct; i < total; i++) {
-            kx.ll source = result[i - distinct];
+            kx.ll source = result[total - 1 - i];
             result[i] = new kx.ll(1f - source.ᜁ(), source.ᜀ());
         }
         return result;
