@@ -23,6 +23,7 @@ internal struct RingBuffer<T0> where T0:new()
     internal void Clear()
     {
         this.items = RingBuffer<T0>.EmptyItems;
+        this.Count = 0;
     }
     internal bool AdvanceIndex(ref int index)
     {
