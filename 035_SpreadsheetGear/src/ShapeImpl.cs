@@ -489,13 +489,17 @@ internal partial class DrawingShapes : ShapeBase
       get 
       {
         EnsureCurrent();
-        // Both accessors dereference _obj, so they require the shape to have a drawing object.
+        // Shapes without a drawing object report printable, and the setter ignores them.
+        if (_obj == null)
+          return true;
         return _obj.GetPrintable();
       }
 
       set 
       {
         EnsureCurrent();
+        if (_obj == null)
+          return;
         _obj.SetPrintable(value);
         SetDirty(ShapeChange.ePrintable);
       }
