@@ -1079,9 +1079,10 @@ internal partial class DrawingShapes
                     {
                         case "nvPicPr":
                             ShapeSerializer.ReadPictureProperties(Shape, Reader);
-                            // Setting the type assumes nvPicPr contained cNvPr with an id, because
+                            // The type is set only when nvPicPr contained cNvPr with an id, because
                             // that is what creates _obj.
-                            Shape._obj.SetObjType(DrawingObject.ObjType.Picture);
+                            if (Shape._obj != null)
+                                Shape._obj.SetObjType(DrawingObject.ObjType.Picture);
                             return;
                         case "blipFill":
                             ShapeSerializer.ReadBlipFill(Shape, Reader);
