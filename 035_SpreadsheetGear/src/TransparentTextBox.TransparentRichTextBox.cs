@@ -189,9 +189,11 @@ internal partial class CellEditorHost
       {
         TextPointer tp = Selection.Start;
         // Reads the font of the run at or after the selection start.
-        Run run = GetPositionOfFirstRun(tp).Parent as Run;
+        tp = GetPositionOfFirstRun(tp);
+        Run run = tp != null ? tp.Parent as Run : null;
         FontState context = new FontState();
-        TextFormatHelper.ReadFont(context, run, GetController().GetZoomPercent());
+        if (run != null)
+          TextFormatHelper.ReadFont(context, run, GetController().GetZoomPercent());
         return context;
       }
     }
