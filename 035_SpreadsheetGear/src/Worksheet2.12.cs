@@ -683,19 +683,22 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                     private void ResetToCustomIcons()
                     {
                         // Custom icons are stored already in final order, so the reverse flag is
-                        // cleared before they are copied.
-                        reverseOrder = false;
+                        // cleared after they are copied.
                         if (customIcons == null)
                         {
                             int a = this.GetCount();
-                            customIcons = new ItemList<IconRef>(a);
+                            ItemList<IconRef> icons = new ItemList<IconRef>(a);
                             for (int b = 0; b < a; b++)
                             {
-                                // Copies the set in its natural order, so a reversed layout is not
+                                // Copies the icons as currently shown, so a reversed layout is
                                 // carried into the custom list.
-                                customIcons.Add(iconSet[b] as IconRef);
+                                icons.Add(this.GetIcon(b));
                             }
+
+                            customIcons = icons;
                         }
+
+                        reverseOrder = false;
                     }
 
                     private void SetCustomIcon(int A_0, Icon A_1)
