@@ -235,10 +235,10 @@ internal partial class Worksheet2 : IWorksheetBase, IWorksheet, ISheet, IPrintab
 						if (TryGetValue(row, column, ref value)) {
 							ItemList<double> values = GetValues(true);
 							// The values list is sorted, so equal values sit next to each other.
-							// The value is unique unless the next entry equals it, which assumes
-							// the search lands on the last of any run of equal values.
+							// The value is unique unless the previous or next entry equals it, as
+							// the search may land anywhere in a run of equal values.
 							int index = ArrayCopy.BinarySearch(values, value);
-							bool isUnique = index + 1 == values.Count() || !(values.Get(index + 1) == value);
+							bool isUnique = (index + 1 == values.Count() || !(values.Get(index + 1) == value)) && (index == 0 || !(values.Get(index - 1) == value));
 							if (uniqueMode != SpreadsheetGear.DupeUnique.Unique) {
 								return !isUnique;
 							}
