@@ -25,6 +25,7 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
 					if (rule.ContainsCell(row, column) && rule.Type() == ValidationType.List && rule.ShowDropDown())
 					{
 						this.CreateDropDown();
+						this.activeShape.Visible = true;
 						double height = 19.0;
 						this.activeShape.Height = height;
 						double rowHeight = (double)this.owner.GetRowHeight(row);
