@@ -745,7 +745,7 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                         default:
                         {
                             Reader.SkipElement();
-                            break;
+                            return;
                         }
                     }
                     string text = Reader.ReadElementText();
