@@ -32,6 +32,8 @@ internal partial class Worksheet2 : IWorksheetBase, IWorksheet, ISheet, IPrintab
 			int result;
 			if (what == null || what.Length == 0)
 			{
+				state.Pool.Leave();
+				state.Pool.Leave();
 				result = 0;
 			}
 			else
@@ -46,12 +48,16 @@ internal partial class Worksheet2 : IWorksheetBase, IWorksheet, ISheet, IPrintab
 					areas.Restart();
 					if (!areas.FindPrevious(ref searchArea, after, ref row, ref column, ref advance, searchOrder))
 					{
+						state.Pool.Leave();
+						state.Pool.Leave();
 						result = 0;
 						return result;
 					}
 				}
 				else if (!areas.FindNext(ref searchArea, after, ref row, ref column, ref advance, searchOrder))
 				{
+					state.Pool.Leave();
+					state.Pool.Leave();
 					result = 0;
 					return result;
 				}
@@ -325,6 +331,7 @@ internal partial class Worksheet2 : IWorksheetBase, IWorksheet, ISheet, IPrintab
 					{
 						worksheet.EndFormatEvaluation();
 					}
+					state.Pool.Leave();
 					state.Pool.Leave();
 				}
 			}
