@@ -495,20 +495,22 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                                 // The position is checked by FillEffect.ᜀ before any cell is
                                 // touched. An invalid value fails with the range unchanged.
                                 CellFormat2.FillEffect.ᜀ(value);
+                                int stopIndex = index;
                                 Worksheet2.CellRange.CellBlock block = gradient.interior.Scope;
                                 block.range.ᜀ(false, false, false, true);
                                 bool changed = false;
                                 Worksheet2.CellRange.RangeCursor cursor = new Worksheet2.CellRange.RangeCursor(block.range, false);
                                 while (cursor.CurrentCell() != null) {
                                     CellFormat2.FillEffect stops = this.GetGradientAt(cursor);
-                                    if (stops != null && stops.ᜆ(index) != value) {
+                                    if (stops != null && stops.ᜆ(stopIndex) != value) {
                                         Workbook2 workbook = this.GetWorkbook();
                                         CellEditor editor = cursor.ResolveCell();
                                         CellFormat2 format = workbook.ecu().ᜂ(editor.ᜌ());
                                         // Moving a stop can reorder the stops, so the index is
                                         // replaced with the stop's new place. Later cells in the
-                                        // loop and later calls then use that new index.
-                                        index = format.ᜃ().ᜀ(index, value);
+                                        // loop still hold the old stops and use the original
+                                        // index; later calls use the new index.
+                                        index = format.ᜃ().ᜀ(stopIndex, value);
                                         editor.ᜀ(workbook.ecu().ᜄ(format));
                                         editor.ᜋ(true);
                                         changed = true;
