@@ -24,7 +24,7 @@ internal partial class Worksheet2 : IWorksheetBase, IWorksheet, ISheet, IPrintab
 		if (next > column + 1)
 		{
 			CellBlock[] blocks = fgl;
-			while (++column < blocks.Length)
+			while (++column < blocks.Length && column < next)
 			{
 				if (blocks[column].Length() != 0)
 					return column;
