@@ -655,7 +655,7 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
 
                             // As in the Right case, one row with nothing to fill stops all the
                             // remaining rows.
-                            if (firstColumn >= area.LastColumn())
+                            if (firstColumn >= area.LastColumn() && !sheet.HasValueAt(row, firstColumn))
                             {
                                 break;
                             }
