@@ -842,12 +842,12 @@ internal partial class Worksheet2 : IWorksheetBase, IWorksheet, ISheet, IPrintab
                             if (this.runIndex < this.runCount)
                             {
                                 // position lies inside the run at runIndex. If the next run
-                                // already has this style, its start is simply moved back to
-                                // position.
+                                // already has this style and starts no later than num, its
+                                // start is simply moved back to position.
                                 if (this.runs[this.runIndex].Key() < this.position)
                                 {
                                     this.runIndex++;
-                                    if (this.runIndex < this.runCount && this.runs[this.runIndex].ᜀ() == this.pendingStyle)
+                                    if (this.runIndex < this.runCount && this.runs[this.runIndex].ᜀ() == this.pendingStyle && this.runs[this.runIndex].Key() <= num)
                                     {
                                         this.runs[this.runIndex].ᜀ(this.position);
                                         num = ((this.runCount <= this.runIndex + 1) ? this.map.ᜇ() : this.runs[this.runIndex + 1].Key());
