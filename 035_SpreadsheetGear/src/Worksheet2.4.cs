@@ -40,7 +40,7 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
   internal void WriteChartSheet(XmlWriter writer)
   {
     System.Xml.XmlWriter xmlWriter = writer.Inner();
-    xmlWriter.WriteStartElement("chartsheet", global::XmlNames.SpreadsheetMain);
+    xmlWriter.WriteStartElement("chartsheet", global::XmlNames.Spreadsheet);
     xmlWriter.WriteAttributeString("xmlns", "r", (string) null, global::XmlNames.Relationships);
     this.WriteSheetProperties(writer);
     this.WriteSheetViewsPart(writer);
