@@ -111,7 +111,7 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
             if (this.Size() != 0)
             {
                 AreaRef[] areas = this.Areas.Items;
-                for (int index = this.LowerBoundRow(area.FirstRow() - 1);
+                for (int index = this.LowerBoundRow(area.FirstRow() - this.MaxSpan + 1);
                     index < areas.Length && areas[index].FirstRow() <= area.LastRow();
                     index = this.Areas.NextIndex(index))
                 {
