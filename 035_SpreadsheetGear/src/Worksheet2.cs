@@ -1025,7 +1025,7 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                     }
                     for (int row = top; row <= bottom; row++)
                     {
-                        CellEditor replacement = column <= 16383 ? eht(row, column + columnCount) : this.ᜩ();
+                        CellEditor replacement = column + columnCount <= 16383 ? eht(row, column + columnCount) : this.ᜩ();
                         if (!object.ReferenceEquals(eht(row, column), replacement))
                         {
                             this.ᜁ(column);
