@@ -1308,6 +1308,8 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                 this.IsNumericCriteria =
                     csrc.IsNumericCriteria;
 
+                csrc.EnsureCriteria();
+
                 var criteria =
                     csrc.Criteria;
 
