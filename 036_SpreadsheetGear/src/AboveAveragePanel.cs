@@ -26,7 +26,7 @@ internal class AboveAveragePanel : ExplorerView
   }
 
   internal AboveAveragePanel(ConditionEditorOwner parent)
-    : base(parent.getTaskPane())
+    : base(parent != null ? parent.getTaskPane() : null)
   {
     _parent = parent;
     InitializeComponent();
