@@ -429,7 +429,7 @@ using SpreadsheetGear;
 			{
 				while (iStart <= iLimit)
 				{
-					if (cols.FindRun(iStart, out x, out y))
+					if (!cols.FindRun(iStart, out x, out y))
 						return iStart;
 					iStart = y + 1;
 				}
