@@ -1648,9 +1648,14 @@ internal class CalculationJob : IWorkbookSet, IDisposable, ICalculationContext, 
 				// Stops early when a foreground thread has asked for the lock (BackgroundRunning)
 				// and work remains. The remaining work is left for a later run.
 				stop = IsBackgroundThread() && (deferredSheetUpdates != null || calculationEngine.IsDirty());
-				if (deferredSheetUpdates != null) {
-					for (int i = 0; i < deferredSheetUpdates.GetCount(); i++) {
-						Grid.PendingUpdate update = deferredSheetUpdates.Get(i);
+				SortableSeries<Grid.PendingUpdate> updates;
+				lock (this) {
+					updates = deferredSheetUpdates;
+					deferredSheetUpdates = null;
+				}
+				if (updates != null) {
+					for (int i = 0; i < updates.GetCount(); i++) {
+						Grid.PendingUpdate update = updates.Get(i);
 						if (calculationEngine.viewCount > 1)
 							update.GetView().Refresh(update.GetOwner().area, false);
 						else
@@ -1658,7 +1663,6 @@ internal class CalculationJob : IWorkbookSet, IDisposable, ICalculationContext, 
 					}
 					// Deferred updates are applied once and then dropped, together with the change
 					// tracker's state.
-					deferredSheetUpdates = null;
 					calculationEngine.changeTracker.Reset();
 				}
 			} while (!stop && (goalSeek != null && goalSeek.HasPendingWork()));
