@@ -302,8 +302,8 @@ internal class CellTextRenderer
         {
             // The measured size must be current before it is used to position the text.
             cell.EnsureMeasured(Context, null);
-            float textWidth = cell.AvailableWidth;
-            float textHeight = cell.AvailableHeight;
+            float textWidth = cell.LayoutWidth;
+            float textHeight = cell.LayoutHeight;
             float left;
             switch (cell.HorizontalAlignment)
             {
