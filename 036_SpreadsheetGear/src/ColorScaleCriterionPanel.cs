@@ -32,7 +32,7 @@ class ColorScaleCriterionPanel : ExplorerView
 	{
 	}
 
-	internal ColorScaleCriterionPanel(ConditionEditorContext A_0, int A_1) : base(A_0.mho())
+	internal ColorScaleCriterionPanel(ConditionEditorContext A_0, int A_1) : base(A_0 == null ? null : A_0.mho())
 	{
 		context = A_0;
 		criterionIndex = A_1;
