@@ -887,7 +887,8 @@ internal abstract class ControlBinder2
       // Update if the underlying values changed
       if
       (
-        name != _fontName
+        IsCommandFailed()
+          || name != _fontName
           || definedName != _nameDefined
           || size != _fontSize
           || definedSize != _sizeDefined
