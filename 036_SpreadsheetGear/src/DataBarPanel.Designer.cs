@@ -36,7 +36,7 @@ internal class DataBarPanel : ExplorerView
 	{
 	}
 
-	internal DataBarPanel(ConditionEditorOwner parent) : base(parent.GetContext())
+	internal DataBarPanel(ConditionEditorOwner parent) : base(parent?.GetContext())
 	{
 		owner = parent;
 		InitializeComponent();
