@@ -160,13 +160,13 @@ internal abstract class ExplorerNode2
 		private WorkbookOpenResult AddWorkbook(string sheetName)
 		{
 			// The marker is set before the add so that Refresh2, when it creates a node for the
-			// new workbook, replaces the marker with that node. It stays set only if the add
+			// new workbook, replaces the marker with that node. It is cleared if the add
 			// raised an exception.
 			this.Tag = "AddWorkbook";
 
 			bool hadException;
 			WorkbookOpenResult command = UIManager.AddWorkbook(sheetName, out hadException);
-			if (!hadException)
+			if (hadException)
 				this.Tag = null;
 
 			return command;
