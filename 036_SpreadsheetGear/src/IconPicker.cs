@@ -71,6 +71,8 @@ internal class IconPicker : ItemHostBase<IconPickerItem>
   {
     int itemCount = this.ItemCount();
     int columns = this.Columns();
+    if (columns == 0)
+      return 0;
     int rows = itemCount / columns;
     if (itemCount % columns > 0)
       rows++;
