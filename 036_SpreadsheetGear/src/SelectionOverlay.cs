@@ -61,9 +61,9 @@ internal class SelectionOverlay : RenderElementNode.OverlayBase
 
 	internal bool SetSelection(CellPoint start, CellPoint end, int x, int y)
 	{
-		// When either endpoint fails the ᜂ check, both are moved to the same (x, y), so the stored
+		// When either endpoint is empty by the ᜂ check, both are moved to the same (x, y), so the stored
 		// selection collapses to one point instead of keeping a half-valid pair.
-		if ((!start.ᜂ() || !end.ᜂ()))
+		if ((start.ᜂ() || end.ᜂ()))
 		{
 			start.ᜀ(x, y);
 			end.ᜀ(x, y);
