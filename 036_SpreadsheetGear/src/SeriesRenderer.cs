@@ -866,6 +866,10 @@ internal abstract class SeriesRenderer
 
 			internal override void RenderOverlay(bvg context)
 			{
+				if (context.ᜡ() == ᩔ.ᜄ)
+				{
+					return;
+				}
 				ᩐ style = context.nyj();
 				if (style != ᩐ.ᜁ)
 				{
