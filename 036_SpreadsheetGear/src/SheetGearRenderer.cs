@@ -425,7 +425,7 @@ internal class SheetGearRenderer : Canvas2
 
     internal override void UpdateElement(RenderElementNode node, Brush2 fill, CellBorderInfo stroke)
     {
-        CellKind kind = node.GetKind();
+        CellKind kind = GetElementKind(node);
         switch (kind)
         {
             case CellKind.Arrow:
