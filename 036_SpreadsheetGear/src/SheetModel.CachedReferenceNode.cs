@@ -149,6 +149,7 @@ internal partial class SheetModel {
 					}
 				} else if (IsCachedId(num)) {
 					cachedReference.ᜃ(ref A_0, ref A_1);
+					return;
 				}
 			}
 			base.WriteFormat(ref A_0, ref A_1);
