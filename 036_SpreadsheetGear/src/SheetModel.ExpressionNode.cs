@@ -16,7 +16,7 @@ internal partial class SheetModel {
 			// The cast throws if A_0 is not an ExpressionNode. Children are compared by reference,
 			// not by structure.
 			ExpressionNode other = (ExpressionNode)A_0;
-			if (ArgumentIndex() == other.ArgumentIndex()) {
+			if (ArgumentIndex() == other.ArgumentIndex() && ᜎ() == other.ᜎ()) {
 				int num = ᜎ();
 				for (int i = 0; i < num; i++) {
 					if (GetChild(i) != other.GetChild(i)) {
