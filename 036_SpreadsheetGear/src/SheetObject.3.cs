@@ -561,16 +561,28 @@ internal partial class SheetObject : IRecordVisitor, IWorksheet, ISheet, IPrinta
 					DefaultRowFlags |= RowFlags.Hidden;
 					return;
 				case "customHeight":
-					DefaultRowFlags |= RowFlags.CustomHeight;
+					if (Reader.GetAttributeBool())
+					{
+						DefaultRowFlags |= RowFlags.CustomHeight;
+					}
 					return;
 				case "zeroHeight":
-					DefaultRowFlags |= RowFlags.Hidden;
+					if (Reader.GetAttributeBool())
+					{
+						DefaultRowFlags |= RowFlags.Hidden;
+					}
 					return;
 				case "thickTop":
-					DefaultRowFlags |= RowFlags.ThickTop;
+					if (Reader.GetAttributeBool())
+					{
+						DefaultRowFlags |= RowFlags.ThickTop;
+					}
 					return;
 				case "thickBottom":
-					DefaultRowFlags |= RowFlags.ThickBottom;
+					if (Reader.GetAttributeBool())
+					{
+						DefaultRowFlags |= RowFlags.ThickBottom;
+					}
 					return;
 				case "outlineLevelRow":
 					// The level is read only so out-of-range values are checked. The value itself
