@@ -1921,7 +1921,10 @@ internal class SpreadsheetUiHelpers : LabelHelperBase
 		if (loc.X == -1 && loc.Y == -1)
 			CenterForm(form);
 		else
+		{
+			form.Location = loc;
 			EnsureFormVisible(form);
+		}
 		// Settings are loaded after the size and position are applied, so they see the final form
 		// layout.
 		settings.LoadSettings();
