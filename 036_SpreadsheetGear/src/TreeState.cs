@@ -97,9 +97,10 @@ internal class TreeState
                 System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
                 // No resolver, so external entities are not fetched while parsing.
                 xmlDocument.XmlResolver = null;
-                xmlDocument.LoadXml(xml);
+                System.Xml.XmlDocumentFragment fragment = xmlDocument.CreateDocumentFragment();
+                fragment.InnerXml = xml;
                 TreeState state = new TreeState();
-                state.ReadNodes(xmlDocument.ChildNodes, state.nodes);
+                state.ReadNodes(fragment.ChildNodes, state.nodes);
                 return state;
             }
             catch (System.Exception)
@@ -111,16 +112,16 @@ internal class TreeState
 
     internal string ToXml()
     {
-        // Returns "" if writing fails, including when there are no nodes and so no document
-        // element.
+        // Returns "" if writing fails or when there are no nodes.
         string outerXml = "";
         try
         {
             System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
             xmlDocument.XmlResolver = null;
             xmlDocument.PreserveWhitespace = false;
-            this.WriteNodes(xmlDocument, xmlDocument, this.nodes);
-            outerXml = xmlDocument.DocumentElement.OuterXml;
+            System.Xml.XmlDocumentFragment fragment = xmlDocument.CreateDocumentFragment();
+            this.WriteNodes(xmlDocument, fragment, this.nodes);
+            outerXml = fragment.InnerXml;
         }
         catch (System.Exception)
         {
