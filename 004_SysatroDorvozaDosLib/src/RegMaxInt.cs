@@ -183,7 +183,10 @@ namespace Sysatro.Dorvoza.DosLib
                             abort = true;
                         }
                     }
-                    Vmax = 0;
+                    if (!abort)
+                    {
+                        Vmax = 0;
+                    }
                     break;
 
                 case OutType.Dose:
