@@ -394,9 +394,9 @@ namespace Sysatro.Dorvoza.DosLib
 					Vmin=MyVar.Value;
 					Vave=MyAve.Value;
 					// Stops once the interval peak after the first dose is within (100-pSS)% of
-					// the peak target; Vmax is then reset for the next interval.
+					// the peak target; otherwise Vmax is reset for the next interval.
 					if(Idos>1 && Math.Abs(Vmax-VTmax)/VTmax < (100-pSS)/100) abort=true;
-					Vmax=0;
+					if(!abort) Vmax=0;
 					break;
 				case OutType.Dose:
 					Idos++;
