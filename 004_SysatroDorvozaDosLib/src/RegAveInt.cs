@@ -244,7 +244,7 @@ namespace Sysatro.Dorvoza.DosLib
 					// Stops once the interval average after the first dose is within (100-pSS)%,
 					// e.g. pSS 95 allows a 5% error.
 					if((Idos>1) && (Math.Abs(MyAve.Value-VTave)/VTave) < (100-pSS)/100) abort=true;
-					Vmax=0;
+					if(!abort) Vmax=0;
 					break;
 				case OutType.Dose:
 					Idos++;
