@@ -215,7 +215,7 @@ namespace Sysatro.Dorvoza.DosLib
                 cevt.Eval = Dose;
                 RunSim(Tnul + 2 * Tint, true);
 
-                if (Math.Abs(VTmax - Vmax) / VTmax < Math.Abs(VTmax - VarOpt) / VTmax)
+                if (Itry == 0 || Math.Abs(VTmax - Vmax) / VTmax < Math.Abs(VTmax - VarOpt) / VTmax)
                 {
                     DosOpt = Dose;
                     VarOpt = Vmax;
@@ -365,7 +365,7 @@ namespace Sysatro.Dorvoza.DosLib
                 cevt.Eval = LoadO;
                 RunSim(2 * Tint, false);
 
-                if (Math.Abs(VTmin - Vmin) / VTmin < Math.Abs(VTmin - VarOpt) / VTmin)
+                if (Itry == 0 || Math.Abs(VTmin - Vmin) / VTmin < Math.Abs(VTmin - VarOpt) / VTmin)
                 {
                     DosOpt = LoadO;
                     VarOpt = Vmin;
