@@ -931,8 +931,8 @@ namespace Sysatro.Dorvoza.DosLib
 					CalcProf(0.5, 0.0); 
 			
 					PrepareModel(NdosSimOutput);
-					Input.AddEvent(false, Load, 0.0, Tdur, Tint, 1);
-					Input.AddEvent(false, Dose, Tint, Tdur, Tint, Nmax - 1);
+					Input.AddEvent(false, Denorm(Load), 0.0, Tdur, Tint, 1);
+					Input.AddEvent(false, Denorm(Dose), Tint, Tdur, Tint, Nmax - 1);
 					RunSim(Nmax * Tint);
 
 					Ndos = Idos;
