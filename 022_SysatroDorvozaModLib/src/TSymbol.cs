@@ -261,7 +261,7 @@ namespace Sysatro.Dorvoza.ModLib
             // Conversion uses the external symbol's unit when one is linked.
             if (symbol.ExtSymbol != null) symbol = symbol.ExtSymbol;
             // check if symbol specifies molar unit AND if substance is defined
-            if (symbol.Unit.IsMolar && symbol.Object.Substance != null)
+            if (symbol.Unit.IsMolar && symbol.Object != null && symbol.Object.Substance != null)
                 return value / symbol.Object.Substance.MolWeight / symbol.Unit.Factor;
             else
                 return value / symbol.Unit.Factor;
@@ -286,7 +286,7 @@ namespace Sysatro.Dorvoza.ModLib
         {
             // Only amount-based quantities with a substance are converted; others pass through
             // unchanged.
-            if (symbol.Quantity.BaseQuantity == TQuantity.Amount && symbol.Object.Substance != null)
+            if (symbol.Quantity.BaseQuantity == TQuantity.Amount && symbol.Object != null && symbol.Object.Substance != null)
             {
                 if (toMolar) return value / symbol.Object.Substance.MolWeight;
                 else return value * symbol.Object.Substance.MolWeight;
