@@ -31,8 +31,8 @@ namespace Valvabex.Portal.WebApp.Controllers {
             {
                 DataSource = settingsDto.ServerName,
                 InitialCatalog = settingsDto.DatabaseName,
-                Password = settingsDto.Password,
-                UserID = settingsDto.Login,
+                Password = settingsDto.Password ?? string.Empty,
+                UserID = settingsDto.Login ?? string.Empty,
                 IntegratedSecurity = settingsDto.UseWindowsAuth
             };
             
