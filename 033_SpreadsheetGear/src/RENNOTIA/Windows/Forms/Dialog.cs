@@ -367,8 +367,9 @@ namespace RENNOTIA.Windows.Forms
 					if(validateFirst) ValidateStateIfNeeded();
 					InitEx();
 				}
-				catch(Exception)
+				catch(Exception ex)
 				{
+					UIManager.ReportException(ex);
 				}
 				finally
 				{
