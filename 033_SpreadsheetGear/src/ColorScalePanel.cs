@@ -61,7 +61,7 @@ internal class ColorScalePanel : ConditionPanelBase
 	/// <summary>
 	/// Initializes a new instance of the ColorScalePanel class.
 	/// </summary>
-	internal ColorScalePanel( ConditionHost host ) : base( host.GetEditorContext() )
+	internal ColorScalePanel( ConditionHost host ) : base( host != null ? host.GetEditorContext() : null )
 	{
 		//
 		// Required for Windows Form Designer support
