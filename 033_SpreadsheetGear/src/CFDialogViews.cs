@@ -21,11 +21,7 @@ internal class IconSetPanel : ConditionPanelBase {
     public IconSetPanel() : this((ConditionHost) null) {
     }
 
-    /// <summary>
-    /// host is dereferenced before the body runs, so the public parameterless constructor, which
-    /// passes null, throws at once. Only the internal constructor gives a usable panel.
-    /// </summary>
-    internal IconSetPanel(ConditionHost host) : base(host.GetContext()) {
+    internal IconSetPanel(ConditionHost host) : base(host != null ? host.GetContext() : null) {
         this.host = host;
         this.InitializeComponent();
         // All five criterion panels are built up front and reused; LoadFromCondition and
@@ -260,7 +256,7 @@ internal class TextStringPanel : ConditionPanelBase {
     public TextStringPanel() : this((ConditionHost) null) {
     }
 
-    internal TextStringPanel(ConditionHost host) : base(host.GetContext()) {
+    internal TextStringPanel(ConditionHost host) : base(host != null ? host.GetContext() : null) {
         this.host = host;
         this.InitializeComponent();
         ContextMenuHelper.SetItems(this.comboBoxContainsOperator, ContextMenuHelper.GetDisplayNames(ContextMenuHelper.ContainsOperatorList));
@@ -418,7 +414,7 @@ internal class TimePeriodPanel : ConditionPanelBase {
     public TimePeriodPanel() : this((ConditionHost) null) {
     }
 
-    internal TimePeriodPanel(ConditionHost host) : base(host.GetContext()) {
+    internal TimePeriodPanel(ConditionHost host) : base(host != null ? host.GetContext() : null) {
         this.host = host;
         this.InitializeComponent();
         ContextMenuHelper.SetItems(this.comboBoxTimePeriods, ContextMenuHelper.GetDisplayNames(ContextMenuHelper.TimePeriodsList));
@@ -541,7 +537,7 @@ internal class Top10Panel : ConditionPanelBase {
     public Top10Panel() : this((ConditionHost) null) {
     }
 
-    internal Top10Panel(ConditionHost host) : base(host.GetContext()) {
+    internal Top10Panel(ConditionHost host) : base(host != null ? host.GetContext() : null) {
         this.host = host;
         this.InitializeComponent();
         ContextMenuHelper.SetItems(this.comboBoxTopBottom, ContextMenuHelper.GetDisplayNames(ContextMenuHelper.TopBottomList));
