@@ -71,6 +71,10 @@ internal class FillPicker : ItemHostBase<FillItem>
     {
         int num = this.ItemCount();
         int num2 = this.ColumnCount();
+        if (num2 == 0)
+        {
+            return 0;
+        }
         // Rounds up: 10 items over 4 columns gives 2 full rows plus a partial one, so 3 rows.
         int val = num / num2;
         if ((num % num2) > 0)
