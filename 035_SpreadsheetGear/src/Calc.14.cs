@@ -127,7 +127,7 @@ internal partial class Calc
                                                                 if (this.matchMode == 190)
                                                                 {
                                                                         int first;
-                                                                        for (first = mid; first > 0 && values[first - 1] == values[mid]; --first)
+                                                                        for (first = mid; first > start && values[first - 1] == values[mid]; --first)
                                                                                 ;
                                                                         // The same mean counted from the end: for that run,
                                                                         // 5 - (3 + 1) / 2 = 3.
