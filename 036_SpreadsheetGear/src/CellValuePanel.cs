@@ -37,7 +37,7 @@ internal class CellValuePanel : ExplorerView
   }
 
   internal CellValuePanel(ConditionEditorOwner parent)
-    : base(parent.getTaskPane())
+    : base(parent != null ? parent.getTaskPane() : null)
   {
     _parent = parent;
     InitializeComponent();
