@@ -36,7 +36,7 @@ internal class ConditionEditorContext : ExplorerView
   }
 
   internal ConditionEditorContext(ConditionEditorOwner parent)
-    : base(parent.getTaskPane())
+    : base(parent != null ? parent.getTaskPane() : null)
   {
     _parent = parent;
     InitializeComponent();
