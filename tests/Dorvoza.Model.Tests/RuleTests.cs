@@ -119,6 +119,17 @@ namespace Dorvoza.Model.Tests
             weighted.AddObject("W1", new TExtWeighting());
             weighted.AddObject("W2", new TExtWeighting());
             Assert.Throws<OneInstanceAllowedException>(() => weighted.Build());
+
+            // A covariate is refused when its object leads back through any of its parameters'
+            // covariates, not only the first.
+            var chain = new TModel();
+            var c1 = (TCompartment)chain.AddObject("C01", new TCompartment());
+            var c2 = (TCompartment)chain.AddObject("C02", new TCompartment());
+            var c3 = (TCompartment)chain.AddObject("C03", new TCompartment());
+            c2.V.CovarSymbol = c3.C;
+            c2.fu.CovarSymbol = c1.C;
+            c1.V.CovarSymbol = c2.C;
+            Assert.Null(c1.V.CovarSymbol);
         }
 
         [Fact]
@@ -167,6 +178,37 @@ namespace Dorvoza.Model.Tests
             Tuple<OutType, double> peak = outputs.Single(o => o.Item1 == OutType.MaxDetect);
             Assert.Equal(Math.Log(1.0 / 0.2) / (1.0 - 0.2), peak.Item2, 3);
             Assert.DoesNotContain(outputs, o => o.Item1 == OutType.MinDetect);
+
+            // A gamma input without transit compartments is first-order absorption: same peak.
+            var gamma = new TGamma();
+            TWorkModel transit = Model(gamma);
+            gamma.N.Value = 0;
+            gamma.AddEvent(100, 0, 0, 24, 1, 0);
+            transit.Build();
+            transit.Simulator.Settings.Preset.DetectPeak = PeakDetect.Exact;
+            outputs.Clear();
+            Run(transit, 12, outputs);
+            Assert.Equal(Math.Log(1.0 / 0.2) / (1.0 - 0.2), outputs.Single(o => o.Item1 == OutType.MaxDetect).Item2, 2);
+        }
+
+        [Fact]
+        public void SampleTakesTheValueAtItsDelayAfterEachDoseInEveryRun()
+        {
+            var inj = new TInjection();
+            TWorkModel model = Model(inj);
+            var sample = (TSample)model.AddObject("S", new TSample());
+            model.Link("C01", "S");
+            sample.Tobs.Value = 2;
+            inj.AddEvent(100, 0, 0, 12, 2, 0);
+            model.Build();
+
+            // the last sample, 2 h after the second dose, is kept to the end of the run
+            foreach (double k in new[] { 0.2, 0.1 })
+            {
+                ((TElimination)model.Objects["E01"]).k.Value = k;
+                Run(model, 24);
+                Assert.Equal(10 * Math.Exp(-k * 14) + 10 * Math.Exp(-k * 2), sample.Vobs.Value, 4);
+            }
         }
 
         public class Settings : IDeserializedCallback

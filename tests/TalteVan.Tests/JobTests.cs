@@ -30,6 +30,8 @@ namespace TalteVan.Tests
                 var admin = host.Main.AdminUi;
                 var book = admin.AdminWb.ActiveWorkbook;
                 Assert.True(File.Exists(Path.Combine(host.Main.Settings.GlobalSettings.SolrotiaMsWorkPath, "Demo.msf")));
+                // The new sheet has no rows yet, so a test run changes nothing.
+                admin.tsbTest.PerformClick();
 
                 host.Asm.Extension.SelectByID2("D1@Sketch1@Plate-1@Demo", "DIMENSION", 0, 0, 0, false, 0, null, 0);
                 admin.tsbSelect.PerformClick();
@@ -52,6 +54,20 @@ namespace TalteVan.Tests
                 host.Sw.RunCommand("MacroSheet Admin");
                 host.Pump();
                 Assert.Equal("120", host.Main.AdminUi.AdminWb.ActiveWorkbook.Worksheets[1].Cells["C2"].Value);
+            }
+        }
+
+        [Fact]
+        public void AdminSheetDesigner_MissingSheet_SelectAndTestDoNothing()
+        {
+            using (var host = new Host())
+            {
+                host.Asm.Extension.CustomPropertyManager[""].Add2("DPSMS_TYPE", 30, "Missing");
+                host.Sw.RunCommand("MacroSheet Admin");
+                host.Pump();
+                host.Main.AdminUi.tsbSelect.PerformClick();
+                host.Main.AdminUi.tsbTest.PerformClick();
+                Assert.Equal(0.1, host.Dim("Plate-1", "D1@Sketch1").SystemValue, 6);
             }
         }
 

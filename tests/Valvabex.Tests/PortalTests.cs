@@ -171,6 +171,9 @@ namespace Valvabex.Tests
             var client = Client();
             var settings = await Json(await client.GetAsync("/api/Portal/connectionsettings"));
             Assert.Equal("127.0.0.1", (string)settings["ServerName"]);
+            var shown = await Json(await Client("ValvabexUsers").GetAsync("/api/Portal/connectionsettings"));
+            Assert.Null((string)shown["Login"]);
+            Assert.Null((string)shown["Password"]);
             Assert.Equal(HttpStatusCode.OK, (await client.PostAsync("/api/Portal/connectiontester", Body(settings))).StatusCode);
 
             settings["DatabaseName"] = "postgres";
@@ -213,6 +216,10 @@ namespace Valvabex.Tests
             var id = await NewAssay(client, name);
             var again = await client.PostAsync("/api/Assays", Body(new { Name = name, Targets = new[] { "DNA" } }));
             Assert.Equal(HttpStatusCode.BadRequest, again.StatusCode);
+            var other = await NewAssay(client, name + " v2");
+            var renamed = await client.PutAsync($"/api/Assays/{other}", Body(new { Name = name, Analyte = "DNA", Units = "ng/mL" }));
+            Assert.Equal(HttpStatusCode.BadRequest, renamed.StatusCode);
+            Assert.Equal(HttpStatusCode.NoContent, (await client.DeleteAsync($"/api/Assays/{other}")).StatusCode);
 
             await ImportConcentrations(Client(), id, new object[] { "S-1", 1.5, 2.5 });
             var refused = await client.DeleteAsync($"/api/Assays/{id}");

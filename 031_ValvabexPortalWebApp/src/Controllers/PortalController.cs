@@ -24,14 +24,15 @@ namespace Valvabex.Portal.WebApp.Controllers {
 
         
         [HttpPost("connectiontester")]
+        [Authorize(Roles = "ValvabexAdministrators")]
         public void TestConnection([FromBody] PortalConnectionSettingsDto settingsDto)
         {
             var builder = new SqlConnectionStringBuilder
             {
                 DataSource = settingsDto.ServerName,
                 InitialCatalog = settingsDto.DatabaseName,
-                Password = settingsDto.Password,
-                UserID = settingsDto.Login,
+                Password = settingsDto.Password ?? string.Empty,
+                UserID = settingsDto.Login ?? string.Empty,
                 IntegratedSecurity = settingsDto.UseWindowsAuth
             };
             
@@ -43,7 +44,13 @@ namespace Valvabex.Portal.WebApp.Controllers {
         [HttpGet("connectionsettings")]
         public PortalConnectionSettingsDto Load()
         {
-            return Repository.Load();
+            var settings = Repository.Load();
+            if (settings != null && !User.IsInRole("ValvabexAdministrators"))
+            {
+                settings.Login = null;
+                settings.Password = null;
+            }
+            return settings;
         }
 
         [HttpPut("connectionsettings")]
