@@ -62,14 +62,14 @@ internal partial class Calc
       Sum,
       Var,
       VarP,
-      Offset,
-      PositionOfMax,
+      Median,
+      Mode,
       Largest,
       Smallest,
-      PercentileExclusive,
       PercentileInclusive,
-      QuartileExclusive,
-      QuartileInclusive
+      QuartileInclusive,
+      PercentileExclusive,
+      QuartileExclusive
     }
 
     /// <summary>
@@ -179,12 +179,12 @@ internal partial class Calc
         return;
 
       // Evaluate later reads one tally per value stored by AddDistinct.
-      case AggregateKind.PositionOfMax:
+      case AggregateKind.Mode:
         for (int i = 0; i < length; i++)
           this.AddDistinct(values[start + i]);
         return;
 
-      // Order statistics and Offset keep every value in the value buffer for Evaluate.
+      // Order statistics and Median keep every value in the value buffer for Evaluate.
       default:
         this.AppendValues(values, start, length);
         return;
@@ -293,7 +293,7 @@ internal partial class Calc
         count += length;
         return;
 
-      case AggregateKind.PositionOfMax:
+      case AggregateKind.Mode:
         for (int i = 0; i < length; i++)
           this.AddDistinct(cells[start + i].Number2());
         return;
@@ -472,7 +472,7 @@ internal partial class Calc
         }
         sink.ᜀ(ref args, this.sumOfSquares / (double) this.count);
         break;
-      case AggregateKind.Offset:
+      case AggregateKind.Median:
       {
         int first = valueStart;
         int length = this.ValueCount() - first;
@@ -487,7 +487,7 @@ internal partial class Calc
       // Tallies are the last count entries before IndexOffset and line up with the last count
       // stored values. Only a strictly higher tally above 1 replaces the best, so ties keep the
       // earliest value. For tallies 1, 3, 3 the second value wins. All tallies of 1 give NA.
-      case AggregateKind.PositionOfMax:
+      case AggregateKind.Mode:
       {
         int total = this.count;
         int best = -1;
@@ -554,10 +554,10 @@ internal partial class Calc
         }
         break;
       }
-      case AggregateKind.PercentileExclusive:
       case AggregateKind.PercentileInclusive:
-      case AggregateKind.QuartileExclusive:
       case AggregateKind.QuartileInclusive:
+      case AggregateKind.PercentileExclusive:
+      case AggregateKind.QuartileExclusive:
       {
         int length = this.ValueCount() - valueStart;
         if (args.gvf())
@@ -572,17 +572,17 @@ internal partial class Calc
           if (length != 0)
           {
             double[] values = this.ValueBuffer();
-            if (this.Kind() == AggregateKind.PercentileInclusive || this.Kind() == AggregateKind.QuartileInclusive)
+            if (this.Kind() == AggregateKind.QuartileInclusive || this.Kind() == AggregateKind.QuartileExclusive)
             {
               if (position >= 0.0 && position <= 4.0)
                 position = args.ᜏ(position) * 0.25;
             }
             if (position >= 0.0 && position <= 1.0)
             {
-              // Percentile kinds scale the fraction by length - 1. Quartile kinds scale by length
-              // + 1 and subtract 1. With five values and 0.25, the percentile path lands on index
-              // 1.0. The quartile path lands on 0.5, halfway between values[0] and values[1].
-              if (this.Kind() == AggregateKind.PercentileInclusive || this.Kind() == AggregateKind.PercentileExclusive)
+              // Inclusive kinds scale the fraction by length - 1. Exclusive kinds scale by length
+              // + 1 and subtract 1. With five values and 0.25, the inclusive path lands on index
+              // 1.0. The exclusive path lands on 0.5, halfway between values[0] and values[1].
+              if (this.Kind() == AggregateKind.QuartileInclusive || this.Kind() == AggregateKind.PercentileInclusive)
               {
                 position *= (double) (length - 1);
               }

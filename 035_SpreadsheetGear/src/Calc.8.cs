@@ -883,7 +883,7 @@ internal partial class Calc
 				case AggregateKind.CountA:
 					count++;
 					return;
-				case AggregateKind.PositionOfMax:
+				case AggregateKind.Mode:
 					AddDistinct(value);
 					return;
 				// Other kinds keep every value in the buffer for later processing.
