@@ -520,7 +520,7 @@ internal partial class Font : RecordBase<Font, Font.FontTable> {
         }
         flags &= (Font.aji)4294443007u;
     }
-    internal bool HasFontScheme() {
+    internal bool IsBoldOrItalicSet() {
         // 1572864 is the italic set marker (1048576) plus the bit that SetBoldSet clears (524288),
         // so this is true when either one is present.
         return (flags & (Font.aji)1572864u) != 0;

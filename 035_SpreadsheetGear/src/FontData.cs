@@ -779,7 +779,7 @@ internal partial class FontData : RecordBase<FontData, FontData.FontTable>, ICom
 		flags &= ~FillKind.BoldSet;
 	}
 
-	internal bool HasVertAlignSet()
+	internal bool IsBoldOrItalicSet()
 	{
 		return (flags & (FillKind.BoldSet | FillKind.ItalicSet)) != 0;
 	}
