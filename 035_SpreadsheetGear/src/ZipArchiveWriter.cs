@@ -17,7 +17,7 @@ internal class ZipArchiveWriter : ZipArchiveBase
         return entry;
     }
 
-    internal new void ThrowCorrupt()
+    internal void Finish()
     {
         this.WriteCentralDirectory();
     }
