@@ -66,7 +66,7 @@ internal abstract partial class ChartLabelBase : ᠾ.api
 	}
 
 	[SpecialName]
-	internal bool HasCustomText()
+	internal bool IsDeleted()
 	{
 		return host.ᜏ();
 	}
@@ -92,7 +92,7 @@ internal abstract partial class ChartLabelBase : ᠾ.api
 	[SpecialName]
 	internal bool HasAnyContent()
 	{
-		return this.HasCustomText() || this.HasFormatting() || this.HasNumberFormat();
+		return this.IsDeleted() || this.HasFormatting() || this.HasNumberFormat();
 	}
 
 	[SpecialName]
@@ -203,12 +203,12 @@ internal abstract partial class ChartLabelBase : ᠾ.api
 	}
 
 	/// <summary>
-	/// Custom text wins over the number format, and the host's own text is used only when neither
-	/// is set.
+	/// A deleted label's text wins over the number format, and the host's own text is used only
+	/// when neither applies.
 	/// </summary>
 	internal string ResolveText(bool formatted)
 	{
-		if (this.HasCustomText())
+		if (this.IsDeleted())
 		{
 			return this.GetLabelText();
 		}
@@ -382,12 +382,12 @@ internal abstract partial class ChartLabelBase : ᠾ.api
 	}
 
 	/// <summary>
-	/// The tx element is written only when HasCustomText is false; otherwise nothing is written and
+	/// The tx element is written only when IsDeleted is false; otherwise nothing is written and
 	/// false is returned.
 	/// </summary>
 	internal bool WriteText(ᜦ writer)
 	{
-		if (!this.HasCustomText())
+		if (!this.IsDeleted())
 		{
 			writer.ᜄ("c", "tx");
 			if (this.HasNumberFormat())
@@ -411,8 +411,8 @@ internal abstract partial class ChartLabelBase : ᠾ.api
 
 	/// <summary>
 	/// An override source is used unless the host reports a state of its own that the override
-	/// check does not accept; text properties are written only with an override, custom text or a
-	/// number format.
+	/// check does not accept; text properties are written only with an override, a deleted label or
+	/// a number format.
 	/// </summary>
 	internal void WriteTextProperties(ᜦ writer, ᠾ overrideSource)
 	{
@@ -422,7 +422,7 @@ internal abstract partial class ChartLabelBase : ᠾ.api
 		{
 			target = overrideSource;
 		}
-		if (useOverride || this.HasCustomText() || this.HasNumberFormat())
+		if (useOverride || this.IsDeleted() || this.HasNumberFormat())
 		{
 			target.ᜀ(writer, "txPr", useOverride);
 		}
@@ -488,7 +488,7 @@ internal abstract partial class ChartLabelBase : ᠾ.api
 	[Conditional("DEBUG")]
 	internal void ValidateState()
 	{
-		this.HasCustomText();
+		this.IsDeleted();
 		this.HasFormatting();
 		this.HasNumberFormat();
 	}
@@ -516,12 +516,12 @@ internal abstract partial class ChartLabelBase : ᠾ.api
 	}
 
 	/// <summary>
-	/// Returns null unless the label has content and either custom text or a number format; the
+	/// Returns null unless the label has content and is either deleted or has a number format; the
 	/// text is resolved unformatted.
 	/// </summary>
 	string ᠾ.api.ᜁ()
 	{
-		if (this.HasContent() && (this.HasCustomText() || this.HasNumberFormat()))
+		if (this.HasContent() && (this.IsDeleted() || this.HasNumberFormat()))
 		{
 			return this.ResolveText(false);
 		}
