@@ -225,7 +225,7 @@ internal abstract class ExplorerNode : TreeNode
     return ActiveValidator().kex();
   }
 
-  internal bool IsEditingFormula()
+  internal bool HasActiveRange()
   {
     return ActiveValidator().ᝃ();
   }

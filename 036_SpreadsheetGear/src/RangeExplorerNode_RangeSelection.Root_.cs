@@ -664,7 +664,7 @@ internal abstract class RangeNodeBase : ExplorerNode
 
         /// <summary>
         /// Makes the child list match the range's conditions: adds or trims nodes at the end, then
-        /// rebinds every node by position. With no formula editing the source counts as zero
+        /// rebinds every node by position. With no active range the source counts as zero
         /// conditions, so all children are removed.
         /// </summary>
         internal void SyncChildren()
@@ -722,14 +722,14 @@ internal abstract class RangeNodeBase : ExplorerNode
 
         private IFormatConditions GetFormatConditions()
         {
-            // Conditions are only read while formula editing is active. Otherwise this returns
+            // Conditions are only read while a range is active. Otherwise this returns
             // null and callers treat it as an empty list.
-            if (!this.IsEditingFormula)
+            if (!this.HasActiveRange)
                 return null;
             return this.TargetRange.FormatConditions;
         }
         /// <summary>
-        /// Reads the same source as SyncChildren, so it is zero whenever formula editing is off.
+        /// Reads the same source as SyncChildren, so it is zero whenever no range is active.
         /// </summary>
         private int FormatConditionCount { get { IFormatConditions formatConditions = this.GetFormatConditions(); return formatConditions == null ? 0 : formatConditions.Count; } }
     }

@@ -695,10 +695,10 @@ internal abstract class SortNodeBase : ExplorerNode
 
         private void LoadModel()
         {
-            // A stored model is looked up only while editing a formula with a single-area target,
+            // A stored model is looked up only while a range is active and has a single area,
             // keyed by that range's name key. A new model for that case is bound to the range. In
             // every other case a fresh, unbound model is used.
-            if (IsEditingFormula() && TargetRange().AreaCount == 1)
+            if (HasActiveRange() && TargetRange().AreaCount == 1)
             {
                 string a = RangeNameHelper.GetKey(TargetRange());
                 model = this.ModelStore().Find(a);
