@@ -440,8 +440,8 @@ internal partial class BondFunctions {
                          ? A_0.ᜧ()[A_1 + 3].ᜐ(ref A_0)
                          : stddev));
         }
-        internal override bool IsValidArgumentCount(int A_0) {
-            return A_0 > 1;
+        internal override bool TakesSingleValue(int index) {
+            return index > 1;
         }
 
         /// <summary>

@@ -206,10 +206,10 @@ internal partial class BondFunctions
         }
 
         /// <summary>
-        /// Returning false makes this function take no arguments in the path that checks
-        /// AcceptsArgument.
+        /// Returning false marks no argument as taking a single value, so no array argument
+        /// switches this function to element-wise evaluation.
         /// </summary>
-        internal override bool AcceptsArgument(int index)
+        internal override bool TakesSingleValue(int index)
         {
             return false;
         }
@@ -852,7 +852,7 @@ internal partial class BondFunctions
             this.ComputeZTest(ref context, context.ᜧ()[index], context.ᜧ()[index + 1], (this.GetChildCount() == 3) ? context.ᜧ()[index + 2] : null, result);
         }
 
-        internal override bool AcceptsArgument(int index)
+        internal override bool TakesSingleValue(int index)
         {
             // Argument 0 is the array and is read through the accumulator callbacks. The other
             // arguments are read normally.

@@ -1059,7 +1059,7 @@ internal partial class BondFunctions
 						argument.PrepareChild(ref evaluator, arg);
 
 					// One array-valued argument is enough to switch to element-wise evaluation.
-					if (AcceptsArgument(i) && IsArrayResult(ref evaluator, argument, arg))
+					if (TakesSingleValue(i) && IsArrayResult(ref evaluator, argument, arg))
 						hasArrayArgument = true;
 				}
 
@@ -1096,7 +1096,7 @@ internal partial class BondFunctions
 		/// <summary>
 		/// Every argument position, including the optional minLength, may take an array.
 		/// </summary>
-		internal override bool AcceptsArgument(int index)
+		internal override bool TakesSingleValue(int index)
 		{
 			return true;
 		}

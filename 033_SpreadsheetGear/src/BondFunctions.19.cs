@@ -145,9 +145,9 @@ internal partial class BondFunctions
 					{
 						argument.PrepareChild(ref context, slot);
 					}
-					// ShouldEvaluateChild returns true in this class, so any of the three
+					// TakesSingleValue returns true in this class, so any of the three
 					// arguments can switch the call to the array path.
-					if (ShouldEvaluateChild(index) && this.IsArrayArgument(ref context, argument, slot))
+					if (TakesSingleValue(index) && this.IsArrayArgument(ref context, argument, slot))
 					{
 						hasArray = true;
 					}
@@ -179,7 +179,7 @@ internal partial class BondFunctions
 		/// Every argument, the cumulative flag included, may be an array that drives element-wise
 		/// evaluation.
 		/// </summary>
-		internal override bool ShouldEvaluateChild(int index)
+		internal override bool TakesSingleValue(int index)
 		{
 			return true;
 		}
@@ -554,7 +554,7 @@ internal partial class BondFunctions
 					{
 						argument.PrepareChild(ref context, slot);
 					}
-					if (ShouldEvaluateChild(index) && this.IsArrayArgument(ref context, argument, slot))
+					if (TakesSingleValue(index) && this.IsArrayArgument(ref context, argument, slot))
 					{
 						hasArray = true;
 					}
@@ -582,7 +582,7 @@ internal partial class BondFunctions
 			EvaluateScalar(ref context, result);
 		}
 
-		internal override bool ShouldEvaluateChild(int index)
+		internal override bool TakesSingleValue(int index)
 		{
 			return true;
 		}
@@ -708,7 +708,7 @@ internal partial class BondFunctions
 					{
 						argument.PrepareChild(ref context, slot);
 					}
-					if (ShouldEvaluateChild(index) && this.IsArrayArgument(ref context, argument, slot))
+					if (TakesSingleValue(index) && this.IsArrayArgument(ref context, argument, slot))
 					{
 						hasArray = true;
 					}
@@ -736,7 +736,7 @@ internal partial class BondFunctions
 			EvaluateScalar(ref context, result);
 		}
 
-		internal override bool ShouldEvaluateChild(int index)
+		internal override bool TakesSingleValue(int index)
 		{
 			return true;
 		}
@@ -871,7 +871,7 @@ internal partial class BondFunctions
 					{
 						argument.PrepareChild(ref context, slot);
 					}
-					if (ShouldEvaluateChild(index) && this.IsArrayArgument(ref context, argument, slot))
+					if (TakesSingleValue(index) && this.IsArrayArgument(ref context, argument, slot))
 					{
 						hasArray = true;
 					}
@@ -899,7 +899,7 @@ internal partial class BondFunctions
 			EvaluateScalar(ref context, result);
 		}
 
-		internal override bool ShouldEvaluateChild(int index)
+		internal override bool TakesSingleValue(int index)
 		{
 			return true;
 		}
@@ -981,7 +981,7 @@ internal partial class BondFunctions
 					{
 						argument.PrepareChild(ref context, slot);
 					}
-					if (ShouldEvaluateChild(index) && this.IsArrayArgument(ref context, argument, slot))
+					if (TakesSingleValue(index) && this.IsArrayArgument(ref context, argument, slot))
 					{
 						hasArray = true;
 					}
@@ -1012,7 +1012,7 @@ internal partial class BondFunctions
 		/// <summary>
 		/// All five arguments may be arrays that drive element-wise evaluation.
 		/// </summary>
-		internal override bool ShouldEvaluateChild(int index)
+		internal override bool TakesSingleValue(int index)
 		{
 			return true;
 		}

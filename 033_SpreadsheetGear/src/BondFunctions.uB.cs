@@ -355,7 +355,7 @@ internal partial class BondFunctions {
                     BondFunctions.Argument argument = arguments[i];
                     if (argument.ReturnsNumber()) argument.PushOperand(ref context, operand);
                     else argument.PrepareChild(ref context, operand);
-                    if (IsRangeArgument(i) && ᜄ(ref context, argument, operand)) needsRange = true;
+                    if (TakesSingleValue(i) && ᜄ(ref context, argument, operand)) needsRange = true;
                 }
 
                 if (context.hfn()) {
@@ -372,8 +372,8 @@ internal partial class BondFunctions {
 
             EvaluateInto(ref context, result);
         }
-        internal override bool IsRangeArgument(int index) {
-            // Only tails and type (index 2 and 3) are range arguments. The two samples are always
+        internal override bool TakesSingleValue(int index) {
+            // Only tails and type (index 2 and 3) take single values. The two samples are always
             // taken whole.
             return index > 1;
         }
@@ -641,10 +641,10 @@ internal partial class BondFunctions {
             EvaluateInto(ref context, result);
         }
         /// <summary>
-        /// Both the sample and sigma are reported optional; only the value array at index 0 is
-        /// required.
+        /// Both the sample and sigma take single values; only the value array at index 0 is taken
+        /// whole.
         /// </summary>
-        internal override bool IsOptionalArgument(int index) {
+        internal override bool TakesSingleValue(int index) {
             return index != 0;
         }
         void ComputeZTest(ref global::FormulaCompiler.CalcContext context, BondFunctions.IOperand values, BondFunctions.IOperand sample, BondFunctions.IOperand sigma, BondFunctions.CellValue2 result) {

@@ -11,9 +11,9 @@ internal partial class BondFunctions
 			result.ᜁ(ComputeForecast(ref context, context.ᜧ()[index], context.ᜧ()[index + 1], context.ᜧ()[index + 2]));
 		}
 
-		internal override bool AcceptsArgumentCount(int count)
+		internal override bool TakesSingleValue(int index)
 		{
-			return count == 0;
+			return index == 0;
 		}
 
 		private double ComputeForecast(ref FormulaCompiler.CalcContext context, IOperand x, IOperand knownY, IOperand knownX)
