@@ -40,7 +40,7 @@ namespace Sysatro.Dorvoza.ModLib {
     public enum EventType {On = 0, Off = 1, RunOn = 2, RunOff = 3,
         BolusEvent = On, InfusionEvent = RunOn, InfusionStopEvent = RunOff,
         Dosing = On, Truncation = RunOn, PRE_DOS = On, IN_DOS = RunOn, Positive = On, Negative = RunOn,
-        EndDosing = On, BeginBound = RunOn, IV_INJ = On, MI_INJ = RunOn, IV_INJ_RATE = Off, MI_INJ_RATE = RunOff};
+        IV_INJ = On, MI_INJ = RunOn, IV_INJ_RATE = Off, MI_INJ_RATE = RunOff};
     public enum EDirection {None=0, Causal=1, Interactive=2, UniDirectional=3, BiDirectional=4, Source=5,
         Reverse = Causal, InOut = Interactive, Output = UniDirectional, Clearance = BiDirectional, In = Source};
 

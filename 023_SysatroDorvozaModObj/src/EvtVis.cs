@@ -29,8 +29,8 @@ namespace Sysatro.Dorvoza.ModObj
 
         public void ToggleState(TEvent evt)
         {
-            // EndDosing and BeginBound raise the count; any other event type lowers it.
-            if (evt.Type == EventType.EndDosing || evt.Type == EventType.BeginBound)
+            // On and RunOn (the dose starts) raise the count; any other event type lowers it.
+            if (evt.Type == EventType.On || evt.Type == EventType.RunOn)
             {
                   stack ++;
             }
