@@ -59,15 +59,15 @@ namespace Sysatro.Dorvoza.ModObj
             double c = 0;
             double r = 0;
 
-            ans = (double)0;
-            if ((double)(x) <= (double)(0) | (double)(a) <= (double)(0))
+            ans = 0;
+            if (x <= 0 | a <= 0)
             {
                  return ans;
             }
             // Here the continued fraction for Q converges faster. This test and the one in
             // incompletegammac never hold together, so the two functions never call each other
             // back.
-            if ((double)(x) > (double)(1.0) & (double)(x) > (double)(a))
+            if (x > 1.0 & x > a)
             {
                  return 1 - incompletegammac(a, x);
             }
@@ -78,7 +78,7 @@ namespace Sysatro.Dorvoza.ModObj
             ax = a * Math.Log(x) - x - lngamma(a, ref r);
             // 709.78... is ln(double.MaxValue); Exp of anything lower is subnormal or zero, so the
             // result is taken as 0.
-            if ((double)(ax) < -(double)(709.782712893384))
+            if (ax < -709.782712893384)
             {
                  return ans;
             }
@@ -88,15 +88,15 @@ namespace Sysatro.Dorvoza.ModObj
             // power series
             //
             r = a;
-            c = (double)(1);
-            ans = (double)(1);
+            c = 1;
+            ans = 1;
             // Sums x^n / ((a+1)...(a+n)) until a term falls below 1e-15 of the running sum.
             do
             {
                 r = r + 1;
                 c = c * x / r;
                 ans = ans + c;
-            } while ((double)(c / ans) > (double)(1.0E-15));
+            } while (c / ans > 1.0E-15);
             result = ans * ax / a;
             return result;
         }
@@ -129,7 +129,7 @@ namespace Sysatro.Dorvoza.ModObj
             big = 4.503599627370496E15;      // 0.5 * 2^53
             EQZ = 2.220446049250313E-16;     // 2^-52 
 
-            if (((double)(x) <= 0 | (double)(a) <= 0))
+            if ((x <= 0 | a <= 0))
             {
                 return 1.0;
             }
@@ -139,7 +139,7 @@ namespace Sysatro.Dorvoza.ModObj
             }
             // Compute  x**a * exp(-x) / gamma(a)  
             ax = a * Math.Log(x) - x - lngamma(a, ref sgngam);
-            if ((double)(ax) < -(double)(709.782712893384))
+            if (ax < -709.782712893384)
             {
                 return 0.0;
             }
@@ -151,25 +151,25 @@ namespace Sysatro.Dorvoza.ModObj
 
             kQm1 = 1 - a;
             kQm2 = x + kQm1 + 1;
-            yc = (double)(1.0);
+            yc = 1.0;
             B = x;
             y = x + 1;
-            c = (double)(0);
+            c = 0;
             z = kQm2 * x;
             ans = y / z;
 
             do
             {
 
-                c = (double)(c + 1);
-                kQm1 = (double)(kQm1 + 1);
-                kQm2 = (double)kQm2 + 2;
+                c = c + 1;
+                kQm1 = kQm1 + 1;
+                kQm2 = kQm2 + 2;
                 pk = kQm1 * c;
                 qk = kQm2 * y - yc * pk;
                 A = z * kQm2 - B * pk;
 
                 // A zero denominator sets t to 1, forcing another pass.
-                if (A != (double)0)
+                if (A != 0)
                 {
                     r = qk / A;
                     t = Math.Abs((ans - r) / r);
@@ -179,8 +179,8 @@ namespace Sysatro.Dorvoza.ModObj
                 {
                     t = 1.0;
                 }
-                yc = (double)y;
-                y = (double)qk;
+                yc = y;
+                y = qk;
                 B = z;
                 z = A;
 
@@ -215,10 +215,10 @@ namespace Sysatro.Dorvoza.ModObj
             double p = 0;
             double numa;
             //
-            if ((double)(x) < -(double)(34.0))
+            if (x < -34.0)
             {
                 // Reflection: log|Gamma(-q)| = log(pi) - log(q*|sin(pi*q)|) - log Gamma(q).
-                q = (-(double)(x));
+                q = (-x);
                 w = lngamma(q, ref p);
                 // Reduce to (0,1)       
                 double p_int;
@@ -237,7 +237,7 @@ namespace Sysatro.Dorvoza.ModObj
                 z = q - p_int;
                 // z becomes the distance from q to its nearest integer, so sin(pi*z) equals
                 // |sin(pi*q)|. At a negative integer z is 0 and the result is +Infinity.
-                if ((double)(z) > (double)(0.5))
+                if (z > 0.5)
                 {
                     p_int = p_int + 1;
                     z = p_int - q;
@@ -249,27 +249,27 @@ namespace Sysatro.Dorvoza.ModObj
                 return llt - Math.Log(z) - w;
             }
 
-            if ((double)(x) < (double)(13.0))
+            if (x < 13.0)
             {
 
-                z = (double)(1);
-                p = (double)(0);
+                z = 1;
+                p = 0;
                 double u = x;
                 // Gamma(u+1) = u*Gamma(u) moves u into [2, 3), collecting factors in z; x = 5.5
                 // gives z = 4.5*3.5*2.5 and u = 2.5.
-                while ((double)(u) >= (double)(3.0))
+                while (u >= 3.0)
                 {
                     p = p - 1;
                     u = x + p;
                     z = z * u;
                 }
-                while ((double)(u) < (double)(2.0))
+                while (u < 2.0)
                 {
                     z = z / u;
                     p = p + 1;
                     u = x + p;
                 }
-                if ((double)(z) < (double)(0.0))
+                if (z < 0.0)
                 {
                     sgngam = -1;
                     z = -z;
@@ -279,7 +279,7 @@ namespace Sysatro.Dorvoza.ModObj
                     sgngam = 1;
                 }
 
-                if ((double)(u) == (double)(2.0))
+                if (u == 2.0)
                 {
                     return Math.Log(z);
                 }
@@ -288,24 +288,24 @@ namespace Sysatro.Dorvoza.ModObj
                 x = x + p;
                 p = -853555.6642457654 + x * (-1.7217370082083966E6 + x * (-1.162370974927623E6 + x * (-331612.9927388712 + x * (-38801.631513463784 + x * (-1378.2515256912086)))));
                 numa = -2.0188914143353277E6 + x * (-2.5325230717758294E6 + x * (-1.1393344436798252E6 + x * (-220528.59055385445 + x * (-17064.210665188115 + x * (-351.81570143652345 + x * 1.0)))));
-                p = (double)(x) * p / numa;
+                p = x * p / numa;
                 return Math.Log(z) + p;
 
             }
             else
             {
-                q = ((double)(x) - 0.5) * System.Math.Log((double)(x)) - (double)(x) + 0.5 * lsp;
+                q = (x - 0.5) * System.Math.Log(x) - x + 0.5 * lsp;
                 // Beyond 1e8 the 1/(12x) correction is below double precision relative to q.
-                if ((double)(x) > 1.0E+8)
+                if (x > 1.0E+8)
                 {
                     return q;
                 }
 
-                p = (double)1 / ((double)(x) * (double)(x));
-                if ((double)(x) >= (double)(1000.0))
+                p = 1 / (x * x);
+                if (x >= 1000.0)
                 {
                     // 1/(12x) - 1/(360x^3) + 1/(1260x^5); 60/75600 equals 1/1260.
-                    q = q + ((double)((60.0 / 75600.0) * p - 1.0 / 360.0) * p + 1.0 / 12.0) / x;
+                    q = q + (((60.0 / 75600.0) * p - 1.0 / 360.0) * p + 1.0 / 12.0) / x;
                 }
                 else
                 {
