@@ -53,7 +53,6 @@ namespace Sysatro.Dorvoza.ModObj
         /// </summary>
         public static double incompletegamma(double a, double x)
         {
-            double result = 0;
             double ans = 0;
             double ax = 0;
             double c = 0;
@@ -97,8 +96,7 @@ namespace Sysatro.Dorvoza.ModObj
                 c = c * x / r;
                 ans = ans + c;
             } while (c / ans > 1.0E-15);
-            result = ans * ax / a;
-            return result;
+            return ans * ax / a;
         }
 
         /// <summary>
