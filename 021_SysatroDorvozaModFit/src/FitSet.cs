@@ -48,10 +48,10 @@ namespace Sysatro.Dorvoza.ModFit
       Bayes      = false;
       PorrBayes  = false;
       Parallel   = false;
-      Stop       = (double)1E-6;
+      Stop       = 1E-6;
       MaxIter    = 0;
       OutIter    = 1;
-      PFactor    = (double)1.25;
+      PFactor    = 1.25;
     }
   }
 

@@ -79,13 +79,13 @@ namespace Sysatro.Dorvoza.ModObj
             {
                 // Standard mode: no effect up to the threshold, then linear, e.g. age 80,
                 // threshold 65, rate 0.01 gives 1.15.
-                if (Age.Value <= (double)AgeTH.Value)
+                if (Age.Value <= AgeTH.Value)
                 {
                     CoFactor.Value = 1.0;
                 }
                 else
                 {
-                    CoFactor.Value = 1.0 + (Age.Value - (double)AgeTH.Value) * AgeR.Value;
+                    CoFactor.Value = 1.0 + (Age.Value - AgeTH.Value) * AgeR.Value;
                 }
             }
             // A female factor of zero is ignored rather than zeroing the covariate.
