@@ -28,8 +28,8 @@ namespace Sysatro.Dorvoza.DosLib
         void
         Init()
         {
-            MTarget = default(EMTarget);
-            STarget = default(EMTarget);
+            MTarget = EMTarget.MinMax;
+            STarget = EMTarget.MinMax;
 
             Model.Simulator.Settings.Preset.DetectLevel = LevelDetect.Active;
             Model.Sys.LevelVariable = MyVar;
