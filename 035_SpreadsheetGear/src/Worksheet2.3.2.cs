@@ -16,7 +16,7 @@ internal partial class Worksheet2
 					private ItemList<IconRef> customIcons;
 					private ItemList<IconCriterion> criteria;
 					private bool reverseOrder, showValue;
-					internal IconSetFormat(ConditionRuleContainer A_0) : base(A_0)
+					internal IconSetFormat(ConditionRuleContainer rule) : base(rule)
 					{
 						showValue = true;
 					}

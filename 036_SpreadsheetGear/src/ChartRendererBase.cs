@@ -4,25 +4,25 @@ internal abstract class ChartRendererBase : IChartElement
 {
 	private IChart chart;
 
-	internal abstract Canvas2 OpenData(ChartSource A_0);
+	internal abstract Canvas2 OpenData(ChartSource source);
 
-	internal ChartRendererBase(IChart A_0)
+	internal ChartRendererBase(IChart chart)
 	{
-		this.chart = A_0;
+		this.chart = chart;
 	}
 
-	internal void Draw(ChartSource A_0)
+	internal void Draw(ChartSource source)
 	{
 		PlotArea2.PlotBounds bounds = this.GetPlotArea().GetPlotBounds();
 		ChartDrawer drawer = new ChartDrawer(this);
 		drawer.GetSettings().SetMode(DrawMode.Image);
 		// The canvas from OpenData is disposed when drawing ends, even if drawing throws.
-		using (Canvas2 canvas = this.OpenData(A_0))
+		using (Canvas2 canvas = this.OpenData(source))
 		{
 			// Plot bounds are converted to pixels through the source, so width and height follow
 			// its scale.
-			int width = A_0.ToPixelsX(bounds.GetWidth());
-			int height = A_0.ToPixelsY(bounds.GetHeight());
+			int width = source.ToPixelsX(bounds.GetWidth());
+			int height = source.ToPixelsY(bounds.GetHeight());
 			drawer.SetSize(width, height);
 			drawer.Draw(canvas);
 		}

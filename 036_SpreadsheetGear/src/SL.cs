@@ -13,7 +13,7 @@ internal abstract class ToggleController
     [SpecialName]
     internal abstract bool IsEnabled();
     [SpecialName]
-    internal abstract void SetPrimaryFlag(bool A_0);
+    internal abstract void SetPrimaryFlag(bool value);
     [SpecialName]
     internal abstract bool IsReady();
     [SpecialName]
@@ -33,15 +33,15 @@ internal abstract class ToggleFlag
     [SpecialName]
     internal abstract bool IsOpen();
     [SpecialName]
-    internal abstract void SetOpen(bool A_0);
+    internal abstract void SetOpen(bool value);
     [SpecialName]
     internal abstract bool IsClosed();
     [SpecialName]
     internal abstract Snapshot Snapshot();
 
-    internal ToggleFlag(bool A_0)
+    internal ToggleFlag(bool isReadOnly)
     {
-        IsReadOnly = A_0;
+        IsReadOnly = isReadOnly;
     }
 }
 
@@ -53,7 +53,7 @@ internal abstract class ToggleSwitch
     /// Same name as the getter, told apart only by the bool parameter, forming a get/set pair.
     /// </summary>
     [SpecialName]
-    internal abstract void Enabled(bool A_0);
+    internal abstract void Enabled(bool value);
 }
 
 internal abstract class ToggleWithSnapshot
@@ -61,7 +61,7 @@ internal abstract class ToggleWithSnapshot
     [SpecialName]
     internal abstract bool Enabled();
     [SpecialName]
-    internal abstract void Enabled(bool A_0);
+    internal abstract void Enabled(bool value);
     [SpecialName]
     internal abstract Snapshot Snapshot();
     /// <summary>
@@ -75,5 +75,5 @@ internal abstract class ToggleBase
     [SpecialName]
     internal abstract bool Enabled();
     [SpecialName]
-    internal abstract void Enabled(bool A_0);
+    internal abstract void Enabled(bool value);
 }
