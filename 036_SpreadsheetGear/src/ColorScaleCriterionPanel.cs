@@ -32,10 +32,10 @@ class ColorScaleCriterionPanel : ExplorerView
 	{
 	}
 
-	internal ColorScaleCriterionPanel(ConditionEditorContext A_0, int A_1) : base(A_0 == null ? null : A_0.mho())
+	internal ColorScaleCriterionPanel(ConditionEditorContext editorContext, int index) : base(editorContext == null ? null : editorContext.mho())
 	{
-		context = A_0;
-		criterionIndex = A_1;
+		context = editorContext;
+		criterionIndex = index;
 		InitializeComponent();
 		labelCriterion.Text = CriterionLabel();
 		SpreadsheetUiHelpers.ᜁ(comboBoxValueType, SpreadsheetUiHelpers.ᜀ(ValueTypes()));
@@ -63,27 +63,27 @@ class ColorScaleCriterionPanel : ExplorerView
 		SpreadsheetUiHelpers.ᜀ((ErrorIconBinder)valueBinder, SpreadsheetUiHelpers.ᜀ(Criterion()));
 	}
 
-	internal override void ApplyChange(object A_0)
+	internal override void ApplyChange(object control)
 	{
 		if (!HasCriterion())
 		{
 			return;
 		}
 		Command command = null;
-		if (A_0 == colorPickerFormatColor || A_0 == textBoxValue || A_0 == comboBoxValueType)
+		if (control == colorPickerFormatColor || control == textBoxValue || control == comboBoxValueType)
 		{
 			// One command is built per change and carries only the edited property, so each edit
 			// is a separate undo step.
 			var formatColorScaleCriterionCommand = new Actions.CriterionChangeCommand(ᜐ().kfq(), FormatCondition(), EffectiveCriterionIndex());
-			if (A_0 == colorPickerFormatColor)
+			if (control == colorPickerFormatColor)
 			{
 				formatColorScaleCriterionCommand.ᜀ(colorPickerFormatColor.Choice());
 			}
-			else if (A_0 == textBoxValue)
+			else if (control == textBoxValue)
 			{
 				formatColorScaleCriterionCommand.ᜀ(SpreadsheetUiHelpers.ᜀ(textBoxValue, SelectedValueType()));
 			}
-			else if (A_0 == comboBoxValueType)
+			else if (control == comboBoxValueType)
 			{
 				formatColorScaleCriterionCommand.ᜀ(SelectedValueType());
 			}
@@ -97,10 +97,10 @@ class ColorScaleCriterionPanel : ExplorerView
 		}
 	}
 
-	internal override bool IsValid(object A_0)
+	internal override bool IsValid(object control)
 	{
 		// An empty value box is rejected before any command is built; other controls always pass.
-		if (A_0 == textBoxValue && string.IsNullOrEmpty(textBoxValue.Text))
+		if (control == textBoxValue && string.IsNullOrEmpty(textBoxValue.Text))
 		{
 			return false;
 		}
@@ -233,14 +233,14 @@ class ColorScaleCriterionPanel : ExplorerView
 		}
 	}
 
-	void comboBoxValueType_SelectedIndexChanged(object A_0, EventArgs A_1)
+	void comboBoxValueType_SelectedIndexChanged(object sender, EventArgs e)
 	{
-		ᜀ(A_0);
+		ᜀ(sender);
 	}
 
-	void colorPickerFormatColor_Changed(object A_0, EventArgs A_1)
+	void colorPickerFormatColor_Changed(object sender, EventArgs e)
 	{
-		ᜀ(A_0);
+		ᜀ(sender);
 	}
 
 	protected override void Dispose(bool disposing)
