@@ -6,9 +6,9 @@ internal abstract class ShapeCategoryNode : ExplorerNode
 {
     private int index;
 
-    internal ShapeCategoryNode(RENNOTIA.Windows.Forms.ExplorerBase A_0, int A_1) : base(A_0)
+    internal ShapeCategoryNode(RENNOTIA.Windows.Forms.ExplorerBase owner, int index) : base(owner)
     {
-        this.index = A_1;
+        this.index = index;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -41,11 +41,11 @@ internal abstract class ShapeCategoryNode : ExplorerNode
         return ActiveValidator().GetShapes();
     }
 
-    internal override void ApplyView(ExplorerView A_0)
+    internal override void ApplyView(ExplorerView view)
     {
         // By default a category page is reset each time it is shown. Categories with their own
         // editor override this to bind it instead.
-        A_0.Reset();
+        view.Reset();
     }
 
     internal class ShapeSelectionNode : ShapeCategoryNode
@@ -58,7 +58,7 @@ internal abstract class ShapeCategoryNode : ExplorerNode
         private ShapeCategoryNode.LineNode lineNode;
         private ShapeCategoryNode.ProtectionNode protectionNode;
 
-        internal ShapeSelectionNode(RENNOTIA.Windows.Forms.ExplorerBase A_0) : base(A_0, 0)
+        internal ShapeSelectionNode(RENNOTIA.Windows.Forms.ExplorerBase owner) : base(owner, 0)
         {
             this.Initialize();
             // Passing true syncs the children straight away, even before a shape range is
@@ -72,25 +72,25 @@ internal abstract class ShapeCategoryNode : ExplorerNode
             return "Shape";
         }
 
-        internal override ExplorerNode FindNodeByKey(object A_0)
+        internal override ExplorerNode FindNodeByKey(object key)
         {
             // Any shape range maps to this node, whatever shapes it holds.
-            if (A_0 is SpreadsheetGear.Shapes.IShapeRange)
+            if (key is SpreadsheetGear.Shapes.IShapeRange)
             {
                 return this;
             }
-            return base.FindNodeByKey(A_0);
+            return base.FindNodeByKey(key);
         }
 
-        internal override ExplorerView CreateView(ExplorerCache A_0)
+        internal override ExplorerView CreateView(ExplorerCache cache)
         {
             // Views are cached per panel type, so one panel instance is reused and only rebound
             // for each node.
-            ExplorerView a = A_0.GetView(typeof(SelectionPanel));
+            ExplorerView a = cache.GetView(typeof(SelectionPanel));
             if (a == null)
             {
                 a = new SelectionPanel(UIManager(), this.Explorer3().CategoryFlags);
-                A_0.AddView(a);
+                cache.AddView(a);
             }
             ApplyView(a);
             return a;
@@ -107,11 +107,11 @@ internal abstract class ShapeCategoryNode : ExplorerNode
             return base.NodeToSelect();
         }
 
-        internal void SyncNodes(bool A_0)
+        internal void SyncNodes(bool force)
         {
             // A forced sync runs even without shapes. Otherwise the visible categories are left as
             // they were when nothing is selected.
-            if (A_0 || this.Shapes() != null)
+            if (force || this.Shapes() != null)
             {
                 ShapeCategories a = this.Categories();
                 // When the selection reports no categories, Fill, Line and Locked are assumed, so
@@ -180,17 +180,17 @@ internal abstract class ShapeCategoryNode : ExplorerNode
             Explorer().TreeView.Nodes.Add((System.Windows.Forms.TreeNode)this);
         }
 
-        private void ShowNode(ShapeCategoryNode A_0, bool A_1)
+        private void ShowNode(ShapeCategoryNode node, bool show)
         {
             // A category left out of CategoryFlags never gets a node, so its field stays null and
             // the request is ignored.
-            if (A_0 != null)
+            if (node != null)
             {
-                if (A_1)
+                if (show)
                 {
                     // Showing a node that is already in the tree does nothing, so repeated syncs
                     // never add duplicates.
-                    if (!Nodes.Contains((System.Windows.Forms.TreeNode)A_0))
+                    if (!Nodes.Contains((System.Windows.Forms.TreeNode)node))
                     {
                         for (int a = 0; a < Nodes.Count; a++)
                         {
@@ -200,19 +200,19 @@ internal abstract class ShapeCategoryNode : ExplorerNode
                             // larger index restores that order. For example, with Alignment 0,
                             // Font 1 and Fill 2, re-showing Font while Alignment and Fill are
                             // visible puts it at position 1.
-                            if (A_0.Index() < b.Index())
+                            if (node.Index() < b.Index())
                             {
-                                Nodes.Insert(a, (System.Windows.Forms.TreeNode)A_0);
+                                Nodes.Insert(a, (System.Windows.Forms.TreeNode)node);
                                 return;
                             }
                         }
-                        Nodes.Add((System.Windows.Forms.TreeNode)A_0);
+                        Nodes.Add((System.Windows.Forms.TreeNode)node);
                         return;
                     }
                 }
-                else if (Nodes.Contains((System.Windows.Forms.TreeNode)A_0))
+                else if (Nodes.Contains((System.Windows.Forms.TreeNode)node))
                 {
-                    Nodes.Remove((System.Windows.Forms.TreeNode)A_0);
+                    Nodes.Remove((System.Windows.Forms.TreeNode)node);
                 }
             }
         }
@@ -222,7 +222,7 @@ internal abstract class ShapeCategoryNode : ExplorerNode
     {
         private AlignmentEditors.AlignmentEditorBase editor;
 
-        internal AlignmentNode(RENNOTIA.Windows.Forms.ExplorerBase A_0, int A_1) : base(A_0, A_1)
+        internal AlignmentNode(RENNOTIA.Windows.Forms.ExplorerBase owner, int index) : base(owner, index)
         {
             editor = new AlignmentEditors.AlignmentEditorBase.AlignmentEditor(UIManager());
             this.Initialize();
@@ -234,21 +234,21 @@ internal abstract class ShapeCategoryNode : ExplorerNode
             return "Alignment";
         }
 
-        internal override ExplorerView CreateView(ExplorerCache A_0)
+        internal override ExplorerView CreateView(ExplorerCache cache)
         {
-            ExplorerView a = A_0.GetView(typeof(AlignmentPanel));
+            ExplorerView a = cache.GetView(typeof(AlignmentPanel));
             if (a == null)
             {
                 a = new AlignmentPanel(UIManager());
-                A_0.AddView(a);
+                cache.AddView(a);
             }
             ApplyView(a);
             return a;
         }
 
-        internal override void ApplyView(ExplorerView A_0)
+        internal override void ApplyView(ExplorerView view)
         {
-            (A_0 as AlignmentPanel).Bind(editor);
+            (view as AlignmentPanel).Bind(editor);
         }
 
         private void Initialize()
@@ -260,7 +260,7 @@ internal abstract class ShapeCategoryNode : ExplorerNode
 
     private class AutoShapeNode : ShapeCategoryNode
     {
-        internal AutoShapeNode(RENNOTIA.Windows.Forms.ExplorerBase A_0, int A_1) : base(A_0, A_1)
+        internal AutoShapeNode(RENNOTIA.Windows.Forms.ExplorerBase owner, int index) : base(owner, index)
         {
             this.Initialize();
         }
@@ -271,13 +271,13 @@ internal abstract class ShapeCategoryNode : ExplorerNode
             return "AutoShape";
         }
 
-        internal override ExplorerView CreateView(ExplorerCache A_0)
+        internal override ExplorerView CreateView(ExplorerCache cache)
         {
-            ExplorerView a = A_0.GetView(typeof(AutoShapePanel));
+            ExplorerView a = cache.GetView(typeof(AutoShapePanel));
             if (a == null)
             {
                 a = new AutoShapePanel(UIManager());
-                A_0.AddView(a);
+                cache.AddView(a);
             }
             ApplyView(a);
             return a;
@@ -292,7 +292,7 @@ internal abstract class ShapeCategoryNode : ExplorerNode
 
     private class ControlNode : ShapeCategoryNode
     {
-        internal ControlNode(RENNOTIA.Windows.Forms.ExplorerBase A_0, int A_1) : base(A_0, A_1)
+        internal ControlNode(RENNOTIA.Windows.Forms.ExplorerBase owner, int index) : base(owner, index)
         {
             this.Initialize();
         }
@@ -303,13 +303,13 @@ internal abstract class ShapeCategoryNode : ExplorerNode
             return "Control";
         }
 
-        internal override ExplorerView CreateView(ExplorerCache A_0)
+        internal override ExplorerView CreateView(ExplorerCache cache)
         {
-            ExplorerView a = A_0.GetView(typeof(ControlPanel));
+            ExplorerView a = cache.GetView(typeof(ControlPanel));
             if (a == null)
             {
                 a = new ControlPanel(UIManager());
-                A_0.AddView(a);
+                cache.AddView(a);
             }
             ApplyView(a);
             return a;
@@ -326,7 +326,7 @@ internal abstract class ShapeCategoryNode : ExplorerNode
     {
         private FillEditors.FillContext context;
 
-        internal FillNode(RENNOTIA.Windows.Forms.ExplorerBase A_0, int A_1) : base(A_0, A_1)
+        internal FillNode(RENNOTIA.Windows.Forms.ExplorerBase owner, int index) : base(owner, index)
         {
             context = new FillEditors.FillContext.FillEditor(UIManager());
             this.Initialize();
@@ -338,21 +338,21 @@ internal abstract class ShapeCategoryNode : ExplorerNode
             return "Fill";
         }
 
-        internal override ExplorerView CreateView(ExplorerCache A_0)
+        internal override ExplorerView CreateView(ExplorerCache cache)
         {
-            ExplorerView a = A_0.GetView(typeof(FillOptionsPanel));
+            ExplorerView a = cache.GetView(typeof(FillOptionsPanel));
             if (a == null)
             {
                 a = new FillOptionsPanel(UIManager());
-                A_0.AddView(a);
+                cache.AddView(a);
             }
             ApplyView(a);
             return a;
         }
 
-        internal override void ApplyView(ExplorerView A_0)
+        internal override void ApplyView(ExplorerView view)
         {
-            (A_0 as FillOptionsPanel).BindFillContext(context);
+            (view as FillOptionsPanel).BindFillContext(context);
         }
 
         private void Initialize()
@@ -366,7 +366,7 @@ internal abstract class ShapeCategoryNode : ExplorerNode
     {
         private FontEditors.FontEditorBase editor;
 
-        internal FontNode(RENNOTIA.Windows.Forms.ExplorerBase A_0, int A_1) : base(A_0, A_1)
+        internal FontNode(RENNOTIA.Windows.Forms.ExplorerBase owner, int index) : base(owner, index)
         {
             editor = new FontEditors.FontEditorBase.FontEditor(UIManager());
             this.Initialize();
@@ -378,21 +378,21 @@ internal abstract class ShapeCategoryNode : ExplorerNode
             return "Font";
         }
 
-        internal override ExplorerView CreateView(ExplorerCache A_0)
+        internal override ExplorerView CreateView(ExplorerCache cache)
         {
-            ExplorerView a = A_0.GetView(typeof(FontPanel));
+            ExplorerView a = cache.GetView(typeof(FontPanel));
             if (a == null)
             {
                 a = new FontPanel(UIManager());
-                A_0.AddView(a);
+                cache.AddView(a);
             }
             ApplyView(a);
             return a;
         }
 
-        internal override void ApplyView(ExplorerView A_0)
+        internal override void ApplyView(ExplorerView view)
         {
-            (A_0 as FontPanel).Bind(editor);
+            (view as FontPanel).Bind(editor);
         }
 
         private void Initialize()
@@ -406,7 +406,7 @@ internal abstract class ShapeCategoryNode : ExplorerNode
     {
         private LineEditors.LineEditorBase editor;
 
-        internal LineNode(RENNOTIA.Windows.Forms.ExplorerBase A_0, int A_1) : base(A_0, A_1)
+        internal LineNode(RENNOTIA.Windows.Forms.ExplorerBase owner, int index) : base(owner, index)
         {
             editor = new LineEditors.LineEditorBase.LineEditor(UIManager());
             this.Initialize();
@@ -418,21 +418,21 @@ internal abstract class ShapeCategoryNode : ExplorerNode
             return "Line";
         }
 
-        internal override ExplorerView CreateView(ExplorerCache A_0)
+        internal override ExplorerView CreateView(ExplorerCache cache)
         {
-            ExplorerView a = A_0.GetView(typeof(LinePanel));
+            ExplorerView a = cache.GetView(typeof(LinePanel));
             if (a == null)
             {
                 a = new LinePanel(UIManager());
-                A_0.AddView(a);
+                cache.AddView(a);
             }
             ApplyView(a);
             return a;
         }
 
-        internal override void ApplyView(ExplorerView A_0)
+        internal override void ApplyView(ExplorerView view)
         {
-            (A_0 as LinePanel).Bind(editor);
+            (view as LinePanel).Bind(editor);
         }
 
         private void Initialize()
@@ -444,7 +444,7 @@ internal abstract class ShapeCategoryNode : ExplorerNode
 
     private class ProtectionNode : ShapeCategoryNode
     {
-        internal ProtectionNode(RENNOTIA.Windows.Forms.ExplorerBase A_0, int A_1) : base(A_0, A_1)
+        internal ProtectionNode(RENNOTIA.Windows.Forms.ExplorerBase owner, int index) : base(owner, index)
         {
             this.Initialize();
         }
@@ -455,13 +455,13 @@ internal abstract class ShapeCategoryNode : ExplorerNode
             return "Protection";
         }
 
-        internal override ExplorerView CreateView(ExplorerCache A_0)
+        internal override ExplorerView CreateView(ExplorerCache cache)
         {
-            ExplorerView a = A_0.GetView(typeof(ProtectionPanel));
+            ExplorerView a = cache.GetView(typeof(ProtectionPanel));
             if (a == null)
             {
                 a = new ProtectionPanel(UIManager());
-                A_0.AddView(a);
+                cache.AddView(a);
             }
             ApplyView(a);
             return a;
@@ -481,7 +481,7 @@ internal abstract class ShapeCategoryNode : ExplorerNode
 /// </summary>
 internal abstract class SortNodeBase : ExplorerNode
 {
-    internal SortNodeBase(RENNOTIA.Windows.Forms.ExplorerBase A_0) : base(A_0)
+    internal SortNodeBase(RENNOTIA.Windows.Forms.ExplorerBase owner) : base(owner)
     {
     }
 
@@ -543,7 +543,7 @@ internal abstract class SortNodeBase : ExplorerNode
     {
         private SortModel model;
 
-        internal SortOptionsNode(RENNOTIA.Windows.Forms.ExplorerBase A_0) : base(A_0)
+        internal SortOptionsNode(RENNOTIA.Windows.Forms.ExplorerBase owner) : base(owner)
         {
             this.Initialize();
         }
@@ -617,13 +617,13 @@ internal abstract class SortNodeBase : ExplorerNode
             return this.Execute2((SpreadsheetGear.Commands.Command)a);
         }
 
-        internal override ExplorerView CreateView(ExplorerCache A_0)
+        internal override ExplorerView CreateView(ExplorerCache cache)
         {
-            ExplorerView a = A_0.GetView(typeof(SortOptionsPanel));
+            ExplorerView a = cache.GetView(typeof(SortOptionsPanel));
             if (a == null)
             {
                 a = new SortOptionsPanel(UIManager());
-                A_0.AddView(a);
+                cache.AddView(a);
             }
             ApplyView(a);
             return a;
@@ -639,9 +639,9 @@ internal abstract class SortNodeBase : ExplorerNode
             this.RefreshKeyNodes();
         }
 
-        internal override void ApplyView(ExplorerView A_0)
+        internal override void ApplyView(ExplorerView view)
         {
-            ((SortOptionsPanel)(object)A_0).Bind(model);
+            ((SortOptionsPanel)(object)view).Bind(model);
         }
 
         internal void RefreshKeyNodes()
@@ -682,9 +682,9 @@ internal abstract class SortNodeBase : ExplorerNode
             }
         }
 
-        internal bool HandleChange(ExplorerChanges A_0)
+        internal bool HandleChange(ExplorerChanges changes)
         {
-            if ((A_0 & ExplorerChanges.Selection) != 0)
+            if ((changes & ExplorerChanges.Selection) != 0)
             {
                 this.LoadModel();
             }
@@ -726,7 +726,7 @@ internal abstract class SortNodeBase : ExplorerNode
     {
         private int index;
 
-        internal SortKeyNode(RENNOTIA.Windows.Forms.ExplorerBase A_0) : base(A_0)
+        internal SortKeyNode(RENNOTIA.Windows.Forms.ExplorerBase owner) : base(owner)
         {
             this.Initialize();
         }
@@ -813,13 +813,13 @@ internal abstract class SortNodeBase : ExplorerNode
             }
         }
 
-        internal override ExplorerView CreateView(ExplorerCache A_0)
+        internal override ExplorerView CreateView(ExplorerCache cache)
         {
-            ExplorerView a = A_0.GetView(typeof(SortKeyPanel));
+            ExplorerView a = cache.GetView(typeof(SortKeyPanel));
             if (a == null)
             {
                 a = new SortKeyPanel(UIManager());
-                A_0.AddView(a);
+                cache.AddView(a);
             }
             ApplyView(a);
             return a;
@@ -830,14 +830,14 @@ internal abstract class SortNodeBase : ExplorerNode
             Nodes.Clear();
         }
 
-        internal override void ApplyView(ExplorerView A_0)
+        internal override void ApplyView(ExplorerView view)
         {
-            ((SortKeyPanel)(object)A_0).Bind(Model(), index);
+            ((SortKeyPanel)(object)view).Bind(Model(), index);
         }
 
-        internal void SetIndex(int A_0)
+        internal void SetIndex(int value)
         {
-            index = A_0;
+            index = value;
             // The label counts from 1, so index 0 shows as "Key 1".
             Text = "Key " + (index + 1);
         }
