@@ -32,7 +32,7 @@ internal partial class Worksheet2
 					private ushort percentMin;
 					private ushort percentMax;
 
-					internal DataBarFormat(ConditionRuleContainer A_0) : base(A_0)
+					internal DataBarFormat(ConditionRuleContainer rule) : base(rule)
 					{
 						minPoint = new DataBarValue(this, false);
 						maxPoint = new DataBarValue(this, true);
@@ -259,11 +259,11 @@ internal partial class Worksheet2
 						return minPoint.IsValueResolved() || maxPoint.IsValueResolved();
 					}
 
-					internal override void CopyFrom(ConditionRuleBase A_0)
+					internal override void CopyFrom(ConditionRuleBase other)
 					{
 						// The caller must pass another DataBarFormat. Any other type gives null
 						// here and the next line throws.
-						DataBarFormat rhs = A_0 as DataBarFormat;
+						DataBarFormat rhs = other as DataBarFormat;
 
 						axisPosition = rhs.axisPosition;
 						negativeSameAsPositive = rhs.negativeSameAsPositive;
@@ -289,9 +289,9 @@ internal partial class Worksheet2
 						ApplyColorFallbacks();
 					}
 
-					internal override bool EqualsRule(ConditionRuleBase A_0)
+					internal override bool EqualsRule(ConditionRuleBase other)
 					{
-						DataBarFormat rhs = A_0 as DataBarFormat;
+						DataBarFormat rhs = other as DataBarFormat;
 
 						return axisPosition == rhs.axisPosition &&
 							negativeSameAsPositive == rhs.negativeSameAsPositive &&
@@ -327,15 +327,15 @@ internal partial class Worksheet2
 					/// Stores the bar start and end fractions and the negative flags on the cell
 					/// context. If the cell has no numeric value, the bar is left at 0..0.
 					/// </summary>
-					internal override bool Evaluate(CellContext A_0)
+					internal override bool Evaluate(CellContext context)
 					{
 						double dMinLengthPercent = 0;
 						double dMaxLengthPercent = 0;
 						bool bValueShowsNegative = false;
 						bool bValueIsNegative = false;
 
-						int iRow = A_0.GetRow();
-						int iCol = A_0.GetColumn();
+						int iRow = context.GetRow();
+						int iCol = context.GetColumn();
 						double v = 0;
 						if (TryGetValue(iRow, iCol, ref v))
 						{
@@ -545,40 +545,40 @@ internal partial class Worksheet2
 						dMinLengthPercent = Math.Round(dMinLengthPercent, 4);
 						dMaxLengthPercent = Math.Round(dMaxLengthPercent, 4);
 
-						A_0.lowValue = dMinLengthPercent;
-						A_0.highValue = dMaxLengthPercent;
-						A_0.isTop = bValueShowsNegative;
-						A_0.isBottom = bValueIsNegative;
+						context.lowValue = dMinLengthPercent;
+						context.highValue = dMaxLengthPercent;
+						context.isTop = bValueShowsNegative;
+						context.isBottom = bValueIsNegative;
 
 						// Returns true when the geometry check passes, or whenever the value text
 						// is hidden.
 						return BarGeometry.ᜀ(bValueShowsNegative, dMinLengthPercent, dMaxLengthPercent) || !showValue;
 					}
 
-					internal void FillBarGeometry(CellContext A_0, ref BarGeometry A_1, ref bool A_2)
+					internal void FillBarGeometry(CellContext context, ref BarGeometry geometry, ref bool showText)
 					{
-						A_1.jgm = A_0.lowValue;
-						A_1.jgn = A_0.highValue;
-						A_1.ᜃ = A_0.isTop;
+						geometry.jgm = context.lowValue;
+						geometry.jgn = context.highValue;
+						geometry.ᜃ = context.isTop;
 
-						A_1.ᜄ = hasBorder;
-						A_1.ᜅ = isGradient;
+						geometry.ᜄ = hasBorder;
+						geometry.ᜅ = isGradient;
 
-						A_1.ᜉ = ((IFormatColor)axisColor).Color;
+						geometry.ᜉ = ((IFormatColor)axisColor).Color;
 						// The colour choice follows the value's own sign, not the axis layout.
-						if (A_0.isBottom)
+						if (context.isBottom)
 						{
-							A_1.ᜇ = ((IFormatColor)negativeBarColor).Color;
-							A_1.ᜈ = ((IFormatColor)negativeBorderColor).Color;
+							geometry.ᜇ = ((IFormatColor)negativeBarColor).Color;
+							geometry.ᜈ = ((IFormatColor)negativeBorderColor).Color;
 						}
 						else
 						{
-							A_1.ᜇ = ((IFormatColor)barColor).Color;
-							A_1.ᜈ = ((IFormatColor)borderColor).Color;
+							geometry.ᜇ = ((IFormatColor)barColor).Color;
+							geometry.ᜈ = ((IFormatColor)borderColor).Color;
 						}
 
 						// Hiding the value only ever clears the caller's flag and never sets it.
-						A_2 &= showValue;
+						showText &= showValue;
 					}
 
 					internal override void ResetState()
@@ -601,11 +601,11 @@ internal partial class Worksheet2
 						base.Detach();
 					}
 
-					internal void ReadDataBar(IXmlReader A_0)
+					internal void ReadDataBar(IXmlReader xmlReader)
 					{
 						DataBarLegacyReader reader = new DataBarLegacyReader();
 						reader.Owner = this;
-						reader.Reader = A_0;
+						reader.Reader = xmlReader;
 						// The defaults of 10 and 90 are applied before the attributes are read, so
 						// absent attributes keep them. WriteRule leaves these values out for the
 						// same reason.
@@ -620,11 +620,11 @@ internal partial class Worksheet2
 						reader.Reader.ᜑ();
 					}
 
-					internal void ReadExtDataBar(IXmlReader A_0)
+					internal void ReadExtDataBar(IXmlReader xmlReader)
 					{
 						DataBarExtReader reader = new DataBarExtReader();
 						reader.Owner = this;
-						reader.Reader = A_0;
+						reader.Reader = xmlReader;
 						// In the extension form, absent attributes mean a separate negative colour
 						// and an automatic axis.
 						negativeSameAsPositive = false;
@@ -636,9 +636,9 @@ internal partial class Worksheet2
 						reader.Reader.ᜑ();
 					}
 
-					private void ReadAxisPosition(IXmlReader A_0)
+					private void ReadAxisPosition(IXmlReader xmlReader)
 					{
-						switch (A_0.byz())
+						switch (xmlReader.byz())
 						{
 							case "automatic":
 							{
@@ -657,74 +657,74 @@ internal partial class Worksheet2
 							}
 							default:
 							{
-								A_0.ᜑ();
+								xmlReader.ᜑ();
 								break;
 							}
 						}
 					}
 
-					internal override void WriteRule(XmlWriter A_0)
+					internal override void WriteRule(XmlWriter writer)
 					{
-						A_0.ᜁ("dataBar");
+						writer.ᜁ("dataBar");
 						// Lengths are written only when they are not 0/100, and each is left out
 						// when it equals the 10/90 default that the reader assumes.
 						bool bTest = percentMin != 0 || percentMax != 100;
 						if (bTest && percentMin != 10)
-						A_0.ᜀ("minLength", (int)percentMin);
+						writer.ᜀ("minLength", (int)percentMin);
 
 						if (bTest && percentMax != 90)
-						A_0.ᜀ("maxLength", (int)percentMax);
+						writer.ᜀ("maxLength", (int)percentMax);
 
 						if (!showValue)
-						A_0.ᜀ("showValue", showValue);
+						writer.ᜀ("showValue", showValue);
 
-						minPoint.ᜁ(A_0);
-						maxPoint.ᜁ(A_0);
+						minPoint.ᜁ(writer);
+						maxPoint.ᜁ(writer);
 
-						barColor.ᜀ(A_0, null, "color");
+						barColor.ᜀ(writer, null, "color");
 
-						A_0.ᜇ();
+						writer.ᜇ();
 					}
 
-					internal override void WriteBody(XmlWriter A_0)
+					internal override void WriteBody(XmlWriter writer)
 					{
-						A_0.ᜄ("x14", "dataBar");
+						writer.ᜄ("x14", "dataBar");
 
 						if (percentMin != 10)
-						A_0.ᜀ("minLength", (int)percentMin);
+						writer.ᜀ("minLength", (int)percentMin);
 
 						if (percentMax != 90)
-						A_0.ᜀ("maxLength", (int)percentMax);
+						writer.ᜀ("maxLength", (int)percentMax);
 
-						A_0.ᜂ("border", hasBorder);
-						A_0.ᜁ("gradient", isGradient);
+						writer.ᜂ("border", hasBorder);
+						writer.ᜁ("gradient", isGradient);
 
-						A_0.ᜂ("negativeBarColorSameAsPositive", negativeSameAsPositive);
+						writer.ᜂ("negativeBarColorSameAsPositive", negativeSameAsPositive);
 						if (hasBorder)
-						A_0.ᜁ("negativeBarBorderColorSameAsPositive", negativeBorderSameAsPositive);
+						writer.ᜁ("negativeBarBorderColorSameAsPositive", negativeBorderSameAsPositive);
 						// Automatic is left out because the reader already defaults to it.
 						if (axisPosition != DataBarAxisPosition.Automatic)
-						WriteAxisPosition(A_0);
+						WriteAxisPosition(writer);
 
-						minPoint.ᜂ(A_0);
-						maxPoint.ᜂ(A_0);
+						minPoint.ᜂ(writer);
+						maxPoint.ᜂ(writer);
 
 						if (hasBorder)
-						borderColor.ᜀ(A_0, "x14", "borderColor");
+						borderColor.ᜀ(writer, "x14", "borderColor");
 
 						if (!negativeSameAsPositive)
-						negativeBarColor.ᜀ(A_0, "x14", "negativeFillColor");
+						negativeBarColor.ᜀ(writer, "x14", "negativeFillColor");
 
 						if (hasBorder && !negativeBorderSameAsPositive)
-						negativeBorderColor.ᜀ(A_0, "x14", "negativeBorderColor");
+						negativeBorderColor.ᜀ(writer, "x14", "negativeBorderColor");
 
 						if (axisPosition != DataBarAxisPosition.None)
-						axisColor.ᜀ(A_0, "x14", "axisColor");
+						axisColor.ᜀ(writer, "x14", "axisColor");
 
-						A_0.ᜇ();
+						writer.ᜇ();
 					}
 
-					private void WriteAxisPosition(XmlWriter A_0)
+					private void WriteAxisPosition(XmlWriter writer)
 					{
 						string sAxisPos;
 						switch (axisPosition)
@@ -741,7 +741,7 @@ internal partial class Worksheet2
 							break;
 						}
 
-						A_0.ᜁ("axisPosition", sAxisPos);
+						writer.ᜁ("axisPosition", sAxisPos);
 					}
 
 					#region Class DataBarValue
@@ -750,10 +750,10 @@ internal partial class Worksheet2
 						private bool isMaximum;
 						private DataBarFormat owner;
 
-						internal DataBarValue(DataBarFormat A_0, bool A_1)
+						internal DataBarValue(DataBarFormat format, bool isMax)
 						{
-							owner = A_0;
-							isMaximum = A_1;
+							owner = format;
+							isMaximum = isMax;
 
 							this.SetValueType(ResolveValueType());
 							// The threshold is seeded from the type's default. For example, a
@@ -772,10 +772,10 @@ internal partial class Worksheet2
 							get { return eqr(); }
 						}
 
-						void IConditionValue.Modify(ConditionValueTypes A_0, object A_1)
+						void IConditionValue.Modify(ConditionValueTypes type, object value)
 						{
-							this.ᜂ(A_0);
-							base.ᜁ(A_1);
+							this.ᜂ(type);
+							base.ᜁ(value);
 						}
 						#endregion IConditionValue Members
 
@@ -811,9 +811,9 @@ internal partial class Worksheet2
 							return ConditionValueTypes.LowestValue;
 						}
 
-						protected override bool IsValueTypeValid(ConditionValueTypes A_0)
+						protected override bool IsValueTypeValid(ConditionValueTypes type)
 						{
-							switch (A_0)
+							switch (type)
 							{
 								case ConditionValueTypes.LowestValue:
 								case ConditionValueTypes.AutomaticMin:
@@ -838,15 +838,15 @@ internal partial class Worksheet2
 						}
 						#endregion Protected Members
 
-						internal void CopyFrom(DataBarValue A_0)
+						internal void CopyFrom(DataBarValue other)
 						{
-							isMaximum = A_0.isMaximum;
-							base.CopyFrom(A_0);
+							isMaximum = other.isMaximum;
+							base.CopyFrom(other);
 						}
 
-						internal bool IsEqualTo(DataBarValue A_0)
+						internal bool IsEqualTo(DataBarValue other)
 						{
-							return isMaximum == A_0.isMaximum && base.EqualsValue(A_0);
+							return isMaximum == other.isMaximum && base.EqualsValue(other);
 						}
 
 						public override int GetHashCode()
