@@ -60,19 +60,19 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                         }
                     }
 
-                    SpreadsheetGear.IIconCriterion SpreadsheetGear.IIconCriteria.this[int A_0]
+                    SpreadsheetGear.IIconCriterion SpreadsheetGear.IIconCriteria.this[int index]
                     {
                         get
                         {
                             Recalculate();
                             // Counted from the current criteria, which are created lazily to match
                             // the icon set size.
-                            if (A_0 < 0 || A_0 >= this.GetCount())
+                            if (index < 0 || index >= this.GetCount())
                             {
                                 throw new IndexOutOfRangeException("Invalid criterion index.");
                             }
 
-                            return this.GetCriterion(A_0);
+                            return this.GetCriterion(index);
                         }
                     }
 
@@ -85,19 +85,19 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                         }
                     }
 
-                    SpreadsheetGear.IIcon SpreadsheetGear.IIconSet.this[int A_0]
+                    SpreadsheetGear.IIcon SpreadsheetGear.IIconSet.this[int index]
                     {
                         get
                         {
                             Recalculate();
-                            if (A_0 < 0 || A_0 >= this.GetCount())
+                            if (index < 0 || index >= this.GetCount())
                             {
                                 throw new IndexOutOfRangeException("Invalid icon index.");
                             }
 
                             // Each criterion also serves as the icon at its index, so the same
                             // object is returned for both interfaces.
-                            return this.GetCriterion(A_0);
+                            return this.GetCriterion(index);
                         }
                     }
 
@@ -176,9 +176,9 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                     }
 
                     [SpecialName]
-                    internal void SetReverseOrder(bool A_0)
+                    internal void SetReverseOrder(bool value)
                     {
-                        reverseOrder = A_0;
+                        reverseOrder = value;
                     }
 
                     [SpecialName]
@@ -189,16 +189,16 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                     }
 
                     [SpecialName]
-                    internal void SetShowIconOnly(bool A_0)
+                    internal void SetShowIconOnly(bool value)
                     {
-                        showValue = !A_0;
+                        showValue = !value;
                     }
 
-                    override internal void CopyFrom(Worksheet2.RuleComparer.ConditionRuleContainer.ConditionRuleBase A_0)
+                    override internal void CopyFrom(Worksheet2.RuleComparer.ConditionRuleContainer.ConditionRuleBase other)
                     {
                         // Assumes the source is an IconSetFormat; any other rule type makes this a
                         // null reference.
-                        IconSetFormat a = A_0 as IconSetFormat;
+                        IconSetFormat a = other as IconSetFormat;
                         // Loading the set first may drop the current criteria when the icon count
                         // changes; they are rebuilt from the source below.
                         this.LoadIconSet(a.GetIconSetId());
@@ -234,9 +234,9 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                         }
                     }
 
-                    override internal bool EqualsRule(Worksheet2.RuleComparer.ConditionRuleContainer.ConditionRuleBase A_0)
+                    override internal bool EqualsRule(Worksheet2.RuleComparer.ConditionRuleContainer.ConditionRuleBase other)
                     {
-                        IconSetFormat a = A_0 as IconSetFormat;
+                        IconSetFormat a = other as IconSetFormat;
                         // Custom and built-in rules never compare equal, even with the same icons.
                         if (reverseOrder == a.reverseOrder && showValue == a.showValue && this.IsCustom() == a.IsCustom() && this.GetIconSetId() == a.GetIconSetId())
                         {
@@ -295,10 +295,10 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                         return a;
                     }
 
-                    override internal bool Evaluate(Worksheet2.RuleComparer.CellContext A_0)
+                    override internal bool Evaluate(Worksheet2.RuleComparer.CellContext context)
                     {
-                        int a = A_0.GetRow();
-                        int b = A_0.GetColumn();
+                        int a = context.GetRow();
+                        int b = context.GetColumn();
                         IconCriterion d = null;
                         double e = 0d;
                         if (this.TryGetValue(a, b, ref e))
@@ -403,7 +403,7 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
 
                         if (d != null)
                         {
-                            A_0.icon = d.GetIconValue();
+                            context.icon = d.GetIconValue();
                         }
 
                         // False only when the cell value could not be read; then no icon is stored
@@ -411,12 +411,12 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                         return d != null;
                     }
 
-                    internal void ApplyToFormat(Worksheet2.RuleComparer.CellContext A_0, ref CellIconInfo A_1, ref bool A_2)
+                    internal void ApplyToFormat(Worksheet2.RuleComparer.CellContext context, ref CellIconInfo info, ref bool showText)
                     {
-                        A_1.icon = A_0.icon;
+                        info.icon = context.icon;
                         // Values are shown only if both the incoming flag and this rule allow it,
                         // so a rule can hide a value but never force it back on.
-                        A_2 = A_2 & showValue;
+                        showText = showText & showValue;
                     }
 
                     override internal void Detach()
@@ -438,32 +438,32 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                         }
                     }
 
-                    private void LoadIconSet(IconSet A_0)
+                    private void LoadIconSet(IconSet iconSetId)
                     {
-                        this.SetIconSetSource(this.GetWorkbookStyles().IconSets[A_0]);
+                        this.SetIconSetSource(this.GetWorkbookStyles().IconSets[iconSetId]);
                     }
 
-                    private void SetIconSetSource(SpreadsheetGear.IIconSet A_0)
+                    private void SetIconSetSource(SpreadsheetGear.IIconSet newSet)
                     {
                         // Criteria are kept only when the new set has the same icon count;
                         // otherwise they are dropped and recreated on next use with default
                         // thresholds.
-                        if (iconSet != null && iconSet.Count != A_0.Count)
+                        if (iconSet != null && iconSet.Count != newSet.Count)
                         {
                             this.ClearCriteria();
                             criteria = null;
                         }
 
-                        iconSet = A_0;
+                        iconSet = newSet;
                         // Choosing a built-in set always discards custom icons.
                         customIcons = null;
                     }
 
-                    internal void ReadCriteria(IXmlReader A_0)
+                    internal void ReadCriteria(IXmlReader reader)
                     {
                         IconSetAttributeReader a = new IconSetAttributeReader();
                         a.owner = this;
-                        a.reader = A_0;
+                        a.reader = reader;
                         a.reader.ReadAttributes(new ReaderCallback(a.OnAttribute));
                         // Attributes may have changed the icon set, so criteria are created after
                         // them to match its count.
@@ -479,11 +479,11 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                         }
                     }
 
-                    internal void ReadIconSetXml(IXmlReader A_0)
+                    internal void ReadIconSetXml(IXmlReader reader)
                     {
                         IconSetXmlReader a = new IconSetXmlReader();
                         a.owner = this;
-                        a.reader = A_0;
+                        a.reader = reader;
                         a.custom = false;
                         a.reader.ReadAttributes(new ReaderCallback(a.OnAttribute));
                         this.EnsureCriteria();
@@ -511,66 +511,66 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                         }
                     }
 
-                    private void ReadIconSetName(IXmlReader A_0)
+                    private void ReadIconSetName(IXmlReader reader)
                     {
                         // Assigns the field directly, leaving existing criteria in place;
                         // EnsureCriteria later builds them if they are missing.
-                        IconSet number = IconRef.IconSetView.FromName(A_0.ReadString());
+                        IconSet number = IconRef.IconSetView.FromName(reader.ReadString());
                         iconSet = this.GetWorkbookStyles().IconSets[number];
                     }
 
-                    override internal void WriteRule(XmlWriter A_0)
+                    override internal void WriteRule(XmlWriter writer)
                     {
                         // Ensures criteria exist so that a rule never written to before still
                         // produces one cfvo per icon.
                         this.EnsureCriteria();
-                        A_0.WriteStartElement("iconSet");
-                        this.WriteIconSetAttribute(A_0);
+                        writer.WriteStartElement("iconSet");
+                        this.WriteIconSetAttribute(writer);
                         // Only non-default values are written; showValue true and reverse false
                         // are the defaults and are left out.
                         if (!showValue)
                         {
-                            A_0.WriteAttribute("showValue", showValue);
+                            writer.WriteAttribute("showValue", showValue);
                         }
 
                         if (reverseOrder)
                         {
-                            A_0.WriteAttribute("reverse", reverseOrder);
+                            writer.WriteAttribute("reverse", reverseOrder);
                         }
 
                         for (int a = criteria.Count(), b = 0; b < a; b++)
                         {
-                            criteria.Get(b).WriteCfvo(A_0);
+                            criteria.Get(b).WriteCfvo(writer);
                         }
 
-                        A_0.WriteEndElement();
+                        writer.WriteEndElement();
                     }
 
-                    override internal void WriteBody(XmlWriter A_0)
+                    override internal void WriteBody(XmlWriter writer)
                     {
                         this.EnsureCriteria();
-                        A_0.WriteStartElement("x14", "iconSet");
-                        this.WriteIconSetAttribute(A_0);
+                        writer.WriteStartElement("x14", "iconSet");
+                        this.WriteIconSetAttribute(writer);
                         if (!showValue)
                         {
-                            A_0.WriteAttribute("showValue", showValue);
+                            writer.WriteAttribute("showValue", showValue);
                         }
 
                         // The extended form writes custom or reverse but never both, matching the
                         // setter that forbids reverse on custom sets.
                         if (this.IsCustom())
                         {
-                            A_0.WriteAttribute("custom", this.IsCustom());
+                            writer.WriteAttribute("custom", this.IsCustom());
                         }
                         else if (reverseOrder)
                         {
-                            A_0.WriteAttribute("reverse", reverseOrder);
+                            writer.WriteAttribute("reverse", reverseOrder);
                         }
 
                         int a = criteria.Count();
                         for (int b = 0; b < a; b++)
                         {
-                            criteria.Get(b).WriteExtCfvo(A_0);
+                            criteria.Get(b).WriteExtCfvo(writer);
                         }
 
                         if (this.IsCustom())
@@ -578,7 +578,7 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                             for (int c = 0; c < a; c++)
                             {
                                 IconRef entry = customIcons.Get(c);
-                                A_0.WriteStartElement("x14", "cfIcon");
+                                writer.WriteStartElement("x14", "cfIcon");
                                 string setName;
                                 Icon icon = entry.GetIcon();
                                 // An empty icon slot is written with the special set name NoIcons,
@@ -592,23 +592,23 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                                     setName = IconRef.IconSetView.ToName(entry.GetIconSet());
                                 }
 
-                                A_0.WriteAttribute("iconSet", setName);
-                                A_0.WriteAttribute("iconId", entry.GetIndex());
-                                A_0.WriteEndElement();
+                                writer.WriteAttribute("iconSet", setName);
+                                writer.WriteAttribute("iconId", entry.GetIndex());
+                                writer.WriteEndElement();
                             }
                         }
 
-                        A_0.WriteEndElement();
+                        writer.WriteEndElement();
                     }
 
-                    private void WriteIconSetAttribute(XmlWriter A_0)
+                    private void WriteIconSetAttribute(XmlWriter writer)
                     {
                         // The default set is implied when the attribute is absent, which matches
                         // the fallback in EnsureCriteria.
                         if (this.GetIconSetId() != IconSet.ThreeTrafficLights1)
                         {
                             string nd = IconRef.IconSetView.ToName(this.GetIconSetId());
-                            A_0.WriteAttribute("iconSet", nd);
+                            writer.WriteAttribute("iconSet", nd);
                         }
                     }
 
@@ -620,10 +620,10 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                     }
 
                     [SpecialName]
-                    private IconCriterion GetCriterion(int A_0)
+                    private IconCriterion GetCriterion(int index)
                     {
                         this.EnsureCriteria();
-                        return criteria.Get(A_0);
+                        return criteria.Get(index);
                     }
 
                     [SpecialName]
@@ -663,21 +663,21 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                         }
                     }
 
-                    private IconRef GetIcon(int A_0)
+                    private IconRef GetIcon(int index)
                     {
                         if (customIcons != null)
                         {
-                            return customIcons.Get(A_0);
+                            return customIcons.Get(index);
                         }
 
                         if (reverseOrder)
                         {
                             // Reversal maps index i to count-1-i. Example: with 3 icons, criterion
                             // 0 shows icon 2.
-                            A_0 = iconSet.Count - A_0 - 1;
+                            index = iconSet.Count - index - 1;
                         }
 
-                        return iconSet[A_0] as IconRef;
+                        return iconSet[index] as IconRef;
                     }
 
                     private void ResetToCustomIcons()
@@ -701,22 +701,22 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                         reverseOrder = false;
                     }
 
-                    private void SetCustomIcon(int A_0, Icon A_1)
+                    private void SetCustomIcon(int index, Icon icon)
                     {
                         this.ResetToCustomIcons();
-                        customIcons.Set(A_0, this.GetWorkbookStyles().IconCache().GetIcon(A_1));
+                        customIcons.Set(index, this.GetWorkbookStyles().IconCache().GetIcon(icon));
                     }
 
-                    private void SetIconFromSet(int A_0, IconSet A_1, int A_2, bool A_3)
+                    private void SetIconFromSet(int index, IconSet iconSetId, int iconIndex, bool noIcon)
                     {
                         this.ResetToCustomIcons();
-                        if (A_3)
+                        if (noIcon)
                         {
-                            this.SetCustomIcon(A_0, Icon.NoCellIcon);
+                            this.SetCustomIcon(index, Icon.NoCellIcon);
                         }
                         else
                         {
-                            customIcons.Set(A_0, this.GetWorkbookStyles().IconSets[A_1][A_2] as IconRef);
+                            customIcons.Set(index, this.GetWorkbookStyles().IconSets[iconSetId][iconIndex] as IconRef);
                         }
                     }
 
@@ -724,10 +724,10 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                     {
                         private Worksheet2.RuleComparer.ConditionRuleContainer.ConditionRuleBase.IconSetFormat owner;
                         private int index;
-                        internal IconCriterion(Worksheet2.RuleComparer.ConditionRuleContainer.ConditionRuleBase.IconSetFormat A_0, int A_1)
+                        internal IconCriterion(Worksheet2.RuleComparer.ConditionRuleContainer.ConditionRuleBase.IconSetFormat format, int criterionIndex)
                         {
-                            owner = A_0;
-                            index = A_1;
+                            owner = format;
+                            index = criterionIndex;
                             // New criteria default to percent, with thresholds spread evenly over
                             // the icons.
                             this.SetValueType(ResolveValueType());
@@ -835,15 +835,15 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                             return owner.GetIcon(index);
                         }
 
-                        internal void CopyFrom(IconCriterion A_0)
+                        internal void CopyFrom(IconCriterion other)
                         {
-                            index = A_0.index;
-                            base.CopyFrom(A_0);
+                            index = other.index;
+                            base.CopyFrom(other);
                         }
 
-                        internal bool EqualsCriterion(IconCriterion A_0)
+                        internal bool EqualsCriterion(IconCriterion other)
                         {
-                            return index == A_0.index && base.EqualsValue(A_0);
+                            return index == other.index && base.EqualsValue(other);
                         }
 
                         override public int GetHashCode()
@@ -851,29 +851,29 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                             return HashCombiner.Combine(base.GetHashCode(), index);
                         }
 
-                        override internal void ReadCriterionValue(IXmlReader A_0)
+                        override internal void ReadCriterionValue(IXmlReader reader)
                         {
                             if (index > 0)
                             {
-                                base.ReadCriterionValue(A_0);
+                                base.ReadCriterionValue(reader);
                             }
                             else
                             {
                                 // The first cfvo is consumed but ignored, matching the rule that
                                 // criterion 0 holds no value.
-                                A_0.SkipElement();
+                                reader.SkipElement();
                             }
                         }
 
-                        override internal void ReadCriterionFromXml(IXmlReader A_0)
+                        override internal void ReadCriterionFromXml(IXmlReader reader)
                         {
                             if (index > 0)
                             {
-                                base.ReadCriterionFromXml(A_0);
+                                base.ReadCriterionFromXml(reader);
                             }
                             else
                             {
-                                A_0.SkipElement();
+                                reader.SkipElement();
                             }
                         }
 
@@ -907,9 +907,9 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                             return ConditionValueTypes.Percent;
                         }
 
-                        override protected bool IsValueTypeValid(ConditionValueTypes A_0)
+                        override protected bool IsValueTypeValid(ConditionValueTypes type)
                         {
-                            switch (A_0)
+                            switch (type)
                             {
                                 case ConditionValueTypes.Number:
                                 case ConditionValueTypes.Percent:
@@ -1111,7 +1111,7 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                     private bool isAbove;
                     private bool includesEqual;
                     private int stdDevCount;
-                    internal AboveAverageRule(ConditionRuleContainer A_0) : base(A_0)
+                    internal AboveAverageRule(ConditionRuleContainer rule) : base(rule)
                     {
                         // Starts as above average, strictly greater, with no standard deviation.
                         this.SetAboveBelow(SpreadsheetGear.AboveBelow.AboveAverage);
@@ -1203,14 +1203,14 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                     }
 
                     [SpecialName]
-                    internal void SetAboveBelow(SpreadsheetGear.AboveBelow A_0)
+                    internal void SetAboveBelow(SpreadsheetGear.AboveBelow value)
                     {
                         // Resets every flag first, so each case only sets what differs from plain
                         // above average.
                         isAbove = true;
                         includesEqual = false;
                         stdDevCount = 0;
-                        switch (A_0)
+                        switch (value)
                         {
                             default:
                                 return;
@@ -1244,9 +1244,9 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                     }
 
                     [SpecialName]
-                    internal void SetIsAbove(bool A_0)
+                    internal void SetIsAbove(bool value)
                     {
-                        isAbove = A_0;
+                        isAbove = value;
                     }
 
                     [SpecialName]
@@ -1256,9 +1256,9 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                     }
 
                     [SpecialName]
-                    internal void SetIncludesEqual(bool A_0)
+                    internal void SetIncludesEqual(bool value)
                     {
-                        includesEqual = A_0;
+                        includesEqual = value;
                     }
 
                     [SpecialName]
@@ -1274,9 +1274,9 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                     }
 
                     [SpecialName]
-                    internal void SetStdDevCount(int A_0)
+                    internal void SetStdDevCount(int value)
                     {
-                        stdDevCount = A_0;
+                        stdDevCount = value;
                     }
 
                     [SpecialName]
@@ -1285,17 +1285,17 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                         return true;
                     }
 
-                    override internal void CopyFrom(Worksheet2.RuleComparer.ConditionRuleContainer.ConditionRuleBase A_0)
+                    override internal void CopyFrom(Worksheet2.RuleComparer.ConditionRuleContainer.ConditionRuleBase other)
                     {
-                        AboveAverageRule a = A_0 as AboveAverageRule;
+                        AboveAverageRule a = other as AboveAverageRule;
                         isAbove = a.isAbove;
                         includesEqual = a.includesEqual;
                         stdDevCount = a.stdDevCount;
                     }
 
-                    override internal bool EqualsRule(Worksheet2.RuleComparer.ConditionRuleContainer.ConditionRuleBase A_0)
+                    override internal bool EqualsRule(Worksheet2.RuleComparer.ConditionRuleContainer.ConditionRuleBase other)
                     {
-                        AboveAverageRule a = A_0 as AboveAverageRule;
+                        AboveAverageRule a = other as AboveAverageRule;
                         return isAbove == a.isAbove && includesEqual == a.includesEqual && stdDevCount == a.stdDevCount;
                     }
 
@@ -1304,71 +1304,71 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                         return HashCombiner.Combine(isAbove ? 3 : 2, includesEqual ? 7 : 5, stdDevCount);
                     }
 
-                    override internal void BuildFormula(Worksheet2.CellRange A_0, ref SparseMap A_1)
+                    override internal void BuildFormula(Worksheet2.CellRange range, ref SparseMap formula)
                     {
-                        string cellAddress = ownerRule.OwnerSheet().cellAddresses.GetAddress(A_0.Row, A_0.Column);
+                        string cellAddress = ownerRule.OwnerSheet().cellAddresses.GetAddress(range.Row, range.Column);
                         string rangeAddress;
                         string comparison;
                         int factor;
                         if (this.HasStdDev())
                         {
-                            rangeAddress = A_0.GetAddress(true, true, ReferenceStyle.A1, false, null);
+                            rangeAddress = range.GetAddress(true, true, ReferenceStyle.A1, false, null);
                             comparison = isAbove ? ">=" : "<=";
                             factor = isAbove ? stdDevCount : -stdDevCount;
                             // Builds a test like (A1-AVERAGE(r))>=STDEVP(r)*(2); below-deviation
                             // rules use <= with a negative factor, so 2 becomes *(-2).
-                            A_1.Append("=(" + cellAddress + "-AVERAGE(" + rangeAddress + "))" + comparison + "STDEVP(" + rangeAddress + ")*(" + factor + ")");
+                            formula.Append("=(" + cellAddress + "-AVERAGE(" + rangeAddress + "))" + comparison + "STDEVP(" + rangeAddress + ")*(" + factor + ")");
                             return;
                         }
 
                         string op = isAbove ? ">" : "<";
-                        A_1.Append("=" + cellAddress + op);
+                        formula.Append("=" + cellAddress + op);
                         if (includesEqual)
                         {
-                            A_1.Append("=");
+                            formula.Append("=");
                         }
 
-                        A_1.Append("AVERAGE( ");
-                        int areaCount = A_0.AreaCount;
+                        formula.Append("AVERAGE( ");
+                        int areaCount = range.AreaCount;
                         for (int i = 0; i < areaCount; i++)
                         {
                             if (i > 0)
                             {
-                                A_1.Append(", ");
+                                formula.Append(", ");
                             }
 
-                            string area = A_0.GetArea(i).GetAddress(true, true, ReferenceStyle.A1, false, null);
+                            string area = range.GetArea(i).GetAddress(true, true, ReferenceStyle.A1, false, null);
                             // Each area is wrapped so error and blank cells become empty text,
                             // which AVERAGE ignores, keeping them out of the mean.
-                            A_1.Append("IF(ISERROR(" + area + "), \"\", IF(ISBLANK(" + area + "), \"\", " + area + "))");
+                            formula.Append("IF(ISERROR(" + area + "), \"\", IF(ISBLANK(" + area + "), \"\", " + area + "))");
                         }
 
-                        A_1.Append(")");
+                        formula.Append(")");
                     }
 
-                    override internal void WriteRule(XmlWriter A_0)
+                    override internal void WriteRule(XmlWriter writer)
                     {
                         // Only non-defaults are written. When a deviation is set the equal flag is
                         // implied, so equalAverage is left out.
                         if (!isAbove)
                         {
-                            A_0.WriteAttribute("aboveAverage", false);
+                            writer.WriteAttribute("aboveAverage", false);
                         }
 
                         if (this.HasStdDev())
                         {
-                            A_0.WriteAttribute("stdDev", stdDevCount);
+                            writer.WriteAttribute("stdDev", stdDevCount);
                         }
                         else if (includesEqual)
                         {
-                            A_0.WriteAttribute("equalAverage", true);
+                            writer.WriteAttribute("equalAverage", true);
                         }
                     }
 
-                    override internal bool Evaluate(Worksheet2.RuleComparer.CellContext A_0)
+                    override internal bool Evaluate(Worksheet2.RuleComparer.CellContext context)
                     {
                         double value = 0d;
-                        if (this.TryGetValue(A_0.GetRow(), A_0.GetColumn(), ref value))
+                        if (this.TryGetValue(context.GetRow(), context.GetColumn(), ref value))
                         {
                             RangeStatistics a = base.ValueCache();
                             double b = a.Count();
