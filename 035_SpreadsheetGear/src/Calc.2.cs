@@ -5,23 +5,23 @@ using System.Xml.XPath;
 internal partial class Calc {
 	// Returns the number of days in a given month/year.
 	// month is from 1 (January) to 12 (December).
-	private static int MonthLengthByLeapRule(int A_0, int A_1) {
-		// A_1 indexes the table directly, so it must be from 1 to 12. Index 0 is padding and 13
+	private static int MonthLengthByLeapRule(int year, int month) {
+		// month indexes the table directly, so it must be from 1 to 12. Index 0 is padding and 13
 		// throws IndexOutOfRangeException.
-		return DateSpan.ᜂ(A_0) ? DaysInMonthLeap[A_1] : DaysInMonth[A_1];
+		return DateSpan.ᜂ(year) ? DaysInMonthLeap[month] : DaysInMonth[month];
 	}
 
 	// Returns the number of days in a given month/year.
 	// month is from 1 (January) to 12 (December).
-	private static int MonthLengthByCenturyRule(int A_0, int A_1) {
-		return DateSpan.ᜁ(A_0) ? DaysInMonthLeap[A_1] : DaysInMonth[A_1];
+	private static int MonthLengthByCenturyRule(int year, int month) {
+		return DateSpan.ᜁ(year) ? DaysInMonthLeap[month] : DaysInMonth[month];
 	}
 
-	internal static bool TryMatchAndAdvance(HeaderCodeMap A_0, ref SparseMap A_1, ref Calc.FormulaEvaluator.NodeKind A_2) {
-		TextCursor oNumberFormat = new TextCursor(A_0, A_1);
-		if (oNumberFormat.ᜀ(ref A_2)) {
-			// A_1 is updated only when the match succeeds.
-			A_1.ᜋ(A_1.ᜇ() - oNumberFormat.ᜊ());
+	internal static bool TryMatchAndAdvance(HeaderCodeMap codes, ref SparseMap text, ref Calc.FormulaEvaluator.NodeKind kind) {
+		TextCursor oNumberFormat = new TextCursor(codes, text);
+		if (oNumberFormat.ᜀ(ref kind)) {
+			// text is updated only when the match succeeds.
+			text.ᜋ(text.ᜇ() - oNumberFormat.ᜊ());
 			return true;
 		}
 		return false;
@@ -30,69 +30,69 @@ internal partial class Calc {
 	/// Any kind not listed, including NotEqual, falls to !=. With a NaN operand, every listed
 	/// comparison is false and the default is true.
 	/// </summary>
-	internal static bool CompareByOperator(Calc.FormulaEvaluator.NodeKind A_0, ref double A_1, ref double A_2) {
-		switch (A_0) {
-			case Calc.FormulaEvaluator.NodeKind.Equal: return A_1 == A_2;
-			case Calc.FormulaEvaluator.NodeKind.GreaterThan: return A_1 > A_2;
-			case Calc.FormulaEvaluator.NodeKind.GreaterOrEqual: return A_1 >= A_2;
-			case Calc.FormulaEvaluator.NodeKind.LessThan: return A_1 < A_2;
-			case Calc.FormulaEvaluator.NodeKind.LessOrEqual: return A_1 <= A_2;
-			default: return A_1 != A_2;
+	internal static bool CompareByOperator(Calc.FormulaEvaluator.NodeKind kind, ref double left, ref double right) {
+		switch (kind) {
+			case Calc.FormulaEvaluator.NodeKind.Equal: return left == right;
+			case Calc.FormulaEvaluator.NodeKind.GreaterThan: return left > right;
+			case Calc.FormulaEvaluator.NodeKind.GreaterOrEqual: return left >= right;
+			case Calc.FormulaEvaluator.NodeKind.LessThan: return left < right;
+			case Calc.FormulaEvaluator.NodeKind.LessOrEqual: return left <= right;
+			default: return left != right;
 		}
 	}
 	/// <summary>
 	/// Folds the upper bands onto the 32..63 band and leaves values below 64 unchanged. For
 	/// example, 97 becomes 33 and 70 becomes 38.
 	/// </summary>
-	internal static Calc.FormulaEvaluator.NodeKind NormalizeOperatorCase(Calc.FormulaEvaluator.NodeKind A_0) { return (int)A_0 >= 96 ? (Calc.FormulaEvaluator.NodeKind)((int)A_0 - 64) : (int)A_0 >= 64 ? (Calc.FormulaEvaluator.NodeKind)((int)A_0 - 32) : A_0; }
-	internal static bool IsLowerCaseOperator(Calc.FormulaEvaluator.NodeKind A_0) { return (int)A_0 >= 96; }
+	internal static Calc.FormulaEvaluator.NodeKind NormalizeOperatorCase(Calc.FormulaEvaluator.NodeKind kind) { return (int)kind >= 96 ? (Calc.FormulaEvaluator.NodeKind)((int)kind - 64) : (int)kind >= 64 ? (Calc.FormulaEvaluator.NodeKind)((int)kind - 32) : kind; }
+	internal static bool IsLowerCaseOperator(Calc.FormulaEvaluator.NodeKind kind) { return (int)kind >= 96; }
 	/// <summary>
 	/// Band 64..95 and values below 32 are excluded.
 	/// </summary>
-	internal static bool IsCaseOperator(Calc.FormulaEvaluator.NodeKind A_0) { return IsLowerCaseOperator(A_0) || IsGroupOne(A_0); }
+	internal static bool IsCaseOperator(Calc.FormulaEvaluator.NodeKind kind) { return IsLowerCaseOperator(kind) || IsGroupOne(kind); }
 	/// <summary>
 	/// ReturnsNumber is ignored here; only AcceptsArrays may be set among the masked flags.
 	/// </summary>
-	internal static bool IsPatternOne(Calc.FunctionFlags A_0) { return (A_0 & (Calc.FunctionFlags.ReturnsReference | Calc.FunctionFlags.ReturnsText | Calc.FunctionFlags.ReturnsLogical | Calc.FunctionFlags.AcceptsArrays)) == Calc.FunctionFlags.AcceptsArrays; }
-	internal static bool IsPatternTwo(Calc.FunctionFlags A_0) { return (A_0 & (Calc.FunctionFlags.ReturnsReference | Calc.FunctionFlags.ReturnsText | Calc.FunctionFlags.ReturnsLogical | Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays)) == (Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays); }
-	internal static bool IsPatternThree(Calc.FunctionFlags A_0) { return (A_0 & (Calc.FunctionFlags.ReturnsText | Calc.FunctionFlags.ReturnsLogical | Calc.FunctionFlags.AcceptsArrays)) == (Calc.FunctionFlags.ReturnsLogical | Calc.FunctionFlags.AcceptsArrays); }
-	internal static bool IsEmptyFlags(Calc.FunctionFlags A_0) { return (A_0 & (Calc.FunctionFlags.ReturnsReference | Calc.FunctionFlags.ReturnsText | Calc.FunctionFlags.ReturnsLogical)) == 0; }
-	internal static bool IsPatternFour(Calc.FunctionFlags A_0) { return (A_0 & (Calc.FunctionFlags.ReturnsReference | Calc.FunctionFlags.ReturnsText | Calc.FunctionFlags.ReturnsLogical | Calc.FunctionFlags.ReturnsNumber)) == Calc.FunctionFlags.ReturnsNumber; }
+	internal static bool IsPatternOne(Calc.FunctionFlags flags) { return (flags & (Calc.FunctionFlags.ReturnsReference | Calc.FunctionFlags.ReturnsText | Calc.FunctionFlags.ReturnsLogical | Calc.FunctionFlags.AcceptsArrays)) == Calc.FunctionFlags.AcceptsArrays; }
+	internal static bool IsPatternTwo(Calc.FunctionFlags flags) { return (flags & (Calc.FunctionFlags.ReturnsReference | Calc.FunctionFlags.ReturnsText | Calc.FunctionFlags.ReturnsLogical | Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays)) == (Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays); }
+	internal static bool IsPatternThree(Calc.FunctionFlags flags) { return (flags & (Calc.FunctionFlags.ReturnsText | Calc.FunctionFlags.ReturnsLogical | Calc.FunctionFlags.AcceptsArrays)) == (Calc.FunctionFlags.ReturnsLogical | Calc.FunctionFlags.AcceptsArrays); }
+	internal static bool IsEmptyFlags(Calc.FunctionFlags flags) { return (flags & (Calc.FunctionFlags.ReturnsReference | Calc.FunctionFlags.ReturnsText | Calc.FunctionFlags.ReturnsLogical)) == 0; }
+	internal static bool IsPatternFour(Calc.FunctionFlags flags) { return (flags & (Calc.FunctionFlags.ReturnsReference | Calc.FunctionFlags.ReturnsText | Calc.FunctionFlags.ReturnsLogical | Calc.FunctionFlags.ReturnsNumber)) == Calc.FunctionFlags.ReturnsNumber; }
 	/// <summary>
 	/// NodeKind values fall into bands of 32: below 32, 32..63, 64..95, and 96 and above. The group
 	/// checks depend on this layout.
 	/// </summary>
-	internal static bool IsGroupZero(Calc.FormulaEvaluator.NodeKind A_0) { return (int)A_0 < 32; }
-	internal static bool IsGroupOne(Calc.FormulaEvaluator.NodeKind A_0) { return (int)A_0 >= 32 && (int)A_0 < 64; }
-	internal static bool IsGroupTwo(Calc.FormulaEvaluator.NodeKind A_0) { return (int)A_0 >= 64 && (int)A_0 < 96; }
-	internal static bool IsGroupZeroOrTwo(Calc.FormulaEvaluator.NodeKind A_0) { return IsGroupTwo(A_0) || IsGroupZero(A_0); }
+	internal static bool IsGroupZero(Calc.FormulaEvaluator.NodeKind kind) { return (int)kind < 32; }
+	internal static bool IsGroupOne(Calc.FormulaEvaluator.NodeKind kind) { return (int)kind >= 32 && (int)kind < 64; }
+	internal static bool IsGroupTwo(Calc.FormulaEvaluator.NodeKind kind) { return (int)kind >= 64 && (int)kind < 96; }
+	internal static bool IsGroupZeroOrTwo(Calc.FormulaEvaluator.NodeKind kind) { return IsGroupTwo(kind) || IsGroupZero(kind); }
 
-	internal static double LogNormalDensity(double A_0, double A_1, double A_2) {
-		// Computes 1/(xσ√(2π)) · exp(−(ln x − μ)²/(2σ²)) with x = A_0, μ = A_1 and σ = A_2.
+	internal static double LogNormalDensity(double x, double mean, double standardDeviation) {
+		// Computes 1/(xσ√(2π)) · exp(−(ln x − μ)²/(2σ²)) with μ = mean and σ = standardDeviation.
 		// Math.Log needs x > 0 to give a finite result.
-		return 1.0 / Math.Sqrt(2.0 * Math.PI * A_0 * A_0 * A_2 * A_2) * Math.Exp(-0.5 * Math.Pow((Math.Log(A_0) - A_1) / A_2, 2.0));
+		return 1.0 / Math.Sqrt(2.0 * Math.PI * x * x * standardDeviation * standardDeviation) * Math.Exp(-0.5 * Math.Pow((Math.Log(x) - mean) / standardDeviation, 2.0));
 	}
 
-	internal static bool TryMatchWhole(HeaderCodeMap A_0, ref SparseMap A_1, bool A_2) {
-		return TryMatchRange(A_0, ref A_1, 0, A_1.ᜇ(), A_2);
+	internal static bool TryMatchWhole(HeaderCodeMap codes, ref SparseMap text, bool allowDigitStart) {
+		return TryMatchRange(codes, ref text, 0, text.ᜇ(), allowDigitStart);
 	}
 
 	/// <summary>
 	/// Returns true when the span must be rejected: a character outside the allowed set, a lone R
 	/// or C, an R or C followed by a number in range, or text that parses as a whole R1C1 address.
-	/// Returns false when the span passes, and always for an empty span (A_3 &lt;= 0).
+	/// Returns false when the span passes, and always for an empty span (length &lt;= 0).
 	/// </summary>
-	internal static bool TryMatchRange(HeaderCodeMap A_0, ref SparseMap A_1, int A_2, int A_3, bool A_4) {
-		if (A_3 > 0) {
-			char c = A_1.ᜄ(A_2);
+	internal static bool TryMatchRange(HeaderCodeMap codes, ref SparseMap text, int start, int length, bool allowDigitStart) {
+		if (length > 0) {
+			char c = text.ᜄ(start);
 			if (!HeaderCodeMap.ᜂ(c))
-				if (!A_4 || !HeaderCodeMap.ᜅ(c)) return true; // not a valid text start column, fail
-			char refChar = A_0.ᜎ(c);// get ref char
+				if (!allowDigitStart || !HeaderCodeMap.ᜅ(c)) return true; // not a valid text start column, fail
+			char refChar = codes.ᜎ(c);// get ref char
 			if (refChar == 'C' || refChar == 'R') {
 				// A lone R or C is rejected on its own.
-				if (A_3 == 1) return true;
-				if (HeaderCodeMap.ᜅ(A_1.ᜄ(A_2 + 1))) {
-					TextCursor oTempRef = new TextCursor(A_0, A_1, A_2 + 1, A_2 + A_3);
+				if (length == 1) return true;
+				if (HeaderCodeMap.ᜅ(text.ᜄ(start + 1))) {
+					TextCursor oTempRef = new TextCursor(codes, text, start + 1, start + length);
 					int refnumber;
 					if (oTempRef.ᜀ(out refnumber)) {
 						// The parsed number is 1-based and the range check takes it 0-based, so R1
@@ -104,14 +104,14 @@ internal partial class Calc {
 				}
 			}
 			bool bIsComplete = TextCursor.ᜃ(c);
-			for (int i = 1; i < A_3; i++) {
+			for (int i = 1; i < length; i++) {
 				char c2 = c;
-				c = A_1.ᜄ(A_2 + i);
+				c = text.ᜄ(start + i);
 				if (!HeaderCodeMap.ᜁ(c)) return true;
 				bIsComplete = TextCursor.ᜀ(c, c2, bIsComplete);
 			}
 			if (bIsComplete) {
-				TextCursor oTempRef = new TextCursor(A_0, A_1, A_2, A_2 + A_3);
+				TextCursor oTempRef = new TextCursor(codes, text, start, start + length);
 				CellAddress oRefAddress;
 				if (oTempRef.ᜀ(0, 0, out oRefAddress, SpreadsheetGear.ReferenceStyle.R1C1)) {
 					return true; // reference ranges not accepted.
@@ -121,83 +121,83 @@ internal partial class Calc {
 		return false;
 	}
 
-	internal static double NormalCdfWithParams(double A_0, double A_1, double A_2) { return StandardNormalCdf((A_0 - A_1) / A_2); }
+	internal static double NormalCdfWithParams(double x, double mean, double standardDeviation) { return StandardNormalCdf((x - mean) / standardDeviation); }
 	/// <summary>
-	/// Maps a standard quantile z to z·σ + μ, with σ = A_2 and μ = A_1.
+	/// Maps a standard quantile z to z·σ + μ, with σ = standardDeviation and μ = mean.
 	/// </summary>
-	internal static double ScaleAndShift(double A_0, double A_1, double A_2) { return StandardNormalInverse(A_0) * A_2 + A_1; }
+	internal static double ScaleAndShift(double probability, double mean, double standardDeviation) { return StandardNormalInverse(probability) * standardDeviation + mean; }
 	/// <summary>
 	/// 0.3989422804014327 is 1/√(2π), which makes this the standard normal density φ(z).
 	/// </summary>
-	internal static double StandardNormalDensity(double A_0) { return Math.Exp(-(A_0 * A_0) * 0.5) * 0.3989422804014327; }
+	internal static double StandardNormalDensity(double z) { return Math.Exp(-(z * z) * 0.5) * 0.3989422804014327; }
 	/// <summary>
 	/// Rescales by σ: for x = 12, μ = 10, σ = 2, z is 1 and the result is φ(1)/2.
 	/// </summary>
-	internal static double NormalDensityWithParams(double A_0, double A_1, double A_2) { return StandardNormalDensity((A_0 - A_1) / A_2) / A_2; }
-	internal static double StandardNormalCdf(double A_0) { return NormalMath.ᜇ(A_0); }
+	internal static double NormalDensityWithParams(double x, double mean, double standardDeviation) { return StandardNormalDensity((x - mean) / standardDeviation) / standardDeviation; }
+	internal static double StandardNormalCdf(double z) { return NormalMath.ᜇ(z); }
 
-	internal static double StandardNormalInverse(double A_0) { return NormalMath.ᜆ(A_0); }
+	internal static double StandardNormalInverse(double probability) { return NormalMath.ᜆ(probability); }
 
 	/// <summary>
-	/// A_0 is the sum, A_1 the sum of squares and A_2 the count: sqrt((Σx² − (Σx)²/n)/(n−1)). For
+	/// From sum, sumOfSquares and count: sqrt((Σx² − (Σx)²/n)/(n−1)). For
 	/// 1, 2, 3 this is (14 − 36/3)/2 = 1, so the result is 1. Abs keeps a tiny negative from
 	/// rounding away from Math.Sqrt, which would return NaN.
 	/// </summary>
-	internal static double SampleStandardDeviation(double A_0, double A_1, int A_2) { return Math.Sqrt(Math.Abs((A_1 - A_0 * A_0 / A_2) / (A_2 - 1))); }
+	internal static double SampleStandardDeviation(double sum, double sumOfSquares, int count) { return Math.Sqrt(Math.Abs((sumOfSquares - sum * sum / count) / (count - 1))); }
 
 	// greater of the two values
-	internal static Calc.ValueKind GreaterOf(Calc.ValueKind A_0, Calc.ValueKind A_1) { return A_0 >= A_1 ? A_0 : A_1; }
-	private static bool IsExtendedErrorCode(Calc.MatchKind A_0) { return (int)A_0 >= 11; }
+	internal static Calc.ValueKind GreaterOf(Calc.ValueKind first, Calc.ValueKind second) { return first >= second ? first : second; }
+	private static bool IsExtendedErrorCode(Calc.MatchKind kind) { return (int)kind >= 11; }
 
 	/// <summary>
 	/// Calls to these methods, including evaluation of their arguments, are removed from builds
 	/// without DEBUG.
 	/// </summary>
 	[Conditional("DEBUG")]
-	internal static void TraceOperator(Calc.FormulaEvaluator.NodeKind A_0) { }
+	internal static void TraceOperator(Calc.FormulaEvaluator.NodeKind kind) { }
 	[Conditional("DEBUG")]
-	internal static void TraceInt(int A_0) { }
+	internal static void TraceInt(int value) { }
 	[Conditional("DEBUG")]
 	internal static void TraceMarker() { }
 	/// <summary>
-	/// The first text child is read for an element, and the value itself for an attribute. A_2 is
+	/// The first text child is read for an element, and the value itself for an attribute. navigator is
 	/// moved in place by MoveToChild and later by the xml:space walk, so the caller's navigator
 	/// does not stay on the node it passed.
 	/// </summary>
-	private static void ReadXmlTextValue(ref EvalContext.EvalArgs A_0, Calc.IResultSink A_1, XPathNavigator A_2, bool A_3) {
-		XPathNodeType a = A_2.NodeType;
-		if (a != XPathNodeType.Attribute && !A_2.MoveToChild(XPathNodeType.Text))
-			A_2 = null;
+	private static void ReadXmlTextValue(ref EvalContext.EvalArgs args, Calc.IResultSink sink, XPathNavigator navigator, bool sinkOnly) {
+		XPathNodeType a = navigator.NodeType;
+		if (a != XPathNodeType.Attribute && !navigator.MoveToChild(XPathNodeType.Text))
+			navigator = null;
 		// The buffer is cleared first, so a node with no text child ends up with length 0 and
 		// yields #VALUE! below.
-		A_1.foi.ᜈ();
-		if (A_2 != null) {
-			A_1.foi.ᜅ(A_2.Value);
-			if (A_1.foi.ᜀ() && !PreservesWhitespace(A_2))
-				A_1.foi.hmh();
+		sink.foi.ᜈ();
+		if (navigator != null) {
+			sink.foi.ᜅ(navigator.Value);
+			if (sink.foi.ᜀ() && !PreservesWhitespace(navigator))
+				sink.foi.hmh();
 		}
-		if (A_1.foi.ᜇ() == 0) {
-			A_1.ᜃ(SpreadsheetGear.ValueError.Value);
-			// When A_3 is true, the error is only written to the sink and is not also recorded in
-			// A_0.
-			if (!A_3)
-				A_0.ᜀ(SpreadsheetGear.ValueError.Value);
+		if (sink.foi.ᜇ() == 0) {
+			sink.ᜃ(SpreadsheetGear.ValueError.Value);
+			// When sinkOnly is true, the error is only written to the sink and is not also recorded in
+			// args.
+			if (!sinkOnly)
+				args.ᜀ(SpreadsheetGear.ValueError.Value);
 			return;
 		}
 		// Write number the best we can.
-		TextCursor oNumberFormat = new TextCursor(HeaderCodeMap.hiu, A_1.foi);
+		TextCursor oNumberFormat = new TextCursor(HeaderCodeMap.hiu, sink.foi);
 		oNumberFormat.hmr();
-		if (oNumberFormat.ᜀ(ref A_1.foh, false, false) != TextCursor.akg.ᜌ) {
-			A_1.fot();
+		if (oNumberFormat.ᜀ(ref sink.foh, false, false) != TextCursor.akg.ᜌ) {
+			sink.fot();
 			return;
 		}
 		int iStartCI = 0;
-		if (oNumberFormat.ᜀ(ref A_1.foh, ref iStartCI, A_0.ᜎ(), -1, false)) {
-			A_1.fot();
+		if (oNumberFormat.ᜀ(ref sink.foh, ref iStartCI, args.ᜎ(), -1, false)) {
+			sink.fot();
 			return;
 		}
-		if (oNumberFormat.ᜀ(ref A_1.foh, A_0.ᜎ())) {
-			A_1.fot();
+		if (oNumberFormat.ᜀ(ref sink.foh, args.ᜎ())) {
+			sink.fot();
 			return;
 		}
 		bool bValue;
@@ -206,11 +206,11 @@ internal partial class Calc {
 			// A logical is kept only if the check after hmv also passes; otherwise the value falls
 			// through to text.
 			if (oNumberFormat.ᜇ()) {
-				A_1.ᜃ(bValue);
+				sink.ᜃ(bValue);
 				return;
 			}
 		}
-		A_1.fou();
+		sink.fou();
 	}
 
 	/// <summary>
@@ -218,41 +218,41 @@ internal partial class Calc {
 	/// "default" gives false and "preserve" gives true. Any other value is skipped, and reaching
 	/// the root gives false.
 	/// </summary>
-	private static bool PreservesWhitespace(XPathNavigator A_0) {
+	private static bool PreservesWhitespace(XPathNavigator navigator) {
 		while (true) {
-			XPathNodeType nt = A_0.NodeType;
+			XPathNodeType nt = navigator.NodeType;
 			if (nt != XPathNodeType.Root) {
-				if (nt == XPathNodeType.Element && A_0.HasAttributes)
-					switch (A_0.GetAttribute("space", "http://www.w3.org/XML/1998/namespace"))
+				if (nt == XPathNodeType.Element && navigator.HasAttributes)
+					switch (navigator.GetAttribute("space", "http://www.w3.org/XML/1998/namespace"))
 					{
 						case "default": return false;
 						case "preserve": return true;
 					}
 			} else return false;
-			A_0.MoveToParent();
+			navigator.MoveToParent();
 		}
 	}
 
 	[Conditional("DEBUG")]
 	internal static void TraceCheckpoint() { }
 
-	internal static int EvaluateInt(ref EvalContext.EvalArgs A_0, Calc.EvalResult A_1) { return A_1.__n0aa1649a85ae58c783e44402(ref A_0); }
+	internal static int EvaluateInt(ref EvalContext.EvalArgs args, Calc.EvalResult operand) { return operand.__n0aa1649a85ae58c783e44402(ref args); }
 
-	internal static double EvaluateDouble(ref EvalContext.EvalArgs A_0, Calc.EvalResult A_1) { return A_1.__neaa93b72becc065d0664707f(ref A_0); }
+	internal static double EvaluateDouble(ref EvalContext.EvalArgs args, Calc.EvalResult operand) { return operand.__neaa93b72becc065d0664707f(ref args); }
 
-	internal static double EvaluateDoubleWithDefault(ref EvalContext.EvalArgs A_0, Calc.EvalResult A_1, double A_2) { return A_1.__nbfff162cfcd67dc0a3397d8e(ref A_0, ref A_2); }
+	internal static double EvaluateDoubleWithDefault(ref EvalContext.EvalArgs args, Calc.EvalResult operand, double defaultValue) { return operand.__nbfff162cfcd67dc0a3397d8e(ref args, ref defaultValue); }
 
-	internal static bool EvaluateBool(ref EvalContext.EvalArgs A_0, Calc.EvalResult A_1) { return A_1.គ(ref A_0); }
+	internal static bool EvaluateBool(ref EvalContext.EvalArgs args, Calc.EvalResult operand) { return operand.គ(ref args); }
 
-	internal static int EvaluateCount(ref EvalContext.EvalArgs A_0, Calc.ReadOptions A_1) { return A_1.ᜠ(ref A_0); }
+	internal static int EvaluateCount(ref EvalContext.EvalArgs args, Calc.ReadOptions operand) { return operand.ᜠ(ref args); }
 
-	internal static double EvaluateNumeric(ref EvalContext.EvalArgs A_0, Calc.ReadOptions A_1) { return A_1.GetNumberValue(ref A_0); }
+	internal static double EvaluateNumeric(ref EvalContext.EvalArgs args, Calc.ReadOptions operand) { return operand.GetNumberValue(ref args); }
 
-	internal static double EvaluateNumericWithArg(ref EvalContext.EvalArgs A_0, Calc.ReadOptions A_1, double A_2) { return A_1.GetNumberValue(ref A_0); }
+	internal static double EvaluateNumericWithArg(ref EvalContext.EvalArgs args, Calc.ReadOptions operand, double argument) { return operand.GetNumberValue(ref args); }
 
-	internal static double EvaluateNumericWithDefault(ref EvalContext.EvalArgs A_0, Calc.ReadOptions A_1, double A_2) { return A_1.GetNumberValue(ref A_0); }
+	internal static double EvaluateNumericWithDefault(ref EvalContext.EvalArgs args, Calc.ReadOptions operand, double defaultValue) { return operand.GetNumberValue(ref args); }
 
-	internal static bool EvaluateFlag(ref EvalContext.EvalArgs A_0, Calc.ReadOptions A_1) { return A_1.IsTruthy(ref A_0); }
+	internal static bool EvaluateFlag(ref EvalContext.EvalArgs args, Calc.ReadOptions operand) { return operand.IsTruthy(ref args); }
 
 	/// <summary>
 	/// Index 0 is padding so that month numbers 1 to 12 index the table directly.
@@ -286,8 +286,8 @@ internal partial class Calc {
 		internal readonly byte FunctionId;
 		internal readonly bool IsVolatile;
 
-		internal FunctionInfo(Calc.ATFuncNum A_0, int A_1, int A_2, global::ឞ A_3, global::ឞ A_4, global::ឞ[] A_5) : base(0xff, A_1, A_2, A_3, A_4, A_5) {
-			switch (A_0) {
+		internal FunctionInfo(Calc.ATFuncNum functionId, int minArgCount, int maxArgCount, global::ឞ returnClass, global::ឞ paramClass, global::ឞ[] paramClasses) : base(0xff, minArgCount, maxArgCount, returnClass, paramClass, paramClasses) {
+			switch (functionId) {
 				case Calc.ATFuncNum.ACOT:
 				case Calc.ATFuncNum.ACOTH:
 				case Calc.ATFuncNum.AGGREGATE:
@@ -430,7 +430,7 @@ internal partial class Calc {
 				break;
 			}
 			// The switch sees the full enum value, but the id keeps only the low 8 bits.
-			this.FunctionId = (byte)A_0;
+			this.FunctionId = (byte)functionId;
 			// FunctionNames must be filled before any instance is built and must have an entry for
 			// every id.
 			this.ᜈ = FunctionNames[this.FunctionId];
