@@ -3,32 +3,32 @@ using System;
 internal partial class Calc {
 	internal partial class BondPriceFunction : FunctionBase {
 		/// <summary>
-		/// Adds up coupon periods from A_1 to A_3 as fractions of a period, with A_2 as the first
-		/// coupon date. It then scales that count by A_5 * A_4 / A_6, the amount for one whole
+		/// Adds up coupon periods from startDate to endDate as fractions of a period, with firstCouponDate as the first
+		/// coupon date. It then scales that count by par * rate / frequency, the amount for one whole
 		/// period.
 		/// </summary>
-		private double ComputeBondPrice( ref EvalContext.EvalArgs A_0, int A_1, int A_2, int A_3, double A_4, double A_5, int A_6, int A_7, bool A_8 ) {
-			if ( !A_0.gve() ) {
+		private double ComputeBondPrice( ref EvalContext.EvalArgs args, int startDate, int firstCouponDate, int endDate, double rate, double par, int frequency, int basisCode, bool accrueFromStart ) {
+			if ( !args.gve() ) {
 				bool flag = this.GetFlag();
-				// Serials must be valid and nonzero, A_1 must be before A_3, A_4 and A_5 must be
-				// positive, A_6 must be 1, 2 or 4, and basis A_7 must be in 0..4. Anything else
-				// gives a Num error. A_2 is not ordered against the other dates here.
-				if ( (!DateSpan.ᜁ(A_1, flag) || !DateSpan.ᜁ(A_2, flag) || !DateSpan.ᜁ(A_3, flag)) || (A_1 == 0 || A_2 == 0 || A_3 == 0) || (A_1 >= A_3 || A_4 <= 0.0 || A_5 <= 0.0 || A_6 < 1 || A_6 > 4 || A_6 == 3 || A_7 < 0 || A_7 > 4) )
+				// Serials must be valid and nonzero, startDate must be before endDate, rate and par must be
+				// positive, frequency must be 1, 2 or 4, and basisCode must be in 0..4. Anything else
+				// gives a Num error. firstCouponDate is not ordered against the other dates here.
+				if ( (!DateSpan.ᜁ(startDate, flag) || !DateSpan.ᜁ(firstCouponDate, flag) || !DateSpan.ᜁ(endDate, flag)) || (startDate == 0 || firstCouponDate == 0 || endDate == 0) || (startDate >= endDate || rate <= 0.0 || par <= 0.0 || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4) )
 				{
-					A_0.ᜀ( SpreadsheetGear.ValueError.Num );
+					args.ᜀ( SpreadsheetGear.ValueError.Num );
 					return 0.0;
 				}
-				DateValue.DayCountBasis basis = (DateValue.DayCountBasis) A_7;
+				DateValue.DayCountBasis basis = (DateValue.DayCountBasis) basisCode;
 				DateValue current = new DateValue();
 				DateValue end = new DateValue();
 				DateValue firstCoupon = new DateValue();
-				current.SetSerial( A_1, flag );
-				end.SetSerial( A_3, flag );
-				firstCoupon.SetSerial( A_2, flag );
+				current.SetSerial( startDate, flag );
+				end.SetSerial( endDate, flag );
+				firstCoupon.SetSerial( firstCouponDate, flag );
 				double total = 0.0;
-				// Unless A_8 is set, the whole periods between A_1 and A_2 beyond the first are
+				// Unless accrueFromStart is set, the whole periods between startDate and firstCouponDate beyond the first are
 				// subtracted up front.
-				if ( !A_8 )
+				if ( !accrueFromStart )
 				{
 					// Month count with a borrow: November 2020 to February 2021 gives -9 months
 					// and 1 year, which becomes 3 months.
@@ -44,7 +44,7 @@ internal partial class Calc {
 					// drops by one for the day pairs listed. firstYear..lastYear are the years
 					// whose February lies strictly between the two dates. A span whose only such
 					// February is a leap year is handled on its own.
-					if ( A_6 == 2 && (current.GetMonth() == 8 || current.GetMonth() == 2) && (firstCoupon.GetMonth() == 8 || firstCoupon.GetMonth() == 2) && current.GetDay() > 28 && firstCoupon.GetDay() > 28 )
+					if ( frequency == 2 && (current.GetMonth() == 8 || current.GetMonth() == 2) && (firstCoupon.GetMonth() == 8 || firstCoupon.GetMonth() == 2) && current.GetDay() > 28 && firstCoupon.GetDay() > 28 )
 					{
 						int firstYear = current.GetYear() + 1;
 						int lastYear = firstCoupon.GetYear() - ((firstCoupon.GetMonth() == 8) ? 0 : 1);
@@ -67,7 +67,7 @@ internal partial class Calc {
 					// Same adjustment for quarterly dates in months with month % 3 == 2 (February,
 					// May, August, November). A day-30 coupon in November is left out of the
 					// day-30 cases.
-					if ( A_6 == 4 && current.GetDay() > 28 && firstCoupon.GetDay() > 28 && current.GetMonth() % 3 == 2 && firstCoupon.GetMonth() % 3 == 2 )
+					if ( frequency == 4 && current.GetDay() > 28 && firstCoupon.GetDay() > 28 && current.GetMonth() % 3 == 2 && firstCoupon.GetMonth() % 3 == 2 )
 					{
 						int firstYear2 = current.GetYear() + 1;
 						int lastYear2 = firstCoupon.GetYear() - ((firstCoupon.GetMonth() == 2) ? 1 : 0);
@@ -92,7 +92,7 @@ internal partial class Calc {
 					}
 					// Integer division: 18 months at frequency 2 gives 3 periods, so total starts
 					// at -2.
-					int periods = months * A_6 / 12;
+					int periods = months * frequency / 12;
 					if ( periods > 1 )
 					{
 						total -= (double) (periods - 1);
@@ -101,29 +101,29 @@ internal partial class Calc {
 				DateValue next = default( DateValue );
 				double accrued = 0.0;
 				double periodLength = 0.0;
-				// Settlement is before the first coupon, so walk the period(s) ending at A_2 and
+				// Settlement is before the first coupon, so walk the period(s) ending at firstCouponDate and
 				// add the accrued share of each.
 				if ( current.GetSerial() < firstCoupon.GetSerial() )
 				{
 					DateValue period = new DateValue();
-					period.SetToPrevCouponDate( current, firstCoupon, A_6, flag );
+					period.SetToPrevCouponDate( current, firstCoupon, frequency, flag );
 					while ( period.GetSerial() < firstCoupon.GetSerial() )
 					{
 						accrued = 0.0;
-						periodLength = period.ComputeYearFraction( firstCoupon, A_6, basis, flag, false );
-						next.SetToNextCouponDate( current, firstCoupon, A_6, flag );
-						// Stepping coupon dates may leave an error on A_0; return 0.0 at once in
+						periodLength = period.ComputeYearFraction( firstCoupon, frequency, basis, flag, false );
+						next.SetToNextCouponDate( current, firstCoupon, frequency, flag );
+						// Stepping coupon dates may leave an error on args; return 0.0 at once in
 						// that case.
-						if ( A_0.gve() ) {
+						if ( args.gve() ) {
 							return 0.0;
 						}
 						if ( period.GetSerial() == current.GetSerial() ) {
 							if ( next.GetSerial() <= end.GetSerial() ) {
 								// For ActualActual, Actual360 and Actual365 the accrued part comes
-								// from YearFractionByBasis when the next coupon is maturity or A_8
+								// from YearFractionByBasis when the next coupon is maturity or accrueFromStart
 								// is clear. Otherwise it is the full period length.
-								if ( (basis == DateValue.DayCountBasis.ActualActual || basis == DateValue.DayCountBasis.Actual360 || basis == DateValue.DayCountBasis.Actual365) && ( next.GetSerial() == end.GetSerial() || !A_8 ) ) {
-									accrued = DateValue.YearFractionByBasis(current, firstCoupon, A_6, basis, flag, true);
+								if ( (basis == DateValue.DayCountBasis.ActualActual || basis == DateValue.DayCountBasis.Actual360 || basis == DateValue.DayCountBasis.Actual365) && ( next.GetSerial() == end.GetSerial() || !accrueFromStart ) ) {
+									accrued = DateValue.YearFractionByBasis(current, firstCoupon, frequency, basis, flag, true);
 								} else {
 									accrued = periodLength;
 								}
@@ -145,16 +145,16 @@ internal partial class Calc {
 						}
 					}
 				}
-				// A_6 is limited to 1, 2 or 4, so the step is exactly 12, 6 or 3 months.
-				int monthStep = 12 / A_6;
+				// frequency is limited to 1, 2 or 4, so the step is exactly 12, 6 or 3 months.
+				int monthStep = 12 / frequency;
 				next = firstCoupon;
-				// Steps coupon dates from A_2 until past A_3. The last period is cut off at A_3.
+				// Steps coupon dates from firstCouponDate until past endDate. The last period is cut off at endDate.
 				while ( current.GetSerial() <= end.GetSerial() ) {
 					int month = next.GetMonth() + monthStep;
 					int year = next.GetYear() + ((month > 12) ? 1 : 0);
 					// Coupon dates stop at year 9999, so running past it gives a Num error.
 					if ( year > 9999 ) {
-						A_0.ᜀ( SpreadsheetGear.ValueError.Num );
+						args.ᜀ( SpreadsheetGear.ValueError.Num );
 						return 0.0;
 					}
 					if ( month > 12 ) {
@@ -171,7 +171,7 @@ internal partial class Calc {
 					}
 					next.TrySetDate( year, month, day, flag );
 					accrued = 0.0;
-					periodLength = current.ComputeYearFraction( next, A_6, basis, flag, false );
+					periodLength = current.ComputeYearFraction( next, frequency, basis, flag, false );
 					if ( next.GetSerial() <= end.GetSerial() ) {
 						accrued = periodLength;
 					} else {
@@ -180,9 +180,9 @@ internal partial class Calc {
 					total += accrued / periodLength;
 					current = next;
 				}
-				// With A_4 = 0.06, A_5 = 1000 and A_6 = 2, one period is worth 30, so a total of
+				// With rate = 0.06, par = 1000 and frequency = 2, one period is worth 30, so a total of
 				// 2.5 gives 75.
-				return A_0.ᜈ( A_5 * (A_4 / ((double) A_6)) * total );
+				return args.ᜈ( par * (rate / ((double) frequency)) * total );
 			}
 			return 0.0;
 		}
@@ -192,41 +192,41 @@ internal partial class Calc {
 	/// Par falls back to 1000.0 and basis to 0.
 	/// </summary>
 	internal class AccrintMFunction : FunctionBase {
-		internal AccrintMFunction( EvalContext A_0, FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3, bool A_4 ) : base(A_0, A_1, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, A_2, A_3, A_4) {
+		internal AccrintMFunction( EvalContext context, FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent, bool flag ) : base(context, kind, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, arguments, parent, flag) {
 		}
 
-		internal override void __n22961783c688a3947d7f4bb9( ref EvalContext.EvalArgs A_0, ReadOptions A_1 ) {
-			((IResultSink) A_1).ᜁ(__neaa93b72becc065d0664707f(ref A_0));
+		internal override void __n22961783c688a3947d7f4bb9( ref EvalContext.EvalArgs args, ReadOptions result ) {
+			((IResultSink) result).ᜁ(__neaa93b72becc065d0664707f(ref args));
 		}
 
-		internal override void ខ( ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2 ) {
+		internal override void ខ( ref EvalContext.EvalArgs args, int index, IResultSink sink ) {
 			// Par falls back to 1000.0 when that argument is left empty.
-			double par = (A_0.ᜧ()[A_1 + 3].ᜩ()) ? 1000.0 : this.ᜄ(ref A_0, A_0.ᜧ()[A_1 + 3]);
-			A_2.ᜁ(this.ComputeDiscountValue(ref A_0, this.ᜂ(ref A_0, A_0.ᜧ()[A_1]), this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 1]), this.ᜄ(ref A_0, A_0.ᜧ()[A_1 + 2]), par, (this.ᜎ() == 5) ? this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 4]) : 0));
+			double par = (args.ᜧ()[index + 3].ᜩ()) ? 1000.0 : this.ᜄ(ref args, args.ᜧ()[index + 3]);
+			sink.ᜁ(this.ComputeDiscountValue(ref args, this.ᜂ(ref args, args.ᜧ()[index]), this.ᜂ(ref args, args.ᜧ()[index + 1]), this.ᜄ(ref args, args.ᜧ()[index + 2]), par, (this.ᜎ() == 5) ? this.ᜂ(ref args, args.ᜧ()[index + 4]) : 0));
 		}
 
-		internal override void ៗ( ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1 ) {
-			A_1.SetNumber(ref A_0, this.ComputeDiscountValue(ref A_0, this.ᜀ(ref A_0, fqn[0]), this.ᜀ(ref A_0, fqn[1]), this.ᜂ(ref A_0, fqn[2]), (this.ᜎ() > 3) ? this.ᜂ(ref A_0, fqn[3], 1000.0) : 1000.0, (this.ᜎ() == 5) ? this.ᜀ(ref A_0, fqn[4]) : 0));
+		internal override void ៗ( ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell ) {
+			cell.SetNumber(ref args, this.ComputeDiscountValue(ref args, this.ᜀ(ref args, fqn[0]), this.ᜀ(ref args, fqn[1]), this.ᜂ(ref args, fqn[2]), (this.ᜎ() > 3) ? this.ᜂ(ref args, fqn[3], 1000.0) : 1000.0, (this.ᜎ() == 5) ? this.ᜀ(ref args, fqn[4]) : 0));
 		}
 
-		internal override double __neaa93b72becc065d0664707f( ref EvalContext.EvalArgs A_0 ) {
-			return this.ComputeDiscountValue(ref A_0, this.ᜀ(ref A_0, fqn[0]), this.ᜀ(ref A_0, fqn[1]), this.ᜂ(ref A_0, fqn[2]), (this.ᜎ() > 3) ? this.ᜂ(ref A_0, fqn[3], 1000.0) : 1000.0, (this.ᜎ() == 5) ? this.ᜀ(ref A_0, fqn[4]) : 0);
+		internal override double __neaa93b72becc065d0664707f( ref EvalContext.EvalArgs args ) {
+			return this.ComputeDiscountValue(ref args, this.ᜀ(ref args, fqn[0]), this.ᜀ(ref args, fqn[1]), this.ᜂ(ref args, fqn[2]), (this.ᜎ() > 3) ? this.ᜂ(ref args, fqn[3], 1000.0) : 1000.0, (this.ᜎ() == 5) ? this.ᜀ(ref args, fqn[4]) : 0);
 		}
 
 		/// <summary>
 		/// Dates must be valid, nonzero and ordered, rate and par must be positive, and basis must
 		/// be in 0..4. Example: 0.1 * 1000 * 0.5 = 50.
 		/// </summary>
-		private double ComputeDiscountValue( ref EvalContext.EvalArgs A_0, int A_1, int A_2, double A_3, double A_4, int A_5 ) {
-			if ( !A_0.gve() ) {
+		private double ComputeDiscountValue( ref EvalContext.EvalArgs args, int startDate, int endDate, double rate, double par, int basis ) {
+			if ( !args.gve() ) {
 				bool flag = this.GetFlag();
-				int start = A_1;
-				int end = A_2;
-				if ( DateSpan.ᜁ(A_1, flag) && DateSpan.ᜁ(A_2, flag) && start != 0 && end != 0 && start < end && A_3 > 0.0 && A_4 > 0.0 && A_5 >= 0 && A_5 <= 4 )
+				int start = startDate;
+				int end = endDate;
+				if ( DateSpan.ᜁ(startDate, flag) && DateSpan.ᜁ(endDate, flag) && start != 0 && end != 0 && start < end && rate > 0.0 && par > 0.0 && basis >= 0 && basis <= 4 )
 				{
-					return A_0.ᜈ( A_3 * A_4 * YearFracFunction.CalculateYearFrac(ref A_0, start, end, A_5, flag) );
+					return args.ᜈ( rate * par * YearFracFunction.CalculateYearFrac(ref args, start, end, basis, flag) );
 				}
-				A_0.ᜀ( SpreadsheetGear.ValueError.Num );
+				args.ᜀ( SpreadsheetGear.ValueError.Num );
 			}
 			return 0.0;
 		}
@@ -236,63 +236,63 @@ internal partial class Calc {
 	/// ComputeCumulativeInterest with true.
 	/// </summary>
 	internal class CumIPmtFunction : ValueWriter {
-		internal CumIPmtFunction(EvalContext A_0, FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3) : base(A_0, A_1, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, A_2, A_3) {
+		internal CumIPmtFunction(EvalContext context, FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent) : base(context, kind, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, arguments, parent) {
 		}
 
-		internal override void __n22961783c688a3947d7f4bb9(ref EvalContext.EvalArgs A_0, ReadOptions A_1) {
-			((IResultSink)A_1).ᜁ(__neaa93b72becc065d0664707f(ref A_0));
+		internal override void __n22961783c688a3947d7f4bb9(ref EvalContext.EvalArgs args, ReadOptions result) {
+			((IResultSink)result).ᜁ(__neaa93b72becc065d0664707f(ref args));
 		}
 
-		internal override void ខ(ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2) {
-			A_2.ᜁ(ComputeCumulativeInterest(ref A_0, this.ᜄ(ref A_0, A_0.ᜧ()[A_1]), this.ᜄ(ref A_0, A_0.ᜧ()[A_1 + 1]), this.ᜄ(ref A_0, A_0.ᜧ()[A_1 + 2]), this.ᜄ(ref A_0, A_0.ᜧ()[A_1 + 3]), this.ᜄ(ref A_0, A_0.ᜧ()[A_1 + 4]), this.ᜄ(ref A_0, A_0.ᜧ()[A_1 + 5]), true));
+		internal override void ខ(ref EvalContext.EvalArgs args, int index, IResultSink sink) {
+			sink.ᜁ(ComputeCumulativeInterest(ref args, this.ᜄ(ref args, args.ᜧ()[index]), this.ᜄ(ref args, args.ᜧ()[index + 1]), this.ᜄ(ref args, args.ᜧ()[index + 2]), this.ᜄ(ref args, args.ᜧ()[index + 3]), this.ᜄ(ref args, args.ᜧ()[index + 4]), this.ᜄ(ref args, args.ᜧ()[index + 5]), true));
 		}
 
-		internal override void ៗ(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1) {
-			A_1.SetNumber(ref A_0, ComputeCumulativeInterest(ref A_0, this.ᜂ(ref A_0, fqn[0]), this.ᜂ(ref A_0, fqn[1]), this.ᜂ(ref A_0, fqn[2]), this.ᜂ(ref A_0, fqn[3]), this.ᜂ(ref A_0, fqn[4]), this.ᜂ(ref A_0, fqn[5]), true));
+		internal override void ៗ(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell) {
+			cell.SetNumber(ref args, ComputeCumulativeInterest(ref args, this.ᜂ(ref args, fqn[0]), this.ᜂ(ref args, fqn[1]), this.ᜂ(ref args, fqn[2]), this.ᜂ(ref args, fqn[3]), this.ᜂ(ref args, fqn[4]), this.ᜂ(ref args, fqn[5]), true));
 		}
 
-		internal override double __neaa93b72becc065d0664707f(ref EvalContext.EvalArgs A_0) {
-			return ComputeCumulativeInterest(ref A_0, this.ᜂ(ref A_0, fqn[0]), this.ᜂ(ref A_0, fqn[1]), this.ᜂ(ref A_0, fqn[2]), this.ᜂ(ref A_0, fqn[3]), this.ᜂ(ref A_0, fqn[4]), this.ᜂ(ref A_0, fqn[5]), true);
+		internal override double __neaa93b72becc065d0664707f(ref EvalContext.EvalArgs args) {
+			return ComputeCumulativeInterest(ref args, this.ᜂ(ref args, fqn[0]), this.ᜂ(ref args, fqn[1]), this.ᜂ(ref args, fqn[2]), this.ᜂ(ref args, fqn[3]), this.ᜂ(ref args, fqn[4]), this.ᜂ(ref args, fqn[5]), true);
 		}
 
-		internal static double ComputeCumulativeInterest( ref EvalContext.EvalArgs A_0, double A_1, double A_2, double A_3, double A_4, double A_5, double A_6, bool A_7 ) {
-			if ( !A_0.gve() ) {
-				// Rate and present value must be positive, 1 <= start <= end <= A_2, type A_6 must
+		internal static double ComputeCumulativeInterest( ref EvalContext.EvalArgs args, double rate, double periodCount, double presentValue, double startPeriod, double endPeriod, double paymentType, bool returnInterest ) {
+			if ( !args.gve() ) {
+				// Rate and present value must be positive, 1 <= start <= end <= periodCount, paymentType must
 				// be 0 or 1, and end may be at most 2147483646.
-				if ( A_1 <= 0.0 || A_2 < A_5 || A_3 <= 0.0 || A_4 < 1.0 || A_5 < A_4 || (A_6 != 0.0 && A_6 != 1.0 || A_5 > 2147483646.0) ) {
-					A_0.ᜀ( SpreadsheetGear.ValueError.Num );
+				if ( rate <= 0.0 || periodCount < endPeriod || presentValue <= 0.0 || startPeriod < 1.0 || endPeriod < startPeriod || (paymentType != 0.0 && paymentType != 1.0 || endPeriod > 2147483646.0) ) {
+					args.ᜀ( SpreadsheetGear.ValueError.Num );
 					return 0.0;
 				}
 				// The payment is computed with a future value of 0 and checked for an error before
 				// any balance is used.
-				double payment = Amortization.ᜀ(ref A_0, A_1, A_2, A_3, 0.0, A_6);
-				if ( !A_0.gve() )
+				double payment = Amortization.ᜀ(ref args, rate, periodCount, presentValue, 0.0, paymentType);
+				if ( !args.gve() )
 				{
-					double ratePlusOne = 1.0 + A_1;
+					double ratePlusOne = 1.0 + rate;
 					// Fractional periods are narrowed to whole ones: start 1.5 becomes 2 and end
 					// 4.7 becomes 4. If both lie inside one period, as with 2.2 and 2.7, the count
 					// used below is zero.
-					double firstPeriod = Math.Ceiling( A_4 );
-					double lastPeriod = Math.Floor( A_5 );
+					double firstPeriod = Math.Ceiling( startPeriod );
+					double lastPeriod = Math.Floor( endPeriod );
 					double startBalance = 0.0;
 					// Starting from period 1 means the start balance is the negated present value.
 					// Otherwise it is the balance after firstPeriod - 1 periods.
 					if ( firstPeriod == 1.0 )
 					{
-						startBalance = 0.0 - A_3;
+						startBalance = 0.0 - presentValue;
 					}
-					else if ( A_6 == 0.0 )
+					else if ( paymentType == 0.0 )
 					{
-						startBalance = AnnuityFunction.ComputeAnnuity(ref A_0, A_1, firstPeriod - 1.0, payment, A_3, A_6);
+						startBalance = AnnuityFunction.ComputeAnnuity(ref args, rate, firstPeriod - 1.0, payment, presentValue, paymentType);
 					}
 					else
 					{
 						// With payments at the start of each period (type 1), both balances are
 						// divided by 1 + rate.
-						startBalance = AnnuityFunction.ComputeAnnuity(ref A_0, A_1, firstPeriod - 1.0, payment, A_3, A_6) / ratePlusOne;
+						startBalance = AnnuityFunction.ComputeAnnuity(ref args, rate, firstPeriod - 1.0, payment, presentValue, paymentType) / ratePlusOne;
 					}
-					double endBalance = AnnuityFunction.ComputeAnnuity(ref A_0, A_1, lastPeriod, payment, A_3, A_6);
-					if ( A_6 != 0.0 )
+					double endBalance = AnnuityFunction.ComputeAnnuity(ref args, rate, lastPeriod, payment, presentValue, paymentType);
+					if ( paymentType != 0.0 )
 					{
 						endBalance /= ratePlusOne;
 					}
@@ -300,10 +300,10 @@ internal partial class Calc {
 					// rest of the payments made: periods 2..4 count 3 payments.
 					double principal = startBalance - endBalance;
 					double interest = (lastPeriod - firstPeriod + 1.0) * payment - principal;
-					// A_7 selects interest; CumPrincFunction calls this with false to get
+					// returnInterest selects interest; CumPrincFunction calls this with false to get
 					// principal.
-					double result = (A_7 ? interest : principal);
-					return A_0.ᜈ(result);
+					double result = (returnInterest ? interest : principal);
+					return args.ᜈ(result);
 				}
 			}
 			return 0.0;
@@ -314,263 +314,263 @@ internal partial class Calc {
 	/// CumIPmtFunction.ComputeCumulativeInterest and passes false.
 	/// </summary>
 	internal class CumPrincFunction : ValueWriter {
-		internal CumPrincFunction(EvalContext A_0, FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3) : base(A_0, A_1, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, A_2, A_3) {
+		internal CumPrincFunction(EvalContext context, FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent) : base(context, kind, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, arguments, parent) {
 		}
 
-		internal override void __n22961783c688a3947d7f4bb9(ref EvalContext.EvalArgs A_0, ReadOptions A_1) {
-			((IResultSink)A_1).ᜁ(__neaa93b72becc065d0664707f(ref A_0));
+		internal override void __n22961783c688a3947d7f4bb9(ref EvalContext.EvalArgs args, ReadOptions result) {
+			((IResultSink)result).ᜁ(__neaa93b72becc065d0664707f(ref args));
 		}
 
-		internal override void ខ(ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2) {
-			A_2.ᜁ(CumIPmtFunction.ComputeCumulativeInterest(ref A_0, this.ᜄ(ref A_0, A_0.ᜧ()[A_1]), this.ᜄ(ref A_0, A_0.ᜧ()[A_1 + 1]), this.ᜄ(ref A_0, A_0.ᜧ()[A_1 + 2]), this.ᜄ(ref A_0, A_0.ᜧ()[A_1 + 3]), this.ᜄ(ref A_0, A_0.ᜧ()[A_1 + 4]), this.ᜄ(ref A_0, A_0.ᜧ()[A_1 + 5]), false));
+		internal override void ខ(ref EvalContext.EvalArgs args, int index, IResultSink sink) {
+			sink.ᜁ(CumIPmtFunction.ComputeCumulativeInterest(ref args, this.ᜄ(ref args, args.ᜧ()[index]), this.ᜄ(ref args, args.ᜧ()[index + 1]), this.ᜄ(ref args, args.ᜧ()[index + 2]), this.ᜄ(ref args, args.ᜧ()[index + 3]), this.ᜄ(ref args, args.ᜧ()[index + 4]), this.ᜄ(ref args, args.ᜧ()[index + 5]), false));
 		}
 
-		internal override void ៗ(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1) {
-			A_1.SetNumber(ref A_0, CumIPmtFunction.ComputeCumulativeInterest(ref A_0, this.ᜂ(ref A_0, fqn[0]), this.ᜂ(ref A_0, fqn[1]), this.ᜂ(ref A_0, fqn[2]), this.ᜂ(ref A_0, fqn[3]), this.ᜂ(ref A_0, fqn[4]), this.ᜂ(ref A_0, fqn[5]), false));
+		internal override void ៗ(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell) {
+			cell.SetNumber(ref args, CumIPmtFunction.ComputeCumulativeInterest(ref args, this.ᜂ(ref args, fqn[0]), this.ᜂ(ref args, fqn[1]), this.ᜂ(ref args, fqn[2]), this.ᜂ(ref args, fqn[3]), this.ᜂ(ref args, fqn[4]), this.ᜂ(ref args, fqn[5]), false));
 		}
 
-		internal override double __neaa93b72becc065d0664707f(ref EvalContext.EvalArgs A_0) {
-			return CumIPmtFunction.ComputeCumulativeInterest(ref A_0, this.ᜂ(ref A_0, fqn[0]), this.ᜂ(ref A_0, fqn[1]), this.ᜂ(ref A_0, fqn[2]), this.ᜂ(ref A_0, fqn[3]), this.ᜂ(ref A_0, fqn[4]), this.ᜂ(ref A_0, fqn[5]), false);
+		internal override double __neaa93b72becc065d0664707f(ref EvalContext.EvalArgs args) {
+			return CumIPmtFunction.ComputeCumulativeInterest(ref args, this.ᜂ(ref args, fqn[0]), this.ᜂ(ref args, fqn[1]), this.ᜂ(ref args, fqn[2]), this.ᜂ(ref args, fqn[3]), this.ᜂ(ref args, fqn[4]), this.ᜂ(ref args, fqn[5]), false);
 		}
 	}
 	internal class CoupDaysBsFunction : FunctionBase {
-		internal CoupDaysBsFunction(EvalContext A_0, FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3, bool A_4) : base(A_0, A_1, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, A_2, A_3, A_4) {
+		internal CoupDaysBsFunction(EvalContext context, FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent, bool flag) : base(context, kind, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, arguments, parent, flag) {
 		}
 
-		internal override void __n22961783c688a3947d7f4bb9(ref EvalContext.EvalArgs A_0, ReadOptions A_1) {
-			((IResultSink)A_1).ᜁ(__neaa93b72becc065d0664707f(ref A_0));
+		internal override void __n22961783c688a3947d7f4bb9(ref EvalContext.EvalArgs args, ReadOptions result) {
+			((IResultSink)result).ᜁ(__neaa93b72becc065d0664707f(ref args));
 		}
 
-		internal override void ខ(ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2) {
-			A_2.ᜁ(ComputeDaysBetween(ref A_0, this.ᜂ(ref A_0, A_0.ᜧ()[A_1]), this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 1]), this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 2]), (this.ᜎ() == 4) ? this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 3]) : 0, this.GetFlag()));
+		internal override void ខ(ref EvalContext.EvalArgs args, int index, IResultSink sink) {
+			sink.ᜁ(ComputeDaysBetween(ref args, this.ᜂ(ref args, args.ᜧ()[index]), this.ᜂ(ref args, args.ᜧ()[index + 1]), this.ᜂ(ref args, args.ᜧ()[index + 2]), (this.ᜎ() == 4) ? this.ᜂ(ref args, args.ᜧ()[index + 3]) : 0, this.GetFlag()));
 		}
 
-		internal override void ៗ(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1) {
-			A_1.SetNumber(ref A_0, ComputeDaysBetween(ref A_0, this.ᜀ(ref A_0, fqn[0]), this.ᜀ(ref A_0, fqn[1]), this.ᜀ(ref A_0, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref A_0, fqn[3]) : 0, this.GetFlag()));
+		internal override void ៗ(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell) {
+			cell.SetNumber(ref args, ComputeDaysBetween(ref args, this.ᜀ(ref args, fqn[0]), this.ᜀ(ref args, fqn[1]), this.ᜀ(ref args, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref args, fqn[3]) : 0, this.GetFlag()));
 		}
 
-		internal override double __neaa93b72becc065d0664707f(ref EvalContext.EvalArgs A_0) {
-			return ComputeDaysBetween(ref A_0, this.ᜀ(ref A_0, fqn[0]), this.ᜀ(ref A_0, fqn[1]), this.ᜀ(ref A_0, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref A_0, fqn[3]) : 0, this.GetFlag());
+		internal override double __neaa93b72becc065d0664707f(ref EvalContext.EvalArgs args) {
+			return ComputeDaysBetween(ref args, this.ᜀ(ref args, fqn[0]), this.ᜀ(ref args, fqn[1]), this.ᜀ(ref args, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref args, fqn[3]) : 0, this.GetFlag());
 		}
 
-		internal static double ComputeDaysBetween( ref EvalContext.EvalArgs A_0, int A_1, int A_2, int A_3, int A_4, bool A_5 ) {
-			if ( !A_0.gve() ) {
+		internal static double ComputeDaysBetween( ref EvalContext.EvalArgs args, int settlement, int maturity, int frequency, int basisCode, bool flag ) {
+			if ( !args.gve() ) {
 				// Same check as the other coupon functions: settlement before maturity, frequency
 				// 1, 2 or 4, and basis 0..4.
-				if ( !DateSpan.ᜁ(A_1, A_5) || !DateSpan.ᜁ(A_2, A_5) || A_1 >= A_2 || A_3 < 1 || A_3 > 4 || A_3 == 3 || A_4 < 0 || A_4 > 4 ) {
-					A_0.ᜀ( SpreadsheetGear.ValueError.Num );
+				if ( !DateSpan.ᜁ(settlement, flag) || !DateSpan.ᜁ(maturity, flag) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4 ) {
+					args.ᜀ( SpreadsheetGear.ValueError.Num );
 					return 0.0;
 				}
 				DateValue start = default( DateValue );
 				DateValue end = default( DateValue );
-				start.SetSerial( A_1, A_5 );
-				end.SetSerial( A_2, A_5 );
-				DateValue.DayCountBasis basis = (DateValue.DayCountBasis) A_4;
-				int days = DateValue.CountDaysBetween(start, end, A_3, basis, A_5);
+				start.SetSerial( settlement, flag );
+				end.SetSerial( maturity, flag );
+				DateValue.DayCountBasis basis = (DateValue.DayCountBasis) basisCode;
+				int days = DateValue.CountDaysBetween(start, end, frequency, basis, flag);
 				// A negative day count from CountDaysBetween is also reported as a Num error.
 				if ( days < 0.0 ) {
-					A_0.ᜀ( SpreadsheetGear.ValueError.Num );
+					args.ᜀ( SpreadsheetGear.ValueError.Num );
 					return 0.0;
 				}
-				return A_0.ᜈ( days );
+				return args.ᜈ( days );
 			}
 			return 0.0;
 		}
 	}
     internal class CoupDaysFunction : FunctionBase {
-		internal CoupDaysFunction( EvalContext A_0, FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3, bool A_4 ) : base(A_0, A_1, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, A_2, A_3, A_4) {
+		internal CoupDaysFunction( EvalContext context, FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent, bool flag ) : base(context, kind, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, arguments, parent, flag) {
 		}
 
-		internal override void __n22961783c688a3947d7f4bb9( ref EvalContext.EvalArgs A_0, ReadOptions A_1 ) {
-			((IResultSink) A_1).ᜁ(__neaa93b72becc065d0664707f(ref A_0));
+		internal override void __n22961783c688a3947d7f4bb9( ref EvalContext.EvalArgs args, ReadOptions result ) {
+			((IResultSink) result).ᜁ(__neaa93b72becc065d0664707f(ref args));
 		}
 
-		internal override void ខ( ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2 ) {
-			A_2.ᜁ(ComputeYearFraction(ref A_0, this.ᜂ(ref A_0, A_0.ᜧ()[A_1]), this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 1]), this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 2]), (this.ᜎ() == 4) ? this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 3]) : 0, this.GetFlag()));
+		internal override void ខ( ref EvalContext.EvalArgs args, int index, IResultSink sink ) {
+			sink.ᜁ(ComputeYearFraction(ref args, this.ᜂ(ref args, args.ᜧ()[index]), this.ᜂ(ref args, args.ᜧ()[index + 1]), this.ᜂ(ref args, args.ᜧ()[index + 2]), (this.ᜎ() == 4) ? this.ᜂ(ref args, args.ᜧ()[index + 3]) : 0, this.GetFlag()));
 		}
 
-		internal override void ៗ( ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1 ) {
-			A_1.SetNumber(ref A_0, ComputeYearFraction(ref A_0, this.ᜀ(ref A_0, fqn[0]), this.ᜀ(ref A_0, fqn[1]), this.ᜀ(ref A_0, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref A_0, fqn[3]) : 0, this.GetFlag()));
+		internal override void ៗ( ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell ) {
+			cell.SetNumber(ref args, ComputeYearFraction(ref args, this.ᜀ(ref args, fqn[0]), this.ᜀ(ref args, fqn[1]), this.ᜀ(ref args, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref args, fqn[3]) : 0, this.GetFlag()));
 		}
 
-		internal override double __neaa93b72becc065d0664707f( ref EvalContext.EvalArgs A_0 ) {
-			return ComputeYearFraction(ref A_0, this.ᜀ(ref A_0, fqn[0]), this.ᜀ(ref A_0, fqn[1]), this.ᜀ(ref A_0, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref A_0, fqn[3]) : 0, this.GetFlag());
+		internal override double __neaa93b72becc065d0664707f( ref EvalContext.EvalArgs args ) {
+			return ComputeYearFraction(ref args, this.ᜀ(ref args, fqn[0]), this.ᜀ(ref args, fqn[1]), this.ᜀ(ref args, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref args, fqn[3]) : 0, this.GetFlag());
 		}
 
-		internal static double ComputeYearFraction(ref EvalContext.EvalArgs A_0, int A_1, int A_2, int A_3, int A_4, bool A_5) {
-			if ( !A_0.gve() ) {
-				if ( !DateSpan.ᜁ(A_1, A_5) || !DateSpan.ᜁ(A_2, A_5) || A_1 >= A_2 || A_3 < 1 || A_3 > 4 || A_3 == 3 || A_4 < 0 || A_4 > 4 ) {
-					A_0.ᜀ( SpreadsheetGear.ValueError.Num );
+		internal static double ComputeYearFraction(ref EvalContext.EvalArgs args, int settlement, int maturity, int frequency, int basisCode, bool flag) {
+			if ( !args.gve() ) {
+				if ( !DateSpan.ᜁ(settlement, flag) || !DateSpan.ᜁ(maturity, flag) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4 ) {
+					args.ᜀ( SpreadsheetGear.ValueError.Num );
 					return 0.0;
 				}
 				DateValue start = default( DateValue );
 				DateValue end = default( DateValue );
-				start.SetSerial( A_1, A_5 );
-				end.SetSerial( A_2, A_5 );
-				DateValue.DayCountBasis basis = (DateValue.DayCountBasis) A_4;
-				double fraction = start.ComputeYearFraction(end, A_3, basis, A_5, true);
+				start.SetSerial( settlement, flag );
+				end.SetSerial( maturity, flag );
+				DateValue.DayCountBasis basis = (DateValue.DayCountBasis) basisCode;
+				double fraction = start.ComputeYearFraction(end, frequency, basis, flag, true);
 				// A negative year fraction is reported as a Num error rather than returned.
 				if ( fraction < 0.0 ) {
-					A_0.ᜀ( SpreadsheetGear.ValueError.Num );
+					args.ᜀ( SpreadsheetGear.ValueError.Num );
 					return 0.0;
 				}
-				return A_0.ᜈ( fraction );
+				return args.ᜈ( fraction );
 			}
 			return 0.0;
 		}
 	}
     internal class CoupDaysNcFunction : FunctionBase {
-		internal CoupDaysNcFunction( EvalContext A_0, FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3, bool A_4 ) : base(A_0, A_1, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, A_2, A_3, A_4) {
+		internal CoupDaysNcFunction( EvalContext context, FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent, bool flag ) : base(context, kind, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, arguments, parent, flag) {
 		}
 
-		internal override void __n22961783c688a3947d7f4bb9( ref EvalContext.EvalArgs A_0, ReadOptions A_1 ) {
-			((IResultSink) A_1).ᜁ(__neaa93b72becc065d0664707f(ref A_0));
+		internal override void __n22961783c688a3947d7f4bb9( ref EvalContext.EvalArgs args, ReadOptions result ) {
+			((IResultSink) result).ᜁ(__neaa93b72becc065d0664707f(ref args));
 		}
 
-		internal override void ខ( ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2 ) {
-			A_2.ᜁ(ComputeYearFractionByBasis(ref A_0, this.ᜂ(ref A_0, A_0.ᜧ()[A_1]), this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 1]), this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 2]), (this.ᜎ() == 4) ? this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 3]) : 0, this.GetFlag()));
+		internal override void ខ( ref EvalContext.EvalArgs args, int index, IResultSink sink ) {
+			sink.ᜁ(ComputeYearFractionByBasis(ref args, this.ᜂ(ref args, args.ᜧ()[index]), this.ᜂ(ref args, args.ᜧ()[index + 1]), this.ᜂ(ref args, args.ᜧ()[index + 2]), (this.ᜎ() == 4) ? this.ᜂ(ref args, args.ᜧ()[index + 3]) : 0, this.GetFlag()));
 		}
 
-		internal override void ៗ( ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1 ) {
-			A_1.SetNumber(ref A_0, ComputeYearFractionByBasis(ref A_0, this.ᜀ(ref A_0, fqn[0]), this.ᜀ(ref A_0, fqn[1]), this.ᜀ(ref A_0, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref A_0, fqn[3]) : 0, this.GetFlag()));
+		internal override void ៗ( ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell ) {
+			cell.SetNumber(ref args, ComputeYearFractionByBasis(ref args, this.ᜀ(ref args, fqn[0]), this.ᜀ(ref args, fqn[1]), this.ᜀ(ref args, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref args, fqn[3]) : 0, this.GetFlag()));
 		}
 
-		internal override double __neaa93b72becc065d0664707f( ref EvalContext.EvalArgs A_0 ) {
-			return ComputeYearFractionByBasis(ref A_0, this.ᜀ(ref A_0, fqn[0]), this.ᜀ(ref A_0, fqn[1]), this.ᜀ(ref A_0, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref A_0, fqn[3]) : 0, this.GetFlag());
+		internal override double __neaa93b72becc065d0664707f( ref EvalContext.EvalArgs args ) {
+			return ComputeYearFractionByBasis(ref args, this.ᜀ(ref args, fqn[0]), this.ᜀ(ref args, fqn[1]), this.ᜀ(ref args, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref args, fqn[3]) : 0, this.GetFlag());
 		}
 
-		internal static double ComputeYearFractionByBasis(ref EvalContext.EvalArgs A_0, int A_1, int A_2, int A_3, int A_4, bool A_5) {
-			if ( !A_0.gve() ) {
-				if ( !DateSpan.ᜁ(A_1, A_5) || !DateSpan.ᜁ(A_2, A_5) || A_1 >= A_2 || A_3 < 1 || A_3 > 4 || A_3 == 3 || A_4 < 0 || A_4 > 4 ) {
-					A_0.ᜀ( SpreadsheetGear.ValueError.Num );
+		internal static double ComputeYearFractionByBasis(ref EvalContext.EvalArgs args, int settlement, int maturity, int frequency, int basisCode, bool flag) {
+			if ( !args.gve() ) {
+				if ( !DateSpan.ᜁ(settlement, flag) || !DateSpan.ᜁ(maturity, flag) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4 ) {
+					args.ᜀ( SpreadsheetGear.ValueError.Num );
 					return 0.0;
 				}
 				DateValue start = default( DateValue );
 				DateValue end = default( DateValue );
-				start.SetSerial( A_1, A_5 );
-				end.SetSerial( A_2, A_5 );
-				DateValue.DayCountBasis basis = (DateValue.DayCountBasis) A_4;
-				double fraction = DateValue.YearFractionByBasis(start, end, A_3, basis, A_5, true);
+				start.SetSerial( settlement, flag );
+				end.SetSerial( maturity, flag );
+				DateValue.DayCountBasis basis = (DateValue.DayCountBasis) basisCode;
+				double fraction = DateValue.YearFractionByBasis(start, end, frequency, basis, flag, true);
 				// A negative fraction from YearFractionByBasis is reported as a Num error.
 				if ( fraction < 0.0 ) {
-					A_0.ᜀ( SpreadsheetGear.ValueError.Num );
+					args.ᜀ( SpreadsheetGear.ValueError.Num );
 					return 0.0;
 				}
-				return A_0.ᜈ( fraction );
+				return args.ᜈ( fraction );
 			}
 			return 0.0;
 		}
 	}
 	internal class CoupNcdFunction : FunctionBase {
-		internal CoupNcdFunction(EvalContext A_0, FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3, bool A_4) : base(A_0, A_1, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, A_2, A_3, A_4) {
+		internal CoupNcdFunction(EvalContext context, FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent, bool flag) : base(context, kind, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, arguments, parent, flag) {
 		}
 
-		internal override void __n22961783c688a3947d7f4bb9(ref EvalContext.EvalArgs A_0, ReadOptions A_1) {
-			((IResultSink)A_1).ᜁ(__neaa93b72becc065d0664707f(ref A_0));
+		internal override void __n22961783c688a3947d7f4bb9(ref EvalContext.EvalArgs args, ReadOptions result) {
+			((IResultSink)result).ᜁ(__neaa93b72becc065d0664707f(ref args));
 		}
 
-		internal override void ខ(ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2) {
-			A_2.ᜁ(ComputeMonthsBetween(ref A_0, this.ᜂ(ref A_0, A_0.ᜧ()[A_1]), this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 1]), this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 2]), (this.ᜎ() == 4) ? this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 3]) : 0, this.GetFlag()));
+		internal override void ខ(ref EvalContext.EvalArgs args, int index, IResultSink sink) {
+			sink.ᜁ(ComputeMonthsBetween(ref args, this.ᜂ(ref args, args.ᜧ()[index]), this.ᜂ(ref args, args.ᜧ()[index + 1]), this.ᜂ(ref args, args.ᜧ()[index + 2]), (this.ᜎ() == 4) ? this.ᜂ(ref args, args.ᜧ()[index + 3]) : 0, this.GetFlag()));
 		}
 
-		internal override void ៗ(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1) {
-			A_1.SetNumber(ref A_0, ComputeMonthsBetween(ref A_0, this.ᜀ(ref A_0, fqn[0]), this.ᜀ(ref A_0, fqn[1]), this.ᜀ(ref A_0, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref A_0, fqn[3]) : 0, this.GetFlag()));
+		internal override void ៗ(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell) {
+			cell.SetNumber(ref args, ComputeMonthsBetween(ref args, this.ᜀ(ref args, fqn[0]), this.ᜀ(ref args, fqn[1]), this.ᜀ(ref args, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref args, fqn[3]) : 0, this.GetFlag()));
 		}
 
-		internal override double __neaa93b72becc065d0664707f(ref EvalContext.EvalArgs A_0) {
-			return ComputeMonthsBetween(ref A_0, this.ᜀ(ref A_0, fqn[0]), this.ᜀ(ref A_0, fqn[1]), this.ᜀ(ref A_0, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref A_0, fqn[3]) : 0, this.GetFlag());
+		internal override double __neaa93b72becc065d0664707f(ref EvalContext.EvalArgs args) {
+			return ComputeMonthsBetween(ref args, this.ᜀ(ref args, fqn[0]), this.ᜀ(ref args, fqn[1]), this.ᜀ(ref args, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref args, fqn[3]) : 0, this.GetFlag());
 		}
 
 		/// <summary>
-		/// Returns the serial number of the next coupon date after A_1 on the schedule that ends at
-		/// A_2.
+		/// Returns the serial number of the next coupon date after settlement on the schedule that ends at
+		/// maturity.
 		/// </summary>
-		internal static double ComputeMonthsBetween(ref EvalContext.EvalArgs A_0, int A_1, int A_2, int A_3, int A_4, bool A_5) {
-			if ( !A_0.gve() ) {
-				if ( !DateSpan.ᜁ(A_1, A_5) || !DateSpan.ᜁ(A_2, A_5) || A_1 >= A_2 || A_3 < 1 || A_3 > 4 || A_3 == 3 || A_4 < 0 || A_4 > 4 )
+		internal static double ComputeMonthsBetween(ref EvalContext.EvalArgs args, int settlement, int maturity, int frequency, int basisCode, bool flag) {
+			if ( !args.gve() ) {
+				if ( !DateSpan.ᜁ(settlement, flag) || !DateSpan.ᜁ(maturity, flag) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4 )
 				{
-					A_0.ᜀ( SpreadsheetGear.ValueError.Num );
+					args.ᜀ( SpreadsheetGear.ValueError.Num );
 					return 0.0;
 				}
 				DateValue start = default( DateValue );
 				DateValue end = default( DateValue );
 				DateValue next = default( DateValue );
-				start.SetSerial(A_1, A_5);
-				end.SetSerial(A_2, A_5);
-				next.SetToNextCouponDate(start, end, A_3, A_5);
-				return A_0.ᜈ((double) next.GetSerial());
+				start.SetSerial(settlement, flag);
+				end.SetSerial(maturity, flag);
+				next.SetToNextCouponDate(start, end, frequency, flag);
+				return args.ᜈ((double) next.GetSerial());
 			}
 			return 0.0;
 		}
 	}
 	internal class CoupNumFunction : FunctionBase {
-		internal CoupNumFunction(EvalContext A_0, FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3, bool A_4) : base(A_0, A_1, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, A_2, A_3, A_4) {
+		internal CoupNumFunction(EvalContext context, FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent, bool flag) : base(context, kind, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, arguments, parent, flag) {
 		}
 
-		internal override void __n22961783c688a3947d7f4bb9(ref EvalContext.EvalArgs A_0, ReadOptions A_1) {
-			((IResultSink)A_1).ᜁ(__neaa93b72becc065d0664707f(ref A_0));
+		internal override void __n22961783c688a3947d7f4bb9(ref EvalContext.EvalArgs args, ReadOptions result) {
+			((IResultSink)result).ᜁ(__neaa93b72becc065d0664707f(ref args));
 		}
 
-		internal override void ខ(ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2) {
-			A_2.ᜁ(ComputeMonthsDifference(ref A_0, this.ᜂ(ref A_0, A_0.ᜧ()[A_1]), this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 1]), this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 2]), (this.ᜎ() == 4) ? this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 3]) : 0, this.GetFlag()));
+		internal override void ខ(ref EvalContext.EvalArgs args, int index, IResultSink sink) {
+			sink.ᜁ(ComputeMonthsDifference(ref args, this.ᜂ(ref args, args.ᜧ()[index]), this.ᜂ(ref args, args.ᜧ()[index + 1]), this.ᜂ(ref args, args.ᜧ()[index + 2]), (this.ᜎ() == 4) ? this.ᜂ(ref args, args.ᜧ()[index + 3]) : 0, this.GetFlag()));
 		}
 
-		internal override void ៗ(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1) {
-			A_1.SetNumber(ref A_0, ComputeMonthsDifference(ref A_0, this.ᜀ(ref A_0, fqn[0]), this.ᜀ(ref A_0, fqn[1]), this.ᜀ(ref A_0, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref A_0, fqn[3]) : 0, this.GetFlag()));
+		internal override void ៗ(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell) {
+			cell.SetNumber(ref args, ComputeMonthsDifference(ref args, this.ᜀ(ref args, fqn[0]), this.ᜀ(ref args, fqn[1]), this.ᜀ(ref args, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref args, fqn[3]) : 0, this.GetFlag()));
 		}
 
-		internal override double __neaa93b72becc065d0664707f(ref EvalContext.EvalArgs A_0) {
-			return ComputeMonthsDifference(ref A_0, this.ᜀ(ref A_0, fqn[0]), this.ᜀ(ref A_0, fqn[1]), this.ᜀ(ref A_0, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref A_0, fqn[3]) : 0, this.GetFlag());
+		internal override double __neaa93b72becc065d0664707f(ref EvalContext.EvalArgs args) {
+			return ComputeMonthsDifference(ref args, this.ᜀ(ref args, fqn[0]), this.ᜀ(ref args, fqn[1]), this.ᜀ(ref args, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref args, fqn[3]) : 0, this.GetFlag());
 		}
 
-		internal static double ComputeMonthsDifference(ref EvalContext.EvalArgs A_0, int A_1, int A_2, int A_3, int A_4, bool A_5) {
-			if ( !A_0.gve() ) {
-				if ( !DateSpan.ᜁ(A_1, A_5) || !DateSpan.ᜁ(A_2, A_5) || A_1 >= A_2 || A_3 < 1 || A_3 > 4 || A_3 == 3 || A_4 < 0 || A_4 > 4 ) {
-					A_0.ᜀ( SpreadsheetGear.ValueError.Num );
+		internal static double ComputeMonthsDifference(ref EvalContext.EvalArgs args, int settlement, int maturity, int frequency, int basisCode, bool flag) {
+			if ( !args.gve() ) {
+				if ( !DateSpan.ᜁ(settlement, flag) || !DateSpan.ᜁ(maturity, flag) || settlement >= maturity || frequency < 1 || frequency > 4 || frequency == 3 || basisCode < 0 || basisCode > 4 ) {
+					args.ᜀ( SpreadsheetGear.ValueError.Num );
 					return 0.0;
 				}
 				DateValue start = default( DateValue );
 				DateValue end = default( DateValue );
-				start.SetSerial(A_1, A_5);
-				end.SetSerial(A_2, A_5);
+				start.SetSerial(settlement, flag);
+				end.SetSerial(maturity, flag);
 				// A negative period count is reported as a Num error.
-				int count = DateValue.CountCouponPeriods(start, end, A_3, A_5);
+				int count = DateValue.CountCouponPeriods(start, end, frequency, flag);
 				if ( count < 0 ) {
-					A_0.ᜀ( SpreadsheetGear.ValueError.Num );
+					args.ᜀ( SpreadsheetGear.ValueError.Num );
 				} else {
-					return A_0.ᜈ(count);
+					return args.ᜈ(count);
 				}
-				double accrualDays = AccrualDaysFunction.Evaluate(ref A_0, A_1, A_2, A_3, A_4, A_5);
+				double accrualDays = AccrualDaysFunction.Evaluate(ref args, settlement, maturity, frequency, basisCode, flag);
 				DateSpan span = default( DateSpan );
-				span.ᜃ((double) A_2, A_5);
+				span.ᜃ((double) maturity, flag);
 				int endYear = span.gnq();
 				int endMonth = span.ᜎ();
-				span.ᜃ(accrualDays, A_5);
+				span.ᜃ(accrualDays, flag);
 				int startYear = span.gnq();
 				int startMonth = span.ᜎ();
-				return A_0.ᜈ((double) ((12 * (endYear - startYear) + (endMonth - startMonth)) * A_3 / 12));
+				return args.ᜈ((double) ((12 * (endYear - startYear) + (endMonth - startMonth)) * frequency / 12));
 			}
 			return 0.0;
 		}
 	}
 	internal partial class AccrualDaysFunction : FunctionBase {
-		internal AccrualDaysFunction(EvalContext A_0, FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3, bool A_4) : base(A_0, A_1, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, A_2, A_3, A_4) {
+		internal AccrualDaysFunction(EvalContext context, FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent, bool flag) : base(context, kind, FunctionFlags.ReturnsNumber | FunctionFlags.AcceptsArrays, arguments, parent, flag) {
 		}
 
-		internal override void __n22961783c688a3947d7f4bb9(ref EvalContext.EvalArgs A_0, ReadOptions A_1) {
-			((IResultSink)A_1).ᜁ(__neaa93b72becc065d0664707f(ref A_0));
+		internal override void __n22961783c688a3947d7f4bb9(ref EvalContext.EvalArgs args, ReadOptions result) {
+			((IResultSink)result).ᜁ(__neaa93b72becc065d0664707f(ref args));
 		}
 
-		internal override void ខ(ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2) {
-			A_2.ᜁ(Evaluate(ref A_0, this.ᜂ(ref A_0, A_0.ᜧ()[A_1]), this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 1]), this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 2]), (this.ᜎ() == 4) ? this.ᜂ(ref A_0, A_0.ᜧ()[A_1 + 3]) : 0, this.GetFlag()));
+		internal override void ខ(ref EvalContext.EvalArgs args, int index, IResultSink sink) {
+			sink.ᜁ(Evaluate(ref args, this.ᜂ(ref args, args.ᜧ()[index]), this.ᜂ(ref args, args.ᜧ()[index + 1]), this.ᜂ(ref args, args.ᜧ()[index + 2]), (this.ᜎ() == 4) ? this.ᜂ(ref args, args.ᜧ()[index + 3]) : 0, this.GetFlag()));
 		}
 
-		internal override void ៗ(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1) {
-			A_1.SetNumber(ref A_0, Evaluate(ref A_0, this.ᜀ(ref A_0, fqn[0]), this.ᜀ(ref A_0, fqn[1]), this.ᜀ(ref A_0, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref A_0, fqn[3]) : 0, this.GetFlag()));
+		internal override void ៗ(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell) {
+			cell.SetNumber(ref args, Evaluate(ref args, this.ᜀ(ref args, fqn[0]), this.ᜀ(ref args, fqn[1]), this.ᜀ(ref args, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref args, fqn[3]) : 0, this.GetFlag()));
 		}
 
-		internal override double __neaa93b72becc065d0664707f(ref EvalContext.EvalArgs A_0) {
-			return Evaluate(ref A_0, this.ᜀ(ref A_0, fqn[0]), this.ᜀ(ref A_0, fqn[1]), this.ᜀ(ref A_0, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref A_0, fqn[3]) : 0, this.GetFlag());
+		internal override double __neaa93b72becc065d0664707f(ref EvalContext.EvalArgs args) {
+			return Evaluate(ref args, this.ᜀ(ref args, fqn[0]), this.ᜀ(ref args, fqn[1]), this.ᜀ(ref args, fqn[2]), (this.ᜎ() == 4) ? this.ᜀ(ref args, fqn[3]) : 0, this.GetFlag());
 		}
 	}
 }
