@@ -4,14 +4,14 @@ internal partial class Calc
 {
 	internal sealed partial class FirstArgumentValue : ValueWriter
 	{
-		internal override void Calculate(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1)
+		internal override void Calculate(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell)
 		{
-			A_1.SetNumber(ref A_0, A_0.ArgumentValue(Calc.EvaluateDouble(ref A_0, Arguments[0])));
+			cell.SetNumber(ref args, args.ArgumentValue(Calc.EvaluateDouble(ref args, Arguments[0])));
 		}
 
-		internal override double ComputeNumber(ref EvalContext.EvalArgs A_0)
+		internal override double ComputeNumber(ref EvalContext.EvalArgs args)
 		{
-			return A_0.ArgumentValue(Calc.EvaluateDouble(ref A_0, Arguments[0]));
+			return args.ArgumentValue(Calc.EvaluateDouble(ref args, Arguments[0]));
 		}
 	}
 
@@ -21,159 +21,159 @@ internal partial class Calc
 	/// </summary>
 	internal sealed class GaussFunction : ValueWriter
 	{
-		internal GaussFunction(EvalContext A_0, Calc.FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3)
-			: base(A_0, A_1, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, A_2, A_3)
+		internal GaussFunction(EvalContext context, Calc.FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent)
+			: base(context, kind, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, arguments, parent)
 		{
 		}
 
-		internal override void EvaluateInto(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal override void EvaluateInto(ref EvalContext.EvalArgs args, ReadOptions target)
 		{
-			((IResultSink)A_1).WriteNumber(ref A_0, Calc.StandardNormalCdf(Calc.EvaluateDouble(ref A_0, Arguments[0])) - 0.5);
+			((IResultSink)target).WriteNumber(ref args, Calc.StandardNormalCdf(Calc.EvaluateDouble(ref args, Arguments[0])) - 0.5);
 		}
 
-		internal override void ComputeElement(ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2)
+		internal override void ComputeElement(ref EvalContext.EvalArgs args, int index, IResultSink sink)
 		{
-			A_2.WriteNumber(ref A_0, Calc.StandardNormalCdf(Calc.EvaluateDouble(ref A_0, A_0.Operands()[A_1])) - 0.5);
+			sink.WriteNumber(ref args, Calc.StandardNormalCdf(Calc.EvaluateDouble(ref args, args.Operands()[index])) - 0.5);
 		}
 
-		internal override void Calculate(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1)
+		internal override void Calculate(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell)
 		{
-			A_1.SetNumberValidated(ref A_0, Calc.StandardNormalCdf(Calc.EvaluateDouble(ref A_0, Arguments[0])) - 0.5);
+			cell.SetNumberValidated(ref args, Calc.StandardNormalCdf(Calc.EvaluateDouble(ref args, Arguments[0])) - 0.5);
 		}
 
-		internal override double ComputeNumber(ref EvalContext.EvalArgs A_0)
+		internal override double ComputeNumber(ref EvalContext.EvalArgs args)
 		{
-			return A_0.CheckNumber(Calc.StandardNormalCdf(Calc.EvaluateDouble(ref A_0, Arguments[0])) - 0.5);
+			return args.CheckNumber(Calc.StandardNormalCdf(Calc.EvaluateDouble(ref args, Arguments[0])) - 0.5);
 		}
 	}
 
 	internal sealed class CombinaFunction : ValueWriter
 	{
-		internal CombinaFunction(EvalContext A_0, Calc.FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3)
-			: base(A_0, A_1, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, A_2, A_3)
+		internal CombinaFunction(EvalContext context, Calc.FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent)
+			: base(context, kind, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, arguments, parent)
 		{
 		}
 
-		internal override void EvaluateInto(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal override void EvaluateInto(ref EvalContext.EvalArgs args, ReadOptions target)
 		{
-			((IResultSink)A_1).SetNumber(this.CombinationCount(ref A_0, this.EvaluateInteger(ref A_0, Arguments[0]), this.EvaluateInteger(ref A_0, Arguments[1])));
+			((IResultSink)target).SetNumber(this.CombinationCount(ref args, this.EvaluateInteger(ref args, Arguments[0]), this.EvaluateInteger(ref args, Arguments[1])));
 		}
 
-		internal override void ComputeElement(ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2)
+		internal override void ComputeElement(ref EvalContext.EvalArgs args, int index, IResultSink sink)
 		{
-			// In element mode the two arguments sit in consecutive operands starting at A_1.
-			A_2.SetNumber(this.CombinationCount(ref A_0, this.ReadInteger(ref A_0, A_0.Operands()[A_1]), this.ReadInteger(ref A_0, A_0.Operands()[A_1 + 1])));
+			// In element mode the two arguments sit in consecutive operands starting at index.
+			sink.SetNumber(this.CombinationCount(ref args, this.ReadInteger(ref args, args.Operands()[index]), this.ReadInteger(ref args, args.Operands()[index + 1])));
 		}
 
-		internal override void Calculate(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1)
+		internal override void Calculate(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell)
 		{
-			A_1.SetNumberValidated(ref A_0, this.CombinationCount(ref A_0, this.EvaluateInteger(ref A_0, Arguments[0]), this.EvaluateInteger(ref A_0, Arguments[1])));
+			cell.SetNumberValidated(ref args, this.CombinationCount(ref args, this.EvaluateInteger(ref args, Arguments[0]), this.EvaluateInteger(ref args, Arguments[1])));
 		}
 
-		internal override double ComputeNumber(ref EvalContext.EvalArgs A_0)
+		internal override double ComputeNumber(ref EvalContext.EvalArgs args)
 		{
-			return A_0.CheckNumber(this.CombinationCount(ref A_0, this.EvaluateInteger(ref A_0, Arguments[0]), this.EvaluateInteger(ref A_0, Arguments[1])));
+			return args.CheckNumber(this.CombinationCount(ref args, this.EvaluateInteger(ref args, Arguments[0]), this.EvaluateInteger(ref args, Arguments[1])));
 		}
 
 		/// <summary>
 		/// Counts combinations with repetition as C(n + k − 1, k). For n = 4 and k = 3 that is C(6,
 		/// 3) = 20. Negative inputs, or n − 1 + k reaching int.MaxValue, give #NUM!.
 		/// </summary>
-		internal double CombinationCount(ref EvalContext.EvalArgs A_0, int A_1, int A_2)
+		internal double CombinationCount(ref EvalContext.EvalArgs args, int n, int k)
 		{
-			int num = A_1 - 1;
+			int num = n - 1;
 			// The sum is taken in doubles so the bound test itself cannot overflow int.
-			if (A_1 >= 0 && A_2 >= 0 && (double)num + (double)A_2 < 2147483647.0)
+			if (n >= 0 && k >= 0 && (double)num + (double)k < 2147483647.0)
 			{
 				// With n = 0 the general formula would ask for C(k − 1, k), so the case k = 0 is
 				// answered as 1 directly.
-				if (A_1 == 0 && A_2 == 0)
+				if (n == 0 && k == 0)
 				{
 					return 1.0;
 				}
-				return A_0.Combin(num + A_2, A_2);
+				return args.Combin(num + k, k);
 			}
-			A_0.SetError(SpreadsheetGear.ValueError.Num);
+			args.SetError(SpreadsheetGear.ValueError.Num);
 			return 0.0;
 		}
 	}
 
 	internal sealed class PermutationAFunction : ValueWriter
 	{
-		internal PermutationAFunction(EvalContext A_0, Calc.FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3)
-			: base(A_0, A_1, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, A_2, A_3)
+		internal PermutationAFunction(EvalContext context, Calc.FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent)
+			: base(context, kind, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, arguments, parent)
 		{
 		}
 
-		internal override void EvaluateInto(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal override void EvaluateInto(ref EvalContext.EvalArgs args, ReadOptions target)
 		{
-			((IResultSink)A_1).SetNumber(this.PowerOf(ref A_0, this.EvaluateInteger(ref A_0, Arguments[0]), this.EvaluateInteger(ref A_0, Arguments[1])));
+			((IResultSink)target).SetNumber(this.PowerOf(ref args, this.EvaluateInteger(ref args, Arguments[0]), this.EvaluateInteger(ref args, Arguments[1])));
 		}
 
-		internal override void ComputeElement(ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2)
+		internal override void ComputeElement(ref EvalContext.EvalArgs args, int index, IResultSink sink)
 		{
-			A_2.SetNumber(this.PowerOf(ref A_0, this.ReadInteger(ref A_0, A_0.Operands()[A_1]), this.ReadInteger(ref A_0, A_0.Operands()[A_1 + 1])));
+			sink.SetNumber(this.PowerOf(ref args, this.ReadInteger(ref args, args.Operands()[index]), this.ReadInteger(ref args, args.Operands()[index + 1])));
 		}
 
-		internal override void Calculate(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1)
+		internal override void Calculate(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell)
 		{
-			A_1.SetNumberValidated(ref A_0, this.PowerOf(ref A_0, this.EvaluateInteger(ref A_0, Arguments[0]), this.EvaluateInteger(ref A_0, Arguments[1])));
+			cell.SetNumberValidated(ref args, this.PowerOf(ref args, this.EvaluateInteger(ref args, Arguments[0]), this.EvaluateInteger(ref args, Arguments[1])));
 		}
 
-		internal override double ComputeNumber(ref EvalContext.EvalArgs A_0)
+		internal override double ComputeNumber(ref EvalContext.EvalArgs args)
 		{
-			return A_0.CheckNumber(this.PowerOf(ref A_0, this.EvaluateInteger(ref A_0, Arguments[0]), this.EvaluateInteger(ref A_0, Arguments[1])));
+			return args.CheckNumber(this.PowerOf(ref args, this.EvaluateInteger(ref args, Arguments[0]), this.EvaluateInteger(ref args, Arguments[1])));
 		}
 
 		/// <summary>
 		/// Counts ordered selections with repetition as n^k, so 3 and 2 give 9, and 0 and 0 give
 		/// Math.Pow's 1. Negative inputs, or n equal to int.MaxValue, give #NUM!.
 		/// </summary>
-		internal double PowerOf(ref EvalContext.EvalArgs A_0, int A_1, int A_2)
+		internal double PowerOf(ref EvalContext.EvalArgs args, int n, int k)
 		{
-			if (A_1 >= 0 && A_2 >= 0 && A_1 < int.MaxValue)
+			if (n >= 0 && k >= 0 && n < int.MaxValue)
 			{
-				return Math.Pow(A_1, A_2);
+				return Math.Pow(n, k);
 			}
-			A_0.SetError(SpreadsheetGear.ValueError.Num);
+			args.SetError(SpreadsheetGear.ValueError.Num);
 			return 0.0;
 		}
 	}
 
 	internal sealed class PhiFunction : ValueWriter
 	{
-		internal PhiFunction(EvalContext A_0, Calc.FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3)
-			: base(A_0, A_1, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, A_2, A_3)
+		internal PhiFunction(EvalContext context, Calc.FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent)
+			: base(context, kind, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, arguments, parent)
 		{
 		}
 
-		internal override void EvaluateInto(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal override void EvaluateInto(ref EvalContext.EvalArgs args, ReadOptions target)
 		{
-			((IResultSink)A_1).SetNumber(this.NormalDensityAt(ref A_0, this.EvaluateReal(ref A_0, Arguments[0])));
+			((IResultSink)target).SetNumber(this.NormalDensityAt(ref args, this.EvaluateReal(ref args, Arguments[0])));
 		}
 
-		internal override void ComputeElement(ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2)
+		internal override void ComputeElement(ref EvalContext.EvalArgs args, int index, IResultSink sink)
 		{
-			A_2.SetNumber(this.NormalDensityAt(ref A_0, this.ReadReal(ref A_0, A_0.Operands()[A_1])));
+			sink.SetNumber(this.NormalDensityAt(ref args, this.ReadReal(ref args, args.Operands()[index])));
 		}
 
-		internal override void Calculate(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1)
+		internal override void Calculate(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell)
 		{
-			A_1.SetNumberValidated(ref A_0, this.NormalDensityAt(ref A_0, Arguments[0].ComputeNumber(ref A_0)));
+			cell.SetNumberValidated(ref args, this.NormalDensityAt(ref args, Arguments[0].ComputeNumber(ref args)));
 		}
 
-		internal override double ComputeNumber(ref EvalContext.EvalArgs A_0)
+		internal override double ComputeNumber(ref EvalContext.EvalArgs args)
 		{
-			return A_0.CheckNumber(this.NormalDensityAt(ref A_0, Arguments[0].ComputeNumber(ref A_0)));
+			return args.CheckNumber(this.NormalDensityAt(ref args, Arguments[0].ComputeNumber(ref args)));
 		}
 
 		/// <summary>
 		/// Standard normal density, where 2.5066282746310007 is sqrt(2π). At 0 the result is about
 		/// 0.39894, and it tends to 0 for large |x| without an error.
 		/// </summary>
-		internal double NormalDensityAt(ref EvalContext.EvalArgs A_0, double A_1)
+		internal double NormalDensityAt(ref EvalContext.EvalArgs args, double x)
 		{
-			return Math.Exp((0.0 - A_1) * A_1 * 0.5) / 2.5066282746310007;
+			return Math.Exp((0.0 - x) * x * 0.5) / 2.5066282746310007;
 		}
 	}
 
@@ -185,187 +185,187 @@ internal partial class Calc
 	/// </summary>
 	internal sealed class MomentAccumulator : AggregateFunction2
 	{
-		internal MomentAccumulator(EvalContext A_0, Calc.FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3)
-			: base(A_0, A_1, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, A_2, A_3)
+		internal MomentAccumulator(EvalContext context, Calc.FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent)
+			: base(context, kind, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, arguments, parent)
 		{
 		}
 
-		internal override void AccumulateValues(ref EvalContext.EvalArgs A_0, double[] A_1, int A_2, int A_3)
+		internal override void AccumulateValues(ref EvalContext.EvalArgs args, double[] values, int start, int count)
 		{
 			// After FinalizeAccumulation has run, center is the mean in passes 1 and 2. spread is
 			// the sum of squares in pass 1 but the standard deviation in pass 2.
-			double center = A_0.Accumulator.runningValue;
-			double spread = A_0.Accumulator.sumOfSquares;
-			switch (A_0.Accumulator.dataKind)
+			double center = args.Accumulator.runningValue;
+			double spread = args.Accumulator.sumOfSquares;
+			switch (args.Accumulator.dataKind)
 			{
 			case 1:
-				for (int i = 0; i < A_3; i++)
+				for (int i = 0; i < count; i++)
 				{
-					double deviation = A_1[A_2 + i] - center;
+					double deviation = values[start + i] - center;
 					spread += deviation * deviation;
 				}
-				A_0.Accumulator.sumOfSquares = spread;
+				args.Accumulator.sumOfSquares = spread;
 				return;
 			case 2:
 			{
-				double cubes = A_0.Accumulator.lowerBound;
-				for (int i = 0; i < A_3; i++)
+				double cubes = args.Accumulator.lowerBound;
+				for (int i = 0; i < count; i++)
 				{
-					double standardized = (A_1[A_2 + i] - center) / spread;
+					double standardized = (values[start + i] - center) / spread;
 					cubes += standardized * standardized * standardized;
 				}
-				A_0.Accumulator.lowerBound = cubes;
+				args.Accumulator.lowerBound = cubes;
 				return;
 			}
 			}
 			// Only pass 0 counts, so count matches the number of values every later pass visits.
-			A_0.Accumulator.count += A_3;
-			for (int i = 0; i < A_3; i++)
+			args.Accumulator.count += count;
+			for (int i = 0; i < count; i++)
 			{
-				center += A_1[A_2 + i];
+				center += values[start + i];
 			}
-			A_0.Accumulator.runningValue = center;
+			args.Accumulator.runningValue = center;
 		}
 
-		internal override void AccumulateRefs(ref EvalContext.EvalArgs A_0, Worksheet2.Cell[] A_1, int A_2, int A_3)
+		internal override void AccumulateRefs(ref EvalContext.EvalArgs args, Worksheet2.Cell[] cells, int start, int count)
 		{
-			double center = A_0.Accumulator.runningValue;
-			double spread = A_0.Accumulator.sumOfSquares;
-			switch (A_0.Accumulator.dataKind)
+			double center = args.Accumulator.runningValue;
+			double spread = args.Accumulator.sumOfSquares;
+			switch (args.Accumulator.dataKind)
 			{
 			case 1:
-				for (int i = 0; i < A_3; i++)
+				for (int i = 0; i < count; i++)
 				{
-					double deviation = A_1[A_2 + i].Number2() - center;
+					double deviation = cells[start + i].Number2() - center;
 					spread += deviation * deviation;
 				}
-				A_0.Accumulator.sumOfSquares = spread;
+				args.Accumulator.sumOfSquares = spread;
 				return;
 			case 2:
 			{
-				double cubes = A_0.Accumulator.lowerBound;
-				for (int i = 0; i < A_3; i++)
+				double cubes = args.Accumulator.lowerBound;
+				for (int i = 0; i < count; i++)
 				{
-					double standardized = (A_1[A_2 + i].Number2() - center) / spread;
+					double standardized = (cells[start + i].Number2() - center) / spread;
 					cubes += standardized * standardized * standardized;
 				}
-				A_0.Accumulator.lowerBound = cubes;
+				args.Accumulator.lowerBound = cubes;
 				return;
 			}
 			}
-			A_0.Accumulator.count += A_3;
-			for (int i = 0; i < A_3; i++)
+			args.Accumulator.count += count;
+			for (int i = 0; i < count; i++)
 			{
-				center += A_1[A_2 + i].Number2();
+				center += cells[start + i].Number2();
 			}
-			A_0.Accumulator.runningValue = center;
+			args.Accumulator.runningValue = center;
 		}
 
-		internal override void AccumulateValue(ref EvalContext.EvalArgs A_0, double A_1)
+		internal override void AccumulateValue(ref EvalContext.EvalArgs args, double value)
 		{
-			switch (A_0.Accumulator.dataKind)
+			switch (args.Accumulator.dataKind)
 			{
 			case 1:
 			{
-				double deviation = A_1 - A_0.Accumulator.runningValue;
-				A_0.Accumulator.sumOfSquares += deviation * deviation;
+				double deviation = value - args.Accumulator.runningValue;
+				args.Accumulator.sumOfSquares += deviation * deviation;
 				return;
 			}
 			case 2:
 			{
-				double standardized = (A_1 - A_0.Accumulator.runningValue) / A_0.Accumulator.sumOfSquares;
-				A_0.Accumulator.lowerBound += standardized * standardized * standardized;
+				double standardized = (value - args.Accumulator.runningValue) / args.Accumulator.sumOfSquares;
+				args.Accumulator.lowerBound += standardized * standardized * standardized;
 				return;
 			}
 			}
-			A_0.Accumulator.count++;
-			A_0.Accumulator.runningValue += A_1;
+			args.Accumulator.count++;
+			args.Accumulator.runningValue += value;
 		}
 
-		internal override void AccumulateEmpty(ref EvalContext.EvalArgs A_0)
+		internal override void AccumulateEmpty(ref EvalContext.EvalArgs args)
 		{
 			// An empty entry is taken as zero and adds to the count, so it shifts both the mean
 			// and the skewness.
-			this.AccumulateValue(ref A_0, 0.0);
+			this.AccumulateValue(ref args, 0.0);
 		}
 
-		internal override void EvaluateInto(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal override void EvaluateInto(ref EvalContext.EvalArgs args, ReadOptions target)
 		{
-			this.AccumulateSaved(ref A_0, false);
-			((IResultSink)A_1).SetNumber(A_0.Result);
+			this.AccumulateSaved(ref args, false);
+			((IResultSink)target).SetNumber(args.Result);
 		}
 
-		internal override void EvaluateIntoReversed(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal override void EvaluateIntoReversed(ref EvalContext.EvalArgs args, ReadOptions target)
 		{
-			this.AccumulateSaved(ref A_0, true);
-			((IResultSink)A_1).SetNumber(A_0.Result);
+			this.AccumulateSaved(ref args, true);
+			((IResultSink)target).SetNumber(args.Result);
 		}
 
-		internal override void Calculate(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1)
+		internal override void Calculate(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell)
 		{
-			this.AccumulateSaved(ref A_0, false);
-			A_1.Recalculate(ref A_0);
+			this.AccumulateSaved(ref args, false);
+			cell.Recalculate(ref args);
 		}
 
-		internal override double ComputeNumber(ref EvalContext.EvalArgs A_0)
+		internal override double ComputeNumber(ref EvalContext.EvalArgs args)
 		{
-			this.AccumulateSaved(ref A_0, false);
-			return A_0.Result;
+			this.AccumulateSaved(ref args, false);
+			return args.Result;
 		}
 
-		internal override void ApplyArrayFormula(ref EvalContext.EvalArgs A_0)
+		internal override void ApplyArrayFormula(ref EvalContext.EvalArgs args)
 		{
-			if (!this.PrepareArrayFormula(ref A_0, true))
+			if (!this.PrepareArrayFormula(ref args, true))
 			{
 				return;
 			}
 			// Same save, reset and restore as AccumulateSaved. After PrepareArrayFormula the
 			// operands are already on the stack, so Repeat replays them instead of evaluating the
 			// arguments again.
-			EvalResult savedOwner = A_0.Accumulator.currentOwner;
-			Calc.Accumulator.EvaluationMode savedState = A_0.Accumulator.state;
-			double savedRunning = A_0.Accumulator.runningValue;
-			double savedSquares = A_0.Accumulator.sumOfSquares;
-			double savedCubes = A_0.Accumulator.lowerBound;
-			int savedCount = A_0.Accumulator.count;
-			A_0.Accumulator.runningValue = A_0.Accumulator.sumOfSquares = A_0.Accumulator.lowerBound = 0.0;
-			A_0.Accumulator.count = 0;
-			A_0.Accumulator.state = Calc.Accumulator.EvaluationMode.Idle;
-			A_0.Accumulator.currentOwner = this;
-			this.Repeat(ref A_0, 3);
-			this.FinishAverage(ref A_0);
-			((IResultSink)A_0.TopOperand()).SetNumber(A_0.Result);
-			A_0.Accumulator.runningValue = savedRunning;
-			A_0.Accumulator.sumOfSquares = savedSquares;
-			A_0.Accumulator.lowerBound = savedCubes;
-			A_0.Accumulator.count = savedCount;
-			A_0.Accumulator.state = savedState;
-			A_0.Accumulator.currentOwner = savedOwner;
+			EvalResult savedOwner = args.Accumulator.currentOwner;
+			Calc.Accumulator.EvaluationMode savedState = args.Accumulator.state;
+			double savedRunning = args.Accumulator.runningValue;
+			double savedSquares = args.Accumulator.sumOfSquares;
+			double savedCubes = args.Accumulator.lowerBound;
+			int savedCount = args.Accumulator.count;
+			args.Accumulator.runningValue = args.Accumulator.sumOfSquares = args.Accumulator.lowerBound = 0.0;
+			args.Accumulator.count = 0;
+			args.Accumulator.state = Calc.Accumulator.EvaluationMode.Idle;
+			args.Accumulator.currentOwner = this;
+			this.Repeat(ref args, 3);
+			this.FinishAverage(ref args);
+			((IResultSink)args.TopOperand()).SetNumber(args.Result);
+			args.Accumulator.runningValue = savedRunning;
+			args.Accumulator.sumOfSquares = savedSquares;
+			args.Accumulator.lowerBound = savedCubes;
+			args.Accumulator.count = savedCount;
+			args.Accumulator.state = savedState;
+			args.Accumulator.currentOwner = savedOwner;
 		}
 
-		private void AccumulateSaved(ref EvalContext.EvalArgs A_0, bool A_1)
+		private void AccumulateSaved(ref EvalContext.EvalArgs args, bool reversed)
 		{
 			// The accumulator lives in the shared evaluation arguments, so its fields are saved
 			// and zeroed here and restored afterwards. An enclosing aggregate that is partway
 			// through its own passes gets its totals back unchanged.
-			EvalResult savedOwner = A_0.Accumulator.currentOwner;
-			Calc.Accumulator.EvaluationMode savedState = A_0.Accumulator.state;
-			double savedRunning = A_0.Accumulator.runningValue;
-			double savedSquares = A_0.Accumulator.sumOfSquares;
-			double savedCubes = A_0.Accumulator.lowerBound;
-			int savedCount = A_0.Accumulator.count;
-			A_0.Accumulator.runningValue = A_0.Accumulator.sumOfSquares = A_0.Accumulator.lowerBound = 0.0;
-			A_0.Accumulator.count = 0;
-			A_0.Accumulator.state = Calc.Accumulator.EvaluationMode.Idle;
-			A_0.Accumulator.currentOwner = this;
-			this.Iterate(ref A_0, A_1, 3, false);
-			this.FinishAverage(ref A_0);
-			A_0.Accumulator.runningValue = savedRunning;
-			A_0.Accumulator.sumOfSquares = savedSquares;
-			A_0.Accumulator.lowerBound = savedCubes;
-			A_0.Accumulator.count = savedCount;
-			A_0.Accumulator.state = savedState;
-			A_0.Accumulator.currentOwner = savedOwner;
+			EvalResult savedOwner = args.Accumulator.currentOwner;
+			Calc.Accumulator.EvaluationMode savedState = args.Accumulator.state;
+			double savedRunning = args.Accumulator.runningValue;
+			double savedSquares = args.Accumulator.sumOfSquares;
+			double savedCubes = args.Accumulator.lowerBound;
+			int savedCount = args.Accumulator.count;
+			args.Accumulator.runningValue = args.Accumulator.sumOfSquares = args.Accumulator.lowerBound = 0.0;
+			args.Accumulator.count = 0;
+			args.Accumulator.state = Calc.Accumulator.EvaluationMode.Idle;
+			args.Accumulator.currentOwner = this;
+			this.Iterate(ref args, reversed, 3, false);
+			this.FinishAverage(ref args);
+			args.Accumulator.runningValue = savedRunning;
+			args.Accumulator.sumOfSquares = savedSquares;
+			args.Accumulator.lowerBound = savedCubes;
+			args.Accumulator.count = savedCount;
+			args.Accumulator.state = savedState;
+			args.Accumulator.currentOwner = savedOwner;
 		}
 
 		/// <summary>
@@ -374,96 +374,96 @@ internal partial class Calc
 		/// standard deviation sqrt(sumOfSquares / count). Before pass 0 nothing changes. With no
 		/// values both divisions give NaN, which FinishAverage then rejects.
 		/// </summary>
-		protected override void FinalizeAccumulation(ref EvalContext.EvalArgs A_0)
+		protected override void FinalizeAccumulation(ref EvalContext.EvalArgs args)
 		{
-			if (A_0.Accumulator.dataKind == 2)
+			if (args.Accumulator.dataKind == 2)
 			{
-				A_0.Accumulator.sumOfSquares = Math.Sqrt(A_0.Accumulator.sumOfSquares / A_0.Accumulator.count);
+				args.Accumulator.sumOfSquares = Math.Sqrt(args.Accumulator.sumOfSquares / args.Accumulator.count);
 				return;
 			}
-			if (A_0.Accumulator.dataKind == 1)
+			if (args.Accumulator.dataKind == 1)
 			{
-				A_0.Accumulator.runningValue /= A_0.Accumulator.count;
+				args.Accumulator.runningValue /= args.Accumulator.count;
 			}
 		}
 
-		private void FinishAverage(ref EvalContext.EvalArgs A_0)
+		private void FinishAverage(ref EvalContext.EvalArgs args)
 		{
-			double deviation = A_0.Accumulator.sumOfSquares;
+			double deviation = args.Accumulator.sumOfSquares;
 			// Fewer than three values gives #DIV/0!. So does a standard deviation that is zero,
 			// subnormal, infinite or NaN; all values being equal is one such case.
-			if (deviation >= 2.2250738585072014E-308 && deviation <= double.MaxValue && A_0.Accumulator.count > 2)
+			if (deviation >= 2.2250738585072014E-308 && deviation <= double.MaxValue && args.Accumulator.count > 2)
 			{
-				double count = A_0.Accumulator.count;
-				A_0.Result = A_0.Accumulator.lowerBound / count;
-				A_0.ValidateResult();
+				double count = args.Accumulator.count;
+				args.Result = args.Accumulator.lowerBound / count;
+				args.ValidateResult();
 				return;
 			}
-			A_0.SetError(SpreadsheetGear.ValueError.Div0);
+			args.SetError(SpreadsheetGear.ValueError.Div0);
 		}
 	}
 
 	internal abstract class AggregateFunction2 : ValueWriter
 	{
-		internal AggregateFunction2(EvalContext A_0, Calc.FormulaEvaluator.NodeKind A_1, FunctionFlags A_2, EvalResult[] A_3, EvalResult A_4)
-			: base(A_0, A_1, A_2, A_3, A_4)
+		internal AggregateFunction2(EvalContext context, Calc.FormulaEvaluator.NodeKind kind, FunctionFlags flags, EvalResult[] arguments, EvalResult parent)
+			: base(context, kind, flags, arguments, parent)
 		{
 		}
 
-		internal override void EvaluateInto(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal override void EvaluateInto(ref EvalContext.EvalArgs args, ReadOptions target)
 		{
-			((IResultSink)A_1).SetNumber(this.ComputeNumber(ref A_0));
+			((IResultSink)target).SetNumber(this.ComputeNumber(ref args));
 		}
 
-		internal override void Calculate(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1)
+		internal override void Calculate(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell)
 		{
-			A_1.SetNumber(ref A_0, this.ComputeNumber(ref A_0));
+			cell.SetNumber(ref args, this.ComputeNumber(ref args));
 		}
 
-		internal override void StoreResult(ref EvalContext.EvalArgs A_0)
+		internal override void StoreResult(ref EvalContext.EvalArgs args)
 		{
-			A_0.Stack.Push(this.ComputeNumber(ref A_0));
+			args.Stack.Push(this.ComputeNumber(ref args));
 		}
 
 		/// <summary>
 		/// Every argument is read as values, never kept as a reference.
 		/// </summary>
-		internal override bool IsReferenceArgument(int A_0)
+		internal override bool IsReferenceArgument(int index)
 		{
 			return false;
 		}
 
-		protected virtual void FinalizeAccumulation(ref EvalContext.EvalArgs A_0)
+		protected virtual void FinalizeAccumulation(ref EvalContext.EvalArgs args)
 		{
 		}
 
 		/// <summary>
-		/// Evaluates each argument once into its own operand frame, then replays those frames A_2
+		/// Evaluates each argument once into its own operand frame, then replays those frames passCount
 		/// times, with dataKind as the pass number. Every pass therefore sees identical values
-		/// without re-evaluating. A_3 releases operands as they are consumed. dataKind is restored
+		/// without re-evaluating. releaseOperands releases operands as they are consumed. dataKind is restored
 		/// at the end so a caller's pass number survives.
 		/// </summary>
-		protected void Iterate(ref EvalContext.EvalArgs A_0, bool A_1, int A_2, bool A_3)
+		protected void Iterate(ref EvalContext.EvalArgs args, bool reversed, int passCount, bool releaseOperands)
 		{
-			int savedKind = A_0.Accumulator.dataKind;
-			A_0.Accumulator.dataKind = 0;
+			int savedKind = args.Accumulator.dataKind;
+			args.Accumulator.dataKind = 0;
 			// The first argument's frame sits directly above the current top, so argument l is
 			// found at num + l.
-			int num = A_0.StackTop() + 1;
-			if (A_1)
+			int num = args.StackTop() + 1;
+			if (reversed)
 			{
 				for (int i = 0; i < ArgumentCount(); i++)
 				{
-					A_0.PushFrame();
-					ReadOptions a = A_0.TopOperand();
-					Arguments[i].EvaluateIntoReversed(ref A_0, a);
-					if (A_3)
+					args.PushFrame();
+					ReadOptions a = args.TopOperand();
+					Arguments[i].EvaluateIntoReversed(ref args, a);
+					if (releaseOperands)
 					{
-						if (A_0.NeedsNormalizing())
+						if (args.NeedsNormalizing())
 						{
-							a.Normalize(ref A_0);
+							a.Normalize(ref args);
 						}
-						A_0.ReleaseOperand();
+						args.ReleaseOperand();
 					}
 				}
 			}
@@ -471,16 +471,16 @@ internal partial class Calc
 			{
 				for (int j = 0; j < ArgumentCount(); j++)
 				{
-					A_0.PushFrame();
-					ReadOptions a2 = A_0.TopOperand();
-					Arguments[j].EvaluateInto(ref A_0, a2);
-					if (A_3)
+					args.PushFrame();
+					ReadOptions a2 = args.TopOperand();
+					Arguments[j].EvaluateInto(ref args, a2);
+					if (releaseOperands)
 					{
-						if (A_0.NeedsNormalizing())
+						if (args.NeedsNormalizing())
 						{
-							a2.Normalize(ref A_0);
+							a2.Normalize(ref args);
 						}
-						A_0.ReleaseOperand();
+						args.ReleaseOperand();
 					}
 				}
 			}
@@ -488,150 +488,150 @@ internal partial class Calc
 			do
 			{
 				// With a single pass there is nothing to finalize between passes.
-				if (A_2 > 1)
+				if (passCount > 1)
 				{
-					this.FinalizeAccumulation(ref A_0);
+					this.FinalizeAccumulation(ref args);
 				}
 				for (int l = 0; l < ArgumentCount(); l++)
 				{
-					A_0.Operands()[num + l].WriteTo(ref A_0);
-					if (A_3)
+					args.Operands()[num + l].WriteTo(ref args);
+					if (releaseOperands)
 					{
-						A_0.ReleaseOperand();
+						args.ReleaseOperand();
 					}
 				}
-				k = A_0.Accumulator.dataKind + 1;
-				A_0.Accumulator.dataKind = k;
+				k = args.Accumulator.dataKind + 1;
+				args.Accumulator.dataKind = k;
 			}
-			while (k < A_2);
+			while (k < passCount);
 			// Drops the argument frames pushed above, leaving the stack as it was on entry.
-			A_0.Discard(this.ArgumentCount());
-			A_0.Accumulator.dataKind = savedKind;
+			args.Discard(this.ArgumentCount());
+			args.Accumulator.dataKind = savedKind;
 		}
 
 		/// <summary>
 		/// Replays operands already on the stack from its top, without evaluating or discarding
 		/// them.
 		/// </summary>
-		protected void Repeat(ref EvalContext.EvalArgs A_0, int A_1)
+		protected void Repeat(ref EvalContext.EvalArgs args, int passCount)
 		{
-			int savedKind = A_0.Accumulator.dataKind;
-			A_0.Accumulator.dataKind = 0;
+			int savedKind = args.Accumulator.dataKind;
+			args.Accumulator.dataKind = 0;
 			int num;
 			do
 			{
-				if (A_1 > 1)
+				if (passCount > 1)
 				{
-					this.FinalizeAccumulation(ref A_0);
+					this.FinalizeAccumulation(ref args);
 				}
 				for (int i = 0; i < ArgumentCount(); i++)
 				{
-					A_0.Operands()[A_0.StackTop() - ArgumentCount() + 1 + i].WriteTo(ref A_0);
+					args.Operands()[args.StackTop() - ArgumentCount() + 1 + i].WriteTo(ref args);
 				}
-				num = A_0.Accumulator.dataKind + 1;
-				A_0.Accumulator.dataKind = num;
+				num = args.Accumulator.dataKind + 1;
+				args.Accumulator.dataKind = num;
 			}
-			while (num < A_1);
-			A_0.Accumulator.dataKind = savedKind;
+			while (num < passCount);
+			args.Accumulator.dataKind = savedKind;
 		}
 	}
 
 	internal sealed class LogBase : ValueWriter
 	{
-		internal LogBase(EvalContext A_0, Calc.FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3)
-			: base(A_0, A_1, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, A_2, A_3)
+		internal LogBase(EvalContext context, Calc.FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent)
+			: base(context, kind, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, arguments, parent)
 		{
 		}
 
-		internal override void EvaluateInto(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal override void EvaluateInto(ref EvalContext.EvalArgs args, ReadOptions target)
 		{
-			((IResultSink)A_1).SetNumber(this.LogBaseValue(ref A_0, this.EvaluateReal(ref A_0, Arguments[0]), this.EvaluateReal(ref A_0, Arguments[1]), this.EvaluateReal(ref A_0, Arguments[2])));
+			((IResultSink)target).SetNumber(this.LogBaseValue(ref args, this.EvaluateReal(ref args, Arguments[0]), this.EvaluateReal(ref args, Arguments[1]), this.EvaluateReal(ref args, Arguments[2])));
 		}
 
-		internal override void ComputeElement(ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2)
+		internal override void ComputeElement(ref EvalContext.EvalArgs args, int index, IResultSink sink)
 		{
-			A_2.SetNumber(this.LogBaseValue(ref A_0, this.ReadReal(ref A_0, A_0.Operands()[A_1]), this.ReadReal(ref A_0, A_0.Operands()[A_1 + 1]), this.ReadReal(ref A_0, A_0.Operands()[A_1 + 2])));
+			sink.SetNumber(this.LogBaseValue(ref args, this.ReadReal(ref args, args.Operands()[index]), this.ReadReal(ref args, args.Operands()[index + 1]), this.ReadReal(ref args, args.Operands()[index + 2])));
 		}
 
-		internal override void Calculate(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1)
+		internal override void Calculate(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell)
 		{
-			A_1.SetNumberValidated(ref A_0, this.LogBaseValue(ref A_0, this.EvaluateReal(ref A_0, Arguments[0]), this.EvaluateReal(ref A_0, Arguments[1]), this.EvaluateReal(ref A_0, Arguments[2])));
+			cell.SetNumberValidated(ref args, this.LogBaseValue(ref args, this.EvaluateReal(ref args, Arguments[0]), this.EvaluateReal(ref args, Arguments[1]), this.EvaluateReal(ref args, Arguments[2])));
 		}
 
-		internal override double ComputeNumber(ref EvalContext.EvalArgs A_0)
+		internal override double ComputeNumber(ref EvalContext.EvalArgs args)
 		{
-			return A_0.CheckNumber(this.LogBaseValue(ref A_0, this.EvaluateReal(ref A_0, Arguments[0]), this.EvaluateReal(ref A_0, Arguments[1]), this.EvaluateReal(ref A_0, Arguments[2])));
+			return args.CheckNumber(this.LogBaseValue(ref args, this.EvaluateReal(ref args, Arguments[0]), this.EvaluateReal(ref args, Arguments[1]), this.EvaluateReal(ref args, Arguments[2])));
 		}
 
 		/// <summary>
-		/// Periods needed for an amount to grow from A_2 to A_3 at rate A_1 per period: (log fv −
+		/// Periods needed for an amount to grow from presentValue to futureValue at the given rate per period: (log fv −
 		/// log pv) / log(1 + rate). The base of the logarithm cancels. For rate 0.025, 2000 and
 		/// 2200 this is 0.041393 / 0.010724 ≈ 3.86. All three inputs must be positive, else #NUM!.
 		/// </summary>
-		internal double LogBaseValue(ref EvalContext.EvalArgs A_0, double A_1, double A_2, double A_3)
+		internal double LogBaseValue(ref EvalContext.EvalArgs args, double rate, double presentValue, double futureValue)
 		{
-			if (!(A_1 > 0.0 && A_2 > 0.0 && A_3 > 0.0))
+			if (!(rate > 0.0 && presentValue > 0.0 && futureValue > 0.0))
 			{
-				A_0.SetError(SpreadsheetGear.ValueError.Num);
+				args.SetError(SpreadsheetGear.ValueError.Num);
 				return 0.0;
 			}
-			return (Math.Log10(A_3) - Math.Log10(A_2)) / Math.Log10(1.0 + A_1);
+			return (Math.Log10(futureValue) - Math.Log10(presentValue)) / Math.Log10(1.0 + rate);
 		}
 	}
 
 	internal sealed class CompoundGrowthRate : ValueWriter
 	{
-		internal CompoundGrowthRate(EvalContext A_0, Calc.FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3)
-			: base(A_0, A_1, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, A_2, A_3)
+		internal CompoundGrowthRate(EvalContext context, Calc.FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent)
+			: base(context, kind, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, arguments, parent)
 		{
 		}
 
-		internal override void EvaluateInto(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal override void EvaluateInto(ref EvalContext.EvalArgs args, ReadOptions target)
 		{
-			((IResultSink)A_1).SetNumber(this.CompoundRateValue(ref A_0, this.EvaluateReal(ref A_0, Arguments[0]), this.EvaluateReal(ref A_0, Arguments[1]), this.EvaluateReal(ref A_0, Arguments[2])));
+			((IResultSink)target).SetNumber(this.CompoundRateValue(ref args, this.EvaluateReal(ref args, Arguments[0]), this.EvaluateReal(ref args, Arguments[1]), this.EvaluateReal(ref args, Arguments[2])));
 		}
 
-		internal override void ComputeElement(ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2)
+		internal override void ComputeElement(ref EvalContext.EvalArgs args, int index, IResultSink sink)
 		{
-			A_2.SetNumber(this.CompoundRateValue(ref A_0, this.ReadReal(ref A_0, A_0.Operands()[A_1]), this.ReadReal(ref A_0, A_0.Operands()[A_1 + 1]), this.ReadReal(ref A_0, A_0.Operands()[A_1 + 2])));
+			sink.SetNumber(this.CompoundRateValue(ref args, this.ReadReal(ref args, args.Operands()[index]), this.ReadReal(ref args, args.Operands()[index + 1]), this.ReadReal(ref args, args.Operands()[index + 2])));
 		}
 
-		internal override void Calculate(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1)
+		internal override void Calculate(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell)
 		{
-			A_1.SetNumberValidated(ref A_0, this.CompoundRateValue(ref A_0, this.EvaluateReal(ref A_0, Arguments[0]), this.EvaluateReal(ref A_0, Arguments[1]), this.EvaluateReal(ref A_0, Arguments[2])));
+			cell.SetNumberValidated(ref args, this.CompoundRateValue(ref args, this.EvaluateReal(ref args, Arguments[0]), this.EvaluateReal(ref args, Arguments[1]), this.EvaluateReal(ref args, Arguments[2])));
 		}
 
-		internal override double ComputeNumber(ref EvalContext.EvalArgs A_0)
+		internal override double ComputeNumber(ref EvalContext.EvalArgs args)
 		{
-			return A_0.CheckNumber(this.CompoundRateValue(ref A_0, this.EvaluateReal(ref A_0, Arguments[0]), this.EvaluateReal(ref A_0, Arguments[1]), this.EvaluateReal(ref A_0, Arguments[2])));
+			return args.CheckNumber(this.CompoundRateValue(ref args, this.EvaluateReal(ref args, Arguments[0]), this.EvaluateReal(ref args, Arguments[1]), this.EvaluateReal(ref args, Arguments[2])));
 		}
 
 		/// <summary>
-		/// Equivalent per-period growth rate over A_1 periods from A_2 to A_3: (fv / pv)^(1 / n) −
+		/// Equivalent per-period growth rate over periodCount periods from presentValue to futureValue: (fv / pv)^(1 / n) −
 		/// 1. For 2 periods from 100 to 121 it is 0.1. fv may be 0, which gives −1; n and pv must
 		/// be positive, else #NUM!.
 		/// </summary>
-		internal double CompoundRateValue(ref EvalContext.EvalArgs A_0, double A_1, double A_2, double A_3)
+		internal double CompoundRateValue(ref EvalContext.EvalArgs args, double periodCount, double presentValue, double futureValue)
 		{
-			if (!(A_1 > 0.0 && A_2 > 0.0 && A_3 >= 0.0))
+			if (!(periodCount > 0.0 && presentValue > 0.0 && futureValue >= 0.0))
 			{
-				A_0.SetError(SpreadsheetGear.ValueError.Num);
+				args.SetError(SpreadsheetGear.ValueError.Num);
 				return 0.0;
 			}
-			return Math.Pow(A_3 / A_2, 1.0 / A_1) - 1.0;
+			return Math.Pow(futureValue / presentValue, 1.0 / periodCount) - 1.0;
 		}
 	}
 
 	internal sealed class IdentityMatrix : ValueWriter
 	{
-		internal IdentityMatrix(EvalContext A_0, Calc.FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3)
-			: base(A_0, A_1, Calc.FunctionFlags.AcceptsArrays, A_2, A_3)
+		internal IdentityMatrix(EvalContext context, Calc.FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent)
+			: base(context, kind, Calc.FunctionFlags.AcceptsArrays, arguments, parent)
 		{
 		}
 
-		internal override void EvaluateInto(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal override void EvaluateInto(ref EvalContext.EvalArgs args, ReadOptions target)
 		{
-			this.FillIdentity(ref A_0, this.EvaluateInteger(ref A_0, Arguments[0]), A_1);
+			this.FillIdentity(ref args, this.EvaluateInteger(ref args, Arguments[0]), target);
 		}
 
 		/// <summary>
@@ -639,16 +639,16 @@ internal partial class Calc
 		/// argument instead yields a block of 1.0 shaped like that argument; only its dimensions
 		/// are read, not its values.
 		/// </summary>
-		internal override void EvaluateIntoReversed(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal override void EvaluateIntoReversed(ref EvalContext.EvalArgs args, ReadOptions target)
 		{
-			if (!A_0.IsArrayContext())
+			if (!args.IsArrayContext())
 			{
-				this.FillIdentity(ref A_0, this.EvaluateInteger(ref A_0, Arguments[0]), A_1);
+				this.FillIdentity(ref args, this.EvaluateInteger(ref args, Arguments[0]), target);
 				return;
 			}
-			A_0.PushFrame();
-			ReadOptions operand = A_0.TopOperand();
-			Arguments[0].EvaluateIntoReversed(ref A_0, operand);
+			args.PushFrame();
+			ReadOptions operand = args.TopOperand();
+			Arguments[0].EvaluateIntoReversed(ref args, operand);
 			int columns = 1;
 			int rows = 1;
 			bool isScalar = false;
@@ -684,141 +684,141 @@ internal partial class Calc
 				columns = operand.GetTextArray().Width();
 				break;
 			case Calc.MatchKind.AreaReference3D:
-				A_0.SetError(SpreadsheetGear.ValueError.Ref);
-				A_1.SetErrorValue(A_0.LastError());
-				A_0.PopFrame();
+				args.SetError(SpreadsheetGear.ValueError.Ref);
+				target.SetErrorValue(args.LastError());
+				args.PopFrame();
 				return;
 			default:
-				A_0.SetError(SpreadsheetGear.ValueError.Value);
-				A_1.SetErrorValue(A_0.LastError());
-				A_0.PopFrame();
+				args.SetError(SpreadsheetGear.ValueError.Value);
+				target.SetErrorValue(args.LastError());
+				args.PopFrame();
 				return;
 			}
 			if (isScalar)
 			{
-				this.FillIdentity(ref A_0, this.ReadInteger(ref A_0, operand), A_1);
+				this.FillIdentity(ref args, this.ReadInteger(ref args, operand), target);
 			}
 			else
 			{
-				this.FillRectangle(ref A_0, columns, rows, A_1);
+				this.FillRectangle(ref args, columns, rows, target);
 			}
-			A_0.PopFrame();
+			args.PopFrame();
 		}
 
-		internal override void ApplyArrayFormula(ref EvalContext.EvalArgs A_0)
+		internal override void ApplyArrayFormula(ref EvalContext.EvalArgs args)
 		{
-			ReadOptions operand = A_0.TopOperand();
-			this.FillIdentity(ref A_0, this.ReadInteger(ref A_0, operand), operand);
+			ReadOptions operand = args.TopOperand();
+			this.FillIdentity(ref args, this.ReadInteger(ref args, operand), operand);
 		}
 
 		/// <summary>
-		/// Writes an A_1 by A_1 identity matrix. A zero or negative size gives #VALUE!. More than
+		/// Writes a size by size identity matrix. A zero or negative size gives #VALUE!. More than
 		/// 268435455 cells, or any exception while allocating, gives #NUM!. 16383 squared is
 		/// 268402689 and passes; 16384 squared is 268435456 and fails.
 		/// </summary>
-		internal void FillIdentity(ref EvalContext.EvalArgs A_0, int A_1, ReadOptions A_2)
+		internal void FillIdentity(ref EvalContext.EvalArgs args, int size, ReadOptions target)
 		{
-			if (A_1 > 0)
+			if (size > 0)
 			{
 				try
 				{
 					// Squared in doubles so a large size cannot wrap around in int arithmetic.
-					if ((double)A_1 * (double)A_1 < 268435455.0)
+					if ((double)size * (double)size < 268435455.0)
 					{
-						A_2.GetOrCreateRowVector(A_1, A_1);
-						A_2.GetNumberArray().SetIdentity();
+						target.GetOrCreateRowVector(size, size);
+						target.GetNumberArray().SetIdentity();
 						return;
 					}
 				}
 				catch
 				{
 				}
-				A_0.SetError(SpreadsheetGear.ValueError.Num);
+				args.SetError(SpreadsheetGear.ValueError.Num);
 			}
 			else
 			{
-				A_0.SetError(SpreadsheetGear.ValueError.Value);
+				args.SetError(SpreadsheetGear.ValueError.Value);
 			}
-			A_2.SetErrorValue(A_0.LastError());
+			target.SetErrorValue(args.LastError());
 		}
 
 		/// <summary>
-		/// A_1 is the column count and A_2 the row count; FillIdentity passes its size for both.
+		/// FillIdentity passes its size as both columnCount and rowCount.
 		/// </summary>
-		internal void FillRectangle(ref EvalContext.EvalArgs A_0, int A_1, int A_2, ReadOptions A_3)
+		internal void FillRectangle(ref EvalContext.EvalArgs args, int columnCount, int rowCount, ReadOptions target)
 		{
-			if (A_1 > 0 && A_2 > 0)
+			if (columnCount > 0 && rowCount > 0)
 			{
-				A_3.GetOrCreateRowVector(A_1, A_2);
-				A_3.GetNumberArray().Fill(0, 0, A_1, A_2, 1.0);
+				target.GetOrCreateRowVector(columnCount, rowCount);
+				target.GetNumberArray().Fill(0, 0, columnCount, rowCount, 1.0);
 				return;
 			}
-			A_0.SetError(SpreadsheetGear.ValueError.Value);
-			A_3.SetErrorValue(A_0.LastError());
+			args.SetError(SpreadsheetGear.ValueError.Value);
+			target.SetErrorValue(args.LastError());
 		}
 	}
 
 	internal sealed class RowNumber : ValueWriter
 	{
-		internal RowNumber(EvalContext A_0, Calc.FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3)
-			: base(A_0, A_1, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, A_2, A_3)
+		internal RowNumber(EvalContext context, Calc.FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent)
+			: base(context, kind, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, arguments, parent)
 		{
 		}
 
-		internal override void EvaluateInto(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal override void EvaluateInto(ref EvalContext.EvalArgs args, ReadOptions target)
 		{
 			if (this.ArgumentCount() == 0)
 			{
-				((IResultSink)A_1).SetNumber(this.CurrentRowNumber(ref A_0));
+				((IResultSink)target).SetNumber(this.CurrentRowNumber(ref args));
 			}
 			else
 			{
 				// The argument is evaluated straight into the result slot and read back before
 				// SetNumber overwrites it, so these two steps cannot swap.
-				Arguments[0].EvaluateInto(ref A_0, A_1);
-				((IResultSink)A_1).SetNumber(this.RowNumberOf(ref A_0, A_1));
+				Arguments[0].EvaluateInto(ref args, target);
+				((IResultSink)target).SetNumber(this.RowNumberOf(ref args, target));
 			}
 		}
 
-		internal override void ComputeElement(ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2)
+		internal override void ComputeElement(ref EvalContext.EvalArgs args, int index, IResultSink sink)
 		{
 			if (this.ArgumentCount() == 0)
 			{
-				A_2.SetNumber(this.CurrentRowNumber(ref A_0));
+				sink.SetNumber(this.CurrentRowNumber(ref args));
 			}
 			else
 			{
-				A_2.SetNumber(this.RowNumberOf(ref A_0, A_0.Operands()[A_1]));
+				sink.SetNumber(this.RowNumberOf(ref args, args.Operands()[index]));
 			}
 		}
 
-		internal override void Calculate(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1)
+		internal override void Calculate(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell)
 		{
 			if (this.ArgumentCount() == 0)
 			{
-				A_1.SetNumber(ref A_0, this.CurrentRowNumber(ref A_0));
+				cell.SetNumber(ref args, this.CurrentRowNumber(ref args));
 				return;
 			}
 			// A scratch frame holds the argument's value, and PopFrame must follow on every path
 			// that pushes it.
-			A_0.PushFrame();
-			ReadOptions a = A_0.TopOperand();
-			Arguments[0].EvaluateInto(ref A_0, a);
-			A_1.SetNumber(ref A_0, this.RowNumberOf(ref A_0, a));
-			A_0.PopFrame();
+			args.PushFrame();
+			ReadOptions a = args.TopOperand();
+			Arguments[0].EvaluateInto(ref args, a);
+			cell.SetNumber(ref args, this.RowNumberOf(ref args, a));
+			args.PopFrame();
 		}
 
-		internal override double ComputeNumber(ref EvalContext.EvalArgs A_0)
+		internal override double ComputeNumber(ref EvalContext.EvalArgs args)
 		{
 			if (this.ArgumentCount() == 0)
 			{
-				return this.CurrentRowNumber(ref A_0);
+				return this.CurrentRowNumber(ref args);
 			}
-			A_0.PushFrame();
-			ReadOptions a = A_0.TopOperand();
-			Arguments[0].EvaluateInto(ref A_0, a);
-			double result = this.RowNumberOf(ref A_0, a);
-			A_0.PopFrame();
+			args.PushFrame();
+			ReadOptions a = args.TopOperand();
+			Arguments[0].EvaluateInto(ref args, a);
+			double result = this.RowNumberOf(ref args, a);
+			args.PopFrame();
 			return result;
 		}
 
@@ -828,46 +828,46 @@ internal partial class Calc
 		/// An error argument passes its error through; anything else, or a reference without a
 		/// sheet, gives #N/A.
 		/// </summary>
-		internal double RowNumberOf(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal double RowNumberOf(ref EvalContext.EvalArgs args, ReadOptions operand)
 		{
-			switch (A_1.GetKind())
+			switch (operand.GetKind())
 			{
 			case Calc.MatchKind.Error:
-				A_0.SetError(A_1.GetError());
+				args.SetError(operand.GetError());
 				return 0.0;
 			case Calc.MatchKind.CellReference:
 			case Calc.MatchKind.AreaReference:
 			case Calc.MatchKind.UnionReference:
-				if (A_1.GetSheetReference() != null && A_1.GetSheetReference().Sheet != null)
+				if (operand.GetSheetReference() != null && operand.GetSheetReference().Sheet != null)
 				{
-					return A_1.GetSheetReference().Sheet.Index + 1;
+					return operand.GetSheetReference().Sheet.Index + 1;
 				}
-				A_0.SetError(SpreadsheetGear.ValueError.NA);
+				args.SetError(SpreadsheetGear.ValueError.NA);
 				return 0.0;
 			case Calc.MatchKind.CellReference3D:
 			case Calc.MatchKind.AreaReference3D:
 			{
 				int num = 0;
 				int num2 = 0;
-				if (A_1.TryGetSpillPosition(ref A_0, ref num, ref num2))
+				if (operand.TryGetSpillPosition(ref args, ref num, ref num2))
 				{
 					return num + 1;
 				}
-				A_0.SetError(SpreadsheetGear.ValueError.NA);
+				args.SetError(SpreadsheetGear.ValueError.NA);
 				return 0.0;
 			}
 			case Calc.MatchKind.Text:
 			{
-				Worksheet2 sheet = A_0.GetWorkbook().FindSheet(A_1.TextValue);
+				Worksheet2 sheet = args.GetWorkbook().FindSheet(operand.TextValue);
 				if (sheet != null)
 				{
 					return sheet.Index + 1;
 				}
-				A_0.SetError(SpreadsheetGear.ValueError.NA);
+				args.SetError(SpreadsheetGear.ValueError.NA);
 				return 0.0;
 			}
 			default:
-				A_0.SetError(SpreadsheetGear.ValueError.NA);
+				args.SetError(SpreadsheetGear.ValueError.NA);
 				return 0.0;
 			}
 		}
@@ -875,69 +875,69 @@ internal partial class Calc
 		/// <summary>
 		/// Without an argument the formula's own sheet is used; Index is 0-based, hence the + 1.
 		/// </summary>
-		internal double CurrentRowNumber(ref EvalContext.EvalArgs A_0)
+		internal double CurrentRowNumber(ref EvalContext.EvalArgs args)
 		{
-			return A_0.CurrentSheet().Index + 1;
+			return args.CurrentSheet().Index + 1;
 		}
 	}
 
 	internal sealed class RowCount : ValueWriter
 	{
-		internal RowCount(EvalContext A_0, Calc.FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3)
-			: base(A_0, A_1, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, A_2, A_3)
+		internal RowCount(EvalContext context, Calc.FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent)
+			: base(context, kind, Calc.FunctionFlags.ReturnsNumber | Calc.FunctionFlags.AcceptsArrays, arguments, parent)
 		{
 		}
 
-		internal override void EvaluateInto(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal override void EvaluateInto(ref EvalContext.EvalArgs args, ReadOptions target)
 		{
 			if (this.ArgumentCount() == 0)
 			{
-				((IResultSink)A_1).SetNumber(this.CurrentRowCount(ref A_0));
+				((IResultSink)target).SetNumber(this.CurrentRowCount(ref args));
 			}
 			else
 			{
-				Arguments[0].EvaluateInto(ref A_0, A_1);
-				((IResultSink)A_1).SetNumber(this.RowCountOf(ref A_0, A_1));
+				Arguments[0].EvaluateInto(ref args, target);
+				((IResultSink)target).SetNumber(this.RowCountOf(ref args, target));
 			}
 		}
 
-		internal override void ComputeElement(ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2)
+		internal override void ComputeElement(ref EvalContext.EvalArgs args, int index, IResultSink sink)
 		{
 			if (this.ArgumentCount() == 0)
 			{
-				A_2.SetNumber(this.CurrentRowCount(ref A_0));
+				sink.SetNumber(this.CurrentRowCount(ref args));
 			}
 			else
 			{
-				A_2.SetNumber(this.RowCountOf(ref A_0, A_0.Operands()[A_1]));
+				sink.SetNumber(this.RowCountOf(ref args, args.Operands()[index]));
 			}
 		}
 
-		internal override void Calculate(ref EvalContext.EvalArgs A_0, ref Worksheet2.Cell A_1)
+		internal override void Calculate(ref EvalContext.EvalArgs args, ref Worksheet2.Cell cell)
 		{
 			if (this.ArgumentCount() == 0)
 			{
-				A_1.SetNumber(ref A_0, this.CurrentRowCount(ref A_0));
+				cell.SetNumber(ref args, this.CurrentRowCount(ref args));
 				return;
 			}
-			A_0.PushFrame();
-			ReadOptions a = A_0.TopOperand();
-			Arguments[0].EvaluateInto(ref A_0, a);
-			A_1.SetNumber(ref A_0, this.RowCountOf(ref A_0, a));
-			A_0.PopFrame();
+			args.PushFrame();
+			ReadOptions a = args.TopOperand();
+			Arguments[0].EvaluateInto(ref args, a);
+			cell.SetNumber(ref args, this.RowCountOf(ref args, a));
+			args.PopFrame();
 		}
 
-		internal override double ComputeNumber(ref EvalContext.EvalArgs A_0)
+		internal override double ComputeNumber(ref EvalContext.EvalArgs args)
 		{
 			if (this.ArgumentCount() == 0)
 			{
-				return this.CurrentRowCount(ref A_0);
+				return this.CurrentRowCount(ref args);
 			}
-			A_0.PushFrame();
-			ReadOptions a = A_0.TopOperand();
-			Arguments[0].EvaluateInto(ref A_0, a);
-			double result = this.RowCountOf(ref A_0, a);
-			A_0.PopFrame();
+			args.PushFrame();
+			ReadOptions a = args.TopOperand();
+			Arguments[0].EvaluateInto(ref args, a);
+			double result = this.RowCountOf(ref args, a);
+			args.PopFrame();
 			return result;
 		}
 
@@ -946,41 +946,41 @@ internal partial class Calc
 		/// sheets gives last − first + 1, so sheets 2 to 4 give 3. Empty, text and boolean
 		/// arguments give #VALUE!, other non-references give #N/A, and errors pass through.
 		/// </summary>
-		internal double RowCountOf(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal double RowCountOf(ref EvalContext.EvalArgs args, ReadOptions operand)
 		{
-			switch (A_1.GetKind())
+			switch (operand.GetKind())
 			{
 			case Calc.MatchKind.Error:
-				A_0.SetError(A_1.GetError());
+				args.SetError(operand.GetError());
 				return 0.0;
 			case Calc.MatchKind.CellReference:
 			case Calc.MatchKind.AreaReference:
 			case Calc.MatchKind.UnionReference:
-				if (A_1.GetSheetReference() != null && A_1.GetSheetReference().Sheet != null)
+				if (operand.GetSheetReference() != null && operand.GetSheetReference().Sheet != null)
 				{
 					return 1.0;
 				}
-				A_0.SetError(SpreadsheetGear.ValueError.NA);
+				args.SetError(SpreadsheetGear.ValueError.NA);
 				return 0.0;
 			case Calc.MatchKind.CellReference3D:
 			case Calc.MatchKind.AreaReference3D:
 			{
 				int num = 0;
 				int num2 = 0;
-				if (A_1.TryGetSpillPosition(ref A_0, ref num, ref num2))
+				if (operand.TryGetSpillPosition(ref args, ref num, ref num2))
 				{
 					return num2 - num + 1;
 				}
-				A_0.SetError(SpreadsheetGear.ValueError.NA);
+				args.SetError(SpreadsheetGear.ValueError.NA);
 				return 0.0;
 			}
 			case Calc.MatchKind.Empty:
 			case Calc.MatchKind.Text:
 			case Calc.MatchKind.Boolean:
-				A_0.SetError(SpreadsheetGear.ValueError.Value);
+				args.SetError(SpreadsheetGear.ValueError.Value);
 				return 0.0;
 			default:
-				A_0.SetError(SpreadsheetGear.ValueError.NA);
+				args.SetError(SpreadsheetGear.ValueError.NA);
 				return 0.0;
 			}
 		}
@@ -988,38 +988,38 @@ internal partial class Calc
 		/// <summary>
 		/// Without an argument the count covers every sheet in the workbook.
 		/// </summary>
-		internal double CurrentRowCount(ref EvalContext.EvalArgs A_0)
+		internal double CurrentRowCount(ref EvalContext.EvalArgs args)
 		{
-			return A_0.GetWorkbook().SheetCount();
+			return args.GetWorkbook().SheetCount();
 		}
 	}
 
 	internal partial class EncodeUrlFunction : ValueWriter
 	{
-		internal EncodeUrlFunction(EvalContext A_0, Calc.FormulaEvaluator.NodeKind A_1, EvalResult[] A_2, EvalResult A_3)
-			: base(A_0, A_1, Calc.FunctionFlags.ReturnsText | Calc.FunctionFlags.AcceptsArrays, A_2, A_3)
+		internal EncodeUrlFunction(EvalContext context, Calc.FormulaEvaluator.NodeKind kind, EvalResult[] arguments, EvalResult parent)
+			: base(context, kind, Calc.FunctionFlags.ReturnsText | Calc.FunctionFlags.AcceptsArrays, arguments, parent)
 		{
 		}
 
 		/// <summary>
 		/// The argument gets its own frame because the result's text is reset before Encode reads
-		/// the argument. Evaluating into A_1 would clear the input.
+		/// the argument. Evaluating into target would clear the input.
 		/// </summary>
-		internal override void EvaluateInto(ref EvalContext.EvalArgs A_0, ReadOptions A_1)
+		internal override void EvaluateInto(ref EvalContext.EvalArgs args, ReadOptions target)
 		{
-			A_0.PushFrame();
-			ReadOptions a = A_0.TopOperand();
-			Arguments[0].EvaluateInto(ref A_0, a);
-			A_1.ResetText();
-			this.Encode(ref A_0, a, ref A_1.TextValue);
-			A_0.PopFrame();
+			args.PushFrame();
+			ReadOptions a = args.TopOperand();
+			Arguments[0].EvaluateInto(ref args, a);
+			target.ResetText();
+			this.Encode(ref args, a, ref target.TextValue);
+			args.PopFrame();
 		}
 
-		internal override void ComputeElement(ref EvalContext.EvalArgs A_0, int A_1, IResultSink A_2)
+		internal override void ComputeElement(ref EvalContext.EvalArgs args, int index, IResultSink sink)
 		{
-			ReadOptions a = A_0.Operands()[A_1];
-			A_2.ResetText();
-			this.Encode(ref A_0, a, ref A_2.TextValue);
+			ReadOptions a = args.Operands()[index];
+			sink.ResetText();
+			this.Encode(ref args, a, ref sink.TextValue);
 		}
 	}
 }
