@@ -10,9 +10,9 @@ internal class BrushColorSource : ColorSourceBase
 {
 	private readonly Brush brush;
 
-	internal BrushColorSource(Brush A_0)
+	internal BrushColorSource(Brush value)
 	{
-		this.brush = A_0;
+		this.brush = value;
 	}
 
 	[SpecialName]

@@ -12,10 +12,10 @@ internal class ColorBrushSource : ColorSourceBase
 
 	private readonly Brush brush;
 
-	internal ColorBrushSource(Color A_0)
+	internal ColorBrushSource(Color value)
 	{
-		this.color = A_0;
-		this.brush = new SolidColorBrush(ColorConverter.ToColor(A_0));
+		this.color = value;
+		this.brush = new SolidColorBrush(ColorConverter.ToColor(value));
 	}
 
 	[SpecialName]
@@ -30,10 +30,10 @@ internal class ColorBrushSource : ColorSourceBase
 		return this.color;
 	}
 
-	internal override bool IsMatchingBrush(Brush A_0)
+	internal override bool IsMatchingBrush(Brush other)
 	{
 		// Only solid brushes can match; gradient, image or null brushes give false.
-		SolidColorBrush solidColorBrush = A_0 as SolidColorBrush;
+		SolidColorBrush solidColorBrush = other as SolidColorBrush;
 		return solidColorBrush != null && ColorConverter.AreEqual(solidColorBrush.Color, this.GetColor());
 	}
 }
