@@ -1,6 +1,6 @@
 	internal class AltNodeFactory : __n751bbac5556fdc1cdc5e32bb
 	{
-		internal AltNodeFactory(IHostContext A_0) : base(A_0)
+		internal AltNodeFactory(IHostContext context) : base(context)
 		{
 		}
 

@@ -1,6 +1,6 @@
 	internal class ExplorerLeafNode : ExplorerNodeBase
 	{
-		internal ExplorerLeafNode(__nf0093e964d84d8c3439408e4 A_0) : base(A_0)
+		internal ExplorerLeafNode(__nf0093e964d84d8c3439408e4 owner) : base(owner)
 		{
 		}
 

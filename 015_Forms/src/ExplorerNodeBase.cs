@@ -3,7 +3,7 @@
 	/// </summary>
 	internal class ExplorerNodeBase : __neec3542752978f9ed482b336
 	{
-		internal ExplorerNodeBase(__nf0093e964d84d8c3439408e4 A_0) : base(A_0)
+		internal ExplorerNodeBase(__nf0093e964d84d8c3439408e4 owner) : base(owner)
 		{
 		}
 	}

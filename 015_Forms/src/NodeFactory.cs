@@ -1,6 +1,6 @@
 	internal class NodeFactory : WorkbookHost
 	{
-		internal NodeFactory(IHostContext A_0, ថ A_1) : base(A_0, A_1)
+		internal NodeFactory(IHostContext context, ថ owner) : base(context, owner)
 		{
 		}
 
@@ -8,11 +8,11 @@
 
 		internal override រ CreateRowNode() => new ee(this.ᜉ(), this);
 
-		internal override ឪ CreateChildNode(__n7e7bb5f7aae529af381c3197 A_0)
+		internal override ឪ CreateChildNode(__n7e7bb5f7aae529af381c3197 kind)
 		{
 			// Only three kinds produce a child node; every other value yields null, which callers
 			// must handle.
-			switch (A_0)
+			switch (kind)
 			{
 			case __n7e7bb5f7aae529af381c3197.ᜀ:
 				return new ei(this.ᜊ(), this);
