@@ -8,9 +8,9 @@ using SpreadsheetGear.Windows.Forms;
 		/// Base for the shape formatting category nodes. The category index fixes where a node sits
 		/// among its siblings when it is shown again after being hidden.
 		/// </summary>
-		internal ShapeNodeBase(ExplorerBase A_0, int A_1) : base(A_0)
+		internal ShapeNodeBase(ExplorerBase explorer, int index) : base(explorer)
 		{
-			this.categoryIndex = A_1;
+			this.categoryIndex = index;
 		}
 
 		/// <summary>
@@ -30,9 +30,9 @@ using SpreadsheetGear.Windows.Forms;
 
 		internal IShapeRange ShapeRange() => GetValidator().ᝠ();
 
-		internal override void Render(PanelBase A_0)
+		internal override void Render(PanelBase panel)
 		{
-			A_0.ᨉ();
+			panel.ᨉ();
 		}
 
 		internal partial class ShapeRootNode : ShapeNodeBase
@@ -41,7 +41,7 @@ using SpreadsheetGear.Windows.Forms;
 			/// Category index 0 is passed for the root itself; the children are numbered from 0
 			/// separately in BuildNodes.
 			/// </summary>
-			internal ShapeRootNode(ExplorerBase A_0) : base(A_0, 0)
+			internal ShapeRootNode(ExplorerBase explorer) : base(explorer, 0)
 			{
 				this.BuildNodes();
 				// Passing true forces the visibility pass even when no shape range is present yet.
@@ -53,26 +53,26 @@ using SpreadsheetGear.Windows.Forms;
 				return "Shape";
 			}
 
-			internal override ExplorerNode FindNodeByKey(object A_0)
+			internal override ExplorerNode FindNodeByKey(object key)
 			{
 				// Any shape range maps to this root, so lookups by shape selection land on the
 				// whole shape page rather than on one category.
-				if (A_0 is IShapeRange)
+				if (key is IShapeRange)
 				{
 					return this;
 				}
-				return base.FindNodeByKey(A_0);
+				return base.FindNodeByKey(key);
 			}
 
-			internal override PanelBase CreateView(DisposableGroup A_0)
+			internal override PanelBase CreateView(DisposableGroup group)
 			{
 				// Panels are shared through the group: an existing panel of this type is reused
 				// and only created once.
-				var by = A_0.Find(typeof(ShapeRangePanel));
+				var by = group.Find(typeof(ShapeRangePanel));
 				if (by == null)
 				{
 					by = new ShapeRangePanel(this.GetUIManager(), this.ShapeExplorer().CategoryFlags);
-					A_0.Add(by);
+					group.Add(by);
 				}
 				this.Render(by);
 				return by;
@@ -89,10 +89,10 @@ using SpreadsheetGear.Windows.Forms;
 				return base.GetNearestNode();
 			}
 
-			internal void RefreshVisibility(bool A_0)
+			internal void RefreshVisibility(bool force)
 			{
 				// Without force, visibility is left unchanged while there is no shape range.
-				if (A_0 || this.ShapeRange() != null)
+				if (force || this.ShapeRange() != null)
 				{
 					var by = this.CategoryFlags();
 					// When no flags are reported, the fixed fallback mask 12800 is used instead,
@@ -154,13 +154,13 @@ using SpreadsheetGear.Windows.Forms;
 			/// Shows or hides one category while keeping sibling order by index. A null node is
 			/// ignored, and showing a node that is already present does nothing.
 			/// </summary>
-			private void SetNodeVisible(ShapeNodeBase A_0, bool A_1)
+			private void SetNodeVisible(ShapeNodeBase node, bool visible)
 			{
-				if (A_0 != null)
+				if (node != null)
 				{
-					if (A_1)
+					if (visible)
 					{
-						if (!this.Nodes.Contains((System.Windows.Forms.TreeNode)A_0))
+						if (!this.Nodes.Contains((System.Windows.Forms.TreeNode)node))
 						{
 							// Inserts before the first sibling with a higher index. If no such
 							// sibling exists, the node is appended at the end.
@@ -168,19 +168,19 @@ using SpreadsheetGear.Windows.Forms;
 								by = 0; by < this.Nodes.Count; by++)
 							{
 								var @do = (ShapeNodeBase)this.Nodes[by];
-								if (A_0.GetIndex() < @do.GetIndex())
+								if (node.GetIndex() < @do.GetIndex())
 								{
-									this.Nodes.Insert(by, (System.Windows.Forms.TreeNode)A_0);
+									this.Nodes.Insert(by, (System.Windows.Forms.TreeNode)node);
 									return;
 								}
 							}
-							this.Nodes.Add((System.Windows.Forms.TreeNode)A_0);
+							this.Nodes.Add((System.Windows.Forms.TreeNode)node);
 							return;
 						}
 					}
-					else if (this.Nodes.Contains((System.Windows.Forms.TreeNode)A_0))
+					else if (this.Nodes.Contains((System.Windows.Forms.TreeNode)node))
 					{
-						this.Nodes.Remove((System.Windows.Forms.TreeNode)A_0);
+						this.Nodes.Remove((System.Windows.Forms.TreeNode)node);
 					}
 				}
 			}
@@ -188,7 +188,7 @@ using SpreadsheetGear.Windows.Forms;
 
 		private partial class AlignmentNode : ShapeNodeBase
 		{
-			internal AlignmentNode(ExplorerBase A_0, int A_1) : base(A_0, A_1)
+			internal AlignmentNode(ExplorerBase explorer, int index) : base(explorer, index)
 			{
 				// Each category node keeps its own state object, which Render pushes into the
 				// shared panel.
@@ -201,21 +201,21 @@ using SpreadsheetGear.Windows.Forms;
 				return "Alignment";
 			}
 
-			internal override PanelBase CreateView(DisposableGroup A_0)
+			internal override PanelBase CreateView(DisposableGroup group)
 			{
-				var by = A_0.Find(typeof(AlignmentOptionsPanel));
+				var by = group.Find(typeof(AlignmentOptionsPanel));
 				if (by == null)
 				{
 					by = new AlignmentOptionsPanel(this.GetUIManager());
-					A_0.Add(by);
+					group.Add(by);
 				}
 				this.Render(by);
 				return by;
 			}
 
-			internal override void Render(PanelBase A_0)
+			internal override void Render(PanelBase panel)
 			{
-				(A_0 as AlignmentOptionsPanel).ApplyState(this.alignmentData);
+				(panel as AlignmentOptionsPanel).ApplyState(this.alignmentData);
 			}
 
 			private void Initialize()
@@ -227,7 +227,7 @@ using SpreadsheetGear.Windows.Forms;
 
 		private class AutoShapeNode : ShapeNodeBase
 		{
-			internal AutoShapeNode(ExplorerBase A_0, int A_1) : base(A_0, A_1)
+			internal AutoShapeNode(ExplorerBase explorer, int index) : base(explorer, index)
 			{
 				this.Initialize();
 			}
@@ -237,13 +237,13 @@ using SpreadsheetGear.Windows.Forms;
 				return "AutoShape";
 			}
 
-			internal override PanelBase CreateView(DisposableGroup A_0)
+			internal override PanelBase CreateView(DisposableGroup group)
 			{
-				var by = A_0.Find(typeof(AutoShapePanel));
+				var by = group.Find(typeof(AutoShapePanel));
 				if (by == null)
 				{
 					by = new AutoShapePanel(this.GetUIManager());
-					A_0.Add(by);
+					group.Add(by);
 				}
 				this.Render(by);
 				return by;
@@ -258,7 +258,7 @@ using SpreadsheetGear.Windows.Forms;
 
 		private class ControlNode : ShapeNodeBase
 		{
-			internal ControlNode(ExplorerBase A_0, int A_1) : base(A_0, A_1)
+			internal ControlNode(ExplorerBase explorer, int index) : base(explorer, index)
 			{
 				this.Initialize();
 			}
@@ -268,13 +268,13 @@ using SpreadsheetGear.Windows.Forms;
 				return "Control";
 			}
 
-			internal override PanelBase CreateView(DisposableGroup A_0)
+			internal override PanelBase CreateView(DisposableGroup group)
 			{
-				var by = A_0.Find(typeof(PanelShapeRangeControl));
+				var by = group.Find(typeof(PanelShapeRangeControl));
 				if (by == null)
 				{
 					by = new PanelShapeRangeControl(this.GetUIManager());
-					A_0.Add(by);
+					group.Add(by);
 				}
 				this.Render(by);
 				return by;
@@ -289,7 +289,7 @@ using SpreadsheetGear.Windows.Forms;
 
 		private partial class FillNode : ShapeNodeBase
 		{
-			internal FillNode(ExplorerBase A_0, int A_1) : base(A_0, A_1)
+			internal FillNode(ExplorerBase explorer, int index) : base(explorer, index)
 			{
 				this.fillData = new __n47d68bf078099475e579d4fe.ᜀ.ᜁ(this.GetUIManager());
 				this.Initialize();
@@ -300,21 +300,21 @@ using SpreadsheetGear.Windows.Forms;
 				return "Fill";
 			}
 
-			internal override PanelBase CreateView(DisposableGroup A_0)
+			internal override PanelBase CreateView(DisposableGroup group)
 			{
-				var by = A_0.Find(typeof(af));
+				var by = group.Find(typeof(af));
 				if (by == null)
 				{
 					by = new af(this.GetUIManager());
-					A_0.Add(by);
+					group.Add(by);
 				}
 				this.Render(by);
 				return by;
 			}
 
-			internal override void Render(PanelBase A_0)
+			internal override void Render(PanelBase panel)
 			{
-				(A_0 as af).ᜀ(this.fillData);
+				(panel as af).ᜀ(this.fillData);
 			}
 
 			private void Initialize()
@@ -326,7 +326,7 @@ using SpreadsheetGear.Windows.Forms;
 
 		private partial class FontNode : ShapeNodeBase
 		{
-			internal FontNode(ExplorerBase A_0, int A_1) : base(A_0, A_1)
+			internal FontNode(ExplorerBase explorer, int index) : base(explorer, index)
 			{
 				this.fontData = new __nb6eea3cacf391cd8c663cef7.FontSelection.ᜃ(this.GetUIManager());
 				this.Initialize();
@@ -337,21 +337,21 @@ using SpreadsheetGear.Windows.Forms;
 				return "Font";
 			}
 
-			internal override PanelBase CreateView(DisposableGroup A_0)
+			internal override PanelBase CreateView(DisposableGroup group)
 			{
-				var by = A_0.Find(typeof(FontPanel));
+				var by = group.Find(typeof(FontPanel));
 				if (by == null)
 				{
 					by = new FontPanel(this.GetUIManager());
-					A_0.Add(by);
+					group.Add(by);
 				}
 				this.Render(by);
 				return by;
 			}
 
-			internal override void Render(PanelBase A_0)
+			internal override void Render(PanelBase panel)
 			{
-				(A_0 as FontPanel).SetFont(this.fontData);
+				(panel as FontPanel).SetFont(this.fontData);
 			}
 
 			private void Initialize()
@@ -363,7 +363,7 @@ using SpreadsheetGear.Windows.Forms;
 
 		private partial class LineNode : ShapeNodeBase
 		{
-			internal LineNode(ExplorerBase A_0, int A_1) : base(A_0, A_1)
+			internal LineNode(ExplorerBase explorer, int index) : base(explorer, index)
 			{
 				this.lineData = new LineCommandHost.LineOptionsSource.ᜁ(this.GetUIManager());
 				this.Initialize();
@@ -374,21 +374,21 @@ using SpreadsheetGear.Windows.Forms;
 				return "Line";
 			}
 
-			internal override PanelBase CreateView(DisposableGroup A_0)
+			internal override PanelBase CreateView(DisposableGroup group)
 			{
-				var by = A_0.Find(typeof(LinePanel));
+				var by = group.Find(typeof(LinePanel));
 				if (by == null)
 				{
 					by = new LinePanel(this.GetUIManager());
-					A_0.Add(by);
+					group.Add(by);
 				}
 				this.Render(by);
 				return by;
 			}
 
-			internal override void Render(PanelBase A_0)
+			internal override void Render(PanelBase panel)
 			{
-				(A_0 as LinePanel).ᜀ(this.lineData);
+				(panel as LinePanel).ᜀ(this.lineData);
 			}
 
 			private void Initialize()
@@ -400,7 +400,7 @@ using SpreadsheetGear.Windows.Forms;
 
 		private class ProtectionNode : ShapeNodeBase
 		{
-			internal ProtectionNode(ExplorerBase A_0, int A_1) : base(A_0, A_1)
+			internal ProtectionNode(ExplorerBase explorer, int index) : base(explorer, index)
 			{
 				this.Initialize();
 			}
@@ -410,13 +410,13 @@ using SpreadsheetGear.Windows.Forms;
 				return "Protection";
 			}
 
-			internal override PanelBase CreateView(DisposableGroup A_0)
+			internal override PanelBase CreateView(DisposableGroup group)
 			{
-				var by = A_0.Find(typeof(ProtectionPanel));
+				var by = group.Find(typeof(ProtectionPanel));
 				if (by == null)
 				{
 					by = new ProtectionPanel(this.GetUIManager());
-					A_0.Add(by);
+					group.Add(by);
 				}
 				this.Render(by);
 				return by;
