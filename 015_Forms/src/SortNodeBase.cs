@@ -7,7 +7,7 @@ using SpreadsheetGear;
 		/// Base for the sort tree. The capability queries default to false and are overridden by
 		/// the sort and key nodes.
 		/// </summary>
-		internal SortNodeBase(ExplorerBase A_0) : base(A_0)
+		internal SortNodeBase(ExplorerBase explorer) : base(explorer)
 		{
 		}
 
@@ -50,7 +50,7 @@ using SpreadsheetGear;
 
 		internal partial class SortNode : SortNodeBase
 		{
-			internal SortNode(ExplorerBase A_0) : base(A_0)
+			internal SortNode(ExplorerBase explorer) : base(explorer)
 			{
 				this.Initialize();
 			}
@@ -121,13 +121,13 @@ using SpreadsheetGear;
 				return this.Execute2(by);
 			}
 
-			internal override PanelBase CreateView(DisposableGroup A_0)
+			internal override PanelBase CreateView(DisposableGroup group)
 			{
-				var by = A_0.Find(typeof(PanelSort));
+				var by = group.Find(typeof(PanelSort));
 				if (by == null)
 				{
 					by = new PanelSort(this.GetUIManager());
-					A_0.Add(by);
+					group.Add(by);
 				}
 				this.Render(by);
 				return by;
@@ -141,9 +141,9 @@ using SpreadsheetGear;
 				this.RebuildKeyNodes();
 			}
 
-			internal override void Render(PanelBase A_0)
+			internal override void Render(PanelBase panel)
 			{
-				((PanelSort)A_0).Bind(this.sortData);
+				((PanelSort)panel).Bind(this.sortData);
 			}
 
 			/// <summary>
@@ -192,9 +192,9 @@ using SpreadsheetGear;
 				}
 			}
 
-			internal bool HandleFlags(fw A_0)
+			internal bool HandleFlags(fw flags)
 			{
-				if ((A_0 & fw.ᜃ) != 0)
+				if ((flags & fw.ᜃ) != 0)
 				{
 					this.LoadSortData();
 				}
@@ -230,7 +230,7 @@ using SpreadsheetGear;
 
 		private partial class SortKeyNode : SortNodeBase
 		{
-			internal SortKeyNode(ExplorerBase A_0) : base(A_0)
+			internal SortKeyNode(ExplorerBase explorer) : base(explorer)
 			{
 				this.Initialize();
 			}
@@ -309,13 +309,13 @@ using SpreadsheetGear;
 				}
 			}
 
-			internal override PanelBase CreateView(DisposableGroup A_0)
+			internal override PanelBase CreateView(DisposableGroup group)
 			{
-				var by = A_0.Find(typeof(PanelSortKey));
+				var by = group.Find(typeof(PanelSortKey));
 				if (by == null)
 				{
 					by = new PanelSortKey(this.GetUIManager());
-					A_0.Add(by);
+					group.Add(by);
 				}
 				this.Render(by);
 				return by;
@@ -326,14 +326,14 @@ using SpreadsheetGear;
 				this.Nodes.Clear();
 			}
 
-			internal override void Render(PanelBase A_0)
+			internal override void Render(PanelBase panel)
 			{
-				((PanelSortKey)A_0).Bind(this.GetSettings(), this.keyIndex);
+				((PanelSortKey)panel).Bind(this.GetSettings(), this.keyIndex);
 			}
 
-			internal void SetKeyIndex(int A_0)
+			internal void SetKeyIndex(int index)
 			{
-				this.keyIndex = A_0;
+				this.keyIndex = index;
 				// The displayed key number is 1-based: index 0 shows "Key 1".
 				this.Text = "Key " + (this.keyIndex + 1);
 			}
