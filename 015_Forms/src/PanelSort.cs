@@ -34,8 +34,8 @@ internal partial class PanelSort : PanelBase
 	{
 	}	
 
-	internal PanelSort(ParentHost A_0)
-		: base(A_0)
+	internal PanelSort(ParentHost host)
+		: base(host)
 	{
 		this.InitializeComponent();
 	}
@@ -43,9 +43,9 @@ internal partial class PanelSort : PanelBase
 	/// <summary>
 	/// The settings must be bound before the panel refreshes, since loading reads them.
 	/// </summary>
-	internal void Bind(ISortSettings A_0)
+	internal void Bind(ISortSettings settings)
 	{
-		this.sortSettings = A_0;
+		this.sortSettings = settings;
 		base.RefreshPanel();
 	}
 
@@ -70,7 +70,7 @@ internal partial class PanelSort : PanelBase
 		checkBoxCaseSensitive.Checked = sortSettings.GetMatchCase();
 	}
 
-	internal override void SaveSettings(object A_0)
+	internal override void SaveSettings(object sender)
 	{
 		// If neither radio button is checked, the stored orientation is left as it was.
 		if (this.radioButtonOrientationRows.Checked)

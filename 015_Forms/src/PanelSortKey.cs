@@ -40,16 +40,16 @@ internal partial class PanelSortKey : PanelBase
 	{
 	}	
 
-	internal PanelSortKey(ParentHost A_0)
-		: base(A_0)
+	internal PanelSortKey(ParentHost host)
+		: base(host)
 	{
 		this.InitializeComponent();
 	}
 
-	internal void Bind(ISortSettings A_0, int A_1)
+	internal void Bind(ISortSettings settings, int index)
 	{
-		this.sortSettings = A_0;
-		this.keyIndex = A_1;
+		this.sortSettings = settings;
+		this.keyIndex = index;
 		// The label is one-based and its ampersand sets the access key; index 0 reads "Key 1:".
 		this.labelKey.Text = "Key &" + (this.keyIndex + 1) + ":";
 		base.RefreshPanel();
@@ -95,7 +95,7 @@ internal partial class PanelSortKey : PanelBase
 		}
 	}
 
-	internal override void SaveSettings(object A_0)
+	internal override void SaveSettings(object sender)
 	{
 		SortKey sortKey = this.CurrentSortKey;
 		
