@@ -2,9 +2,9 @@ using SpreadsheetGear.Windows.Forms;
 
 	internal partial class TooltipManager : ITooltipManager
 	{
-		internal TooltipManager(WorkbookView A_0)
+		internal TooltipManager(WorkbookView workbookView)
 		{
-			this.view = A_0;
+			this.view = workbookView;
 		}
 
 		/// <summary>
@@ -30,9 +30,9 @@ using SpreadsheetGear.Windows.Forms;
 			this.view = null;
 		}
 
-		void ITooltipManager.ᜀ(__nc8c31dadb079907d734c1ccd A_0)
+		void ITooltipManager.ᜀ(__nc8c31dadb079907d734c1ccd key)
 		{
-			this.HideTooltip(A_0);
+			this.HideTooltip(key);
 		}
 
 		void ITooltipManager.ᜁ()
@@ -70,10 +70,10 @@ using SpreadsheetGear.Windows.Forms;
 		/// created lazily, and each call updates the fading, icon and title before showing the text
 		/// at the given offset for the given duration.
 		/// </summary>
-		void ITooltipManager.ᜀ(__nc8c31dadb079907d734c1ccd A_0, __ndbb658cd020b67ef057bee7f A_1, string A_2, string A_3, int A_4, int A_5, int A_6, bool A_7)
+		void ITooltipManager.ᜀ(__nc8c31dadb079907d734c1ccd key, __ndbb658cd020b67ef057bee7f icon, string title, string text, int x, int y, int duration, bool useFading)
 		{
 			System.Windows.Forms.ToolTip
-				by = this.GetTooltip(A_0);
+				by = this.GetTooltip(key);
 			if (by == null)
 			{
 				by = new System.Windows.Forms.ToolTip();
@@ -81,12 +81,12 @@ using SpreadsheetGear.Windows.Forms;
 				{
 					this.tooltips = new System.Collections.Generic.Dictionary<__nc8c31dadb079907d734c1ccd, System.Windows.Forms.ToolTip>();
 				}
-				this.tooltips.Add(A_0, by);
+				this.tooltips.Add(key, by);
 			}
-			by.UseFading = A_7;
-			by.ToolTipIcon = A_1;
-			by.ToolTipTitle = A_2;
-			by.Show(A_3, this.GetView(), A_4, A_5, A_6);
+			by.UseFading = useFading;
+			by.ToolTipIcon = icon;
+			by.ToolTipTitle = title;
+			by.Show(text, this.GetView(), x, y, duration);
 		}
 
 		private bool HasTooltips() => this.tooltips != null && this.tooltips.Count > 0;
@@ -96,13 +96,13 @@ using SpreadsheetGear.Windows.Forms;
 		/// <summary>
 		/// Returns null when no dictionary exists yet or the key is unknown.
 		/// </summary>
-		private System.Windows.Forms.ToolTip GetTooltip(__nc8c31dadb079907d734c1ccd A_0)
+		private System.Windows.Forms.ToolTip GetTooltip(__nc8c31dadb079907d734c1ccd key)
 		{
 			System.Windows.Forms.ToolTip
 				by;
 			if (this.tooltips != null)
 			{
-				this.tooltips.TryGetValue(A_0, out by);
+				this.tooltips.TryGetValue(key, out by);
 			}
 			else
 			{
@@ -111,10 +111,10 @@ using SpreadsheetGear.Windows.Forms;
 			return by;
 		}
 
-		private void HideTooltip(__nc8c31dadb079907d734c1ccd A_0)
+		private void HideTooltip(__nc8c31dadb079907d734c1ccd key)
 		{
 			System.Windows.Forms.ToolTip
-				by = this.GetTooltip(A_0);
+				by = this.GetTooltip(key);
 			if (by != null)
 			{
 				by.Hide(this.GetView());
