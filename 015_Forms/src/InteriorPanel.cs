@@ -84,8 +84,8 @@ internal class InteriorPanel : PanelBase
     public InteriorPanel()
         : this((ParentHost)null) { }
 
-    internal InteriorPanel(ParentHost A_0)
-        : base(A_0)
+    internal InteriorPanel(ParentHost host)
+        : base(host)
     {
         InitializeComponent();
         presenter = new ChartControlBase.Presenter(getOwnerControl(), this, colorPickerColor.getAdapter(), colorPickerPatternColor.getAdapter(), patternPicker.getAdapter(), false);
@@ -106,10 +106,10 @@ internal class InteriorPanel : PanelBase
         this.Enabled = source.isEnabled();
     }
 
-    internal void Attach(InteriorHost.Source A_0)
+    internal void Attach(InteriorHost.Source newSource)
     {
-        source = A_0;
-        presenter.setSource(A_0);
+        source = newSource;
+        presenter.setSource(newSource);
         base.refreshState();
     }
 
@@ -331,7 +331,7 @@ internal class InteriorPanel : PanelBase
     /// Builds one command from the control that changed; fill kind comes from the checked radio,
     /// and gradient details from which control sent the change.
     /// </summary>
-    override internal void HandleCommand(object A_0)
+    override internal void HandleCommand(object sender)
     {
         // Without a selection there is nothing to apply the command to.
         if (!source.hasSelection())
@@ -350,7 +350,7 @@ internal class InteriorPanel : PanelBase
                 builder.createPatternTask();
                 break;
             case FillKind.Gradient:
-                if (A_0 == radioButtonFillGradient)
+                if (sender == radioButtonFillGradient)
                 {
                     // Stops kept from the last load are reapplied when the gradient radio is
                     // picked again, so switching away and back restores that gradient; with no
@@ -364,11 +364,11 @@ internal class InteriorPanel : PanelBase
                         builder.createGradientTask(InteriorCommandId.NewGradient);
                     }
                 }
-                else if (A_0 == gradientPresetPickerDropDown1)
+                else if (sender == gradientPresetPickerDropDown1)
                 {
                     builder.createGradientTask(InteriorCommandId.Preset, getPresetGradientType());
                 }
-                else if (A_0 == comboBoxGradientType || A_0 == gradientDirectionPickerDropDown1 || A_0 == numericUpDownGradientAngle)
+                else if (sender == comboBoxGradientType || sender == gradientDirectionPickerDropDown1 || sender == numericUpDownGradientAngle)
                 {
                     InteriorCommandId commandId = InteriorCommandId.Update;
                     CommandFlags flags = CommandFlags.None;
@@ -376,7 +376,7 @@ internal class InteriorPanel : PanelBase
                     GradientModel.ColorChoice colorChoice = default(GradientModel.ColorChoice);
                     double angle = 0.0;
                     System.Collections.Generic.List<GradientModel.GradientStop> stops = null;
-                    if (A_0 == comboBoxGradientType)
+                    if (sender == comboBoxGradientType)
                     {
                         // A type change resends the current stop list along with the new type.
                         flags |= CommandFlags.GradientType | CommandFlags.GradientStops;
@@ -397,7 +397,7 @@ internal class InteriorPanel : PanelBase
                                 break;
                         }
                     }
-                    else if (A_0 == gradientDirectionPickerDropDown1)
+                    else if (sender == gradientDirectionPickerDropDown1)
                     {
                         switch (gradientDirectionPickerDropDown1.getPickerMode())
                         {
@@ -420,14 +420,14 @@ internal class InteriorPanel : PanelBase
                     }
                     builder.createGradientTask(commandId, flags, gradientType, colorChoice, angle, stops);
                 }
-                else if (A_0 == buttonGradientStopAdd || A_0 == buttonGradientStopDelete || A_0 == numericUpDownGradientStopPosition || A_0 == colorPickerGradientStop)
+                else if (sender == buttonGradientStopAdd || sender == buttonGradientStopDelete || sender == numericUpDownGradientStopPosition || sender == colorPickerGradientStop)
                 {
                     InteriorCommandId stopCommandId;
                     CommandFlags stopFlags = CommandFlags.None;
                     int gradientStop = getGradientStop();
                     double gradientStopPosition = getGradientStopPosition();
                     ColorValue2 gradientStopColor = getGradientStopColor();
-                    if (A_0 == buttonGradientStopAdd)
+                    if (sender == buttonGradientStopAdd)
                     {
                         stopCommandId = InteriorCommandId.AddStop;
                         // Both the pending index and the index sent to the command are one past
@@ -435,14 +435,14 @@ internal class InteriorPanel : PanelBase
                         // stop is requested at index 2 and selected after the reload.
                         pendingStopIndex = ++gradientStop;
                     }
-                    else if (A_0 == buttonGradientStopDelete)
+                    else if (sender == buttonGradientStopDelete)
                     {
                         stopCommandId = InteriorCommandId.DeleteStop;
                         // Deleting the first stop gives -1, which reads as "no pending index", so
                         // the reload falls back to the list selection and clamps it to 0.
                         pendingStopIndex = gradientStop - 1;
                     }
-                    else if (A_0 == numericUpDownGradientStopPosition)
+                    else if (sender == numericUpDownGradientStopPosition)
                     {
                         stopCommandId = InteriorCommandId.ModifyStop;
                         stopFlags |= CommandFlags.StopPosition;
@@ -612,32 +612,32 @@ internal class InteriorPanel : PanelBase
         tableLayoutPanelMain.ResumeLayout();
     }
 
-    private void buttonGradientStopAddDeleteClicked(object A_0, System.EventArgs A_1)
+    private void buttonGradientStopAddDeleteClicked(object sender, System.EventArgs e)
     {
-        base.easyApply(A_0);
+        base.easyApply(sender);
     }
 
-    private void radioButtonChanged(object A_0, System.EventArgs A_1)
+    private void radioButtonChanged(object sender, System.EventArgs e)
     {
         // CheckedChanged fires both on the radio being cleared and on the one being checked;
         // applying only on the checked one sends one command per switch.
-        if (((System.Windows.Forms.RadioButton)A_0).Checked)
+        if (((System.Windows.Forms.RadioButton)sender).Checked)
         {
-            base.easyApply(A_0);
+            base.easyApply(sender);
         }
     }
 
-    private void pickerChanged(object A_0, System.EventArgs A_1)
+    private void pickerChanged(object sender, System.EventArgs e)
     {
-        base.easyApply(A_0);
+        base.easyApply(sender);
     }
 
-    private void comboBoxChanged(object A_0, System.EventArgs A_1)
+    private void comboBoxChanged(object sender, System.EventArgs e)
     {
         // Picking a different stop in the list sends no command here; when
         // shouldFullApplyGradientStopChange returns false the panel just reloads to show that
         // stop's position and colour.
-        if (A_0 == comboBoxGradientStops)
+        if (sender == comboBoxGradientStops)
         {
             if (!shouldFullApplyGradientStopChange())
             {
@@ -647,7 +647,7 @@ internal class InteriorPanel : PanelBase
         }
         else
         {
-            base.easyApply(A_0);
+            base.easyApply(sender);
         }
     }
 
