@@ -30,8 +30,8 @@ internal class PanelChartLegend : PanelBase
     {
     }
 
-    internal PanelChartLegend(ParentHost A_0) : 
-            base(A_0)
+    internal PanelChartLegend(ParentHost host) : 
+            base(host)
     {
         this.InitializeComponent();
     }
@@ -75,9 +75,9 @@ internal class PanelChartLegend : PanelBase
         this.radioButtonTopRight.Checked = (legendPosition == LegendPosition.Corner);
     }
 
-    internal override void ApplyChange(object A_0)
+    internal override void ApplyChange(object source)
     {
-        if (A_0 == this.radioButtonBottom || A_0 == this.radioButtonLeft || A_0 == this.radioButtonRight || A_0 == this.radioButtonTop || A_0 == this.radioButtonTopRight || A_0 == this.checkBoxShowLegend)
+        if (source == this.radioButtonBottom || source == this.radioButtonLeft || source == this.radioButtonRight || source == this.radioButtonTop || source == this.radioButtonTopRight || source == this.checkBoxShowLegend)
         {
             bool flag = this.checkBoxShowLegend.Checked;
             LegendPosition legendPosition;
@@ -104,7 +104,7 @@ internal class PanelChartLegend : PanelBase
             AxisCommands.SetLegendCommand A_2 = new AxisCommands.SetLegendCommand(this.Chart, legendPosition, flag);
             this.ExecuteCommand(A_2);
         }
-        else if (A_0 == this.checkBoxIncludeInLayout)
+        else if (source == this.checkBoxIncludeInLayout)
         {
             bool flag2 = this.checkBoxIncludeInLayout.Checked;
             AxisCommands.SetLegendLayoutCommand A_3 = new AxisCommands.SetLegendLayoutCommand(this.Chart, flag2);
@@ -148,16 +148,16 @@ internal class PanelChartLegend : PanelBase
         }
     }
 
-    private void OnCheckBoxCheckedChanged(object A_0, System.EventArgs A_1)
+    private void OnCheckBoxCheckedChanged(object sender, System.EventArgs e)
     {
-        this.HandleValueChanged(A_0);
+        this.HandleValueChanged(sender);
     }
 
-    private void OnRadioButtonCheckedChanged(object A_0, System.EventArgs A_1)
+    private void OnRadioButtonCheckedChanged(object sender, System.EventArgs e)
     {
-        if (((System.Windows.Forms.RadioButton)A_0).Checked)
+        if (((System.Windows.Forms.RadioButton)sender).Checked)
         {
-            this.HandleValueChanged(A_0);
+            this.HandleValueChanged(sender);
         }
     }
 
