@@ -45,11 +45,11 @@ ItemControlBase<ChartItem>
   /// layout.
   /// </summary>
   internal void
-  SetLayout(MonthName A_0)
+  SetLayout(MonthName layout)
   {
-    if (store.GetLayout() != A_0)
+    if (store.GetLayout() != layout)
     {
-      store.SetLayout(A_0);
+      store.SetLayout(layout);
       Size =
       DefaultSize;
       Invalidate();
@@ -69,13 +69,13 @@ ItemControlBase<ChartItem>
   }
 
   /// <summary>
-  /// Selects the first item whose chart type equals A_0, as chosen by the base SelectItem.
+  /// Selects the first item whose chart type equals chartType, as chosen by the base SelectItem.
   /// </summary>
   internal void
-  SetChartType(SpreadsheetGear.Charts.ChartType A_0)
+  SetChartType(SpreadsheetGear.Charts.ChartType chartType)
   {
     ChartTypeFilter filter = new ChartTypeFilter();
-    filter.TargetType = A_0;
+    filter.TargetType = chartType;
     this.SelectItem(new System.Predicate<ChartItem>(filter.Matches));
   }
 
@@ -102,6 +102,6 @@ ItemControlBase<ChartItem>
   {
     public SpreadsheetGear.Charts.ChartType TargetType;
 
-    internal bool Matches(ChartItem A_0) { return A_0.GetChartType() == TargetType; }
+    internal bool Matches(ChartItem item) { return item.GetChartType() == TargetType; }
   }
 }
