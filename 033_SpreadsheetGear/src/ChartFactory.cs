@@ -11,7 +11,7 @@ ChartFactory:
 ChartFactoryBase
 {
   internal
-  ChartFactory(ChartContext A_0) : base(A_0)
+  ChartFactory(ChartContext chartContext) : base(chartContext)
   {
   }
 

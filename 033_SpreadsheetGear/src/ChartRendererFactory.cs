@@ -8,9 +8,9 @@ ChartRendererFactory:
 ChartPanelBase
 {
   internal
-  ChartRendererFactory(ChartContext A_0, 
-    IRangeOperations A_1
-  ) : base(A_0, A_1)
+  ChartRendererFactory(ChartContext chartContext, 
+    IRangeOperations rangeOperations
+  ) : base(chartContext, rangeOperations)
   {
   }
 
@@ -27,10 +27,10 @@ ChartPanelBase
   /// allow for it.
   /// </summary>
   internal override ChartComponent
-  CreateAxisRenderer(ChartGroup2 A_0)
+  CreateAxisRenderer(ChartGroup2 group)
   {
     return 
-    (A_0 == ChartGroup2.Primary) ? 
+    (group == ChartGroup2.Primary) ? 
     new ContextItem(GetItemContext(), this) : 
     (ChartComponent)null;
   }

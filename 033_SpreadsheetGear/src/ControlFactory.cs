@@ -1,5 +1,5 @@
 class ControlFactory : LayoutInfo {
-  internal ControlFactory(ChartContext A_0, IShapeOperations A_1) : base(A_0, A_1) {
+  internal ControlFactory(ChartContext chartContext, IShapeOperations host) : base(chartContext, host) {
     return;
   }
 
@@ -15,8 +15,8 @@ class ControlFactory : LayoutInfo {
   /// Panel, Annotation and any unknown kind produce null, so callers must handle a missing
   /// component.
   /// </summary>
-  internal override ChartComponent CreateByKind(ComponentKind A_0) {
-    switch (A_0) {
+  internal override ChartComponent CreateByKind(ComponentKind kind) {
+    switch (kind) {
       case ComponentKind.Group:
         return new ContextGroup(this.GetComponentContext(), this);
       case ComponentKind.Command:

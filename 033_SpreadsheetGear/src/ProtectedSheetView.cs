@@ -2,7 +2,7 @@
 /// Sheet view whose CanEdit always reports false.
 /// </summary>
 class ProtectedSheetView : SheetViewBase {
-  internal ProtectedSheetView(ViewHost A_0) : base(A_0) {
+  internal ProtectedSheetView(ViewHost host) : base(host) {
     return;
   }
 

@@ -2,7 +2,7 @@
 /// Adds nothing to SheetViewCore beyond passing the host through.
 /// </summary>
 class SheetViewBase : SheetViewCore {
-  internal SheetViewBase(ViewHost A_0) : base(A_0) {
+  internal SheetViewBase(ViewHost host) : base(host) {
     return;
   }
 }

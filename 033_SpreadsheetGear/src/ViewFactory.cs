@@ -1,5 +1,5 @@
 class ViewFactory : ViewFactoryBase {
-  internal ViewFactory(ChartContext A_0) : base(A_0) {
+  internal ViewFactory(ChartContext chartContext) : base(chartContext) {
     return;
   }
 
