@@ -13,16 +13,16 @@ BorderStyleItem:
 BorderElement
 {
   internal
-  BorderStyleItem(BorderPalette A_0, 
-    int A_1, 
-    BorderStyle2 A_2
-  ) : base(A_1)
+  BorderStyleItem(BorderPalette owner, 
+    int depth, 
+    BorderStyle2 borderStyle
+  ) : base(depth)
   {
     palette = 
-    A_0;
+    owner;
 
     style =
-    A_2;
+    borderStyle;
   }
 
   private static readonly float[]
@@ -76,10 +76,10 @@ BorderElement
  
 
   internal override void
-  DrawContent(Graphics    A_0, 
-    Rectangle   A_1, 
-    bool        A_2,
-    bool        A_3
+  DrawContent(Graphics    graphics, 
+    Rectangle   rect, 
+    bool        drawFrame,
+    bool        highlight
   )
   {
     Color
@@ -90,18 +90,18 @@ BorderElement
     // Right-8.
     int
     startX =
-    A_1.X + 
+    rect.X + 
     (int)(2.0 * 3.5);
 
     int
     endX =
-    A_1.Right - 
+    rect.Right - 
     (int)(2.0 * (3.5 + 0.5));
 
     int
     midY =
-    A_1.Y + 
-    A_1.Height / 
+    rect.Y + 
+    rect.Height / 
     2;
 
     switch(GetStyle())
@@ -109,8 +109,8 @@ BorderElement
       case BorderStyle2.Double:
         using(Pen pen=new Pen(color, 1))
         {
-          A_0.DrawLine(pen,   startX, midY - 1, endX, midY - 1);
-          A_0.DrawLine(pen,   startX, midY + 1, endX, midY + 1);
+          graphics.DrawLine(pen,   startX, midY - 1, endX, midY - 1);
+          graphics.DrawLine(pen,   startX, midY + 1, endX, midY + 1);
         }
 
         break;
@@ -123,7 +123,7 @@ BorderElement
           // Thin.
           pen.DashPattern = dashPattern;
 
-          A_0.DrawLine(pen, startX, midY, endX, midY);
+          graphics.DrawLine(pen, startX, midY, endX, midY);
         }
 
         break;
@@ -134,26 +134,26 @@ BorderElement
         {
           // Wider pens stop short at the end, so one more pixel keeps Medium and Thick as long as
           // the one-pixel lines.
-          A_0.DrawLine(pen, startX, midY, endX + 1, midY);
+          graphics.DrawLine(pen, startX, midY, endX + 1, midY);
         }
 
         break;
 
       case BorderStyle2.None:
-        // No line is drawn for None; the word is centred instead, and A_3 is passed on to the
+        // No line is drawn for None; the word is centred instead, and highlight is passed on to the
         // helper.
-        ContextMenuHelper.DrawCenteredText(A_0,
+        ContextMenuHelper.DrawCenteredText(graphics,
           FontStyle.Regular,
-          A_1,
+          rect,
           "None", 
-          A_3);
+          highlight);
         break;
 
       case BorderStyle2.Thick:
         using(Pen pen=
         new Pen(color, 3))
         {
-          A_0.DrawLine(pen, startX, midY, endX + 1, midY);
+          graphics.DrawLine(pen, startX, midY, endX + 1, midY);
         }
 
         break;
@@ -162,7 +162,7 @@ BorderElement
         using(Pen pen=
         new Pen(color, 1))
         {
-          A_0.DrawLine(pen, startX, midY, endX, midY);
+          graphics.DrawLine(pen, startX, midY, endX, midY);
         }
         break;
     }
