@@ -2,33 +2,33 @@ internal class ByteBuffer
 {
     private byte[] data;
     private ChartBinaryReader.RecordType recordType;
-    internal void CopyFrom(ByteBuffer A_0)
+    internal void CopyFrom(ByteBuffer source)
     {
-        recordType = A_0.recordType;
+        recordType = source.recordType;
         // Cloned so the two records never share one byte array.
-        data = (byte[])A_0.data.Clone();
+        data = (byte[])source.data.Clone();
     }
 
-    internal virtual void Read(ChartBinaryReader A_0)
+    internal virtual void Read(ChartBinaryReader reader)
     {
-        data = A_0.ReadBytes(A_0.GetRemaining());
-        recordType = A_0.GetRecordType();
+        data = reader.ReadBytes(reader.GetRemaining());
+        recordType = reader.GetRecordType();
     }
 
-    internal void Append(ChartBinaryReader A_0)
+    internal void Append(ChartBinaryReader reader)
     {
         // Continuation bytes go after the existing data in a grown array, so the record keeps its
         // original byte order.
-        byte[] array = new byte[data.Length + A_0.GetRemaining()];
+        byte[] array = new byte[data.Length + reader.GetRemaining()];
         ArrayHelper.Copy(data, array, data.Length);
-        A_0.ReadBytes(array, data.Length, A_0.GetRemaining());
+        reader.ReadBytes(array, data.Length, reader.GetRemaining());
         data = array;
     }
 
-    internal virtual void Write(ChartBinaryReader A_0)
+    internal virtual void Write(ChartBinaryReader writer)
     {
-        A_0.WriteRecordType(recordType);
-        A_0.WriteBytes(data);
-        A_0.EndRecord();
+        writer.WriteRecordType(recordType);
+        writer.WriteBytes(data);
+        writer.EndRecord();
     }
 }
