@@ -1130,30 +1130,30 @@ internal sealed partial class FormulaCompiler : FormulaNodeBase
 		IsLocked = true;
 	}
 
-	internal void WriteFormulaToken(ref CalcContext A_0, Row.PendingReference definitionName, BondFunctions.Argument A_2, SpreadsheetGear.ReferenceStyle A_3, ref TagTable A_4)
+	internal void WriteFormulaToken(ref CalcContext context, Row.PendingReference definitionName, BondFunctions.Argument formula, SpreadsheetGear.ReferenceStyle referenceStyle, ref TagTable textBuffer)
 	{
 		// The definition is set before writing and released with ᜯ() afterwards. The reference
 		// style must be assigned before ឳ writes the token.
-		A_0.ᜃ(definitionName);
-		A_0.hej = A_3;
-		A_2.ឳ(ref A_0, null, ref A_4);
-		A_0.ᜯ();
+		context.ᜃ(definitionName);
+		context.hej = referenceStyle;
+		formula.ឳ(ref context, null, ref textBuffer);
+		context.ᜯ();
 	}
 
-	internal void WriteRangeToken(ref CalcContext A_0, Worksheet A_1, int A_2, int A_3, BondFunctions.Argument A_4, SpreadsheetGear.ReferenceStyle A_5, ref TagTable A_6)
+	internal void WriteRangeToken(ref CalcContext context, Worksheet sheet, int column, int row, BondFunctions.Argument formula, SpreadsheetGear.ReferenceStyle referenceStyle, ref TagTable textBuffer)
 	{
-		A_0.ᜀ(A_1);
-		A_0.ᜂ(A_2);
+		context.ᜀ(sheet);
+		context.ᜂ(column);
 		// The row and the column are each passed twice, so both calls in each pair see the same
 		// value.
-		A_0.ᜄ(A_2);
-		A_0.ᜁ(A_3);
-		A_0.ᜃ(A_3);
-		A_0.hej = A_5;
-		A_4.ឳ(ref A_0, null, ref A_6);
+		context.ᜄ(column);
+		context.ᜁ(row);
+		context.ᜃ(row);
+		context.hej = referenceStyle;
+		formula.ឳ(ref context, null, ref textBuffer);
 		// The worksheet is cleared after writing so the context holds no reference to it
 		// afterwards.
-		A_0.ᜀ((Worksheet)null);
+		context.ᜀ((Worksheet)null);
 	}
 
 	internal void GetDependencies(Row.PendingReference definitionName, bool level0NonBinaryAllowed, out BondFunctions.CalcKind.ResultWriter vType, out BondFunctions.CalcKind.ResultWriter vRef)
