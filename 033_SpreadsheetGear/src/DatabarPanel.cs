@@ -7,17 +7,17 @@ internal class DatabarPanel : ConditionPanelBase
 {
     /// <summary>
     /// The parameterless constructor passes a null host, and the chained constructor then calls
-    /// A_0.Owner() on that null.
+    /// conditionHost.Owner() on that null.
     /// </summary>
     public DatabarPanel()
         : this((ConditionHost)null)
     {
     }
 
-    internal DatabarPanel(ConditionHost A_0)
-        : base(A_0.Owner())
+    internal DatabarPanel(ConditionHost conditionHost)
+        : base(conditionHost.Owner())
     {
-        host = A_0;
+        host = conditionHost;
         InitializeComponent();
         ContextMenuHelper.FillItems(comboBoxMinimumType, ContextMenuHelper.GetItems(ContextMenuHelper.ConditionValueDataBarMinTypesList));
         AdjustDropDown(comboBoxMinimumType, ContextMenuHelper.ConditionValueDataBarMinTypesList.Length);
@@ -78,10 +78,10 @@ internal class DatabarPanel : ConditionPanelBase
         ContextMenuHelper.SetText(maximumInput, ContextMenuHelper.GetValueText(maxPoint));
     }
 
-    internal override void ApplyChange(object A_0)
+    internal override void ApplyChange(object source)
     {
         SpreadsheetGear.Commands.Command command = null;
-        if ((A_0 == textBoxMinimum) || (A_0 == comboBoxMinimumType))
+        if ((source == textBoxMinimum) || (source == comboBoxMinimumType))
         {
             // The boolean picks which end of the bar the command edits: false here for the
             // minimum, true below for the maximum. Value and type are set together because the
@@ -92,7 +92,7 @@ internal class DatabarPanel : ConditionPanelBase
             minimumCommand.SetValue(ContextMenuHelper.ParseConditionValue(textBoxMinimum, this.MinimumType()));
             minimumCommand.SetType(this.MinimumType());
             command = minimumCommand;
-        } else if ((A_0 == textBoxMaximum) || (A_0 == comboBoxMaximumType))
+        } else if ((source == textBoxMaximum) || (source == comboBoxMaximumType))
         {
             ConditionCommands.ConditionCommand maximumCommand = new ConditionCommands.ConditionCommand(this.Context().Target(), this.Condition(), true);
             maximumCommand.SetValue(ContextMenuHelper.ParseConditionValue(textBoxMaximum, this.MaximumType()));
@@ -103,22 +103,22 @@ internal class DatabarPanel : ConditionPanelBase
             // Fill, border and both negative-colour-type combos share one ListCommand, and only
             // the setter for the combo that raised the change is called, so each command carries a
             // single edit.
-            if ((A_0 == comboBoxFillType) || (A_0 == comboBoxBorderType) || (A_0 == comboBoxNegativeColorType) || (A_0 == comboBoxNegativeBorderColorType))
+            if ((source == comboBoxFillType) || (source == comboBoxBorderType) || (source == comboBoxNegativeColorType) || (source == comboBoxNegativeBorderColorType))
             {
                 ConditionCommands.ListCommand listCommand = new ConditionCommands.ListCommand(this.Context().Target(), this.Condition());
-                if (A_0 == comboBoxFillType)
+                if (source == comboBoxFillType)
                 {
                     listCommand.SetFillType(this.FillType());
                 }
-                else if (A_0 == comboBoxBorderType)
+                else if (source == comboBoxBorderType)
                 {
                     listCommand.SetBorderType(this.BorderType());
                 }
-                else if (A_0 == comboBoxNegativeColorType)
+                else if (source == comboBoxNegativeColorType)
                 {
                     listCommand.SetNegativeColorType(this.NegativeColorType());
                 }
-                else if (A_0 == comboBoxNegativeBorderColorType)
+                else if (source == comboBoxNegativeBorderColorType)
                 {
                     listCommand.SetNegativeBorderColorType(this.NegativeBorderColorType());
                 }
@@ -126,22 +126,22 @@ internal class DatabarPanel : ConditionPanelBase
             }
             else
             {
-                if ((A_0 == colorPickerFillColor) || (A_0 == colorPickerBorderColor) || (A_0 == colorPickerNegativeFillColor) || (A_0 == colorPickerNegativeBorderColor))
+                if ((source == colorPickerFillColor) || (source == colorPickerBorderColor) || (source == colorPickerNegativeFillColor) || (source == colorPickerNegativeBorderColor))
                 {
                     ConditionCommands.ColorCommand colorCommand = new ConditionCommands.ColorCommand(this.Context().Target(), this.Condition());
-                    if (A_0 == colorPickerFillColor)
+                    if (source == colorPickerFillColor)
                     {
                         colorCommand.SetBarColor(this.colorPickerFillColor.SelectedColor());
                     }
-                    else if (A_0 == colorPickerBorderColor)
+                    else if (source == colorPickerBorderColor)
                     {
                         colorCommand.SetBorderColor(colorPickerBorderColor.SelectedColor());
                     }
-                    else if (A_0 == colorPickerNegativeFillColor)
+                    else if (source == colorPickerNegativeFillColor)
                     {
                         colorCommand.SetNegativeColor(colorPickerNegativeFillColor.SelectedColor());
                     }
-                    else if (A_0 == colorPickerNegativeBorderColor)
+                    else if (source == colorPickerNegativeBorderColor)
                     {
                         colorCommand.SetNegativeBorderColor(colorPickerNegativeBorderColor.SelectedColor());
                     }
@@ -162,16 +162,16 @@ internal class DatabarPanel : ConditionPanelBase
     /// Only an empty minimum or maximum text box is rejected here. Any other sender, and any
     /// non-empty text, counts as valid, and parsing is left to ApplyChange.
     /// </summary>
-    internal override bool IsValueValid(object A_0)
+    internal override bool IsValueValid(object source)
     {
-        if (A_0 == textBoxMinimum)
+        if (source == textBoxMinimum)
         {
             if (string.IsNullOrEmpty(textBoxMinimum.Text))
             {
                 return false;
             }
         }
-        else if ((A_0 == textBoxMaximum) && string.IsNullOrEmpty(textBoxMaximum.Text))
+        else if ((source == textBoxMaximum) && string.IsNullOrEmpty(textBoxMaximum.Text))
         {
             return false;
         }
@@ -296,14 +296,14 @@ internal class DatabarPanel : ConditionPanelBase
     /// Combo selection changes and colour changes are both routed through HandleControlChanged with
     /// the sender, and ApplyChange then tells the controls apart by reference.
     /// </summary>
-    private void OnSelectedIndexChanged(object A_0, EventArgs A_1)
+    private void OnSelectedIndexChanged(object sender, EventArgs e)
     {
-        HandleControlChanged(A_0);
+        HandleControlChanged(sender);
     }
 
-    private void OnColorChanged(object A_0, EventArgs A_1)
+    private void OnColorChanged(object sender, EventArgs e)
     {
-        HandleControlChanged(A_0);
+        HandleControlChanged(sender);
     }
 
     protected override void Dispose(bool disposing)
