@@ -14,21 +14,21 @@ internal class FormulaNodeBase : IFormulaNode
 	private bool isDirty;
 	private bool hasPendingUpdate;
 
-	#region FormulaNodeBase() / FormulaNodeBase(FeatureFlags A_0, FormulaNodeBase A_1, CacheKind A_2)
+	#region FormulaNodeBase() / FormulaNodeBase(FeatureFlags flags, FormulaNodeBase parent, CacheKind baseKind)
 	protected FormulaNodeBase()
 	{
 	}
 
 	/// <summary>
-	/// Channel kinds are consecutive: Primary gets A_2, Secondary A_2 + 1 and Tertiary A_2 + 2. The
-	/// node starts dirty.
+	/// Channel kinds are consecutive: Primary gets baseKind, Secondary baseKind + 1 and Tertiary
+	/// baseKind + 2. The node starts dirty.
 	/// </summary>
-	internal FormulaNodeBase(FeatureFlags A_0, FormulaNodeBase A_1, CacheKind A_2)
+	internal FormulaNodeBase(FeatureFlags flags, FormulaNodeBase parent, CacheKind baseKind)
 	{
-		this.Parent = A_1;
-		this.Primary = new RowInfo(A_0, this, A_2, ChannelRole.Primary, 0);
-		this.Tertiary = new RowInfo(A_0, this, (CacheKind) (A_2 + 2), ChannelRole.Tertiary, 0);
-		this.Secondary = new RowInfo(A_0, this, (CacheKind) (A_2 + 1), ChannelRole.Secondary, 0);
+		this.Parent = parent;
+		this.Primary = new RowInfo(flags, this, baseKind, ChannelRole.Primary, 0);
+		this.Tertiary = new RowInfo(flags, this, (CacheKind) (baseKind + 2), ChannelRole.Tertiary, 0);
+		this.Secondary = new RowInfo(flags, this, (CacheKind) (baseKind + 1), ChannelRole.Secondary, 0);
 		this.isDirty = true;
 	}
 	#endregion
@@ -37,13 +37,13 @@ internal class FormulaNodeBase : IFormulaNode
 	/// <summary>
 	/// Any kind other than Secondary or Tertiary maps to Primary.
 	/// </summary>
-	internal RowInfo GetChannel(CacheKind A_0)
+	internal RowInfo GetChannel(CacheKind kind)
 	{
-		if (A_0 == CacheKind.Secondary)
+		if (kind == CacheKind.Secondary)
 		{
 			return this.Secondary;
 		}
-		if (A_0 == CacheKind.Tertiary)
+		if (kind == CacheKind.Tertiary)
 		{
 			return this.Tertiary;
 		}
@@ -90,12 +90,12 @@ internal class FormulaNodeBase : IFormulaNode
 		}
 	}
 	#endregion
-	#region ProcessTree(BondFunctions.RecordContext A_0) / ProcessUpward(BondFunctions.RecordContext A_0)
+	#region ProcessTree(BondFunctions.RecordContext context) / ProcessUpward(BondFunctions.RecordContext context)
 	/// <summary>
 	/// Post-order walk: children or leaf channels are processed before this node's own three
 	/// channels.
 	/// </summary>
-	internal void ProcessTree(BondFunctions.RecordContext A_0)
+	internal void ProcessTree(BondFunctions.RecordContext context)
 	{
 		int num = this.GetCount();
 		FormulaNodeBase[] children = this.GetChildren();
@@ -103,7 +103,7 @@ internal class FormulaNodeBase : IFormulaNode
 		{
 			for (int i = 0; i < num; i++)
 			{
-				children[i].ProcessTree(A_0);
+				children[i].ProcessTree(context);
 			}
 		}
 		else
@@ -111,25 +111,25 @@ internal class FormulaNodeBase : IFormulaNode
 			RowInfo[] channels = this.GetChannels();
 			for (int j = 0; j < num; j++)
 			{
-				channels[j].Process(A_0);
+				channels[j].Process(context);
 			}
 		}
-		this.Primary.Process(A_0);
-		this.Secondary.Process(A_0);
-		this.Tertiary.Process(A_0);
+		this.Primary.Process(context);
+		this.Secondary.Process(context);
+		this.Tertiary.Process(context);
 	}
 
 	/// <summary>
 	/// Walks to the root, processing each node's own channels only.
 	/// </summary>
-	internal void ProcessUpward(BondFunctions.RecordContext A_0)
+	internal void ProcessUpward(BondFunctions.RecordContext context)
 	{
-		this.Primary.Process(A_0);
-		this.Secondary.Process(A_0);
-		this.Tertiary.Process(A_0);
+		this.Primary.Process(context);
+		this.Secondary.Process(context);
+		this.Tertiary.Process(context);
 		if (this.Parent != null)
 		{
-			this.Parent.ProcessUpward(A_0);
+			this.Parent.ProcessUpward(context);
 		}
 	}
 	#endregion
@@ -226,29 +226,29 @@ internal class FormulaNodeBase : IFormulaNode
 		this.isDirty = true;
 	}
 	#endregion
-	#region SetLevel(CacheKind A_0, bool A_1)
+	#region SetLevel(CacheKind level, bool flag)
 	/// <summary>
 	/// Tertiary is checked first. Secondary is refreshed only if Tertiary was, and Primary only if
 	/// Secondary was. This repeats on every ancestor up to the root.
 	/// </summary>
-	internal void SetLevel(CacheKind A_0, bool A_1)
+	internal void SetLevel(CacheKind level, bool flag)
 	{
 		this.MarkDirty();
-		if (this.Tertiary.GetLevel() > A_0)
+		if (this.Tertiary.GetLevel() > level)
 		{
-			this.Tertiary.Refresh(A_1);
-			if (this.Secondary.GetLevel() > A_0)
+			this.Tertiary.Refresh(flag);
+			if (this.Secondary.GetLevel() > level)
 			{
-				this.Secondary.Refresh(A_1);
-				if (this.Primary.GetLevel() > A_0)
+				this.Secondary.Refresh(flag);
+				if (this.Primary.GetLevel() > level)
 				{
-					this.Primary.Refresh(A_1);
+					this.Primary.Refresh(flag);
 				}
 			}
 		}
 		if (this.Parent != null)
 		{
-			this.Parent.SetLevel(A_0, A_1);
+			this.Parent.SetLevel(level, flag);
 		}
 	}
 	#endregion
@@ -295,27 +295,27 @@ internal class FormulaNodeBase : IFormulaNode
 		}
 	}
 	#endregion
-	#region PropagateFlags(bool A_0)
+	#region PropagateFlags(bool flag)
 	/// <summary>
 	/// Assumes a parent and a grandparent exist. Called on a node less than two levels deep, it
 	/// throws NullReferenceException.
 	/// </summary>
-	internal void PropagateFlags(bool A_0)
+	internal void PropagateFlags(bool flag)
 	{
 		this.isDirty = true;
-		this.Tertiary.Refresh(A_0);
-		this.Secondary.Refresh(A_0);
-		this.Primary.Refresh(A_0);
+		this.Tertiary.Refresh(flag);
+		this.Secondary.Refresh(flag);
+		this.Primary.Refresh(flag);
 		FormulaNodeBase parent = this.Parent;
 		parent.isDirty = true;
-		parent.Tertiary.Refresh(A_0);
-		parent.Secondary.Refresh(A_0);
-		parent.Primary.Refresh(A_0);
+		parent.Tertiary.Refresh(flag);
+		parent.Secondary.Refresh(flag);
+		parent.Primary.Refresh(flag);
 		FormulaNodeBase grandparent = parent.Parent;
 		grandparent.MarkDirty();
-		grandparent.Tertiary.Refresh(A_0);
-		grandparent.Secondary.Refresh(A_0);
-		grandparent.Primary.Refresh(A_0);
+		grandparent.Tertiary.Refresh(flag);
+		grandparent.Secondary.Refresh(flag);
+		grandparent.Primary.Refresh(flag);
 	}
 	#endregion
 	#region FlushPending()
@@ -405,26 +405,26 @@ internal class FormulaNodeBase : IFormulaNode
 		this.Tertiary.SetEnabled(false);
 	}
 	#endregion
-	#region SetChannels(RowInfo[] A_0, int A_1)
+	#region SetChannels(RowInfo[] channels, int count)
 	/// <summary>
 	/// Count is shared with SetChildren, so whichever setter runs last sets it. A child array that
 	/// is not null takes precedence over channels in every walk. The ushort cast truncates in an
 	/// unchecked context, so 70000 becomes 4464.
 	/// </summary>
-	internal void SetChannels(RowInfo[] A_0, int A_1)
+	internal void SetChannels(RowInfo[] channels, int count)
 	{
-		this.Channels = A_0;
-		this.Count = (ushort) A_1;
+		this.Channels = channels;
+		this.Count = (ushort) count;
 	}
 	#endregion
-	#region SetChildren(FormulaNodeBase[] A_0, int A_1)
+	#region SetChildren(FormulaNodeBase[] children, int count)
 	/// <summary>
 	/// The ushort cast truncates in an unchecked context, so 70000 becomes 4464.
 	/// </summary>
-	internal void SetChildren(FormulaNodeBase[] A_0, int A_1)
+	internal void SetChildren(FormulaNodeBase[] children, int count)
 	{
-		this.Children = A_0;
-		this.Count = (ushort) A_1;
+		this.Children = children;
+		this.Count = (ushort) count;
 	}
 	#endregion
 
