@@ -24,9 +24,9 @@ class ClipboardFormats
   private static IRange clipboardRange, cutRange;
   private static string clipboardText, clipboardId;
 
-  private static void CopyAll (IRange A_0, IRange A_1)
+  private static void CopyAll (IRange source, IRange destination)
   {
-    A_0.Copy (A_1, PasteType.All, PasteOperation.None, false, false);
+    source.Copy (destination, PasteType.All, PasteOperation.None, false, false);
   }
 
   internal static IRange GetClipboardRange ()
@@ -51,9 +51,9 @@ class ClipboardFormats
     return cutRange;
   }
 
-  internal static void SetCutRange (IRange A_0)
+  internal static void SetCutRange (IRange range)
   {
-    cutRange = A_0;
+    cutRange = range;
   }
 
   #region misc methods
@@ -61,56 +61,56 @@ class ClipboardFormats
   /// <summary>
   /// Shapes are never accepted, so the shape cut, copy and paste methods always throw.
   /// </summary>
-  internal static bool CanCutShapes (IShapeRange A_0)
+  internal static bool CanCutShapes (IShapeRange shapes)
   {
     return false;
   }
 
-  internal static bool CanCopyShapes (IShapeRange A_0)
+  internal static bool CanCopyShapes (IShapeRange shapes)
   {
     return false;
   }
 
-  internal static bool CanPasteShapes (IShapeRange A_0)
+  internal static bool CanPasteShapes (IShapeRange shapes)
   {
     return false;
   }
 
-  internal static void CutShapes (IShapeRange A_0)
+  internal static void CutShapes (IShapeRange shapes)
   {
-    if (!CanCutShapes (A_0))
+    if (!CanCutShapes (shapes))
       throw new InvalidOperationException ("Unable to cut.");
   }
 
-  internal static void CopyShapes (IShapeRange A_0)
+  internal static void CopyShapes (IShapeRange shapes)
   {
-    if (!CanCopyShapes (A_0))
+    if (!CanCopyShapes (shapes))
       throw new InvalidOperationException ("Unable to copy.");
   }
 
-  internal static void PasteShapes (IShapeRange A_0)
+  internal static void PasteShapes (IShapeRange shapes)
   {
-    if (!CanPasteShapes (A_0))
+    if (!CanPasteShapes (shapes))
       throw new InvalidOperationException ("Unable to paste.");
   }
 
-  internal static bool CanCutRange (IPrintCommands A_0, IRange A_1)
+  internal static bool CanCutRange (IPrintCommands commandManagerDelegate, IRange range)
   {
-    return A_0 != null && A_1 != null;
+    return commandManagerDelegate != null && range != null;
   }
 
-  internal static bool CanCopyRange (IPrintCommands A_0, IRange A_1)
+  internal static bool CanCopyRange (IPrintCommands commandManagerDelegate, IRange range)
   {
-    return A_0 != null && A_1 != null;
+    return commandManagerDelegate != null && range != null;
   }
 
-  internal static async ClipboardResult<bool> PasteRangeAsync (IPrintCommands A_0, IRange A_1)
+  internal static async ClipboardResult<bool> PasteRangeAsync (IPrintCommands commandManagerDelegate, IRange range)
   {
     if (clipboardRange != null)
     {
-      if (A_0.IsPrintable)
+      if (commandManagerDelegate.IsPrintable)
       {
-        string x = A_0.ᜁ (ClipboardIdentifierName) as string;
+        string x = commandManagerDelegate.ᜁ (ClipboardIdentifierName) as string;
 
         // The internal copy is used only while the system clipboard still holds this process's id,
         // or the same text; otherwise it is dropped and the clipboard data is read instead.
@@ -119,66 +119,66 @@ class ClipboardFormats
       }
       else
       {
-        string y = await ActionHelper.ᜂ<string> (A_0.ᜄ());
+        string y = await ActionHelper.ᜂ<string> (commandManagerDelegate.ᜄ());
 
         if (y == null || !string.Equals (clipboardText, y))
           ClearClipboard ();
       }
     }
 
-    return A_1 != null;
+    return range != null;
   }
   #endregion
 
   #region clipboard commands
 
-  internal static ᜀ CutRange2 (Command A_0, IRange A_1)
+  internal static ᜀ CutRange2 (Command command, IRange range)
   {
-    if (!CanCutRange (A_0.CommandManagerDelegate, A_1))
+    if (!CanCutRange (command.CommandManagerDelegate, range))
       throw new InvalidOperationException ("Unable to cut.");
 
-    ((Worksheet.SaveSettings) A_1).ᜪ();
-    return CopyToClipboard (A_0, A_1, true);
+    ((Worksheet.SaveSettings) range).ᜪ();
+    return CopyToClipboard (command, range, true);
   }
 
-  internal static ᜀ CopyRange (Command A_0, IRange A_1)
+  internal static ᜀ CopyRange (Command command, IRange range)
   {
-    if (!CanCopyRange (A_0.CommandManagerDelegate, A_1))
+    if (!CanCopyRange (command.CommandManagerDelegate, range))
       throw new InvalidOperationException ("Unable to copy.");
 
-    ((Worksheet.SaveSettings) A_1).ᜪ();
-    return CopyToClipboard (A_0, A_1, false);
+    ((Worksheet.SaveSettings) range).ᜪ();
+    return CopyToClipboard (command, range, false);
   }
 
-  internal static async ActionResult PasteRangeCore (Context A_0, Command A_1, IRange A_2, PasteType A_3, PasteOperation A_4, bool A_5, bool A_6)
+  internal static async ActionResult PasteRangeCore (Context context, Command command, IRange destination, PasteType pasteType, PasteOperation pasteOperation, bool skipBlanks, bool transpose)
   {
-    IPrintCommands commandManagerDelegate = A_1.CommandManagerDelegate;
+    IPrintCommands commandManagerDelegate = command.CommandManagerDelegate;
     bool canPaste = false;
     if (commandManagerDelegate != null)
     {
       commandManagerDelegate.ᜂ();
       try
       {
-        canPaste = await ActionHelper.ᜂ<bool> (PasteRangeAsync (commandManagerDelegate, A_2));
+        canPaste = await ActionHelper.ᜂ<bool> (PasteRangeAsync (commandManagerDelegate, destination));
         if (canPaste)
         {
           // Sources are tried in order: the internal copy, then the Biff8 stream, then plain text.
           if (clipboardRange != null)
           {
-            await ActionHelper.ᜃ (A_1.WorkbookSet.ᜀ (A_0, new ᜀ (() => PasteAreas (clipboardRange, A_2, A_3, A_4, A_5, A_6))));
+            await ActionHelper.ᜃ (command.WorkbookSet.ᜀ (context, new ᜀ (() => PasteAreas (clipboardRange, destination, pasteType, pasteOperation, skipBlanks, transpose))));
           }
           else
           {
             Stream stream = await ActionHelper.ᜂ<object> (commandManagerDelegate.ᜀ (Biff8Format)) as Stream;
             if (stream != null)
             {
-              await ActionHelper.ᜃ (A_1.WorkbookSet.ᜀ (A_0, new ᜀ (() => PasteFromStream (A_1, A_2, A_3, A_4, A_5, A_6, stream))));
+              await ActionHelper.ᜃ (command.WorkbookSet.ᜀ (context, new ᜀ (() => PasteFromStream (command, destination, pasteType, pasteOperation, skipBlanks, transpose, stream))));
             }
             else
             {
               string text = await ActionHelper.ᜂ<string> (commandManagerDelegate.ᜄ());
               if (text != null)
-                await ActionHelper.ᜃ (A_1.WorkbookSet.ᜀ (A_0, new ᜀ (() => PasteText (A_2, text))));
+                await ActionHelper.ᜃ (command.WorkbookSet.ᜀ (context, new ᜀ (() => PasteText (destination, text))));
             }
           }
         }
@@ -197,9 +197,9 @@ class ClipboardFormats
 
   #region private methods
 
-  private static void PasteText (IRange A_0, string A_1)
+  private static void PasteText (IRange destination, string text)
   {
-    Worksheet.SaveSettings selection = (Worksheet.SaveSettings) A_0.Worksheet.WindowInfo.RangeSelection;
+    Worksheet.SaveSettings selection = (Worksheet.SaveSettings) destination.Worksheet.WindowInfo.RangeSelection;
     selection.ᜪ();
     Worksheet worksheet = selection.fft();
     int firstRow = selection.Row;
@@ -215,7 +215,7 @@ class ClipboardFormats
     // cells into the range that was checked and created at the end of the first pass.
     while (true)
     {
-      char c = pos < A_1.Length ? A_1 [pos] : '\0';
+      char c = pos < text.Length ? text [pos] : '\0';
       // A value also ends after 32767 characters; the rest of that text then continues in the next
       // row at the first column, because pos is not advanced here.
       bool endOfValue = c == '\0' || c == '\t' || c == '\n' || c == '\r' || pos - start == 32767;
@@ -231,7 +231,7 @@ class ClipboardFormats
         if (target != null)
         {
           bool unused;
-          worksheet.SetTextValue (row, column, A_1.Substring (start, pos - start), ReferenceStyle.A1, out unused, false);
+          worksheet.SetTextValue (row, column, text.Substring (start, pos - start), ReferenceStyle.A1, out unused, false);
         }
       }
       else if (c != '\0' && row > lastRow)
@@ -250,7 +250,7 @@ class ClipboardFormats
         row++;
         column = firstColumn;
         // A CRLF pair counts as one row break.
-        if (c == '\r' && pos < A_1.Length && A_1 [pos] == '\n')
+        if (c == '\r' && pos < text.Length && text [pos] == '\n')
           pos++;
       }
       else if (c != '\0')
@@ -279,11 +279,11 @@ class ClipboardFormats
     }
   }
 
-  private static void PasteFromStream (Command A_0, IRange A_1, PasteType A_2, PasteOperation A_3, bool A_4, bool A_5, Stream A_6)
+  private static void PasteFromStream (Command command, IRange destination, PasteType pasteType, PasteOperation pasteOperation, bool skipBlanks, bool transpose, Stream stream)
   {
-    IWorkbookSet workbookSet = Factory.GetWorkbookSet (A_1.WorkbookSet.Culture);
+    IWorkbookSet workbookSet = Factory.GetWorkbookSet (destination.WorkbookSet.Culture);
     workbookSet.NeverRecalc = true;
-    IWorkbook workbook = workbookSet.Workbooks.OpenFromStream (A_6);
+    IWorkbook workbook = workbookSet.Workbooks.OpenFromStream (stream);
     workbook.FullName = "__biff8";
     // Disposing the workbook set closes the opened stream workbook when the paste is done.
     using (workbook.WorkbookSet)
@@ -293,23 +293,23 @@ class ClipboardFormats
       worksheet.ᝍ ();
       CellRange2 rfVar1 = worksheet.eqb();
       CellRange2 rfVar2 = new CellRange2 (rangeSelection.Row, rangeSelection.Column, rangeSelection.Row + rangeSelection.RowCount - 1, rangeSelection.Column + rangeSelection.ColumnCount - 1);
-      PasteAreas (rfVar2.ᜁ (rfVar1) ? rangeSelection : worksheet.Cells [rfVar1.ᜋ(), rfVar1.ᜃ(), rfVar1.ᜌ(), rfVar1.ᜄ()], A_1, A_2, A_3, A_4, A_5);
+      PasteAreas (rfVar2.ᜁ (rfVar1) ? rangeSelection : worksheet.Cells [rfVar1.ᜋ(), rfVar1.ᜃ(), rfVar1.ᜌ(), rfVar1.ᜄ()], destination, pasteType, pasteOperation, skipBlanks, transpose);
     }
   }
 
-  private static void PasteAreas (IRange A_0, IRange A_1, PasteType A_2, PasteOperation A_3, bool A_4, bool A_5)
+  private static void PasteAreas (IRange source, IRange destination, PasteType pasteType, PasteOperation pasteOperation, bool skipBlanks, bool transpose)
   {
     string s = null;
-    for (int index = 0; index < A_1.AreaCount; ++index)
+    for (int index = 0; index < destination.AreaCount; ++index)
     {
-      Worksheet.SaveSettings workingRange = (Worksheet.SaveSettings) A_1.GetArea (index);
+      Worksheet.SaveSettings workingRange = (Worksheet.SaveSettings) destination.GetArea (index);
       // With transpose, the source's row and column counts swap roles.
-      int num1 = !A_5 ? A_0.RowCount : A_0.ColumnCount;
+      int num1 = !transpose ? source.RowCount : source.ColumnCount;
       // The target grows to a whole multiple of the source so the copy tiles, e.g. a 2-row source
       // into 6 selected rows fills 6 rows, but into 5 rows fills only 2.
       if (workingRange.RowCount > num1 && workingRange.RowCount%num1 == 0)
         num1 = workingRange.RowCount;
-      int num2 = !A_5 ? A_0.ColumnCount : A_0.RowCount;
+      int num2 = !transpose ? source.ColumnCount : source.RowCount;
       if (workingRange.ColumnCount > num2 && workingRange.ColumnCount%num2 == 0)
         num2 = workingRange.ColumnCount;
       workingRange = (Worksheet.SaveSettings) workingRange [0, 0, num1 - 1, num2 - 1];
@@ -318,42 +318,42 @@ class ClipboardFormats
         s = workingRange.Address;
       else
         s = s + workingRange.ffs().ifw().ᜃ().ToString() + workingRange.Address;
-      if ((A_2 != PasteType.All || A_3 != PasteOperation.None) | A_4 | A_5 || cutRange != null)
+      if ((pasteType != PasteType.All || pasteOperation != PasteOperation.None) | skipBlanks | transpose || cutRange != null)
       {
-        ((Worksheet.SaveSettings) A_0).ᜀ ((IRange) workingRange, A_2, A_3, A_4, A_5, (Worksheet.SaveSettings) cutRange);
+        ((Worksheet.SaveSettings) source).ᜀ ((IRange) workingRange, pasteType, pasteOperation, skipBlanks, transpose, (Worksheet.SaveSettings) cutRange);
         // The pending cut is consumed by the first area; later areas copy without moving.
         cutRange = null;
       }
       else
-        A_0.Copy (workingRange);
+        source.Copy (workingRange);
     }
-    IRange range1 = A_1.Worksheet.Cells [s];
+    IRange range1 = destination.Worksheet.Cells [s];
     IRange range2 = range1 [0, 0];
-    A_1.Worksheet.WindowInfo.SetSelection (range1, range2, 0);
+    destination.Worksheet.WindowInfo.SetSelection (range1, range2, 0);
   }
 
-  private static void SaveRangeState (Worksheet.SaveSettings A_0)
+  private static void SaveRangeState (Worksheet.SaveSettings range)
   {
     // Range state is saved only while a PasteSpecial command is executing.
-    CommandRange.PasteSpecial executingCommand = PanelContext.ᜀ (A_0.ffs(), true).lre().ExecutingCommand as CommandRange.PasteSpecial;
+    CommandRange.PasteSpecial executingCommand = PanelContext.ᜀ (range.ffs(), true).lre().ExecutingCommand as CommandRange.PasteSpecial;
     if (executingCommand == null)
       return;
-    executingCommand.SaveRangeStateForPaste (A_0, clipboardRange, cutRange);
+    executingCommand.SaveRangeStateForPaste (range, clipboardRange, cutRange);
   }
 
-  private static ᜀ CopyToClipboard (Command A_0, IRange A_1, bool A_2)
+  private static ᜀ CopyToClipboard (Command command, IRange range, bool cut)
   {
-    Worksheet.SaveSettings tn1 = (Worksheet.SaveSettings) A_1;
-    FeatureFlags ad1 = (FeatureFlags) Factory.GetWorkbookSet (A_1.WorkbookSet.Culture);
+    Worksheet.SaveSettings tn1 = (Worksheet.SaveSettings) range;
+    FeatureFlags ad1 = (FeatureFlags) Factory.GetWorkbookSet (range.WorkbookSet.Culture);
     ad1.NeverRecalc = true;
     ad1.ᜀ (tn1.ffs());
     IWorkbook wb = ad1.ifh().ᜅ();
     wb.FullName = "__clipboard";
     IWorksheet worksheet = wb.Worksheets [0];
-    int row1 = A_1.Row;
-    int row2 = row1 + A_1.RowCount - 1;
-    int column1 = A_1.Column;
-    int column2 = column1 + A_1.ColumnCount - 1;
+    int row1 = range.Row;
+    int row2 = row1 + range.RowCount - 1;
+    int column1 = range.Column;
+    int column2 = column1 + range.ColumnCount - 1;
     if (tn1.fft().ᜏ())
     {
       int num = tn1.fft().cof(row1, row2);
@@ -367,11 +367,11 @@ class ClipboardFormats
     }
     // The copy keeps the source's row and column addresses inside the temporary sheet.
     IRange range1 = worksheet.Cells [row1, column1, row2, column2];
-    CopyAll(A_1, range1);
-    if (!A_1.IsEntireColumns)
-      A_1.Copy (range1, PasteType.ColumnWidths, PasteOperation.None, false, false);
+    CopyAll(range, range1);
+    if (!range.IsEntireColumns)
+      range.Copy (range1, PasteType.ColumnWidths, PasteOperation.None, false, false);
     range1.Select();
-    IPrintCommands cmbd = A_0.CommandManagerDelegate;
+    IPrintCommands cmbd = command.CommandManagerDelegate;
     MemoryStream memStrm = null;
     string biff8 = null;
     bool saveAsBiff = cmbd.IsPrintable;
@@ -390,15 +390,15 @@ class ClipboardFormats
         noVar.ehk = false;
       }
     }
-    biff8 = ((Worksheet.SaveSettings) A_1).ᜦ();
-    if (A_2)
+    biff8 = ((Worksheet.SaveSettings) range).ᜦ();
+    if (cut)
     {
       // A cut clears the source right away; the source range is kept for the paste that follows.
-      A_1.Clear();
-      ((Worksheet.SaveSettings) A_1).ᜥ();
+      range.Clear();
+      ((Worksheet.SaveSettings) range).ᜥ();
       // ClearClipboard also resets cutRange, so it has to run before the cut source is stored.
       ClearClipboard();
-      cutRange = A_1;
+      cutRange = range;
     }
     else
       ClearClipboard();
