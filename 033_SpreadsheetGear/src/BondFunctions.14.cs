@@ -6,88 +6,88 @@ internal partial class BondFunctions {
         /// Deferred evaluation pushes operands instead of preparing them. Both paths go through
         /// ApplyFormula.
         /// </summary>
-        internal override void EvaluateDeferred(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            ApplyFormula(ref A_0, A_1, true);
+        internal override void EvaluateDeferred(ref FormulaCompiler.CalcContext context, IOperand result) {
+            ApplyFormula(ref context, result, true);
         }
 
         /// <summary>
         /// Works on operands already on the stack. The last GetChildCount() entries are the
         /// arguments, and the first of them also receives the rank.
         /// </summary>
-        internal override void ProcessArgs(ref FormulaCompiler.CalcContext A_0) {
-            if (ᜂ(ref A_0, false)) {
+        internal override void ProcessArgs(ref FormulaCompiler.CalcContext context) {
+            if (ᜂ(ref context, false)) {
                 // Example: with a stack top of 9 and three arguments, index is 7, so the arguments
                 // sit at 7, 8 and 9.
-                int index = A_0.ᜪ() - GetChildCount() + 1;
-                ApplyRankFormula(ref A_0, A_0.ᜧ()[index], A_0.ᜧ()[index + 1],
-                  GetChildCount() == 3 ? A_0.ᜧ()[index + 2] : null);
-                A_0.ᜆ(GetChildCount() - 1);
+                int index = context.ᜪ() - GetChildCount() + 1;
+                ApplyRankFormula(ref context, context.ᜧ()[index], context.ᜧ()[index + 1],
+                  GetChildCount() == 3 ? context.ᜧ()[index + 2] : null);
+                context.ᜆ(GetChildCount() - 1);
             }
         }
 
         /// <summary>
-        /// A_2 selects PushOperand or PrepareChild for every argument. The first argument is built
-        /// in A_1, which is later overwritten with the result. The second and optional third
-        /// arguments get fresh operands from hgc and ᜍ.
+        /// deferred selects PushOperand or PrepareChild for every argument. The first argument is
+        /// built in target, which is later overwritten with the result. The second and optional
+        /// third arguments get fresh operands from hgc and ᜍ.
         /// </summary>
-        private void ApplyFormula(ref FormulaCompiler.CalcContext A_0, IOperand A_1, bool A_2) {
-            if (A_2) arguments[0].PushOperand(ref A_0, A_1);
-            else arguments[0].PrepareChild(ref A_0, A_1);
+        private void ApplyFormula(ref FormulaCompiler.CalcContext context, IOperand target, bool deferred) {
+            if (deferred) arguments[0].PushOperand(ref context, target);
+            else arguments[0].PrepareChild(ref context, target);
 
-            A_0.hgc();
-            IOperand m = A_0.ᜍ();
+            context.hgc();
+            IOperand m = context.ᜍ();
 
-            if (A_2) arguments[1].PushOperand(ref A_0, m);
-            else arguments[1].PrepareChild(ref A_0, m);
+            if (deferred) arguments[1].PushOperand(ref context, m);
+            else arguments[1].PrepareChild(ref context, m);
 
             // Stays null with two arguments, which makes ApplyRankFormula use its default digit
             // count.
             IOperand v = null;
 
             if (GetChildCount() == 3) {
-                A_0.hgc();
-                v = A_0.ᜍ();
-                if (A_2) arguments[2].PushOperand(ref A_0, v);
-                else arguments[2].PrepareChild(ref A_0, v);
+                context.hgc();
+                v = context.ᜍ();
+                if (deferred) arguments[2].PushOperand(ref context, v);
+                else arguments[2].PrepareChild(ref context, v);
             }
 
-            ApplyRankFormula(ref A_0, A_1, m, v);
-            A_0.ᜆ(GetChildCount() - 1);
+            ApplyRankFormula(ref context, target, m, v);
+            context.ᜆ(GetChildCount() - 1);
         }
 
-        private void ApplyRankFormula(ref FormulaCompiler.CalcContext A_0, IOperand A_1, IOperand A_2,
-                              IOperand A_3) {
+        private void ApplyRankFormula(ref FormulaCompiler.CalcContext context, IOperand array, IOperand x,
+                              IOperand significance) {
             // Exits before any state is saved, so nothing below needs restoring on this path.
-            if (A_0.hfm()) {
-                A_1.ᜃ(A_0.hff());
+            if (context.hfm()) {
+                array.ᜃ(context.hff());
                 return;
             }
 
             // Saves the tracking node, the evaluation state and the value-list position. Every
             // path below must reach the restore at the end, or an enclosing evaluation sees this
             // node's state and values.
-            Argument nodeA = A_0.hdw.fsl;
-            ValueTracking.EvaluationState s   = A_0.hdw.fsv;
-            int pr = A_0.hdw.ᜐ();
-            A_0.hdw.fsv   = ValueTracking.EvaluationState.ᜀ;
-            A_0.hdw.fsl   = this;
+            Argument nodeA = context.hdw.fsl;
+            ValueTracking.EvaluationState s   = context.hdw.fsv;
+            int pr = context.hdw.ᜐ();
+            context.hdw.fsv   = ValueTracking.EvaluationState.ᜀ;
+            context.hdw.fsl   = this;
 
-            // A_1 appends its values after position pr. ct is how many were added, and only arr[pr
+            // array appends its values after position pr. ct is how many were added, and only arr[pr
             // .. ᜐ()-1] belong to this call.
-            A_1.ᜆ(ref A_0);
-            int ct = A_0.hdw.ᜐ() - pr;
-            double v = A_2.ᜐ(ref A_0);
+            array.ᜆ(ref context);
+            int ct = context.hdw.ᜐ() - pr;
+            double v = x.ᜐ(ref context);
             // Without a third argument the digit count defaults to 3.
-            int wghtCt = A_3 != null ? A_3.ᜠ(ref A_0) : 3;
+            int wghtCt = significance != null ? significance.ᜠ(ref context) : 3;
 
             // An empty value list or a digit count of zero or less yields NA.
-            if (A_0.hfn() && ct != 0 && wghtCt > 0) {
-                double[] arr = A_0.hdw.ᜏ();
+            if (context.hfn() && ct != 0 && wghtCt > 0) {
+                double[] arr = context.hdw.ᜏ();
 
                 // Binary search over arr[pr..end], which must be in ascending order. It ends with
                 // mid at the first element not less than v, or at end when v exceeds every
                 // element.
-                int end = A_0.hdw.ᜐ() - 1;
+                int end = context.hdw.ᜐ() - 1;
                 int top = pr;
                 int mid = (top + end) / 2;
 
@@ -108,7 +108,7 @@ internal partial class BondFunctions {
                 // 3 give mid - pr = 2, and 2 / 4 = 0.5. A match at the last element gives 1. That
                 // also covers a single value, where ct - 1 would be zero.
                 if (v == arr[mid]) {
-                    if (mid + 1 == A_0.hdw.ᜐ()) {
+                    if (mid + 1 == context.hdw.ᜐ()) {
                         v = 1;
                     }
                     else {
@@ -122,7 +122,7 @@ internal partial class BondFunctions {
                 }
                 else {
                     // Reached when v lies below the smallest or above the largest value.
-                    A_0.ᜀ(SpreadsheetGear.ValueError.NA);
+                    context.ᜀ(SpreadsheetGear.ValueError.NA);
                 }
 
                 // Math.Floor between the paired calls with wghtCt and -wghtCt drops the remainder
@@ -133,54 +133,55 @@ internal partial class BondFunctions {
                     BetaHelper.ᜄ(ref v, -wghtCt);
                 }
 
-                ((CellValue2)A_1).ᜁ(v);
+                ((CellValue2)array).ᜁ(v);
             }
             else {
-                A_0.ᜀ(SpreadsheetGear.ValueError.NA);
+                context.ᜀ(SpreadsheetGear.ValueError.NA);
             }
 
             // Resetting to pr discards the values this call appended.
-            A_0.hdw.ᜉ(pr);
-            A_0.hdw.fsv       = s;
-            A_0.hdw.fsl       = nodeA;
+            context.hdw.ᜉ(pr);
+            context.hdw.fsv       = s;
+            context.hdw.fsl       = nodeA;
         }
     }
 
     /// <summary>
-    /// The five entry points must stay in step: each applies A_0.ᜈ to the left and right operands.
+    /// The five entry points must stay in step: each applies context.ᜈ to the left and right
+    /// operands.
     /// </summary>
     internal sealed class PowerFunction : BinaryFunction2 {
-        internal PowerFunction(CalcKind.NodeKind A_0, Argument A_1, Argument A_2)
-            : base(A_0, FunctionFlags.Bit7 | FunctionFlags.Bit14, A_1, A_2) {
+        internal PowerFunction(CalcKind.NodeKind kind, Argument left, Argument right)
+            : base(kind, FunctionFlags.Bit7 | FunctionFlags.Bit14, left, right) {
         }
 
         internal override int FunctionId() {
             return 299;
         }
 
-        internal override void Evaluate(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            ((CellValue2)A_1).
-                ᜁ(A_0.ᜈ(leftOperand.fql(ref A_0), rightOperand.fql(ref A_0)));
+        internal override void Evaluate(ref FormulaCompiler.CalcContext context, IOperand result) {
+            ((CellValue2)result).
+                ᜁ(context.ᜈ(leftOperand.fql(ref context), rightOperand.fql(ref context)));
         }
-        internal override void EvaluateWithArgs(ref FormulaCompiler.CalcContext A_0, IOperand A_1, IOperand A_2,
-                                CellValue2 A_3) {
-            A_3.ᜁ(A_0.ᜈ(A_1.ᜐ(ref A_0), A_2.ᜐ(ref A_0)));
+        internal override void EvaluateWithArgs(ref FormulaCompiler.CalcContext context, IOperand left, IOperand right,
+                                CellValue2 result) {
+            result.ᜁ(context.ᜈ(left.ᜐ(ref context), right.ᜐ(ref context)));
         }
-        internal override void EvaluateInto(ref FormulaCompiler.CalcContext A_0, ref Worksheet.IValueSource A_1) {
-            A_1.ᜀ(ref A_0, A_0.ᜈ(leftOperand.fql(ref A_0),
-                                   rightOperand.fql(ref A_0)));
+        internal override void EvaluateInto(ref FormulaCompiler.CalcContext context, ref Worksheet.IValueSource result) {
+            result.ᜀ(ref context, context.ᜈ(leftOperand.fql(ref context),
+                                   rightOperand.fql(ref context)));
         }
-        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext A_0) {
-            return A_0.ᜈ(leftOperand.fql(ref A_0), rightOperand.fql(ref A_0));
+        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext context) {
+            return context.ᜈ(leftOperand.fql(ref context), rightOperand.fql(ref context));
         }
-        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext A_0) {
-            A_0.hcl.ᜀ(A_0.ᜈ(leftOperand.fql(ref A_0), rightOperand.fql(ref A_0)));
+        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext context) {
+            context.hcl.ᜀ(context.ᜈ(leftOperand.fql(ref context), rightOperand.fql(ref context)));
         }
     }
 
     internal sealed class PiFunction : NullaryFunction {
-        internal PiFunction(CalcKind.NodeKind A_0)
-            : base(A_0, FunctionFlags.Bit6 | FunctionFlags.Bit7) {
+        internal PiFunction(CalcKind.NodeKind kind)
+            : base(kind, FunctionFlags.Bit6 | FunctionFlags.Bit7) {
         }
 
         // Calculate Pi function
@@ -188,106 +189,106 @@ internal partial class BondFunctions {
             return 19;
         }
 
-        internal override void Evaluate(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            ((CellValue2)A_1).ᜁ(Math.PI);
+        internal override void Evaluate(ref FormulaCompiler.CalcContext context, IOperand result) {
+            ((CellValue2)result).ᜁ(Math.PI);
         }
-        internal override void EvaluateDeferred(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            ((CellValue2)A_1).ᜁ(Math.PI);
+        internal override void EvaluateDeferred(ref FormulaCompiler.CalcContext context, IOperand result) {
+            ((CellValue2)result).ᜁ(Math.PI);
         }
-        internal override void EvaluateInto(ref FormulaCompiler.CalcContext A_0, ref Worksheet.IValueSource A_1) {
-            A_1.ᜃ(ref A_0, Math.PI);
+        internal override void EvaluateInto(ref FormulaCompiler.CalcContext context, ref Worksheet.IValueSource result) {
+            result.ᜃ(ref context, Math.PI);
         }
-        internal override void Accumulate(ref FormulaCompiler.CalcContext A_0) {
-            A_0.hfd(Math.PI);
+        internal override void Accumulate(ref FormulaCompiler.CalcContext context) {
+            context.hfd(Math.PI);
         }
-        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext A_0) {
+        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext context) {
             return Math.PI;
         }
-        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext A_0) {
-            A_0.hcl.ᜀ(Math.PI);
+        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext context) {
+            context.hcl.ᜀ(Math.PI);
         }
     }
 
     internal sealed class FiveArgumentRateFunction : ArgumentFunctionBase {
-        internal FiveArgumentRateFunction(CalcKind.NodeKind A_0, Argument[] A_1)
-            : base(A_0, FunctionFlags.Bit7 | FunctionFlags.Bit14, A_1, 59) {
+        internal FiveArgumentRateFunction(CalcKind.NodeKind kind, Argument[] arguments)
+            : base(kind, FunctionFlags.Bit7 | FunctionFlags.Bit14, arguments, 59) {
         }
 
         /// <summary>
         /// A fourth or fifth argument that is absent counts as 0. The same rule holds in every
         /// entry point below.
         /// </summary>
-        internal override void Evaluate(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            ((CellValue2)A_1).ᜁ(ComputeRate(ref A_0,
-                                    arguments[0].fql(ref A_0), arguments[1].fql(ref A_0),
-                                    arguments[2].fql(ref A_0),
-                                    GetChildCount() > 3 ? arguments[3].fql(ref A_0) : 0,
-                                    GetChildCount() > 4 ? arguments[4].fql(ref A_0) : 0));
+        internal override void Evaluate(ref FormulaCompiler.CalcContext context, IOperand result) {
+            ((CellValue2)result).ᜁ(ComputeRate(ref context,
+                                    arguments[0].fql(ref context), arguments[1].fql(ref context),
+                                    arguments[2].fql(ref context),
+                                    GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
+                                    GetChildCount() > 4 ? arguments[4].fql(ref context) : 0));
         }
-        internal override void EvaluateAt(ref FormulaCompiler.CalcContext A_0, int A_1, CellValue2 A_2) {
-            A_2.ᜁ(ComputeRate(ref A_0,
-                         A_0.ᜧ()[A_1].ᜐ(ref A_0), A_0.ᜧ()[A_1 + 1].ᜐ(ref A_0),
-                         A_0.ᜧ()[A_1 + 2].ᜐ(ref A_0),
-                         GetChildCount() > 3 ? A_0.ᜧ()[A_1 + 3].ᜐ(ref A_0) : 0,
-                         GetChildCount() > 4 ? A_0.ᜧ()[A_1 + 4].ᜐ(ref A_0) : 0));
+        internal override void EvaluateAt(ref FormulaCompiler.CalcContext context, int index, CellValue2 result) {
+            result.ᜁ(ComputeRate(ref context,
+                         context.ᜧ()[index].ᜐ(ref context), context.ᜧ()[index + 1].ᜐ(ref context),
+                         context.ᜧ()[index + 2].ᜐ(ref context),
+                         GetChildCount() > 3 ? context.ᜧ()[index + 3].ᜐ(ref context) : 0,
+                         GetChildCount() > 4 ? context.ᜧ()[index + 4].ᜐ(ref context) : 0));
         }
-        internal override void EvaluateInto(ref FormulaCompiler.CalcContext A_0, ref Worksheet.IValueSource A_1) {
-            A_1.ᜀ(ref A_0, ComputeRate(ref A_0,
-                                 arguments[0].fql(ref A_0), arguments[1].fql(ref A_0),
-                                 arguments[2].fql(ref A_0),
-                                 GetChildCount() > 3 ? arguments[3].fql(ref A_0) : 0,
-                                 GetChildCount() > 4 ? arguments[4].fql(ref A_0) : 0));
+        internal override void EvaluateInto(ref FormulaCompiler.CalcContext context, ref Worksheet.IValueSource result) {
+            result.ᜀ(ref context, ComputeRate(ref context,
+                                 arguments[0].fql(ref context), arguments[1].fql(ref context),
+                                 arguments[2].fql(ref context),
+                                 GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
+                                 GetChildCount() > 4 ? arguments[4].fql(ref context) : 0));
         }
-        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext A_0) {
-            return ComputeRate(ref A_0,
-                     arguments[0].fql(ref A_0), arguments[1].fql(ref A_0),
-                     arguments[2].fql(ref A_0),
-                     GetChildCount() > 3 ? arguments[3].fql(ref A_0) : 0,
-                     GetChildCount() > 4 ? arguments[4].fql(ref A_0) : 0);
+        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext context) {
+            return ComputeRate(ref context,
+                     arguments[0].fql(ref context), arguments[1].fql(ref context),
+                     arguments[2].fql(ref context),
+                     GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
+                     GetChildCount() > 4 ? arguments[4].fql(ref context) : 0);
         }
-        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext A_0) {
-            A_0.hcl.ᜀ(ComputeRate(ref A_0,
-                               arguments[0].fql(ref A_0), arguments[1].fql(ref A_0),
-                               arguments[2].fql(ref A_0),
-                               GetChildCount() > 3 ? arguments[3].fql(ref A_0) : 0,
-                               GetChildCount() > 4 ? arguments[4].fql(ref A_0) : 0));
+        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext context) {
+            context.hcl.ᜀ(ComputeRate(ref context,
+                               arguments[0].fql(ref context), arguments[1].fql(ref context),
+                               arguments[2].fql(ref context),
+                               GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
+                               GetChildCount() > 4 ? arguments[4].fql(ref context) : 0));
         }
 
         /// <summary>
-        /// Every failure reports Num through A_0 and returns 0, so a 0 result alone does not mean
+        /// Every failure reports Num through context and returns 0, so a 0 result alone does not mean
         /// failure.
         /// </summary>
-        internal static double ComputeRate(ref FormulaCompiler.CalcContext A_0,
-                                 double A_1, double A_2, double A_3,
-                                 double A_4, double A_5) {
-            // 1 + A_1 is zero here. With A_5 nonzero the multiplied denominator below is zero too,
-            // so that case fails at the denominator check.
-            if (A_1 == -1 && A_5 == 0){
-                A_0.ᜀ(SpreadsheetGear.ValueError.Num);
+        internal static double ComputeRate(ref FormulaCompiler.CalcContext context,
+                                 double rate, double periodCount, double presentValue,
+                                 double futureValue, double paymentType) {
+            // 1 + rate is zero here. With paymentType nonzero the multiplied denominator below is
+            // zero too, so that case fails at the denominator check.
+            if (rate == -1 && paymentType == 0){
+                context.ᜀ(SpreadsheetGear.ValueError.Num);
                 return 0;
             }
 
             double num;
             double denom;
-            // temp depends on 1 + A_1 and A_2 and feeds both numerator and denominator. A nonzero
-            // A_5 multiplies the denominator by 1 + A_1.
-            if (A_1 != 0) {
-                double temp = BetaHelper.ᜁ(1 + A_1, A_2);
+            // temp depends on 1 + rate and periodCount and feeds both numerator and denominator. A
+            // nonzero paymentType multiplies the denominator by 1 + rate.
+            if (rate != 0) {
+                double temp = BetaHelper.ᜁ(1 + rate, periodCount);
                 denom =
-                    A_5 == 0
+                    paymentType == 0
                     ? 1 - temp
-                    : (1 + A_1) * (1 - temp);
-                num = A_1 * A_0.ᜃ(A_4, A_3 * temp);
+                    : (1 + rate) * (1 - temp);
+                num = rate * context.ᜃ(futureValue, presentValue * temp);
             }
             else {
-                // A zero first argument takes a separate formula with A_2 as the divisor, so A_2 =
-                // 0 fails with Num.
-                denom = A_2;
-                num = -A_0.ᜃ(A_3, A_4);
+                // A zero first argument takes a separate formula with periodCount as the divisor, so
+                // periodCount = 0 fails with Num.
+                denom = periodCount;
+                num = -context.ᜃ(presentValue, futureValue);
             }
 
             if (denom == 0) {
-                A_0.ᜀ(SpreadsheetGear.ValueError.Num);
+                context.ᜀ(SpreadsheetGear.ValueError.Num);
                 return 0;
             }
 
@@ -302,7 +303,7 @@ internal partial class BondFunctions {
             // Written as a negated <= so that NaN, for which every comparison is false, is
             // rejected together with infinities.
             if (!(abs <= double.MaxValue)) {
-                A_0.ᜀ(SpreadsheetGear.ValueError.Num);
+                context.ᜀ(SpreadsheetGear.ValueError.Num);
                 return 0;
             }
             // Quotients below the smallest normal double are flushed to 0.
@@ -311,65 +312,65 @@ internal partial class BondFunctions {
     }
 
     internal sealed class DistributionFunction : TernaryFunction2 {
-        internal DistributionFunction(CalcKind.NodeKind A_0,
-            Argument A_1, Argument A_2, Argument A_3)
-            : base(A_0, FunctionFlags.Bit7 | FunctionFlags.Bit14, A_1, A_2, A_3) {
+        internal DistributionFunction(CalcKind.NodeKind kind,
+            Argument first, Argument second, Argument third)
+            : base(kind, FunctionFlags.Bit7 | FunctionFlags.Bit14, first, second, third) {
         }
 
         internal override int FunctionId() {
             return 300;
         }
 
-        internal override void Evaluate(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            ((CellValue2)A_1).
-                ᜁ(ComputeDistribution(ref A_0,
-                LeftOperand.fys(ref A_0), RightOperand.fql(ref A_0),
-                ThirdOperand.ខ(ref A_0)));
+        internal override void Evaluate(ref FormulaCompiler.CalcContext context, IOperand result) {
+            ((CellValue2)result).
+                ᜁ(ComputeDistribution(ref context,
+                LeftOperand.fys(ref context), RightOperand.fql(ref context),
+                ThirdOperand.ខ(ref context)));
         }
         /// <summary>
         /// Stack operands are read as integer, number and boolean, in the same order as the fys,
         /// fql and ខ reads on the tree path.
         /// </summary>
-        internal override void EvaluateAt(ref FormulaCompiler.CalcContext A_0, int A_1, CellValue2 A_2) {
-            A_2.
-                ᜁ(ComputeDistribution(ref A_0,
-                A_0.ᜧ()[A_1].ᜠ(ref A_0),
-                A_0.ᜧ()[A_1 + 1].ᜐ(ref A_0),
-                A_0.ᜧ()[A_1 + 2].ᜍ(ref A_0)));
+        internal override void EvaluateAt(ref FormulaCompiler.CalcContext context, int index, CellValue2 result) {
+            result.
+                ᜁ(ComputeDistribution(ref context,
+                context.ᜧ()[index].ᜠ(ref context),
+                context.ᜧ()[index + 1].ᜐ(ref context),
+                context.ᜧ()[index + 2].ᜍ(ref context)));
         }
-        internal override void EvaluateInto(ref FormulaCompiler.CalcContext A_0, ref Worksheet.IValueSource A_1) {
-            A_1.ᜀ(ref A_0, ComputeDistribution(ref A_0,
-                          LeftOperand.fys(ref A_0), RightOperand.fql(ref A_0),
-                          ThirdOperand.ខ(ref A_0)));
+        internal override void EvaluateInto(ref FormulaCompiler.CalcContext context, ref Worksheet.IValueSource result) {
+            result.ᜀ(ref context, ComputeDistribution(ref context,
+                          LeftOperand.fys(ref context), RightOperand.fql(ref context),
+                          ThirdOperand.ខ(ref context)));
         }
-        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext A_0) {
-            return ComputeDistribution(ref A_0, LeftOperand.fys(ref A_0), RightOperand.fql(ref A_0),
-                     ThirdOperand.ខ(ref A_0));
+        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext context) {
+            return ComputeDistribution(ref context, LeftOperand.fys(ref context), RightOperand.fql(ref context),
+                     ThirdOperand.ខ(ref context));
         }
-        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext A_0) {
-            A_0.hcl.
-                ᜀ(ComputeDistribution(ref A_0,
-                LeftOperand.fys(ref A_0), RightOperand.fql(ref A_0),
-                ThirdOperand.ខ(ref A_0)));
+        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext context) {
+            context.hcl.
+                ᜀ(ComputeDistribution(ref context,
+                LeftOperand.fys(ref context), RightOperand.fql(ref context),
+                ThirdOperand.ខ(ref context)));
         }
 
         /// <summary>
-        /// A_1 must be zero or more and A_2 must be positive, or the result is Num. A_3 picks
+        /// x must be zero or more and mean must be positive, or the result is Num. cumulative picks
         /// MathHelper.ᜁ over MathHelper.ᜀ.
         /// </summary>
-        internal static double ComputeDistribution(ref FormulaCompiler.CalcContext A_0,
-                                 int A_1, double A_2, bool A_3)
+        internal static double ComputeDistribution(ref FormulaCompiler.CalcContext context,
+                                 int x, double mean, bool cumulative)
         {
-            if (A_1 < 0 || A_2 <= 0) {
-                A_0.ᜀ(SpreadsheetGear.ValueError.Num);
+            if (x < 0 || mean <= 0) {
+                context.ᜀ(SpreadsheetGear.ValueError.Num);
                 return 0;
             }
 
-            double result = A_3 ? MathHelper.ᜁ(A_1, A_2) : MathHelper.ᜀ(A_1, A_2);
+            double result = cumulative ? MathHelper.ᜁ(x, mean) : MathHelper.ᜀ(x, mean);
             double abs    = Math.Abs(result);
             // The negated check rejects NaN and infinities alike.
             if (!(abs <= double.MaxValue)) {
-                A_0.ᜀ(SpreadsheetGear.ValueError.Num);
+                context.ᜀ(SpreadsheetGear.ValueError.Num);
                 return 0;
             }
             return abs < 2.2250738585072014e-308 ? 0 : result;
@@ -377,93 +378,93 @@ internal partial class BondFunctions {
     }
 
     internal sealed class BinaryOperatorFunction : BinaryFunction2 {
-        internal BinaryOperatorFunction(CalcKind.NodeKind A_0, Argument A_1, Argument A_2)
-            : base(A_0, FunctionFlags.Bit7 | FunctionFlags.Bit14, A_1, A_2) {
+        internal BinaryOperatorFunction(CalcKind.NodeKind kind, Argument left, Argument right)
+            : base(kind, FunctionFlags.Bit7 | FunctionFlags.Bit14, left, right) {
         }
 
         internal override int FunctionId() {
             return 337;
         }
 
-        internal override void Evaluate(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            ((CellValue2)A_1).
-                ᜁ(A_0.ᜉ(leftOperand.fql(ref A_0), rightOperand.fql(ref A_0)));
+        internal override void Evaluate(ref FormulaCompiler.CalcContext context, IOperand result) {
+            ((CellValue2)result).
+                ᜁ(context.ᜉ(leftOperand.fql(ref context), rightOperand.fql(ref context)));
         }
-        internal override void EvaluateWithArgs(ref FormulaCompiler.CalcContext A_0, IOperand A_1, IOperand A_2,
-                                CellValue2 A_3) {
-            A_3.ᜁ(A_0.ᜉ(A_1.ᜐ(ref A_0), A_2.ᜐ(ref A_0)));
+        internal override void EvaluateWithArgs(ref FormulaCompiler.CalcContext context, IOperand left, IOperand right,
+                                CellValue2 result) {
+            result.ᜁ(context.ᜉ(left.ᜐ(ref context), right.ᜐ(ref context)));
         }
-        internal override void EvaluateInto(ref FormulaCompiler.CalcContext A_0, ref Worksheet.IValueSource A_1) {
-            A_1.ᜀ(ref A_0, A_0.ᜉ(
-                          leftOperand.fql(ref A_0), rightOperand.fql(ref A_0)));
+        internal override void EvaluateInto(ref FormulaCompiler.CalcContext context, ref Worksheet.IValueSource result) {
+            result.ᜀ(ref context, context.ᜉ(
+                          leftOperand.fql(ref context), rightOperand.fql(ref context)));
         }
-        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext A_0) {
-            return A_0.ᜉ(leftOperand.fql(ref A_0), rightOperand.fql(ref A_0));
+        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext context) {
+            return context.ᜉ(leftOperand.fql(ref context), rightOperand.fql(ref context));
         }
-        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext A_0) {
-            A_0.hcl.ᜀ(A_0.ᜉ(
-                             leftOperand.fql(ref A_0), rightOperand.fql(ref A_0)));
+        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext context) {
+            context.hcl.ᜀ(context.ᜉ(
+                             leftOperand.fql(ref context), rightOperand.fql(ref context)));
         }
     }
 
     internal sealed class WeightedSumFunction : ArgumentFunctionBase {
-        internal WeightedSumFunction(CalcKind.NodeKind A_0, Argument[] A_1)
-            : base(A_0, FunctionFlags.Bit7 | FunctionFlags.Bit14, A_1, 317) {
+        internal WeightedSumFunction(CalcKind.NodeKind kind, Argument[] arguments)
+            : base(kind, FunctionFlags.Bit7 | FunctionFlags.Bit14, arguments, 317) {
         }
 
         /// <summary>
-        /// Values are built in A_1, which later receives the result. Weights get a fresh operand.
+        /// Values are built in target, which later receives the result. Weights get a fresh operand.
         /// </summary>
-        internal override void Evaluate(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            arguments[0].PrepareChild(ref A_0, A_1);
+        internal override void Evaluate(ref FormulaCompiler.CalcContext context, IOperand target) {
+            arguments[0].PrepareChild(ref context, target);
 
-            A_0.hgc();
-            IOperand weights = A_0.ᜍ();
-            arguments[1].PrepareChild(ref A_0, weights);
+            context.hgc();
+            IOperand weights = context.ᜍ();
+            arguments[1].PrepareChild(ref context, weights);
 
             // When the fourth argument is absent, the upper bound equals this lower bound, so only
             // values equal to it are counted.
-            double stddev = arguments[2].fql(ref A_0);
-            ((CellValue2)A_1).
-                ᜁ(ComputeWeightedSum(ref A_0, A_1, weights, stddev,
-                         GetChildCount() == 4 ? arguments[3].fql(ref A_0) : stddev));
+            double stddev = arguments[2].fql(ref context);
+            ((CellValue2)target).
+                ᜁ(ComputeWeightedSum(ref context, target, weights, stddev,
+                         GetChildCount() == 4 ? arguments[3].fql(ref context) : stddev));
 
-            A_0.hfy();
+            context.hfy();
         }
-        internal override void EvaluateAt(ref FormulaCompiler.CalcContext A_0, int A_1, CellValue2 A_2) {
-            double stddev = A_0.ᜧ()[A_1 + 2].ᜐ(ref A_0);
-            A_2.
-                ᜁ(ComputeWeightedSum(ref A_0,
-                         A_0.ᜧ()[A_1], A_0.ᜧ()[A_1 + 1],
+        internal override void EvaluateAt(ref FormulaCompiler.CalcContext context, int index, CellValue2 result) {
+            double stddev = context.ᜧ()[index + 2].ᜐ(ref context);
+            result.
+                ᜁ(ComputeWeightedSum(ref context,
+                         context.ᜧ()[index], context.ᜧ()[index + 1],
                          stddev,
                          GetChildCount() == 4
-                         ? A_0.ᜧ()[A_1 + 3].ᜐ(ref A_0)
+                         ? context.ᜧ()[index + 3].ᜐ(ref context)
                          : stddev));
         }
-        internal override bool IsValidArgumentCount(int A_0) {
-            return A_0 > 1;
+        internal override bool IsValidArgumentCount(int count) {
+            return count > 1;
         }
 
         /// <summary>
         /// Values and weights must have the same number of cells, but their shapes may differ.
-        /// Otherwise A_1 becomes NA and 0 is returned.
+        /// Otherwise values becomes NA and 0 is returned.
         /// </summary>
-        private double ComputeWeightedSum(ref FormulaCompiler.CalcContext A_0, IOperand       A_1,
-                                     IOperand       A_2,
-                                     double     A_3,
-                                     double     A_4) {
+        private double ComputeWeightedSum(ref FormulaCompiler.CalcContext context, IOperand       values,
+                                     IOperand       weights,
+                                     double     lowerLimit,
+                                     double     upperLimit) {
             int ht = 1;
             int wd = 1;
-            A_1.ᜀ(ref ht, ref wd);
+            values.ᜀ(ref ht, ref wd);
 
             int wghtHt = 1;
             int wghtWd = 1;
-            A_2.ᜀ(ref wghtHt, ref wghtWd);
+            weights.ᜀ(ref wghtHt, ref wghtWd);
 
             if (ht * wd == wghtHt * wghtWd) {
-                A_0.hfz();
-                IOperand val  = A_0.ᜧ()[A_0.ᜪ() - 1];
-                IOperand wght = A_0.ᜍ();
+                context.hfz();
+                IOperand val  = context.ᜧ()[context.ᜪ() - 1];
+                IOperand wght = context.ᜍ();
                 // With the same shape, cells pair by position. Otherwise they pair by row-major
                 // index.
                 bool hasEqualAxes = ht == wghtHt && wd == wghtWd;
@@ -472,16 +473,16 @@ internal partial class BondFunctions {
 
                 for (int x = 0; x < wd; x++) {
                     for (int y = 0; y < ht; y++) {
-                        A_1.ᜀ(ref A_0, y, x, (CellValue2)val);
+                        values.ᜀ(ref context, y, x, (CellValue2)val);
                         if (hasEqualAxes) {
-                            A_2.ᜀ(ref A_0, y, x, (CellValue2)wght);
+                            weights.ᜀ(ref context, y, x, (CellValue2)wght);
                         }
                         // If arrays do not have equal axes, traverse w major.
                         else {
                             // Example: values have 2 rows by 3 columns and weights 3 rows by 2.
                             // Cell y = 1, x = 2 has idx 5 and takes weight row 2, column 1.
                             int idx = y * wd + x;
-                            A_2.ᜀ(ref A_0, idx / wghtWd, idx % wghtWd,
+                            weights.ᜀ(ref context, idx / wghtWd, idx % wghtWd,
                                         (CellValue2)wght);
                         }
 
@@ -490,29 +491,29 @@ internal partial class BondFunctions {
                         if (val.ᜫ() && wght.ᜫ()) {
                             double weightedValue = wght.ᜱ();
                             // total sums every weight. filtered sums only those whose value lies
-                            // in [A_3, A_4], with both ends inclusive.
+                            // in [lowerLimit, upperLimit], with both ends inclusive.
                             total += weightedValue;
-                            if (val.ᜱ() >= A_3 && val.ᜱ() <= A_4) {
+                            if (val.ᜱ() >= lowerLimit && val.ᜱ() <= upperLimit) {
                                 filtered += weightedValue;
                             }
                         }
                         else {
-                            A_0.ᜀ(SpreadsheetGear.ValueError.Num);
+                            context.ᜀ(SpreadsheetGear.ValueError.Num);
                             x = wd;
                             break;
                         }
                     }
                 }
-                A_0.hfv();
+                context.hfv();
                 // The filtered sum is returned only when BetaHelper.ᜂ returns 0 for total and
                 // BondFunctions.fpv. Any other outcome is Num.
                 if (BetaHelper.ᜂ(ref total, ref BondFunctions.fpv) == 0) {
                     return filtered;
                 }
-                A_0.ᜀ(SpreadsheetGear.ValueError.Num);
+                context.ᜀ(SpreadsheetGear.ValueError.Num);
                 return 0;
             }
-            ((CellValue2)A_1).ᜁ(ref A_0, SpreadsheetGear.ValueError.NA);
+            ((CellValue2)values).ᜁ(ref context, SpreadsheetGear.ValueError.NA);
             return 0;
         }
     }
@@ -521,25 +522,25 @@ internal partial class BondFunctions {
     /// Keeps a running product in hdw.frz. hdw.fsq tells whether the first factor has been taken.
     /// </summary>
     internal sealed class ProductFunction : ArgumentListFunction {
-        internal ProductFunction(CalcKind.NodeKind A_0, Argument[] A_1)
-            : base(A_0, A_1, 183) {
+        internal ProductFunction(CalcKind.NodeKind kind, Argument[] arguments)
+            : base(kind, arguments, 183) {
         }
 
         // Implement prod function
-        internal override void AccumulateValues(ref FormulaCompiler.CalcContext A_0, double[] A_1,
-                                   int      A_2,
-                                   int      A_3) {
+        internal override void AccumulateValues(ref FormulaCompiler.CalcContext context, double[] values,
+                                   int      start,
+                                   int      count) {
             // While no factor has been taken, the first value replaces the accumulator instead of
-            // multiplying it, because the cleared accumulator is 0. A_2 and A_3 are advanced past
+            // multiplying it, because the cleared accumulator is 0. start and count are advanced past
             // that value.
-            double v = A_0.hdw.frz;
-            if (!A_0.hdw.fsq) {
-                A_0.hdw.fsq = true;
-                v = A_1[A_2++];
-                A_3--;
+            double v = context.hdw.frz;
+            if (!context.hdw.fsq) {
+                context.hdw.fsq = true;
+                v = values[start++];
+                count--;
             }
-            for (int h = 0; h < A_3; h++) {
-                v *= A_1[A_2 + h];
+            for (int h = 0; h < count; h++) {
+                v *= values[start + h];
                 // Once the product falls below the smallest normal double, it is set to 0 and the
                 // rest of the batch is not multiplied.
                 if (Math.Abs(v) < 2.2250738585072014e-308) {
@@ -547,273 +548,273 @@ internal partial class BondFunctions {
                     break;
                 }
             }
-            A_0.hdw.frz = v;
+            context.hdw.frz = v;
         }
-        internal override void AccumulateCells(ref FormulaCompiler.CalcContext A_0, Worksheet.IValueSource[] A_1,
-                                   int        A_2,
-                                   int        A_3) {
-            double v = A_0.hdw.frz;
-            if (!A_0.hdw.fsq) {
-                A_0.hdw.fsq = true;
-                v = A_1[A_2++].evf();
-                A_3--;
+        internal override void AccumulateCells(ref FormulaCompiler.CalcContext context, Worksheet.IValueSource[] cells,
+                                   int        start,
+                                   int        count) {
+            double v = context.hdw.frz;
+            if (!context.hdw.fsq) {
+                context.hdw.fsq = true;
+                v = cells[start++].evf();
+                count--;
             }
-            for (int h = 0; h < A_3; h++) {
-                v *= A_1[A_2 + h].evf();
+            for (int h = 0; h < count; h++) {
+                v *= cells[start + h].evf();
                 if (Math.Abs(v) < 2.2250738585072014e-308) {
                     v = 0;
                     break;
                 }
             }
-            A_0.hdw.frz = v;
+            context.hdw.frz = v;
         }
 
         /// <summary>
         /// A scale factor that arrives before any value becomes the first factor.
         /// </summary>
-        internal override void ScaleBy(ref FormulaCompiler.CalcContext A_0, double A_1) {
-            if (A_0.hdw.fsq) {
-                if (Math.Abs(A_0.hdw.frz *= A_1) <
+        internal override void ScaleBy(ref FormulaCompiler.CalcContext context, double factor) {
+            if (context.hdw.fsq) {
+                if (Math.Abs(context.hdw.frz *= factor) <
                     2.2250738585072014e-308) {
-                    A_0.hdw.frz = 0;
+                    context.hdw.frz = 0;
                 }
             }
             else {
-                A_0.hdw.fsq = true;
-                A_0.hdw.frz = A_1;
+                context.hdw.fsq = true;
+                context.hdw.frz = factor;
             }
         }
 
         /// <summary>
         /// Marks a factor as taken with value 0, so later multiplications keep the product at 0.
         /// </summary>
-        internal override void Reset(ref FormulaCompiler.CalcContext A_0) {
-            A_0.hdw.frz = 0;
-            A_0.hdw.fsq = true;
+        internal override void Reset(ref FormulaCompiler.CalcContext context) {
+            context.hdw.frz = 0;
+            context.hdw.fsq = true;
         }
 
         /// <summary>
         /// Nothing to finish, because frz already holds the product.
         /// </summary>
-        internal override void Finish(ref FormulaCompiler.CalcContext A_0) {
+        internal override void Finish(ref FormulaCompiler.CalcContext context) {
         }
-        internal override void Evaluate(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            UpdateResult(ref A_0, false);
-            ((CellValue2)A_1).ᜁ(A_0.hef);
+        internal override void Evaluate(ref FormulaCompiler.CalcContext context, IOperand result) {
+            UpdateResult(ref context, false);
+            ((CellValue2)result).ᜁ(context.hef);
         }
-        internal override void EvaluateDeferred(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            UpdateResult(ref A_0, true);
-            ((CellValue2)A_1).ᜁ(A_0.hef);
+        internal override void EvaluateDeferred(ref FormulaCompiler.CalcContext context, IOperand result) {
+            UpdateResult(ref context, true);
+            ((CellValue2)result).ᜁ(context.hef);
         }
-        internal override void EvaluateInto(ref FormulaCompiler.CalcContext A_0, ref Worksheet.IValueSource A_1) {
-            UpdateResult(ref A_0, false);
-            A_1.ᜏ(ref A_0);
+        internal override void EvaluateInto(ref FormulaCompiler.CalcContext context, ref Worksheet.IValueSource result) {
+            UpdateResult(ref context, false);
+            result.ᜏ(ref context);
         }
-        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext A_0) {
-            UpdateResult(ref A_0, false);
-            return A_0.hef;
+        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext context) {
+            UpdateResult(ref context, false);
+            return context.hef;
         }
         /// <summary>
         /// Saves and restores frz, fsq, fsv and fsl around the evaluation. A product nested inside
         /// another accumulation therefore leaves the outer state untouched.
         /// </summary>
-        internal override void ProcessArgs(ref FormulaCompiler.CalcContext A_0) {
-            Argument nodeA = A_0.hdw.fsl;
-            ValueTracking.EvaluationState s   = A_0.hdw.fsv;
-            double p = A_0.hdw.frz;
-            bool ina = A_0.hdw.fsq;
+        internal override void ProcessArgs(ref FormulaCompiler.CalcContext context) {
+            Argument nodeA = context.hdw.fsl;
+            ValueTracking.EvaluationState s   = context.hdw.fsv;
+            double p = context.hdw.frz;
+            bool ina = context.hdw.fsq;
 
-            if (ᜂ(ref A_0, true)) {
-                A_0.hdw.frz   = 0;
+            if (ᜂ(ref context, true)) {
+                context.hdw.frz   = 0;
                 // Setting fsq to false makes the first incoming value seed the product. With no
                 // values at all, frz stays 0 and the result is 0.
-                A_0.hdw.fsq   = false;
-                A_0.hdw.fsv   = ValueTracking.EvaluationState.ᜀ;
-                A_0.hdw.fsl   = this;
+                context.hdw.fsq   = false;
+                context.hdw.fsv   = ValueTracking.EvaluationState.ᜀ;
+                context.hdw.fsl   = this;
 
-                ᜁ(ref A_0, 1);
-                double a = Math.Abs(A_0.hdw.frz);
+                ᜁ(ref context, 1);
+                double a = Math.Abs(context.hdw.frz);
                 // Infinity or NaN becomes Num. A magnitude below the smallest normal double
                 // becomes 0.
                 if (a <= double.MaxValue) {
-                    ((CellValue2)A_0.ᜍ()).ᜁ((a < 2.2250738585072014e-308)
+                    ((CellValue2)context.ᜍ()).ᜁ((a < 2.2250738585072014e-308)
                                           ? 0
-                                          : A_0.hdw.frz);
+                                          : context.hdw.frz);
                 }
                 else {
-                    ((CellValue2)A_0.ᜍ()).
-                        ᜁ(ref A_0, SpreadsheetGear.ValueError.Num);
+                    ((CellValue2)context.ᜍ()).
+                        ᜁ(ref context, SpreadsheetGear.ValueError.Num);
                 }
 
-                A_0.hdw.frz   = p;
-                A_0.hdw.fsq   = ina;
-                A_0.hdw.fsv   = s;
-                A_0.hdw.fsl   = nodeA;
+                context.hdw.frz   = p;
+                context.hdw.fsq   = ina;
+                context.hdw.fsv   = s;
+                context.hdw.fsl   = nodeA;
             }
         }
 
-        private void UpdateResult(ref FormulaCompiler.CalcContext A_0, bool A_1) {
-            Argument nodeA = A_0.hdw.fsl;
-            ValueTracking.EvaluationState s   = A_0.hdw.fsv;
-            double p = A_0.hdw.frz;
-            bool ina = A_0.hdw.fsq;
-            A_0.hdw.frz   = 0;
-            A_0.hdw.fsq   = false;
-            A_0.hdw.fsv   = ValueTracking.EvaluationState.ᜀ;
-            A_0.hdw.fsl   = this;
+        private void UpdateResult(ref FormulaCompiler.CalcContext context, bool deferred) {
+            Argument nodeA = context.hdw.fsl;
+            ValueTracking.EvaluationState s   = context.hdw.fsv;
+            double p = context.hdw.frz;
+            bool ina = context.hdw.fsq;
+            context.hdw.frz   = 0;
+            context.hdw.fsq   = false;
+            context.hdw.fsv   = ValueTracking.EvaluationState.ᜀ;
+            context.hdw.fsl   = this;
 
-            // A_1 false evaluates each argument in turn through fyr. A_1 true uses the deferred
-            // path.
-            if (!A_1) {
+            // deferred false evaluates each argument in turn through fyr. deferred true uses the
+            // deferred path.
+            if (!deferred) {
                 for (int x = 0; x < GetChildCount(); x++) {
-                    arguments[x].fyr(ref A_0);
+                    arguments[x].fyr(ref context);
                 }
             }
             else {
-                ᜁ(ref A_0);
+                ᜁ(ref context);
             }
 
             // The assignment inside Math.Abs stores the raw product in hef before it is checked.
-            double a = Math.Abs(A_0.hef = A_0.hdw.frz);
+            double a = Math.Abs(context.hef = context.hdw.frz);
             if (a <= double.MaxValue) {
                 if (a < 2.2250738585072014e-308) {
-                    A_0.hef = 0;
+                    context.hef = 0;
                 }
             } else {
-                A_0.ᜀ(SpreadsheetGear.ValueError.Num);
-                A_0.hef = 0;
+                context.ᜀ(SpreadsheetGear.ValueError.Num);
+                context.hef = 0;
             }
 
-            A_0.hdw.frz   = p;
-            A_0.hdw.fsq   = ina;
-            A_0.hdw.fsv   = s;
-            A_0.hdw.fsl   = nodeA;
+            context.hdw.frz   = p;
+            context.hdw.fsq   = ina;
+            context.hdw.fsv   = s;
+            context.hdw.fsl   = nodeA;
         }
     }
 
     internal sealed class RegisterFunction : UnaryFunction {
-        internal RegisterFunction(CalcKind.NodeKind A_0, Argument A_1)
-            : base(A_0, FunctionFlags.Bit8 | FunctionFlags.Bit14, A_1) {
+        internal RegisterFunction(CalcKind.NodeKind kind, Argument operand)
+            : base(kind, FunctionFlags.Bit8 | FunctionFlags.Bit14, operand) {
         }
 
         internal override int FunctionId() {
             return 114;
         }
-        internal override void Evaluate(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            ValueSource2.ច(ref A_0, ref A_1.fxh);
-            A_1.fxh.ᜁ(A_0.hfp());
-            A_1.fxs();
+        internal override void Evaluate(ref FormulaCompiler.CalcContext context, IOperand result) {
+            ValueSource2.ច(ref context, ref result.fxh);
+            result.fxh.ᜁ(context.hfp());
+            result.fxs();
         }
-        internal override void EvaluateWithArgs(ref FormulaCompiler.CalcContext A_0,
-                                IOperand A_1, CellValue2 A_2) {
-            A_1.gdn(ref A_0);
-            A_1.fxh.ᜁ(A_0.hfp());
-            // Copies only when the target is a different object from A_1, which already holds the
+        internal override void EvaluateWithArgs(ref FormulaCompiler.CalcContext context,
+                                IOperand operand, CellValue2 result) {
+            operand.gdn(ref context);
+            operand.fxh.ᜁ(context.hfp());
+            // Copies only when the target is a different object from operand, which already holds the
             // value.
-            if (!object.ReferenceEquals(A_2,A_1)) {
-                A_2.ᜂ(ref A_1.fxh);
+            if (!object.ReferenceEquals(result,operand)) {
+                result.ᜂ(ref operand.fxh);
             }
         }
-        internal override void EvaluateInto(ref FormulaCompiler.CalcContext A_0, ref Worksheet.IValueSource A_1) {
-            A_0.hgc();
-            IOperand other = A_0.ᜍ();
-            ValueSource2.ច(ref A_0,
+        internal override void EvaluateInto(ref FormulaCompiler.CalcContext context, ref Worksheet.IValueSource result) {
+            context.hgc();
+            IOperand other = context.ᜍ();
+            ValueSource2.ច(ref context,
                         ref other.fxh);
-            other.fxh.ᜁ(A_0.hfp());
-            A_0.ᜀ(ref A_1, ref other.fxh);
-            A_0.hfy();
+            other.fxh.ᜁ(context.hfp());
+            context.ᜀ(ref result, ref other.fxh);
+            context.hfy();
         }
-        internal override void EvaluateRef(ref FormulaCompiler.CalcContext    A_0,
-                                        ref TagTable A_1) {
-            ValueSource2.ច(ref A_0, ref A_1);
-            A_1.ᜁ(A_0.hfp());
+        internal override void EvaluateRef(ref FormulaCompiler.CalcContext    context,
+                                        ref TagTable result) {
+            ValueSource2.ច(ref context, ref result);
+            result.ᜁ(context.hfp());
         }
-        internal override void Register(FormulaCompiler A_0) {
-            ᜀ(A_0, FunctionFlags.Bit8 |
+        internal override void Register(FormulaCompiler compiler) {
+            ᜀ(compiler, FunctionFlags.Bit8 |
                               FunctionFlags.Bit14,
                         ValueSource2);
         }
     }
 
     internal sealed class YieldFunction2 : ArgumentFunctionBase {
-        internal YieldFunction2(CalcKind.NodeKind A_0, Argument[] A_1)
-            : base(A_0, FunctionFlags.Bit7 | FunctionFlags.Bit14, A_1, 56) {
+        internal YieldFunction2(CalcKind.NodeKind kind, Argument[] arguments)
+            : base(kind, FunctionFlags.Bit7 | FunctionFlags.Bit14, arguments, 56) {
         }
 
-        internal override void Evaluate(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            ((CellValue2)A_1).ᜁ(ComputeYield(ref A_0,
-                                    arguments[0].fql(ref A_0), arguments[1].fql(ref A_0),
-                                    arguments[2].fql(ref A_0),
-                                    GetChildCount() > 3 ? arguments[3].fql(ref A_0) : 0,
-                                    GetChildCount() > 4 ? arguments[4].fql(ref A_0) : 0));
+        internal override void Evaluate(ref FormulaCompiler.CalcContext context, IOperand result) {
+            ((CellValue2)result).ᜁ(ComputeYield(ref context,
+                                    arguments[0].fql(ref context), arguments[1].fql(ref context),
+                                    arguments[2].fql(ref context),
+                                    GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
+                                    GetChildCount() > 4 ? arguments[4].fql(ref context) : 0));
         }
-        internal override void EvaluateAt(ref FormulaCompiler.CalcContext A_0, int A_1, CellValue2 A_2) {
-            A_2.ᜁ(ComputeYield(ref A_0,
-                         A_0.ᜧ()[A_1].ᜐ(ref A_0), A_0.ᜧ()[A_1 + 1].ᜐ(ref A_0),
-                         A_0.ᜧ()[A_1 + 2].ᜐ(ref A_0),
-                         GetChildCount() > 3 ? A_0.ᜧ()[A_1 + 3].ᜐ(ref A_0) : 0,
-                         GetChildCount() > 4 ? A_0.ᜧ()[A_1 + 4].ᜐ(ref A_0) : 0));
+        internal override void EvaluateAt(ref FormulaCompiler.CalcContext context, int index, CellValue2 result) {
+            result.ᜁ(ComputeYield(ref context,
+                         context.ᜧ()[index].ᜐ(ref context), context.ᜧ()[index + 1].ᜐ(ref context),
+                         context.ᜧ()[index + 2].ᜐ(ref context),
+                         GetChildCount() > 3 ? context.ᜧ()[index + 3].ᜐ(ref context) : 0,
+                         GetChildCount() > 4 ? context.ᜧ()[index + 4].ᜐ(ref context) : 0));
         }
-        internal override void EvaluateInto(ref FormulaCompiler.CalcContext A_0, ref Worksheet.IValueSource A_1) {
-            A_1.ᜀ(ref A_0, ComputeYield(ref A_0,
-                                 arguments[0].fql(ref A_0), arguments[1].fql(ref A_0),
-                                 arguments[2].fql(ref A_0),
-                                 GetChildCount() > 3 ? arguments[3].fql(ref A_0) : 0,
-                                 GetChildCount() > 4 ? arguments[4].fql(ref A_0) : 0));
+        internal override void EvaluateInto(ref FormulaCompiler.CalcContext context, ref Worksheet.IValueSource result) {
+            result.ᜀ(ref context, ComputeYield(ref context,
+                                 arguments[0].fql(ref context), arguments[1].fql(ref context),
+                                 arguments[2].fql(ref context),
+                                 GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
+                                 GetChildCount() > 4 ? arguments[4].fql(ref context) : 0));
         }
-        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext A_0) {
-            return ComputeYield(ref A_0,
-                     arguments[0].fql(ref A_0), arguments[1].fql(ref A_0),
-                     arguments[2].fql(ref A_0),
-                     GetChildCount() > 3 ? arguments[3].fql(ref A_0) : 0,
-                     GetChildCount() > 4 ? arguments[4].fql(ref A_0) : 0);
+        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext context) {
+            return ComputeYield(ref context,
+                     arguments[0].fql(ref context), arguments[1].fql(ref context),
+                     arguments[2].fql(ref context),
+                     GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
+                     GetChildCount() > 4 ? arguments[4].fql(ref context) : 0);
         }
-        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext A_0) {
-            A_0.hcl.ᜀ(ComputeYield(ref A_0,
-                               arguments[0].fql(ref A_0), arguments[1].fql(ref A_0),
-                               arguments[2].fql(ref A_0),
-                               GetChildCount() > 3 ? arguments[3].fql(ref A_0) : 0,
-                               GetChildCount() > 4 ? arguments[4].fql(ref A_0) : 0));
+        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext context) {
+            context.hcl.ᜀ(ComputeYield(ref context,
+                               arguments[0].fql(ref context), arguments[1].fql(ref context),
+                               arguments[2].fql(ref context),
+                               GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
+                               GetChildCount() > 4 ? arguments[4].fql(ref context) : 0));
         }
 
         /// <summary>
-        /// Every failure reports through A_0 and returns 0.
+        /// Every failure reports through context and returns 0.
         /// </summary>
-        internal static double ComputeYield(ref FormulaCompiler.CalcContext A_0,
-                                 double A_1, double A_2, double A_3,
-                                 double A_4, double A_5) {
+        internal static double ComputeYield(ref FormulaCompiler.CalcContext context,
+                                 double rate, double periodCount, double payment,
+                                 double futureValue, double paymentType) {
             double result;
-            if (A_1 != 0){
-                double temp1 = 1 + A_1;
-                double temp2 = BetaHelper.ᜁ(temp1, A_2);
-                // temp2 is the divisor's factor alongside A_1. When it is zero the call fails with
+            if (rate != 0){
+                double temp1 = 1 + rate;
+                double temp2 = BetaHelper.ᜁ(temp1, periodCount);
+                // temp2 is the divisor's factor alongside rate. When it is zero the call fails with
                 // Div0 rather than Num.
                 if (temp2 != 0)
                 {
-                    // A nonzero A_5 multiplies A_3 by 1 + A_1.
+                    // A nonzero paymentType multiplies payment by 1 + rate.
                     double num = (
-                        A_5 == 0
-                        ? A_3
-                        : A_3 * temp1) *
+                        paymentType == 0
+                        ? payment
+                        : payment * temp1) *
                         (1 - temp2);
-                    num = A_0.ᜌ(num, A_1 * A_4);
-                    double denom = A_1 * temp2;
+                    num = context.ᜌ(num, rate * futureValue);
+                    double denom = rate * temp2;
                     result = num / denom;
                 }
                 else{
-                    A_0.ᜀ(SpreadsheetGear.ValueError.Div0);
+                    context.ᜀ(SpreadsheetGear.ValueError.Div0);
                     return 0;
                 }
             }
             else{
                 // A zero first argument takes a formula with no division.
-                result = -A_0.ᜃ(A_4, A_3 * A_2);
+                result = -context.ᜃ(futureValue, payment * periodCount);
             }
 
             double abs    = Math.Abs(result);
             // The negated check rejects NaN and infinities alike.
             if (!(abs <= double.MaxValue)) {
-                A_0.ᜀ(SpreadsheetGear.ValueError.Num);
+                context.ᜀ(SpreadsheetGear.ValueError.Num);
                 return 0;
             }
             return abs < 2.2250738585072014e-308 ? 0 : result;
@@ -821,59 +822,59 @@ internal partial class BondFunctions {
     }
 
     internal sealed class ConversionFunction : UnaryFunction {
-        internal ConversionFunction(CalcKind.NodeKind A_0, Argument A_1)
-            : base(A_0, FunctionFlags.Bit7 | FunctionFlags.Bit14, A_1) {
+        internal ConversionFunction(CalcKind.NodeKind kind, Argument operand)
+            : base(kind, FunctionFlags.Bit7 | FunctionFlags.Bit14, operand) {
         }
 
         internal override int FunctionId() {
             return 342;
         }
-        internal override void Evaluate(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            ((CellValue2)A_1).ᜁ(A_0.
+        internal override void Evaluate(ref FormulaCompiler.CalcContext context, IOperand result) {
+            ((CellValue2)result).ᜁ(context.
                                hfp(ValueSource2.
-                                       fql(ref A_0)));
+                                       fql(ref context)));
         }
-        internal override void EvaluateWithArgs(ref FormulaCompiler.CalcContext A_0,
-                                IOperand A_1, CellValue2 A_2) {
-            A_2.ᜁ(A_0.hfp(A_1.ᜐ(ref A_0)));
+        internal override void EvaluateWithArgs(ref FormulaCompiler.CalcContext context,
+                                IOperand operand, CellValue2 result) {
+            result.ᜁ(context.hfp(operand.ᜐ(ref context)));
         }
-        internal override void EvaluateInto(ref FormulaCompiler.CalcContext A_0, ref Worksheet.IValueSource A_1) {
-            A_1.ᜀ(ref A_0, A_0.hfp(ValueSource2.
-                                fql(ref A_0)));
+        internal override void EvaluateInto(ref FormulaCompiler.CalcContext context, ref Worksheet.IValueSource result) {
+            result.ᜀ(ref context, context.hfp(ValueSource2.
+                                fql(ref context)));
         }
-        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext A_0) {
-            return A_0.hfp(ValueSource2.fql(ref A_0));
+        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext context) {
+            return context.hfp(ValueSource2.fql(ref context));
         }
-        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext A_0) {
-            A_0.hcl.ᜀ(A_0.hfp(ValueSource2.fql(ref A_0)));
+        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext context) {
+            context.hcl.ᜀ(context.hfp(ValueSource2.fql(ref context)));
         }
     }
 
     internal sealed class RandomFunction : NullaryFunction {
-        internal RandomFunction(CalcKind.NodeKind A_0)
-            : base(A_0, FunctionFlags.Bit4 | FunctionFlags.Bit7 | FunctionFlags.Bit13 | FunctionFlags.Bit14) {
+        internal RandomFunction(CalcKind.NodeKind kind)
+            : base(kind, FunctionFlags.Bit4 | FunctionFlags.Bit7 | FunctionFlags.Bit13 | FunctionFlags.Bit14) {
         }
 
         internal override int FunctionId() {
             return 63;
         }
-        internal override void Evaluate(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            ((CellValue2)A_1).ᜁ(A_0.ᝀ());
+        internal override void Evaluate(ref FormulaCompiler.CalcContext context, IOperand result) {
+            ((CellValue2)result).ᜁ(context.ᝀ());
         }
-        internal override void EvaluateDeferred(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            ((CellValue2)A_1).ᜁ(A_0.ᝀ());
+        internal override void EvaluateDeferred(ref FormulaCompiler.CalcContext context, IOperand result) {
+            ((CellValue2)result).ᜁ(context.ᝀ());
         }
-        internal override void EvaluateInto(ref FormulaCompiler.CalcContext A_0, ref Worksheet.IValueSource A_1) {
-            A_1.ᜃ(ref A_0, A_0.ᝀ());
+        internal override void EvaluateInto(ref FormulaCompiler.CalcContext context, ref Worksheet.IValueSource result) {
+            result.ᜃ(ref context, context.ᝀ());
         }
-        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext A_0) {
-            return A_0.ᝀ();
+        internal override double EvaluateNumber(ref FormulaCompiler.CalcContext context) {
+            return context.ᝀ();
         }
-        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext A_0) {
-            A_0.hcl.ᜀ(A_0.ᝀ());
+        internal override void EvaluateToResult(ref FormulaCompiler.CalcContext context) {
+            context.hcl.ᜀ(context.ᝀ());
         }
-        internal override void Initialize(FormulaCompiler A_0) {
-            ᜁ(A_0, FunctionFlags.Bit4 |
+        internal override void Initialize(FormulaCompiler compiler) {
+            ᜁ(compiler, FunctionFlags.Bit4 |
                              FunctionFlags.Bit7 |
                              FunctionFlags.Bit13 |
                              FunctionFlags.Bit14);
@@ -881,42 +882,42 @@ internal partial class BondFunctions {
     }
 
     internal sealed partial class SequenceFunction : ArgumentListFunction {
-        internal SequenceFunction(CalcKind.NodeKind A_0, Argument[] A_1)
-            : base(A_0, A_1, 216) {
+        internal SequenceFunction(CalcKind.NodeKind kind, Argument[] arguments)
+            : base(kind, arguments, 216) {
         }
-        internal override void AccumulateCells(ref FormulaCompiler.CalcContext A_0,
-                                 Worksheet.IValueSource[] A_1,
-                                 int A_2,
-                                 int A_3) {
-            A_0.hdw.ᜀ(A_1, A_2, A_3);
+        internal override void AccumulateCells(ref FormulaCompiler.CalcContext context,
+                                 Worksheet.IValueSource[] cells,
+                                 int start,
+                                 int count) {
+            context.hdw.ᜀ(cells, start, count);
         }
-        internal override void AccumulateValues(ref FormulaCompiler.CalcContext A_0, double[] A_1, int A_2,
-                             int A_3) {
-            A_0.hdw.ᜀ(A_1, A_2, A_3);
+        internal override void AccumulateValues(ref FormulaCompiler.CalcContext context, double[] values, int start,
+                             int count) {
+            context.hdw.ᜀ(values, start, count);
         }
-        internal override void ScaleBy(ref FormulaCompiler.CalcContext A_0, double A_1) {
-            A_0.hdw.ᜂ(A_1);
+        internal override void ScaleBy(ref FormulaCompiler.CalcContext context, double factor) {
+            context.hdw.ᜂ(factor);
         }
-        internal override void Reset(ref FormulaCompiler.CalcContext A_0) {
-            A_0.hdw.ᜇ();
+        internal override void Reset(ref FormulaCompiler.CalcContext context) {
+            context.hdw.ᜇ();
         }
-        internal override void Evaluate(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            ApplyToArgs(ref A_0, A_1, false);
+        internal override void Evaluate(ref FormulaCompiler.CalcContext context, IOperand result) {
+            ApplyToArgs(ref context, result, false);
         }
-        internal override void EvaluateDeferred(ref FormulaCompiler.CalcContext A_0, IOperand A_1) {
-            ApplyToArgs(ref A_0, A_1, true);
+        internal override void EvaluateDeferred(ref FormulaCompiler.CalcContext context, IOperand result) {
+            ApplyToArgs(ref context, result, true);
         }
 
         /// <summary>
         /// Same stack layout as PercentRankFunction2.ProcessArgs: the arguments are the last
         /// GetChildCount() operands on the stack.
         /// </summary>
-        internal override void ProcessArgs(ref FormulaCompiler.CalcContext A_0) {
-            if (ᜂ(ref A_0, false)) {
-                int index = A_0.ᜪ() - GetChildCount() + 1;
-                ᜀ(ref A_0, A_0.ᜧ()[index], A_0.ᜧ()[index + 1],
-                  GetChildCount() == 3 ? A_0.ᜧ()[index + 2] : null);
-                A_0.ᜆ(GetChildCount() - 1);
+        internal override void ProcessArgs(ref FormulaCompiler.CalcContext context) {
+            if (ᜂ(ref context, false)) {
+                int index = context.ᜪ() - GetChildCount() + 1;
+                ᜀ(ref context, context.ᜧ()[index], context.ᜧ()[index + 1],
+                  GetChildCount() == 3 ? context.ᜧ()[index + 2] : null);
+                context.ᜆ(GetChildCount() - 1);
             }
         }
 
@@ -924,26 +925,26 @@ internal partial class BondFunctions {
         /// Mirrors PercentRankFunction2.ApplyFormula. The optional third operand stays null with
         /// two arguments.
         /// </summary>
-        private void ApplyToArgs(ref FormulaCompiler.CalcContext A_0, IOperand A_1, bool A_2) {
-            if (A_2) arguments[0].PushOperand(ref A_0, A_1);
-            else arguments[0].PrepareChild(ref A_0, A_1);
+        private void ApplyToArgs(ref FormulaCompiler.CalcContext context, IOperand target, bool deferred) {
+            if (deferred) arguments[0].PushOperand(ref context, target);
+            else arguments[0].PrepareChild(ref context, target);
 
-            A_0.hgc();
-            IOperand m = A_0.ᜍ();
+            context.hgc();
+            IOperand m = context.ᜍ();
 
-            if (A_2) arguments[1].PushOperand(ref A_0, m);
-            else arguments[1].PrepareChild(ref A_0, m);
+            if (deferred) arguments[1].PushOperand(ref context, m);
+            else arguments[1].PrepareChild(ref context, m);
 
             IOperand v = null;
             if (GetChildCount() == 3) {
-                A_0.hgc();
-                v = A_0.ᜍ();
-                if (A_2) arguments[2].PushOperand(ref A_0, v);
-                else arguments[2].PrepareChild(ref A_0, v);
+                context.hgc();
+                v = context.ᜍ();
+                if (deferred) arguments[2].PushOperand(ref context, v);
+                else arguments[2].PrepareChild(ref context, v);
             }
 
-            ᜀ(ref A_0, A_1, m, v);
-            A_0.ᜆ(GetChildCount() - 1);
+            ᜀ(ref context, target, m, v);
+            context.ᜆ(GetChildCount() - 1);
         }
     }
 }
