@@ -130,7 +130,7 @@ namespace Ixdezo.Abel
         private void txtCostEstimate_Leave(object sender, EventArgs e)
         {
             // If the cost estimate is zero or empty, the corresponding "year" text box needs to be
-            // cleared. Fixes Mantis issue #3845.
+            // cleared.
             bool isZero = Util.IsZero((Control)sender);
             // Only the four estimate boxes have this handler attached, so i is always 0 to 3 here.
             int i = Array.IndexOf(_txtCostEstimate, (MaskedTextBox)sender);
