@@ -15,9 +15,9 @@ namespace Ixdezo.Indipay
         [STAThread]
         static void Main(string[] args)
         {
-            string autoValid = Util.Init(args, Globals.LoadSS, Globals.GetFooter, true);
+            string ssFilename = Util.Init(args, Globals.LoadSS, Globals.GetFooter, true);
 
-            frmMain f = new frmMain(autoValid, "ind", typeof(frmModel));
+            frmMain f = new frmMain(ssFilename, "ind", typeof(frmModel));
             f.Icon = Resources.Icon;
 
             // Handler 1 opens the English form and handler 2 the Spanish one.
