@@ -54,7 +54,7 @@ namespace Ixdezo.Indipay
             yearIndex = (isApplicantColumn ? col - _windowInfo.SplitColumns + 1 : col - _windowInfo.SplitColumns - 5 + 1);
             // The header row just above the first input row holds each column's form type, which
             // picks the form setting.
-            string type = ((object)_worksheet.Cells[_windowInfo.SplitRows - 1, col].Value).ToString();
+            string type = _worksheet.Cells[_windowInfo.SplitRows - 1, col].Value.ToString();
             string text = (isApplicantColumn ? "ApplicantForm" : "SpouseForm") + "_" + type;
             form = _colMain[Globals.TAX_FORM_SEC][text];
         }

@@ -429,7 +429,7 @@ namespace WELROFEN.Objects.Pdf {
         /// </summary>
         public bool Border {
             get {
-                return ((int)BorderStyle == (int)BorderStyle.None ? false : true);
+                return (BorderStyle == BorderStyle.None ? false : true);
             }
 
             set {

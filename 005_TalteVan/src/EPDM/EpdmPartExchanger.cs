@@ -261,7 +261,7 @@ namespace TalteVan.EPDM
         /// </summary>
         internal static void PutDocumentToVault(string filePath)
         {
-            IEdmFolder5 fol = (IEdmFolder5)EpdmVault.GetFolderFromPath(Path.GetDirectoryName(filePath));
+            IEdmFolder5 fol = EpdmVault.GetFolderFromPath(Path.GetDirectoryName(filePath));
             fol.AddFile(0, filePath, "", 0);
         }
 

@@ -406,7 +406,7 @@ namespace TalteVan.EPDM
                     }
 
                     saveFileDialog.AddExtension = true;
-                    if (saveFileDialog.ShowDialog((IWin32Window)this) == DialogResult.OK)
+                    if (saveFileDialog.ShowDialog(this) == DialogResult.OK)
                     {
                         if (System.IO.File.Exists(saveFileDialog.FileName))
                             Interaction.MsgBox(My.Resources.Languages.Language.Error_NoOverwrite, MsgBoxStyle.Critical);

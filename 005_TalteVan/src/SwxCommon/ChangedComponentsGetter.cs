@@ -63,7 +63,7 @@ namespace TalteVan.SwxCommon
       int upperBound = Information.UBound((Array) objectValue, 1);
       for (int index = 0; index <= upperBound; index++)
       {
-        Component2 componentObject = (Component2) NewLateBinding.LateIndexGet(objectValue, new object[1]{ (object) index }, (string[]) null);
+        Component2 componentObject = (Component2) NewLateBinding.LateIndexGet(objectValue, new object[1]{ index }, null);
         string PathName = componentObject.GetPathName();
         string str;
         if (!SwxCustomProperties.PathIsOnIgnoreList(Path.GetDirectoryName(PathName)))
@@ -121,7 +121,7 @@ namespace TalteVan.SwxCommon
           // An empty stored name is logged as an error rather than treated as a rename.
           oldComponentNameInProps = Strings.Trim(oldComponentNameInProps);
           if (oldComponentNameInProps.Length == 0)
-            MacroSheetLog.WriteLogMessage(string.Format(Language.Error_ComponentDoesntContainProperty, (object) str, (object) "DPSMS_COMPNAME"), LogLevel.Error, 0);
+            MacroSheetLog.WriteLogMessage(string.Format(Language.Error_ComponentDoesntContainProperty, str, "DPSMS_COMPNAME"), LogLevel.Error, 0);
           else if (string.Compare(str, oldComponentNameInProps, false) != 0 && !ChangedNamesDictionary.ContainsKey(oldComponentNameInProps))
             ChangedNamesDictionary.Add(oldComponentNameInProps, str);
         }

@@ -225,20 +225,20 @@ namespace TalteVan.SwxCommon
       int upperBound = Information.UBound((Array) objectValue, 1);
       for (int index1 = 0; index1 <= upperBound; index1++)
       {
-        Component2 componentObject = (Component2) NewLateBinding.LateIndexGet(objectValue, new object[1]{ (object) index1 }, (string[]) null);
+        Component2 componentObject = (Component2) NewLateBinding.LateIndexGet(objectValue, new object[1]{ index1 }, null);
         string paramName = Language.NameNotAvailable;
         if (componentObject != null)
           paramName = componentObject.Name2;
         if (!PathIsOnIgnoreList(Path.GetDirectoryName(componentObject.GetPathName())))
         {
           if (componentObject.IsSuppressed())
-            MacroSheetLog.WriteLogMessage(string.Format(Language.Warning_ComponentIsSuppressedAndWillBeSkipped, (object) paramName), LogLevel.Warn, 0);
+            MacroSheetLog.WriteLogMessage(string.Format(Language.Warning_ComponentIsSuppressedAndWillBeSkipped, paramName), LogLevel.Warn, 0);
           else
           {
             ModelDoc2 modelDoc = (ModelDoc2)componentObject.GetModelDoc2();
             if (modelDoc == null)
             {
-              MacroSheetLog.WriteLogMessage(string.Format(Language.Warning_ComponentIsSuppressedOrControlledBySwxTable, (object)paramName), LogLevel.Warn, 0);
+              MacroSheetLog.WriteLogMessage(string.Format(Language.Warning_ComponentIsSuppressedOrControlledBySwxTable, paramName), LogLevel.Warn, 0);
               // This return stops processing all remaining siblings, not just this component.
               return;
             }
