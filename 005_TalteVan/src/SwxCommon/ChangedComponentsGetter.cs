@@ -38,9 +38,9 @@ namespace TalteVan.SwxCommon
 			var model = MacroSheetMain.GetInstance().GetActiveModelDoc();
 			var rootComponent = model.ConfigurationManager.ActiveConfiguration.GetRootComponent3(true);
 			string oldComponentNameInProps = "";
-			string foobar = "";
+			string rawValue = "";
 			string currentRootCompName = rootComponent.Name2;
-			MacroSheetMain.GetInstance().GetActiveCustomPropMan().Get4("DPSMS_COMPNAME", false, out foobar, out oldComponentNameInProps);
+			MacroSheetMain.GetInstance().GetActiveCustomPropMan().Get4("DPSMS_COMPNAME", false, out rawValue, out oldComponentNameInProps);
 			// Comparison is case-sensitive, so a root renamed only in letter case is still
 			// recorded as changed.
 			if (string.Compare(currentRootCompName, oldComponentNameInProps, false) != 0)
@@ -50,7 +50,7 @@ namespace TalteVan.SwxCommon
 
     private static Dictionary<string, string> GetChangendChildComponentNames(ModelDoc2 model)
     {
-      string foobar = "";
+      string rawValue = "";
       string oldComponentNameInProps = "";
       if (((IModelDoc2) model).GetType() != (int) swDocumentTypes_e.swDocASSEMBLY)
         return ChangedNamesDictionary;
@@ -116,7 +116,7 @@ namespace TalteVan.SwxCommon
             str = Path.GetFileNameWithoutExtension(PathName);
             CustomPropertyManager customPropertyManager = modelDoc2.Extension.CustomPropertyManager[""];
             oldComponentNameInProps = string.Empty;
-            customPropertyManager.Get4("DPSMS_COMPNAME", false, out foobar, out oldComponentNameInProps);
+            customPropertyManager.Get4("DPSMS_COMPNAME", false, out rawValue, out oldComponentNameInProps);
           }
           // An empty stored name is logged as an error rather than treated as a rename.
           oldComponentNameInProps = Strings.Trim(oldComponentNameInProps);

@@ -62,17 +62,17 @@ namespace TalteVan.SwxCommon
     internal static void WriteParameterTableValuesToModelDoc(IWorkbook theWorkbook)
 		{
 			int index = 2;
-			string oldComponentNameInProps = "";
+			string propertyValue = "";
 			// The workbook set lock must be held while cells are read and written; the finally
 			// block releases it.
 			theWorkbook.WorkbookSet.GetLock();
 			while (Conversions.ToBoolean(Operators.NotObject(Operators.CompareObjectEqual(theWorkbook.Worksheets[4].Cells["A" + Conversions.ToString(index)].Value, "", false))))
 			{
 				string text = Conversions.ToString(theWorkbook.Worksheets[4].Range["A" + Conversions.ToString(index)].Value);
-				var cacheKey = "DPSMS_VAL_" + text;
-				string foobar;
-				MacroSheetMain.GetInstance().GetActiveCustomPropMan().Get4(cacheKey, false, out foobar, out oldComponentNameInProps);
-				theWorkbook.Worksheets[0].Range[text].Value = oldComponentNameInProps;
+				var propertyName = "DPSMS_VAL_" + text;
+				string rawValue;
+				MacroSheetMain.GetInstance().GetActiveCustomPropMan().Get4(propertyName, false, out rawValue, out propertyValue);
+				theWorkbook.Worksheets[0].Range[text].Value = propertyValue;
 				checked
 				{
 					++index;
@@ -126,19 +126,19 @@ namespace TalteVan.SwxCommon
       {
         return result;
       }
-      string foobar;
-      customPropertyManager.Get4(propertyName, false, out foobar, out result);
+      string rawValue;
+      customPropertyManager.Get4(propertyName, false, out rawValue, out result);
       return result;
 		}
 
     internal static string GetPropertyValueFromModel(ModelDoc2 swModel, string propertyName)
 		{
-      string oldComponentNameInProps = default(string);
+      string propertyValue = default(string);
 			CustomPropertyManager customPropertyManager = swModel.Extension.CustomPropertyManager[""];
 			string text = propertyName;
-      string foobar = default(string);
-			customPropertyManager.Get4(text, false, out foobar, out oldComponentNameInProps);
-      return oldComponentNameInProps;
+      string rawValue = default(string);
+			customPropertyManager.Get4(text, false, out rawValue, out propertyValue);
+      return propertyValue;
 		}
 
     /// <summary>
@@ -188,11 +188,11 @@ namespace TalteVan.SwxCommon
 				enumerator = ((IEnumerable)oNames).GetEnumerator();
 				while (enumerator.MoveNext())
 				{
-					string foo = Conversions.ToString(enumerator.Current);
+					string name = Conversions.ToString(enumerator.Current);
 					// Prefix match is case-insensitive on the first 10 characters, the length of
 					// "DPSMS_VAL_".
-					if (Operators.CompareString(Strings.Left(foo, 10).ToUpper(), "DPSMS_VAL_", false) == 0)
-						MacroSheetMain.GetInstance().GetActiveCustomPropMan().Delete(foo);
+					if (Operators.CompareString(Strings.Left(name, 10).ToUpper(), "DPSMS_VAL_", false) == 0)
+						MacroSheetMain.GetInstance().GetActiveCustomPropMan().Delete(name);
 				}
 			}
 			finally

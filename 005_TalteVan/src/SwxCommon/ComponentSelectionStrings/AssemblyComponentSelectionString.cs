@@ -46,8 +46,8 @@ namespace TalteVan.SwxCommon.ComponentSelectionStrings
 				// name is returned, e.g. "D1@Part1" gives "Part1".
 				default:
 				{
-					int num = checked(data.ObjectName.IndexOf("@", StringComparison.InvariantCultureIgnoreCase) + 1);
-					result = data.ObjectName.Substring(num);
+					int componentStart = checked(data.ObjectName.IndexOf("@", StringComparison.InvariantCultureIgnoreCase) + 1);
+					result = data.ObjectName.Substring(componentStart);
 					break;
 				}
 			}
