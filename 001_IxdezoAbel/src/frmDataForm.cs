@@ -69,16 +69,11 @@ namespace Ixdezo.Abel
 		}
 		protected override bool AreRequiredFieldsFilledCustom()
 		{
-			bool flag = true;
-			if (flag)
-			{
-				// Mono has no ValidateText; the box has no validating type, so it checks nothing more there.
-				if (Type.GetType("Mono.Runtime") == null)
-					this.txtTaxYear.ValidateText();
-				// The year counts as valid only when ValidateText left no error text.
-				flag = (string.IsNullOrEmpty(base.ErrorProvider.GetError(this.txtTaxYear)));
-			}
-			return flag;
+			// Mono has no ValidateText; the box has no validating type, so it checks nothing more there.
+			if (Type.GetType("Mono.Runtime") == null)
+				this.txtTaxYear.ValidateText();
+			// The year counts as valid only when ValidateText left no error text.
+			return string.IsNullOrEmpty(base.ErrorProvider.GetError(this.txtTaxYear));
 		}
 		
 		private void DoPrint()

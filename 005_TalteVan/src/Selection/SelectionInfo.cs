@@ -345,8 +345,7 @@ namespace TalteVan.Selection
         internal static List<T> GetSpecificSelectedObjectsStronglyTyped<T>(IModelDoc2 modelDoc, GetPropertyFlag flags) where T : class
         {
             var selInfos = GetSelectionInfos(modelDoc, flags);
-            var test = selInfos.Where(info => (info.SelectedObject as T) != null).Select(info => (T)info.SelectedObject).ToList();
-            return test;
+            return selInfos.Where(info => (info.SelectedObject as T) != null).Select(info => (T)info.SelectedObject).ToList();
         }
 
         internal static T GetFirstSelectedObjectStronglyTyped<T>(IModelDoc2 modelDoc, GetPropertyFlag flags) where T : class

@@ -135,9 +135,8 @@ namespace TalteVan.SwxCommon
 		{
       string propertyValue = default(string);
 			CustomPropertyManager customPropertyManager = swModel.Extension.CustomPropertyManager[""];
-			string text = propertyName;
       string rawValue = default(string);
-			customPropertyManager.Get4(text, false, out rawValue, out propertyValue);
+			customPropertyManager.Get4(propertyName, false, out rawValue, out propertyValue);
       return propertyValue;
 		}
 
