@@ -22,7 +22,7 @@ BorderElement
   focused;
 
   internal abstract void
-  DrawContent(Graphics A_0, Rectangle A_1, bool A_2, bool A_3);
+  DrawContent(Graphics graphics, Rectangle area, bool drawOutline, bool ownerFocused);
 
   internal abstract string
   DisplayName();
@@ -35,10 +35,10 @@ BorderElement
   bounds =
   Rectangle.Empty;
 
-  internal            BorderElement(int A_0)
+  internal            BorderElement(int initialDepth)
   {
     depth = 
-    A_0;
+    initialDepth;
   }
 
   /// <summary>
@@ -58,10 +58,10 @@ BorderElement
   }
 
   internal void
-  SetDepth(int A_0)
+  SetDepth(int value)
   {
     depth = 
-    A_0;
+    value;
   }
 
   internal bool
@@ -71,10 +71,10 @@ BorderElement
   }
 
   internal void
-  SetFocused(bool A_0)
+  SetFocused(bool value)
   {
     focused = 
-    A_0;
+    value;
   }
 
   internal virtual bool
@@ -91,10 +91,10 @@ BorderElement
   }
 
   internal void
-  SetActive(bool A_0)
+  SetActive(bool value)
   {
     active = 
-    A_0;
+    value;
   }
 
   internal bool
@@ -105,10 +105,10 @@ BorderElement
   }
 
   internal void
-  SetEnabled(bool A_0)
+  SetEnabled(bool value)
   {
     enabled = 
-    A_0;     
+    value;     
   }
 
   internal virtual bool
@@ -126,10 +126,10 @@ BorderElement
   }
 
   internal void
-  SetBounds(Rectangle A_0)
+  SetBounds(Rectangle value)
   {
     bounds = 
-    A_0;
+    value;
   }
 
   internal int
@@ -140,10 +140,10 @@ BorderElement
   }
 
   internal void
-  SetLeft(int A_0)
+  SetLeft(int value)
   {
     bounds.X = 
-    A_0;
+    value;
   }
 
   /// <summary>
@@ -151,8 +151,8 @@ BorderElement
   /// e.g. bounds (10,10,20,20) tests against (9,9,21,21).
   /// </summary>
   internal bool
-  HitTest(int A_0, 
-    int A_1
+  HitTest(int x, 
+    int y
   )
   {
     if (IsEnabled())
@@ -160,7 +160,7 @@ BorderElement
       if (IsInset())
       {
         return 
-        bounds.Contains(A_0, A_1);
+        bounds.Contains(x, y);
       }
 
       Rectangle
@@ -178,7 +178,7 @@ BorderElement
       hitBounds.Height++;
     
       return 
-      hitBounds.Contains(A_0, A_1);      
+      hitBounds.Contains(x, y);      
     }
 
     return 
@@ -192,12 +192,12 @@ BorderElement
   }
 
   /// <summary>
-  /// Draws only when enabled; A_1 says whether the owner has keyboard focus, so the focused element
+  /// Draws only when enabled; ownerFocused says whether the owner has keyboard focus, so the focused element
   /// gets its cue only then.
   /// </summary>
   internal void
-  DrawFrame(Graphics   A_0, 
-    bool       A_1
+  DrawFrame(Graphics   graphics, 
+    bool       ownerFocused
   )
   {
     if (IsEnabled())
@@ -212,7 +212,7 @@ BorderElement
         area.Inflate(-1, -1);
       }
           
-      DrawContent(A_0, area, false, A_1);
+      DrawContent(graphics, area, false, ownerFocused);
 
       int
       left =
@@ -258,18 +258,18 @@ BorderElement
         outerBottom++;
       }
 
-      A_0.DrawLine(SystemPens.ControlDark, outerLeft, outerTop, outerLeft, outerBottom);
+      graphics.DrawLine(SystemPens.ControlDark, outerLeft, outerTop, outerLeft, outerBottom);
 
-      A_0.DrawLine(SystemPens.ControlDark, outerRight, outerTop, outerRight, outerBottom);
+      graphics.DrawLine(SystemPens.ControlDark, outerRight, outerTop, outerRight, outerBottom);
 
-      A_0.DrawLine(SystemPens.ControlDark, outerLeft, outerTop, outerRight, outerTop);
+      graphics.DrawLine(SystemPens.ControlDark, outerLeft, outerTop, outerRight, outerTop);
 
-      A_0.DrawLine(SystemPens.ControlDark, outerLeft, outerBottom, outerRight, outerBottom);
+      graphics.DrawLine(SystemPens.ControlDark, outerLeft, outerBottom, outerRight, outerBottom);
 
       // The cue shows for an active element that allows one, or for the focused element while the
       // owner is focused.
       if (IsActive() && HasFocusCue() ||
-      A_1 && IsFocused())
+      ownerFocused && IsFocused())
       {
         int
         innerLeft =
@@ -304,44 +304,44 @@ BorderElement
         {
           // The vertical strokes reach one pixel above and two below so the wide pen also fills
           // the corners where the horizontal strokes end.
-          A_0.DrawLine(pen, innerLeft, innerTop - 1, innerLeft, innerBottom + 2);
+          graphics.DrawLine(pen, innerLeft, innerTop - 1, innerLeft, innerBottom + 2);
 
-          A_0.DrawLine(pen, innerRight, innerTop - 1, innerRight, innerBottom + 2);
+          graphics.DrawLine(pen, innerRight, innerTop - 1, innerRight, innerBottom + 2);
 
-          A_0.DrawLine(pen, innerLeft, innerTop, innerRight, innerTop);
+          graphics.DrawLine(pen, innerLeft, innerTop, innerRight, innerTop);
 
-          A_0.DrawLine(pen, innerLeft, innerBottom, innerRight, innerBottom);
+          graphics.DrawLine(pen, innerLeft, innerBottom, innerRight, innerBottom);
         }
 
         // Thin Window lines over the centre of the wide band leave a dark-light-dark cue visible
         // on any background.
-        A_0.DrawLine(SystemPens.Window, innerLeft, innerTop, innerLeft, innerBottom);
+        graphics.DrawLine(SystemPens.Window, innerLeft, innerTop, innerLeft, innerBottom);
 
-        A_0.DrawLine(SystemPens.Window, innerRight, innerTop, innerRight, innerBottom);
+        graphics.DrawLine(SystemPens.Window, innerRight, innerTop, innerRight, innerBottom);
 
-        A_0.DrawLine(SystemPens.Window, innerLeft, innerTop, innerRight, innerTop);
+        graphics.DrawLine(SystemPens.Window, innerLeft, innerTop, innerRight, innerTop);
 
-        A_0.DrawLine(SystemPens.Window, innerLeft, innerBottom, innerRight, innerBottom);
+        graphics.DrawLine(SystemPens.Window, innerLeft, innerBottom, innerRight, innerBottom);
       }
     }
   }
 
   protected void
-  DrawOutline(Graphics    A_0, 
-    Rectangle   A_1, 
-    bool        A_2,
-    bool        A_3
+  DrawOutline(Graphics    graphics, 
+    Rectangle   area, 
+    bool        drawOutline,
+    bool        ownerFocused
   )
   {
-    if (A_2)
+    if (drawOutline)
     {
       // DrawRectangle covers Width+1 by Height+1 pixels, so shrinking by one keeps the outline
-      // inside A_1.
-      A_1.Width--;
+      // inside area.
+      area.Width--;
 
-      A_1.Height--;
+      area.Height--;
 
-      A_0.DrawRectangle(SystemPens.ControlDark, A_1);
+      graphics.DrawRectangle(SystemPens.ControlDark, area);
     }
   }
 }

@@ -15,17 +15,17 @@ class RecentFilesMenu {
   private int maxCount;
   private bool isDirty;
 
-  internal RecentFilesMenu(EventHandler A_0, ToolStripMenuItem A_1) {
-    this.clickHandler = A_0;
-    this.parentMenu = A_1;
+  internal RecentFilesMenu(EventHandler clickHandler, ToolStripMenuItem parentMenu) {
+    this.clickHandler = clickHandler;
+    this.parentMenu = parentMenu;
     this.maxCount = 8;
     this.menuItems = new List<ToolStripItem>(this.maxCount);
     return;
   }
 
-  internal void Load(StringCollection A_0, int A_1) {
-    this.recentFiles = A_0;
-    this.maxCount = A_1;
+  internal void Load(StringCollection recentFiles, int maxCount) {
+    this.recentFiles = recentFiles;
+    this.maxCount = maxCount;
     // Trimming here means a list longer than the new limit loses its oldest (last) entries, e.g.
     // 10 entries with limit 8 drop the last 2.
     this.MarkDirtyAndTrim();
@@ -51,34 +51,34 @@ class RecentFilesMenu {
     return this.maxCount;
   }
 
-  internal void SetMaxCount(int A_0) {
-    if (this.maxCount != A_0) {
-      this.maxCount = A_0;
+  internal void SetMaxCount(int maxCount) {
+    if (this.maxCount != maxCount) {
+      this.maxCount = maxCount;
       this.MarkDirtyAndTrim();
     }
     return;
   }
 
-  internal void AddRecentFile(string A_0) {
+  internal void AddRecentFile(string path) {
     if (!this.HasRecentFiles()) {
       this.recentFiles = new StringCollection();
     }
     // Removing before inserting keeps each path at most once and moves a reopened file to the top.
-    this.RecentFiles().Remove(A_0);
-    this.RecentFiles().Insert(0, A_0);
+    this.RecentFiles().Remove(path);
+    this.RecentFiles().Insert(0, path);
     this.MarkDirtyAndTrim();
     return;
   }
 
-  internal void RemoveRecentFile(string A_0) {
+  internal void RemoveRecentFile(string path) {
     if (this.HasRecentFiles()) {
-      this.RecentFiles().Remove(A_0);
+      this.RecentFiles().Remove(path);
       this.MarkDirtyAndTrim();
     }
     return;
   }
 
-  internal void UpdateMenu(bool A_0) {
+  internal void UpdateMenu(bool enabled) {
     if (this.isDirty) {
       // Only items this class added are removed, so other entries in the parent drop-down stay
       // untouched.
@@ -104,17 +104,17 @@ class RecentFilesMenu {
     }
     // Enabled state is applied on every call, even when the items were not rebuilt.
     for (int i = 0; i < this.menuItems.Count; i = i + 1) {
-      this.menuItems[i].Enabled = A_0;
+      this.menuItems[i].Enabled = enabled;
     }
     return;
   }
 
-  private void InsertItem(ToolStripItem A_0) {
-    this.menuItems.Add(A_0);
+  private void InsertItem(ToolStripItem item) {
+    this.menuItems.Add(item);
     // Items go just above the last two drop-down entries, so the parent must already hold at least
     // two items or Insert throws.
     int position = this.parentMenu.DropDownItems.Count - 2;
-    this.parentMenu.DropDownItems.Insert(position, A_0);
+    this.parentMenu.DropDownItems.Insert(position, item);
     return;
   }
 

@@ -25,10 +25,10 @@ internal struct CellIcon
 		return this.Icon != SpreadsheetGear.Icon.NoCellIcon;
 	}
 
-	internal void CopyFrom(CellIcon A_0)
+	internal void CopyFrom(CellIcon source)
 	{
-		this.Icon = A_0.Icon;
-		this.IconIndex = A_0.IconIndex;
+		this.Icon = source.Icon;
+		this.IconIndex = source.IconIndex;
 	}
 
 	internal void Reset()
