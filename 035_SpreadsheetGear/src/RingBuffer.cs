@@ -27,10 +27,8 @@ internal struct RingBuffer<T0> where T0:new()
     }
     internal bool AdvanceIndex(ref int index)
     {
-        ref int local = ref index;
-        int num = index + 1;
-        local = num;
-        if (num == this.items.Length)
+        index++;
+        if (index == this.items.Length)
         {
             index = 0;
         }
@@ -41,28 +39,28 @@ internal struct RingBuffer<T0> where T0:new()
     {
         // Shifts every item from index up to the back one place toward the tail, then drops the
         // back item into index; index must lie between head and the back.
-        int num = this.tail - 1;
+        int slot = this.tail - 1;
         T0[] array = this.items;
-        if (num < 0)
+        if (slot < 0)
         {
-            num = array.Length - 1;
+            slot = array.Length - 1;
         }
-        T0 local = array[num];
+        T0 backItem = array[slot];
         while (true)
         {
-            int num2 = num - 1;
-            if (num2 < 0)
+            int previous = slot - 1;
+            if (previous < 0)
             {
-                num2 = array.Length - 1;
+                previous = array.Length - 1;
             }
-            array[num] = array[num2];
-            if (num2 == index)
+            array[slot] = array[previous];
+            if (previous == index)
             {
                 break;
             }
-            num = num2;
+            slot = previous;
         }
-        array[index] = local;
+        array[index] = backItem;
     }
     internal T0 PeekFront()
     {
@@ -70,59 +68,58 @@ internal struct RingBuffer<T0> where T0:new()
     }
     internal T0 PeekBack()
     {
-        int num = this.tail - 1;
-        if (num < 0)
+        int back = this.tail - 1;
+        if (back < 0)
         {
-            num = this.items.Length - 1;
+            back = this.items.Length - 1;
         }
-        return this.items[num];
+        return this.items[back];
     }
     internal T0 Dequeue()
     {
         // Nothing checks for an empty queue, so Count must be above zero before calling.
-        int num = this.head++;
+        int front = this.head++;
         if (this.head == this.items.Length)
         {
             this.head = 0;
         }
         this.Count--;
-        return this.items[num];
+        return this.items[front];
     }
     internal T0 AcquireSlot()
     {
-        int num4;
         int count = this.Count;
-        int num5 = this.items.Length;
-        if (count == num5)
+        int capacity = this.items.Length;
+        if (count == capacity)
         {
             // When full, grow to max(count+3, 2*count+1), e.g. 0 gives 3 and 4 gives 9; live items
             // are unrolled from head into slots 0..count-1 so the ring restarts at 0.
-            T0[] localArray = new T0[num5 = Math.Max(count + 3, (count * 2) + 1)];
-            int num = count;
+            T0[] grown = new T0[capacity = Math.Max(count + 3, (count * 2) + 1)];
+            int remaining = count;
             int head = this.head;
-            while (num > 0)
+            while (remaining > 0)
             {
-                int length = Math.Min(this.items.Length - head, num);
-                Array.Copy(this.items, head, localArray, count - num, length);
-                num -= length;
+                int length = Math.Min(this.items.Length - head, remaining);
+                Array.Copy(this.items, head, grown, count - remaining, length);
+                remaining -= length;
                 head = 0;
             }
             // Only the new tail slots get fresh instances; slots are reused afterwards, so callers
             // get back objects that may hold old state.
-            for (num4 = count; num4 < num5; num4++)
+            for (int slot = count; slot < capacity; slot++)
             {
-                localArray[num4] = new T0();
+                grown[slot] = new T0();
             }
-            this.items = localArray;
+            this.items = grown;
             this.head = 0;
             this.tail = count;
         }
-        T0 local = this.items[this.tail++];
-        if (this.tail == num5)
+        T0 item = this.items[this.tail++];
+        if (this.tail == capacity)
         {
             this.tail = 0;
         }
         this.Count++;
-        return local;
+        return item;
     }
 }
