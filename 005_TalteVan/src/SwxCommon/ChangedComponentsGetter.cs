@@ -55,24 +55,24 @@ namespace TalteVan.SwxCommon
       if (((IModelDoc2) model).GetType() != (int) swDocumentTypes_e.swDocASSEMBLY)
         return ChangedNamesDictionary;
       // Top-level components only; nested children are not walked here.
-      object objectValue = RuntimeHelpers.GetObjectValue(((AssemblyDoc) model).GetComponents(false));
-      if (objectValue == null)
+      object components = RuntimeHelpers.GetObjectValue(((AssemblyDoc) model).GetComponents(false));
+      if (components == null)
         return ChangedNamesDictionary;
       SwDMClassFactory swDmClassFactory = new SwDMClassFactory();
       SwDMApplication swDmApplication = swDmClassFactory.GetApplication("YOUR_DOCUMENT_MANAGER_LICENSE_KEY");
-      int upperBound = Information.UBound((Array) objectValue, 1);
+      int upperBound = Information.UBound((Array) components, 1);
       for (int index = 0; index <= upperBound; index++)
       {
-        Component2 componentObject = (Component2) NewLateBinding.LateIndexGet(objectValue, new object[1]{ index }, null);
+        Component2 componentObject = (Component2) NewLateBinding.LateIndexGet(components, new object[1]{ index }, null);
         string PathName = componentObject.GetPathName();
-        string str;
+        string currentComponentName;
         if (!SwxCustomProperties.PathIsOnIgnoreList(Path.GetDirectoryName(PathName)))
         {
           // Components that are not resolved have no loaded model, so their stored name is read
           // from the file on disk through the Document Manager instead.
           if (!(componentObject.GetSuppression() == (int) swComponentSuppressionState_e.swComponentFullyResolved | componentObject.GetSuppression() == (int) swComponentSuppressionState_e.swComponentResolved))
           {
-            str = Path.GetFileNameWithoutExtension(PathName);
+            currentComponentName = Path.GetFileNameWithoutExtension(PathName);
             if (!System.IO.File.Exists(PathName))
               continue;
             // For newer supported file versions the application is re-acquired with a key derived
@@ -113,7 +113,7 @@ namespace TalteVan.SwxCommon
             ModelDoc2 modelDoc2 = (ModelDoc2) componentObject.GetModelDoc2();
             if (modelDoc2 == null)
               continue;
-            str = Path.GetFileNameWithoutExtension(PathName);
+            currentComponentName = Path.GetFileNameWithoutExtension(PathName);
             CustomPropertyManager customPropertyManager = modelDoc2.Extension.CustomPropertyManager[""];
             oldComponentNameInProps = string.Empty;
             customPropertyManager.Get4("DPSMS_COMPNAME", false, out rawValue, out oldComponentNameInProps);
@@ -121,9 +121,9 @@ namespace TalteVan.SwxCommon
           // An empty stored name is logged as an error rather than treated as a rename.
           oldComponentNameInProps = Strings.Trim(oldComponentNameInProps);
           if (oldComponentNameInProps.Length == 0)
-            MacroSheetLog.WriteLogMessage(string.Format(Language.Error_ComponentDoesntContainProperty, str, "DPSMS_COMPNAME"), LogLevel.Error, 0);
-          else if (string.Compare(str, oldComponentNameInProps, false) != 0 && !ChangedNamesDictionary.ContainsKey(oldComponentNameInProps))
-            ChangedNamesDictionary.Add(oldComponentNameInProps, str);
+            MacroSheetLog.WriteLogMessage(string.Format(Language.Error_ComponentDoesntContainProperty, currentComponentName, "DPSMS_COMPNAME"), LogLevel.Error, 0);
+          else if (string.Compare(currentComponentName, oldComponentNameInProps, false) != 0 && !ChangedNamesDictionary.ContainsKey(oldComponentNameInProps))
+            ChangedNamesDictionary.Add(oldComponentNameInProps, currentComponentName);
         }
       }
       return ChangedNamesDictionary;

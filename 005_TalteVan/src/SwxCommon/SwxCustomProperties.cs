@@ -218,13 +218,13 @@ namespace TalteVan.SwxCommon
     /// </summary>
     private static void WriteChildComponents(Component2 rootComponent)
     {
-      object objectValue = RuntimeHelpers.GetObjectValue(rootComponent.GetChildren());
-      if (objectValue == null)
+      object children = RuntimeHelpers.GetObjectValue(rootComponent.GetChildren());
+      if (children == null)
         return;
-      int upperBound = Information.UBound((Array) objectValue, 1);
-      for (int index1 = 0; index1 <= upperBound; index1++)
+      int upperBound = Information.UBound((Array) children, 1);
+      for (int index = 0; index <= upperBound; index++)
       {
-        Component2 componentObject = (Component2) NewLateBinding.LateIndexGet(objectValue, new object[1]{ index1 }, null);
+        Component2 componentObject = (Component2) NewLateBinding.LateIndexGet(children, new object[1]{ index }, null);
         string paramName = Language.NameNotAvailable;
         if (componentObject != null)
           paramName = componentObject.Name2;
