@@ -29,7 +29,7 @@ namespace TalteVanExample
             asm.AddComponent(Path.Combine(vault, "Plate.sldprt"));
             asm.AddComponent(Path.Combine(vault, "Bolt.sldprt"));
             int errors = 0, warnings = 0;
-            asm.Save3(1, ref errors, ref warnings);
+            asm.Save3((int)swSaveAsOptions_e.swSaveAsOptions_Silent, ref errors, ref warnings);
             sw.ActiveDoc = asm;
             return sw;
         }
@@ -41,7 +41,7 @@ namespace TalteVanExample
             part.Extension.CustomPropertyManager[""].Add2("UIID", (int)swCustomInfoType_e.swCustomInfoText, uiid);
             part.Extension.CustomPropertyManager[""].Add2("Description", (int)swCustomInfoType_e.swCustomInfoText, Path.GetFileNameWithoutExtension(path));
             int errors = 0, warnings = 0;
-            part.Save3(1, ref errors, ref warnings);
+            part.Save3((int)swSaveAsOptions_e.swSaveAsOptions_Silent, ref errors, ref warnings);
         }
 
         /// <summary>A text view of the assembly: components, their dimensions (mm) and properties.</summary>

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using SolidWorks.Interop.sldworks;
+using SolidWorks.Interop.swconst;
 using SpreadsheetGear;
 using TalteVan;
 using TalteVan.MacroSheet;
@@ -89,7 +90,7 @@ namespace TalteVan.Tests
                     book.Worksheets[1].Cells[r + 1, c].Value = rows[r][c];
             book.Save();
             book.Close();
-            Asm.Extension.CustomPropertyManager[""].Add2("DPSMS_TYPE", 30, name);
+            Asm.Extension.CustomPropertyManager[""].Add2("DPSMS_TYPE", (int)swCustomInfoType_e.swCustomInfoText, name);
         }
 
         public void Dispose()

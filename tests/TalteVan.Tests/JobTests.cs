@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using DevComponents.AdvTree;
 using SolidWorks.Interop.sldworks;
+using SolidWorks.Interop.swconst;
 using TalteVan.Configuration;
 using TalteVan.EPDM;
 using TalteVan.Forms;
@@ -62,7 +63,7 @@ namespace TalteVan.Tests
         {
             using (var host = new Host())
             {
-                host.Asm.Extension.CustomPropertyManager[""].Add2("DPSMS_TYPE", 30, "Missing");
+                host.Asm.Extension.CustomPropertyManager[""].Add2("DPSMS_TYPE", (int)swCustomInfoType_e.swCustomInfoText, "Missing");
                 host.Sw.RunCommand("MacroSheet Admin");
                 host.Pump();
                 host.Main.AdminUi.tsbSelect.PerformClick();

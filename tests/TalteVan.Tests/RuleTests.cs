@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using EPDM.Interop.epdm;
 using SolidWorks.Interop.sldworks;
+using SolidWorks.Interop.swconst;
 using SpreadsheetGear;
 using TalteVan.Configuration;
 using TalteVan.EPDM;
@@ -41,9 +42,9 @@ namespace TalteVan.Tests
         {
             using (var host = new Host())
             {
-                host.Asm.Extension.CustomPropertyManager[""].Add2("DPSMS_COMPNAME", 30, "Demo");
+                host.Asm.Extension.CustomPropertyManager[""].Add2("DPSMS_COMPNAME", (int)swCustomInfoType_e.swCustomInfoText, "Demo");
                 foreach (Component2 c in (object[])host.Asm.GetComponents(true))
-                    ((ModelDoc2)c.GetModelDoc2()).Extension.CustomPropertyManager[""].Add2("DPSMS_COMPNAME", 30, c.Name2.StartsWith("Bolt") ? "OldBolt" : "Plate");
+                    ((ModelDoc2)c.GetModelDoc2()).Extension.CustomPropertyManager[""].Add2("DPSMS_COMPNAME", (int)swCustomInfoType_e.swCustomInfoText, c.Name2.StartsWith("Bolt") ? "OldBolt" : "Plate");
                 host.Main.GetActiveModelDoc();
                 var book = Sheet(host, new[] { "D1@Sketch1@OldBolt.Part", "SWSELDIMENSIONS" }, new[] { "OldBolt-1@Demo", "SWSELCOMPONENTS" },
                     new[] { "UIID@OldBolt-1@Demo", "SWSELPROPERTY" });
