@@ -38,9 +38,9 @@ namespace TalteVan.SwxCommon
 			var model = MacroSheetMain.GetInstance().GetActiveModelDoc();
 			var rootComponent = model.ConfigurationManager.ActiveConfiguration.GetRootComponent3(true);
 			string oldComponentNameInProps = "";
-			string foobar = "";
+			string rawValue = "";
 			string currentRootCompName = rootComponent.Name2;
-			MacroSheetMain.GetInstance().GetActiveCustomPropMan().Get4("DPSMS_COMPNAME", false, out foobar, out oldComponentNameInProps);
+			MacroSheetMain.GetInstance().GetActiveCustomPropMan().Get4("DPSMS_COMPNAME", false, out rawValue, out oldComponentNameInProps);
 			// Comparison is case-sensitive, so a root renamed only in letter case is still
 			// recorded as changed.
 			if (string.Compare(currentRootCompName, oldComponentNameInProps, false) != 0)
@@ -50,29 +50,29 @@ namespace TalteVan.SwxCommon
 
     private static Dictionary<string, string> GetChangendChildComponentNames(ModelDoc2 model)
     {
-      string foobar = "";
+      string rawValue = "";
       string oldComponentNameInProps = "";
       if (((IModelDoc2) model).GetType() != (int) swDocumentTypes_e.swDocASSEMBLY)
         return ChangedNamesDictionary;
       // Top-level components only; nested children are not walked here.
-      object objectValue = RuntimeHelpers.GetObjectValue(((AssemblyDoc) model).GetComponents(false));
-      if (objectValue == null)
+      object components = RuntimeHelpers.GetObjectValue(((AssemblyDoc) model).GetComponents(false));
+      if (components == null)
         return ChangedNamesDictionary;
       SwDMClassFactory swDmClassFactory = new SwDMClassFactory();
       SwDMApplication swDmApplication = swDmClassFactory.GetApplication("YOUR_DOCUMENT_MANAGER_LICENSE_KEY");
-      int upperBound = Information.UBound((Array) objectValue, 1);
+      int upperBound = Information.UBound((Array) components, 1);
       for (int index = 0; index <= upperBound; index++)
       {
-        Component2 componentObject = (Component2) NewLateBinding.LateIndexGet(objectValue, new object[1]{ (object) index }, (string[]) null);
+        Component2 componentObject = (Component2) NewLateBinding.LateIndexGet(components, new object[1]{ index }, null);
         string PathName = componentObject.GetPathName();
-        string str;
+        string currentComponentName;
         if (!SwxCustomProperties.PathIsOnIgnoreList(Path.GetDirectoryName(PathName)))
         {
           // Components that are not resolved have no loaded model, so their stored name is read
           // from the file on disk through the Document Manager instead.
           if (!(componentObject.GetSuppression() == (int) swComponentSuppressionState_e.swComponentFullyResolved | componentObject.GetSuppression() == (int) swComponentSuppressionState_e.swComponentResolved))
           {
-            str = Path.GetFileNameWithoutExtension(PathName);
+            currentComponentName = Path.GetFileNameWithoutExtension(PathName);
             if (!System.IO.File.Exists(PathName))
               continue;
             // For newer supported file versions the application is re-acquired with a key derived
@@ -113,17 +113,17 @@ namespace TalteVan.SwxCommon
             ModelDoc2 modelDoc2 = (ModelDoc2) componentObject.GetModelDoc2();
             if (modelDoc2 == null)
               continue;
-            str = Path.GetFileNameWithoutExtension(PathName);
+            currentComponentName = Path.GetFileNameWithoutExtension(PathName);
             CustomPropertyManager customPropertyManager = modelDoc2.Extension.CustomPropertyManager[""];
             oldComponentNameInProps = string.Empty;
-            customPropertyManager.Get4("DPSMS_COMPNAME", false, out foobar, out oldComponentNameInProps);
+            customPropertyManager.Get4("DPSMS_COMPNAME", false, out rawValue, out oldComponentNameInProps);
           }
           // An empty stored name is logged as an error rather than treated as a rename.
           oldComponentNameInProps = Strings.Trim(oldComponentNameInProps);
           if (oldComponentNameInProps.Length == 0)
-            MacroSheetLog.WriteLogMessage(string.Format(Language.Error_ComponentDoesntContainProperty, (object) str, (object) "DPSMS_COMPNAME"), LogLevel.Error, 0);
-          else if (string.Compare(str, oldComponentNameInProps, false) != 0 && !ChangedNamesDictionary.ContainsKey(oldComponentNameInProps))
-            ChangedNamesDictionary.Add(oldComponentNameInProps, str);
+            MacroSheetLog.WriteLogMessage(string.Format(Language.Error_ComponentDoesntContainProperty, currentComponentName, "DPSMS_COMPNAME"), LogLevel.Error, 0);
+          else if (string.Compare(currentComponentName, oldComponentNameInProps, false) != 0 && !ChangedNamesDictionary.ContainsKey(oldComponentNameInProps))
+            ChangedNamesDictionary.Add(oldComponentNameInProps, currentComponentName);
         }
       }
       return ChangedNamesDictionary;
