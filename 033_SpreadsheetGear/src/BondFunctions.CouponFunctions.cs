@@ -344,7 +344,7 @@ internal partial class BondFunctions {
       }
 
       // Used below as the payment per period, with future value 0.
-      double payment = FiveArgumentRateFunction.ComputeRate(ref context, rate, periods, presentValue, 0, type);
+      double payment = PaymentFunction.ComputePayment(ref context, rate, periods, presentValue, 0, type);
       if (context.HasError())
         return 0;
 

@@ -209,8 +209,8 @@ internal partial class BondFunctions {
         }
     }
 
-    internal sealed class FiveArgumentRateFunction : ArgumentFunctionBase {
-        internal FiveArgumentRateFunction(CalcKind.NodeKind kind, Argument[] arguments)
+    internal sealed class PaymentFunction : ArgumentFunctionBase {
+        internal PaymentFunction(CalcKind.NodeKind kind, Argument[] arguments)
             : base(kind, FunctionFlags.Bit7 | FunctionFlags.Bit14, arguments, 59) {
         }
 
@@ -219,35 +219,35 @@ internal partial class BondFunctions {
         /// entry point below.
         /// </summary>
         internal override void Evaluate(ref FormulaCompiler.CalcContext context, IOperand result) {
-            ((CellValue2)result).ᜁ(ComputeRate(ref context,
+            ((CellValue2)result).ᜁ(ComputePayment(ref context,
                                     arguments[0].fql(ref context), arguments[1].fql(ref context),
                                     arguments[2].fql(ref context),
                                     GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
                                     GetChildCount() > 4 ? arguments[4].fql(ref context) : 0));
         }
         internal override void EvaluateAt(ref FormulaCompiler.CalcContext context, int index, CellValue2 result) {
-            result.ᜁ(ComputeRate(ref context,
+            result.ᜁ(ComputePayment(ref context,
                          context.ᜧ()[index].ᜐ(ref context), context.ᜧ()[index + 1].ᜐ(ref context),
                          context.ᜧ()[index + 2].ᜐ(ref context),
                          GetChildCount() > 3 ? context.ᜧ()[index + 3].ᜐ(ref context) : 0,
                          GetChildCount() > 4 ? context.ᜧ()[index + 4].ᜐ(ref context) : 0));
         }
         internal override void EvaluateInto(ref FormulaCompiler.CalcContext context, ref Worksheet.IValueSource result) {
-            result.ᜀ(ref context, ComputeRate(ref context,
+            result.ᜀ(ref context, ComputePayment(ref context,
                                  arguments[0].fql(ref context), arguments[1].fql(ref context),
                                  arguments[2].fql(ref context),
                                  GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
                                  GetChildCount() > 4 ? arguments[4].fql(ref context) : 0));
         }
         internal override double EvaluateNumber(ref FormulaCompiler.CalcContext context) {
-            return ComputeRate(ref context,
+            return ComputePayment(ref context,
                      arguments[0].fql(ref context), arguments[1].fql(ref context),
                      arguments[2].fql(ref context),
                      GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
                      GetChildCount() > 4 ? arguments[4].fql(ref context) : 0);
         }
         internal override void EvaluateToResult(ref FormulaCompiler.CalcContext context) {
-            context.hcl.ᜀ(ComputeRate(ref context,
+            context.hcl.ᜀ(ComputePayment(ref context,
                                arguments[0].fql(ref context), arguments[1].fql(ref context),
                                arguments[2].fql(ref context),
                                GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
@@ -258,7 +258,7 @@ internal partial class BondFunctions {
         /// Every failure reports Num through context and returns 0, so a 0 result alone does not mean
         /// failure.
         /// </summary>
-        internal static double ComputeRate(ref FormulaCompiler.CalcContext context,
+        internal static double ComputePayment(ref FormulaCompiler.CalcContext context,
                                  double rate, double periodCount, double presentValue,
                                  double futureValue, double paymentType) {
             // 1 + rate is zero here. With paymentType nonzero the multiplied denominator below is
@@ -736,41 +736,41 @@ internal partial class BondFunctions {
         }
     }
 
-    internal sealed class YieldFunction2 : ArgumentFunctionBase {
-        internal YieldFunction2(CalcKind.NodeKind kind, Argument[] arguments)
+    internal sealed class PresentValueFunction : ArgumentFunctionBase {
+        internal PresentValueFunction(CalcKind.NodeKind kind, Argument[] arguments)
             : base(kind, FunctionFlags.Bit7 | FunctionFlags.Bit14, arguments, 56) {
         }
 
         internal override void Evaluate(ref FormulaCompiler.CalcContext context, IOperand result) {
-            ((CellValue2)result).ᜁ(ComputeYield(ref context,
+            ((CellValue2)result).ᜁ(ComputePresentValue(ref context,
                                     arguments[0].fql(ref context), arguments[1].fql(ref context),
                                     arguments[2].fql(ref context),
                                     GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
                                     GetChildCount() > 4 ? arguments[4].fql(ref context) : 0));
         }
         internal override void EvaluateAt(ref FormulaCompiler.CalcContext context, int index, CellValue2 result) {
-            result.ᜁ(ComputeYield(ref context,
+            result.ᜁ(ComputePresentValue(ref context,
                          context.ᜧ()[index].ᜐ(ref context), context.ᜧ()[index + 1].ᜐ(ref context),
                          context.ᜧ()[index + 2].ᜐ(ref context),
                          GetChildCount() > 3 ? context.ᜧ()[index + 3].ᜐ(ref context) : 0,
                          GetChildCount() > 4 ? context.ᜧ()[index + 4].ᜐ(ref context) : 0));
         }
         internal override void EvaluateInto(ref FormulaCompiler.CalcContext context, ref Worksheet.IValueSource result) {
-            result.ᜀ(ref context, ComputeYield(ref context,
+            result.ᜀ(ref context, ComputePresentValue(ref context,
                                  arguments[0].fql(ref context), arguments[1].fql(ref context),
                                  arguments[2].fql(ref context),
                                  GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
                                  GetChildCount() > 4 ? arguments[4].fql(ref context) : 0));
         }
         internal override double EvaluateNumber(ref FormulaCompiler.CalcContext context) {
-            return ComputeYield(ref context,
+            return ComputePresentValue(ref context,
                      arguments[0].fql(ref context), arguments[1].fql(ref context),
                      arguments[2].fql(ref context),
                      GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
                      GetChildCount() > 4 ? arguments[4].fql(ref context) : 0);
         }
         internal override void EvaluateToResult(ref FormulaCompiler.CalcContext context) {
-            context.hcl.ᜀ(ComputeYield(ref context,
+            context.hcl.ᜀ(ComputePresentValue(ref context,
                                arguments[0].fql(ref context), arguments[1].fql(ref context),
                                arguments[2].fql(ref context),
                                GetChildCount() > 3 ? arguments[3].fql(ref context) : 0,
@@ -780,7 +780,7 @@ internal partial class BondFunctions {
         /// <summary>
         /// Every failure reports through context and returns 0.
         /// </summary>
-        internal static double ComputeYield(ref FormulaCompiler.CalcContext context,
+        internal static double ComputePresentValue(ref FormulaCompiler.CalcContext context,
                                  double rate, double periodCount, double payment,
                                  double futureValue, double paymentType) {
             double result;

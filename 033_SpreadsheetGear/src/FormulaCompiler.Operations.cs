@@ -688,7 +688,7 @@ internal sealed partial class FormulaCompiler : FormulaNodeBase
 				node = new BondFunctions.PercentRankFunction2(subexpressionType, argSubexpressions);
 				break;
 			case 59:
-				node = new BondFunctions.FiveArgumentRateFunction(subexpressionType, argSubexpressions);
+				node = new BondFunctions.PaymentFunction(subexpressionType, argSubexpressions);
 				break;
 			case 317:
 				node = new BondFunctions.WeightedSumFunction(subexpressionType, argSubexpressions);
@@ -697,7 +697,7 @@ internal sealed partial class FormulaCompiler : FormulaNodeBase
 				node = new BondFunctions.ProductFunction(subexpressionType, argSubexpressions);
 				break;
 			case 56:
-				node = new BondFunctions.YieldFunction2(subexpressionType, argSubexpressions);
+				node = new BondFunctions.PresentValueFunction(subexpressionType, argSubexpressions);
 				break;
 			case 216:
 				node = new BondFunctions.SequenceFunction(subexpressionType, argSubexpressions);
