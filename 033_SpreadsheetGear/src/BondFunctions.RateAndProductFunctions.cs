@@ -424,22 +424,22 @@ internal partial class BondFunctions {
 
             // When the fourth argument is absent, the upper bound equals this lower bound, so only
             // values equal to it are counted.
-            double stddev = arguments[2].fql(ref context);
+            double lowerLimit = arguments[2].fql(ref context);
             ((CellValue2)target).
-                ᜁ(ComputeWeightedSum(ref context, target, weights, stddev,
-                         GetChildCount() == 4 ? arguments[3].fql(ref context) : stddev));
+                ᜁ(ComputeWeightedSum(ref context, target, weights, lowerLimit,
+                         GetChildCount() == 4 ? arguments[3].fql(ref context) : lowerLimit));
 
             context.hfy();
         }
         internal override void EvaluateAt(ref FormulaCompiler.CalcContext context, int index, CellValue2 result) {
-            double stddev = context.ᜧ()[index + 2].ᜐ(ref context);
+            double lowerLimit = context.ᜧ()[index + 2].ᜐ(ref context);
             result.
                 ᜁ(ComputeWeightedSum(ref context,
                          context.ᜧ()[index], context.ᜧ()[index + 1],
-                         stddev,
+                         lowerLimit,
                          GetChildCount() == 4
                          ? context.ᜧ()[index + 3].ᜐ(ref context)
-                         : stddev));
+                         : lowerLimit));
         }
         internal override bool TakesSingleValue(int index) {
             return index > 1;
