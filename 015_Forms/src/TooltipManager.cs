@@ -70,7 +70,7 @@ using SpreadsheetGear.Windows.Forms;
 		/// created lazily, and each call updates the fading, icon and title before showing the text
 		/// at the given offset for the given duration.
 		/// </summary>
-		void ITooltipManager.ᜀ(__nc8c31dadb079907d734c1ccd key, __ndbb658cd020b67ef057bee7f icon, string title, string text, int x, int y, int duration, bool useFading)
+		void ITooltipManager.ᜀ(__nc8c31dadb079907d734c1ccd key, System.Windows.Forms.ToolTipIcon icon, string title, string text, int x, int y, int duration, bool useFading)
 		{
 			System.Windows.Forms.ToolTip
 				by = this.GetTooltip(key);
