@@ -33,7 +33,7 @@ ItemControlBase<ChartItem>
   /// <summary>
   /// Expects EnsureProvider to have created the store already.
   /// </summary>
-  internal MonthName
+  internal ChartTypePickerLayout
   GetLayout()
   {
     return 
@@ -45,7 +45,7 @@ ItemControlBase<ChartItem>
   /// layout.
   /// </summary>
   internal void
-  SetLayout(MonthName layout)
+  SetLayout(ChartTypePickerLayout layout)
   {
     if (store.GetLayout() != layout)
     {

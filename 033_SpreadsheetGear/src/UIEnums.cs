@@ -49,7 +49,7 @@ internal enum AlignMode
     Justify = 3,
 }
 
-internal enum MonthName
+internal enum ChartTypePickerLayout
 {
     Black = 0,
     White = 1,
