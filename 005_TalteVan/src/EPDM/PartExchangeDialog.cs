@@ -493,12 +493,20 @@ namespace TalteVan.EPDM
                 {
                     saveAsGenerateNumberPossible = false;
                     saveAsModelNamePossible = false;
-                    saveAsNamePossible = false;
+                    exchangePossible = false;
                     selectFolderPossible = false;
                 }
 
-                if ((edata.ActionPossible & (ActionPossible.OnlyExchange | ActionPossible.OnlySaveAsGenerateNumber)) > 0)
+                if ((edata.ActionPossible & ActionPossible.OnlySaveAsGenerateNumber) > 0)
                     exchangePossible = false;
+
+                if ((edata.ActionPossible & ActionPossible.OnlyExchange) > 0)
+                {
+                    saveAsGenerateNumberPossible = false;
+                    saveAsModelNamePossible = false;
+                    saveAsNamePossible = false;
+                    selectFolderPossible = false;
+                }
             }
 
             tsmExchange.Enabled = exchangePossible;
