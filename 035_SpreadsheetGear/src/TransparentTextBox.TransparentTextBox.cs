@@ -18,7 +18,7 @@ internal partial class CellEditorHost
       this.BorderThickness = new Thickness(0);
       this.HorizontalScrollBarVisibility = ScrollBarVisibility.Hidden;
       this.VerticalScrollBarVisibility = ScrollBarVisibility.Hidden;
-      TextWrapping = TextWrapping.Wrap;
+      TextWrapping = TextWrapping.NoWrap;
 
       TextChanged += new TextChangedEventHandler(OnTextChanged);
       SelectionChanged += new RoutedEventHandler(OnSelectionChanged);
