@@ -691,8 +691,10 @@ internal partial class Worksheet2 {
 					object[,] valueArray = value as object[,];
 					if (valueArray != null) {
 						// Loop bounds come from the range, not the array. A smaller array throws
-						// IndexOutOfRangeException after some cells are already written, and a
+						// ArgumentException before any cell is written, and a
 						// larger one has its extra items ignored.
+						if (valueArray.GetLength(0) < area.RowCount() || valueArray.GetLength(1) < area.ColumnCount())
+							throw new System.ArgumentException("Array is smaller than the range.");
 						for (int r = 0; r < area.RowCount(); ++r) {
 							for (int c = 0; c < area.ColumnCount(); ++c) {
 								worksheet.SetValue(row + r, column + c, valueArray[r, c], out isXLMacroCell, this);
@@ -885,15 +887,10 @@ internal partial class Worksheet2 {
 				throw new System.ArgumentException("AutoFill destination must contain source and extend it either down or right.");
 			}
 
-			// Trend fills clear the source itself, while other fill types clear only the trimmed
-			// fill area. The AutoFiller is later given both areas.
-			if (autoFillType == SpreadsheetGear.AutoFillType.GrowthTrend || autoFillType == SpreadsheetGear.AutoFillType.LinearTrend) {
-				this.PrepareEdit(true, false, false, true);
-				worksheet.ClearContents(area.FirstRow(), area.FirstColumn(), area.LastRow(), area.LastColumn());
-			} else {
-				worksheet.PrepareEdit(true, false, false, true, fillRange.FirstRow(), fillRange.FirstColumn(), fillRange.LastRow(), fillRange.LastColumn());
-				worksheet.ClearContents(fillRange.FirstRow(), fillRange.FirstColumn(), fillRange.LastRow(), fillRange.LastColumn());
-			}
+			// Every fill type clears only the trimmed fill area, leaving the source intact.
+			// The AutoFiller is later given both areas.
+			worksheet.PrepareEdit(true, false, false, true, fillRange.FirstRow(), fillRange.FirstColumn(), fillRange.LastRow(), fillRange.LastColumn());
+			worksheet.ClearContents(fillRange.FirstRow(), fillRange.FirstColumn(), fillRange.LastRow(), fillRange.LastColumn());
 
 			SpreadsheetGear.DataSeriesType series = SpreadsheetGear.DataSeriesType.AutoFill;
 			SpreadsheetGear.DataSeriesDate unit = SpreadsheetGear.DataSeriesDate.Day;
