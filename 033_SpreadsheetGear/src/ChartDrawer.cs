@@ -25,7 +25,7 @@ internal abstract class ChartDrawer
 		Context request,
 		bool vertical,
 		ScrollKind kind,
-		bool fromStart,
+		bool byPage,
 		int amount,
 		bool wrap = true);
 
@@ -34,7 +34,7 @@ internal abstract class ChartDrawer
 		bool leading,
 		bool vertical,
 		ScrollKind kind,
-		bool fromStart,
+		bool byPage,
 		int amount,
 		bool wrap = true,
 		bool defer = true);
@@ -306,10 +306,10 @@ internal abstract class ChartDrawer
 									break;
 								}
 
-								// Increments pass ScrollKind.LargeStep and decrements pass
-								// SmallStep. fromStart is true only for the large events, and the
+								// Increments scroll forward and decrements backward. byPage is
+								// true only for the large events, and the
 								// amount is always 1.
-								awaiter = ActionHelper.ᜂ<bool>(drawer.ScrollRangeAsync(request, animate, force, (smallIncrement | largeIncrement) ? ScrollKind.LargeStep : ScrollKind.SmallStep, largeIncrement | largeDecrement, 1)).ᜁ();
+								awaiter = ActionHelper.ᜂ<bool>(drawer.ScrollRangeAsync(request, animate, force, (smallIncrement | largeIncrement) ? ScrollKind.Forward : ScrollKind.Backward, largeIncrement | largeDecrement, 1)).ᜁ();
 								if (!awaiter.ᜁ())
 								{
 									state = 0;
@@ -349,8 +349,8 @@ internal abstract class ChartDrawer
 	internal enum ScrollKind
 	{
 		Unspecified,
-		SmallStep,
-		LargeStep,
+		Backward,
+		Forward,
 		Thumb,
 		Start,
 		End

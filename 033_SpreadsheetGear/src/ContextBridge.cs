@@ -79,9 +79,9 @@ internal class ContextBridge
 		this.GetChartDrawer().SetScrollInfo(position, minimum, maximum, horizontal, visible, enabled);
 	}
 
-    internal ClipboardResult<bool> ScrollToAsync(Context context, bool horizontal, ChartDrawer.ScrollKind kind, bool forward, int amount)
+    internal ClipboardResult<bool> ScrollToAsync(Context context, bool horizontal, ChartDrawer.ScrollKind kind, bool byPage, int amount)
 	{
 		// The trailing argument is always true; callers cannot choose it.
-		return ActionHelper.ToClipboardResult<bool>(this.GetChartDrawer().ScrollToAsync(context, horizontal, kind, forward, amount, true));
+		return ActionHelper.ToClipboardResult<bool>(this.GetChartDrawer().ScrollToAsync(context, horizontal, kind, byPage, amount, true));
 	}
 }

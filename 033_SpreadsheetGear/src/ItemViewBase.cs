@@ -163,11 +163,11 @@ internal abstract class ItemViewBase : ChartRenderer
             return handled;
         }
 
-        // Alt switches to horizontal scrolling. Page Down scrolls a large step and Page Up a small
-        // one. The key is handled whatever the scroll returns.
+        // Alt switches to horizontal scrolling. Page Down scrolls a page forward and Page Up a page
+        // back. The key is handled whatever the scroll returns.
         bool vertical = !keyInfo.IsAltDown();
         bool pageDown = keyInfo.GetKey() == Key.PageDown;
-        await ActionHelper.Configure<bool>(this.GetChartDrawer().ScrollAsync(context, vertical, pageDown ? ChartDrawer.ScrollKind.LargeStep : ChartDrawer.ScrollKind.SmallStep, true, 1));
+        await ActionHelper.Configure<bool>(this.GetChartDrawer().ScrollAsync(context, vertical, pageDown ? ChartDrawer.ScrollKind.Forward : ChartDrawer.ScrollKind.Backward, true, 1));
         handled = true;
         return handled;
     }

@@ -304,7 +304,7 @@ internal abstract class MultiScrollHandler : ChartDrawer
 		Context request,
 		bool vertical,
 		ScrollKind kind,
-		bool fromStart,
+		bool byPage,
 		int amount,
 		bool wrap)
 	{
@@ -312,7 +312,7 @@ internal abstract class MultiScrollHandler : ChartDrawer
 		panes.CollectVisiblePanes(scrollTargets, vertical);
 		// Whole-axis scrolls collect all visible panes on that axis and always defer. Range
 		// scrolls use the caller's defer.
-		return ActionHelper.ᜂ<bool>(RunScrollAsync(request, panes, scrollTargets, vertical, kind, fromStart, amount, wrap, true));
+		return ActionHelper.ᜂ<bool>(RunScrollAsync(request, panes, scrollTargets, vertical, kind, byPage, amount, wrap, true));
 	}
 
 	internal override ClipboardResult<bool> ScrollRangeAsync(
@@ -320,14 +320,14 @@ internal abstract class MultiScrollHandler : ChartDrawer
 		bool leading,
 		bool vertical,
 		ScrollKind kind,
-		bool fromStart,
+		bool byPage,
 		int amount,
 		bool wrap,
 		bool defer)
 	{
 		SelectionContext.SurfaceCollection panes = GetTargetSet();
 		panes.CollectPanes(scrollTargets, leading, vertical);
-		return ActionHelper.ᜂ<bool>(RunScrollAsync(request, panes, scrollTargets, vertical, kind, fromStart, amount, wrap, defer));
+		return ActionHelper.ᜂ<bool>(RunScrollAsync(request, panes, scrollTargets, vertical, kind, byPage, amount, wrap, defer));
 	}
 
 	internal ClipboardResult<bool> RunScrollAsync(
@@ -336,7 +336,7 @@ internal abstract class MultiScrollHandler : ChartDrawer
 		List<SelectionContext> targets,
 		bool vertical,
 		ScrollKind kind,
-		bool fromStart,
+		bool byPage,
 		int amount,
 		bool wrap,
 		bool defer)
@@ -348,7 +348,7 @@ internal abstract class MultiScrollHandler : ChartDrawer
 		stateMachine.targets = new List<SelectionContext>(targets);
 		stateMachine.vertical = vertical;
 		stateMachine.kind = kind;
-		stateMachine.fromStart = fromStart;
+		stateMachine.byPage = byPage;
 		stateMachine.amount = amount;
 		stateMachine.wrap = wrap;
 		stateMachine.defer = defer;
@@ -682,7 +682,7 @@ internal abstract class MultiScrollHandler : ChartDrawer
 
 		public ScrollKind kind;
 
-		public bool fromStart;
+		public bool byPage;
 
 		public int amount;
 
@@ -758,7 +758,7 @@ internal abstract class MultiScrollHandler : ChartDrawer
 
 					for (int i = 0; i < targetCount; i++)
 					{
-						targets[i].RefreshVertical().ᜀ(vertical, kind, fromStart, amount, wrap);
+						targets[i].RefreshVertical().ᜀ(vertical, kind, byPage, amount, wrap);
 					}
 
 					for (int i = 0; i < targetCount; i++)

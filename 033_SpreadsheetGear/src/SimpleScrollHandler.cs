@@ -96,7 +96,7 @@ internal abstract class SimpleScrollHandler : ChartDrawer
 		Context request,
 		bool vertical,
 		ScrollKind kind,
-		bool fromStart,
+		bool byPage,
 		int amount,
 		bool wrap)
 	{
@@ -108,7 +108,7 @@ internal abstract class SimpleScrollHandler : ChartDrawer
 		bool leading,
 		bool vertical,
 		ScrollKind kind,
-		bool fromStart,
+		bool byPage,
 		int amount,
 		bool wrap,
 		bool defer)
