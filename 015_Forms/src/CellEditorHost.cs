@@ -83,12 +83,13 @@ class CellEditorHost : CellEditorBase
   }
 
   /// <summary>
-  /// The editor is hidden, given empty bounds and emptied of its text, and nothing is awaited, so
-  /// the task it returns is already complete.
+  /// The editor is hidden, given empty bounds and emptied of its text before the base activation
+  /// runs; DeactivateAsync shows it again.
   /// </summary>
   internal override System.Threading.Tasks.Task ActivateAsync(GotoTarget target)
   {
     this.editorControl.Reset();
+    TaskHelper.Wait(base.ActivateAsync(target));
     return TaskHelper.CompletedTask;
   }
 

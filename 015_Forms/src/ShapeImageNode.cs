@@ -13,7 +13,7 @@
 			if (allocate)
 			{
 				System.Drawing.Bitmap
-					by = this.ImageOwner().Thumbnail();
+					by = this.ImageOwner().Thumbnail;
 				this.bitmap = new System.Drawing.Bitmap(by.Width, by.Height);
 				this.graphics = System.Drawing.Graphics.FromImage(this.bitmap);
 			}
@@ -27,7 +27,7 @@
 			source.ᜁ(source.ᜁ() - this.ᜈ().ᜈ());
 			destination.ᜀ(destination.ᜀ() - this.ᜈ().ᜇ());
 			destination.ᜁ(destination.ᜁ() - this.ᜈ().ᜈ());
-			this.graphics.DrawImage(this.ImageOwner().Thumbnail(), RegionHelper.ᜀ(destination), RegionHelper.ᜀ(source), System.Drawing.GraphicsUnit.Pixel);
+			this.graphics.DrawImage(this.ImageOwner().Thumbnail, RegionHelper.ᜀ(destination), RegionHelper.ᜀ(source), System.Drawing.GraphicsUnit.Pixel);
 		}
 
 		internal override System.Threading.Tasks.Task RenderAsync(GotoTarget target, IFormatRun.ᜁ state)

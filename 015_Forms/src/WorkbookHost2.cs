@@ -14,8 +14,7 @@ internal class WorkbookHost2 : IHostAdapter {
     }
     /// <summary>
     /// Creates a throwaway control of the requested kind and reports its preferred size in points.
-    /// An unlisted control type leaves the control null and the size read throws, while the finally
-    /// block still runs safely because it checks for null.
+    /// The finally block disposes the control once the size is read.
     /// </summary>
     void IHostAdapter.GetControlSize(SpreadsheetGear.Shapes.FormControlType controlType, out double width, out double height) {
         System.Windows.Forms.Control control = null;
@@ -46,6 +45,17 @@ internal class WorkbookHost2 : IHostAdapter {
                 break;
             case SpreadsheetGear.Shapes.FormControlType.ListBox:
                 control = new System.Windows.Forms.ListBox();
+                control.Font = new System.Drawing.Font("Tahoma", 8f);
+                break;
+            case SpreadsheetGear.Shapes.FormControlType.OptionButton:
+                control = new System.Windows.Forms.RadioButton();
+                control.Padding = new System.Windows.Forms.Padding(5, 5, 5, 5);
+                control.Text = "Option Button 100";
+                control.Font = new System.Drawing.Font("Tahoma", 8f);
+                break;
+            case SpreadsheetGear.Shapes.FormControlType.GroupBox:
+                control = new System.Windows.Forms.GroupBox();
+                control.Text = "Group Box 100";
                 control.Font = new System.Drawing.Font("Tahoma", 8f);
                 break;
             case SpreadsheetGear.Shapes.FormControlType.ScrollBar:
