@@ -59,6 +59,22 @@ namespace TalteVan.Tests
         }
 
         [Fact]
+        public void ComponentNames_AComponentWithoutDocumentSkipsOnlyItself()
+        {
+            using (var host = new Host())
+            {
+                var vault = Path.GetDirectoryName(host.Asm.GetPathName());
+                var sub = host.Sw.CreateAssembly(Path.Combine(vault, "Sub.sldasm"));
+                sub.AddComponent(Path.Combine(vault, "Missing.sldprt"));
+                sub.AddComponent(Path.Combine(vault, "Bolt10.sldprt"));
+                host.Asm.AddComponent(sub.GetPathName());
+                host.Main.GetActiveModelDoc();
+                SwxCommon.SwxCustomProperties.WriteComponentNamesInSwxProperties();
+                Assert.Equal("Bolt10", SwxCommon.SwxCustomProperties.GetPropertyValueFromModel(host.Sw.OpenDoc(Path.Combine(vault, "Bolt10.sldprt")), "DPSMS_COMPNAME"));
+            }
+        }
+
+        [Fact]
         public void FileNaming_NumbersTakenNamesAndUsesTheGenerator()
         {
             using (var host = new Host())

@@ -238,8 +238,8 @@ namespace TalteVan.SwxCommon
             if (modelDoc == null)
             {
               MacroSheetLog.WriteLogMessage(string.Format(Language.Warning_ComponentIsSuppressedOrControlledBySwxTable, paramName), LogLevel.Warn, 0);
-              // This return stops processing all remaining siblings, not just this component.
-              return;
+              // Only this component is skipped; its siblings are still written.
+              continue;
             }
             // Children store the file name without extension, while the root stores its component
             // name.

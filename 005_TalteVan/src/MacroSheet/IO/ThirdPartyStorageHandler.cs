@@ -27,24 +27,22 @@ namespace TalteVan.MacroSheet.IO
             // block below.
             _comStream = (IStream) _swModel.IGet3rdPartyStorage(StorageName, false);
 
-            /* Important Note for new msf's: if local msf (streams in sw doc) have additional streams within, is has to be edited so that is becomes readable by excel
-                * If Excel is showing a message windows when opening local excel => 3rd partzstream has to be edited
-                */
-            var status = new STATSTG();
-
-            // StatFlagNoName skips returning the stream name; only the size is needed to size the
-            // buffer.
-            _comStream.Stat(out status, StatFlagNoName);
-            // checked throws OverflowException if the stored stream exceeds int range instead of
-            // truncating the length.
-            var buffer = new byte[checked((int) status.cbSize)];
-
-            _comStream.Read(buffer, checked((int) status.cbSize), new IntPtr());
-
-
             var success = false;
             try
             {
+                /* Important Note for new msf's: if local msf (streams in sw doc) have additional streams within, is has to be edited so that is becomes readable by excel
+                    * If Excel is showing a message windows when opening local excel => 3rd partzstream has to be edited
+                    */
+                var status = new STATSTG();
+
+                // StatFlagNoName skips returning the stream name; only the size is needed to size the
+                // buffer.
+                _comStream.Stat(out status, StatFlagNoName);
+                // checked throws OverflowException if the stored stream exceeds int range instead of
+                // truncating the length.
+                var buffer = new byte[checked((int) status.cbSize)];
+
+                _comStream.Read(buffer, checked((int) status.cbSize), new IntPtr());
                 if ((buffer != null))
                 {
                     var tempPath = Path.GetTempPath();
