@@ -296,16 +296,12 @@ namespace Sysatro.Dorvoza.ModWrk
                }
                else
                {
-                  // An array element that resolves is skipped with continue, so its value is never
-                  // assigned here.
+                  // An element of an array field that is not listed as a symbol is looked up
+                  // on its object.
                   obj = this.GetArraySymbol(parms);
                   if (obj == null)
                   {
                      throw new UnknownSymbolException(longname);
-                  }
-                  else
-                  {
-                     continue;
                   }
                }
             }

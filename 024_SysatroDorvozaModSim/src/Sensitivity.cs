@@ -97,17 +97,17 @@ namespace Sysatro.Dorvoza.ModSim {
       simulator.ClearEvents(true);
       simulator.OutputEvent += Output;
 
-      // first run simulation to count the output points
-      Ipar = -2;
-      simulator.Run(SimMode.Standard, false, 0.0);
-
-      // storage for sensitivity or confidence interval calculations
-      Y = new double[Nvar, Ndat];
-      dY = new double[Nvar, Npar, Ndat];
-      Ylo = new double[Nvar, Ndat];
-      Yup = new double[Nvar, Ndat];
-
       try {
+        // first run simulation to count the output points
+        Ipar = -2;
+        simulator.Run(SimMode.Standard, false, 0.0);
+
+        // storage for sensitivity or confidence interval calculations
+        Y = new double[Nvar, Ndat];
+        dY = new double[Nvar, Npar, Ndat];
+        Ylo = new double[Nvar, Ndat];
+        Yup = new double[Nvar, Ndat];
+
         switch (mode) {
           case SimMode.Standard:
             break;

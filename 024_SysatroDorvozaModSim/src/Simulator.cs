@@ -156,18 +156,18 @@ namespace Sysatro.Dorvoza.ModSim {
             if (MonitorEvent != null) timer.Start();
             else timer.Stop();
             var time = Stopwatch.StartNew();
-            if (mode != SimMode.Standard) {
-                // Non-standard modes always run without peak detection; the finally block puts the
-                // caller's setting back.
-                Settings.Preset.DetectPeak = PeakDetect.None;
-                Sensi = new Sensitivity(this);
-                Sensi.Analyze();
-            }
-            else {
-                if(Sensi==null) Sensitivity.ResetModel(Model);
-            }
-
             try {
+                if (mode != SimMode.Standard) {
+                    // Non-standard modes always run without peak detection; the finally block puts the
+                    // caller's setting back.
+                    Settings.Preset.DetectPeak = PeakDetect.None;
+                    Sensi = new Sensitivity(this);
+                    Sensi.Analyze();
+                }
+                else {
+                    if(Sensi==null) Sensitivity.ResetModel(Model);
+                }
+
                 Reset();
                 // Output spacing; for example, Xend 24 and Xres 240 give 0.1.
                 var Xstep = Settings.Xend / Settings.Xres;

@@ -192,6 +192,27 @@ namespace Dorvoza.Model.Tests
         }
 
         [Fact]
+        public void ASensitivityRunThatFailsLeavesTheDosesAndSettingsInPlace()
+        {
+            var inf = new TInfusion();
+            TWorkModel model = Model(inf);
+            inf.AddEvent(100, 0, 2, 24, 1, 0);
+            model.Build();
+            model.Simulator.Settings.Xend = 12;
+            model.Simulator.Settings.Preset.DetectPeak = PeakDetect.Exact;
+            int points = 0;
+            model.Simulator.OutputEvent += (long i, OutType t, ref bool abort) => points++;
+            // Level detection without a level variable stops the counting run.
+            model.Simulator.Settings.Preset.DetectLevel = LevelDetect.Down;
+            Assert.Throws<LevelDetectException>(() => model.Simulator.Run(SimMode.Deviation));
+
+            Assert.Equal(PeakDetect.Exact, model.Simulator.Settings.Preset.DetectPeak);
+            model.Simulator.Settings.Preset.DetectLevel = LevelDetect.None;
+            model.Run();
+            Assert.True(points > 0);
+        }
+
+        [Fact]
         public void SampleTakesTheValueAtItsDelayAfterEachDoseInEveryRun()
         {
             var inj = new TInjection();

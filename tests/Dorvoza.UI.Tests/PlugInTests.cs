@@ -80,14 +80,15 @@ namespace Dorvoza.UI.Tests
                 Assert.Empty(Ui.Errors);
                 IWorksheet ws = view.ActiveWorkbook.Worksheets["Main"];
                 // by hand (README): the last three points (8, 12, 24 h) give the largest R²;
-                // λ from ln C on t, log trapezoids from 0.5 h on, extrapolated with Clast/λ
+                // λ from ln C on t, a linear trapezoid from (0, 0) to 0.5 h, log trapezoids from there on,
+                // extrapolated with Clast/λ
                 Assert.Equal(new[] { false, false, false, false, false, true, true, true },
                     Enumerable.Range(0, 8).Select(i => SpecialCells.GetCheckBox(ws.Range["chkLambda"].Offset(i, 0))));
                 Assert.Equal(0.199876, (double)ws.Range["txtLambda"].Value, 5);
-                Assert.Equal(45.2523, (double)ws.Range["tabAUC"].Offset(8, 0).Value, 3);
-                Assert.Equal(2.20983, (double)ws.Range["txtCL"].Value, 4);
-                Assert.Equal(5.50067, (double)ws.Range["txtMRT"].Value, 4);
-                Assert.Equal(11.0560, (double)ws.Range["txtVd"].Value, 3);
+                Assert.Equal(47.5523, (double)ws.Range["tabAUC"].Offset(8, 0).Value, 3);
+                Assert.Equal(2.10294, (double)ws.Range["txtCL"].Value, 4);
+                Assert.Equal(5.25880, (double)ws.Range["txtMRT"].Value, 4);
+                Assert.Equal(10.5213, (double)ws.Range["txtVd"].Value, 3);
 
                 // a last concentration of zero is left out of λ, and its area is a linear trapezoid
                 string file = Ui.Temp("noncomp_zero.xml");
@@ -103,7 +104,7 @@ namespace Dorvoza.UI.Tests
                 Assert.Empty(Ui.Errors);
                 ws = view.ActiveWorkbook.Worksheets["Main"];
                 Assert.Equal(0.199876, (double)ws.Range["txtLambda"].Value, 5);
-                Assert.Equal(45.2523 - 0.081 / 0.199876 + 0.081 / 2 * 12, (double)ws.Range["tabAUC"].Offset(9, 0).Value, 3);
+                Assert.Equal(47.5523 - 0.081 / 0.199876 + 0.081 / 2 * 12, (double)ws.Range["tabAUC"].Offset(9, 0).Value, 3);
             }
         }
 

@@ -395,10 +395,10 @@ namespace Sysatro.Dorvoza.PlugIns
                 // first time
                 if (i == 0)
                 {
-                    // Both integrals start from 0 at the first observation. The zero-to-first-time
-                    // area is not added.
-                    tabAUC.Offset(i, 0).Value = 0;
-                    tabAUMC.Offset(i, 0).Value = 0;
+                    // Both integrals start at the dose, time zero, with a linear trapezoid from a
+                    // concentration of zero to the first observation.
+                    tabAUC.Offset(i, 0).Formula = "=" + AR(tabConc.Offset(i, 0)) + "/2*" + AR(tabTime.Offset(i, 0));
+                    tabAUMC.Offset(i, 0).Formula = "=" + AR(tabConcT.Offset(i, 0)) + "/2*" + AR(tabTime.Offset(i, 0));
                 }
 
                 // other times
