@@ -1073,7 +1073,7 @@ internal partial class DefinedNames
       RunList name;
       if ((flags & DefinedNames.DefinedName.afj.ᜀ) != 0)
       {
-        defaults.icy.ᜅ("");
+        defaults.icy.ᜅ("_xlnm.");
         defaults.icy.ᜁ(ref this.gdz);
         name = defaults.icy;
       }

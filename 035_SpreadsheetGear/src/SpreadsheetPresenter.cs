@@ -25,9 +25,8 @@ internal class SpreadsheetPresenter : SheetPresenterBase {
 	internal override void OffsetRanges(Context context, RangePair pair, out CellRange first, out CellRange second)
 	{
 		Transformer transformer = context.GetTransformer();
-		first = pair.FirstCell;
-		// Only the second corner is copied; the first is the same object as pair.FirstCell, so the
-		// transform below also changes the pair's first cell.
+		// Both corners are copied, so the transform below leaves the pair itself unchanged.
+		first = pair.FirstCell.Copy();
 		second = pair.SecondCell.Copy();
 		first.X = transformer.TransformX(first.X);
 		first.Y = transformer.TransformY(first.Y);

@@ -350,9 +350,9 @@ internal partial class Worksheet2 : IWorksheetBase, SpreadsheetGear.IWorksheet, 
                 return;
 
             AreaRef[] areas = this.Areas.Items;
-            // The search starts at firstRow itself, so only merges whose first row lies in
-            // firstRow..lastRow are visited.
-            int index = this.LowerBoundRow(firstRow);
+            // The search starts MaxSpan - 1 rows above firstRow, so merges that begin above the
+            // range and reach into it are visited too.
+            int index = this.LowerBoundRow(firstRow - this.MaxSpan + 1);
             while (index < areas.Length && areas[index].FirstRow() <= lastRow)
             {
                 if (areas[index].Intersects(firstRow, firstColumn, lastRow, lastColumn))
