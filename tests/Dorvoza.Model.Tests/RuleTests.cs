@@ -192,7 +192,7 @@ namespace Dorvoza.Model.Tests
         }
 
         [Fact]
-        public void ASensitivityRunThatFailsLeavesTheDosesAndSettingsInPlace()
+        public void ASensitivityRunThatFailsLeavesTheOutputHandlersAndSettingsInPlace()
         {
             var inf = new TInfusion();
             TWorkModel model = Model(inf);
